@@ -1,0 +1,665 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.IO;
+
+using Rhino;
+using Rhino.Geometry;
+
+using ZenviNia.Structure;
+
+using StructLoads = ZenviNia.Structure.StructLoads;
+using Props = ZenviNia.Structure.Props;
+using Elements = ZenviNia.Structure.Elements;
+using Results = ZenviNia.Structure.Results;
+using STRAND7 = ZenviNia.Structure.STRAND7;
+
+internal class St7Exporter
+{
+    private string GetTempDirectory()
+    {
+        string directory = Path.Combine(Path.GetTempPath(), EmbeddedStringTable.LookupString(17542));
+        if (!Directory.Exists(directory))
+            Directory.CreateDirectory(directory);
+        return directory;
+    }
+
+    internal bool ExportAnalysis(string filePath, List<Results.ResultsExtract> extracts, List<List<object>> results, ref string errors)
+    {
+        string name = Path.GetFileNameWithoutExtension(filePath);
+        string directory = Path.GetDirectoryName(filePath);
+        int fileId = StructureAnalysisModel.getFileId();
+        string modelPath = Path.Combine(directory, name + EmbeddedStringTable.LookupString(17593));
+        int code = St7API.St7.St7NewFile(fileId, modelPath, GetTempDirectory());
+        if (code != 0)
+            errors = errors + GetErrorMessage(code);
+        if (!ImportModelFile(filePath, fileId, ref errors))
+            return false;
+        St7API.St7.St7SaveFile(fileId);
+        RunSolverAndExtract(fileId, modelPath, extracts, results, ref errors);
+        return true;
+    }
+
+    private string EdgeKey(int nodeA, int nodeB)
+    {
+        if (nodeA < nodeB)
+            return nodeA.ToString() + EmbeddedStringTable.LookupString(17473) + nodeB.ToString();
+        return nodeB.ToString() + EmbeddedStringTable.LookupString(17473) + nodeA.ToString();
+    }
+
+    internal bool ImportModelFile(string filePath, int fileId, ref string error)
+    {
+        int[] options = new int[] { 1, 1 };
+        int code = St7API.St7.St7ImportST7(fileId, filePath, options, 1);
+        if (code != 0)
+        {
+            error = GetErrorMessage(code);
+            return false;
+        }
+        return true;
+    }
+
+    internal void RunSolverAndExtract(int fileId, string modelPath, List<Results.ResultsExtract> extracts, List<List<object>> results, ref string errors)
+    {
+        string name = Path.GetFileNameWithoutExtension(modelPath);
+        string resultPath = Path.Combine(Path.GetDirectoryName(modelPath), name + EmbeddedStringTable.LookupString(17494));
+        St7API.St7.St7SetResultFileName(fileId, resultPath);
+        int code = St7API.St7.St7RunSolver(fileId, 1, 2, 1);
+        if (code != 0)
+        {
+            errors = errors + GetErrorMessage(code) + EmbeddedStringTable.LookupString(17515);
+            return;
+        }
+        int numPrimary = 0;
+        int numSecondary = 0;
+        St7API.St7.St7OpenResultFile(fileId, resultPath, "", 1, ref numPrimary, ref numSecondary);
+        foreach (Results.ResultsExtract extract in extracts)
+            results.Add(extract.GetResultsByIndex(fileId, numPrimary));
+    }
+
+    internal void WriteModelToSt7(string path, StructureAnalysisModel model)
+    {
+        int at = StructureAnalysisModel.getFileId();
+        int numberNodes = 0;
+        string tempDirectory = GetTempDirectory();
+        St7API.St7.St7NewFile(at, path, tempDirectory);
+
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cmw.Count, EmbeddedStringTable.LookupString(17510), true,true);
+        RhinoApp.Wait();
+        int count = 0, num10 = 0;
+        
+        foreach (StrandNode structNode in model.Data.cmw)
+        {
+            count++;
+            num10++;
+            if (count > 10)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (structNode != null)
+            {
+                Point3d point = structNode.qxp;
+                St7API.St7.St7SetNodeXYZ(at, structNode.cru, new double[] { point.X, point.Y, point.Z });
+                if (structNode.cio != null)
+                {
+                    StructNodeRestraint str = structNode.cio;
+                    if (str.X || str.Y || str.Z || str.XX || str.YY || str.ZZ)
+                    {
+                        int[] restrained = new int[]{
+                                str.X ? 1 : 0,
+                                str.Y ? 1 : 0,
+                                str.Z ? 1 : 0,
+                                str.XX ? 1 : 0,
+                                str.YY ? 1 : 0,
+                                str.ZZ ? 1 : 0
+                            };
+                        double[] value = new double[6];
+                        St7API.St7.St7SetNodeRestraint6(at, structNode.cru, 1, 1, restrained, value);
+                    }
+                }
+            }
+        }
+        Dictionary<string, int> dictionary = new Dictionary<string, int>();
+        int lastEntity = 1;
+        Rhino.UI.StatusBar.HideProgressMeter();
+        RhinoApp.Wait();
+        
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cmn.Count, EmbeddedStringTable.LookupString(17410), true,true);
+        RhinoApp.Wait();
+        count = 0; num10 = 0;
+        foreach (STRAND7.STRAND7Sect STRAND7Sect in model.Data.cmn)
+        {
+            count++;
+            num10++;
+            if (count > 10)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (STRAND7Sect != null)
+            {
+                int beamProperty = STRAND7Sect.ID;
+                St7API.St7.St7NewBeamProperty(at, beamProperty, 6, STRAND7Sect.crx);
+                StructMaterial item = null;
+                if (STRAND7Sect.mMatIndex > 0)
+                    item = model.Data.cnd[STRAND7Sect.mMatIndex];
+
+                if (item != null)
+                {
+                    double[] material = new double[]{
+                                item.ElasticModulus,
+                                item.ShearModulus,
+                                item.ν,
+                                item.ρ,
+                                item.α,
+                                0,
+                                item.DampingValue,
+                                0,
+                                0
+                            };
+                    St7API.St7.St7SetBeamMaterialData(at, beamProperty, material);
+                }
+
+                Props.StructBaseProperties structProfileDim = STRAND7Sect.dfb;
+                if (structProfileDim != null)
+                {
+                    if (structProfileDim is Props.StructRectProperties)
+                    {
+                        Props.StructRectProperties structSectBox = (Props.StructRectProperties)structProfileDim;
+                        St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 3, new double[] { structSectBox.b, structSectBox.h, 0, 0, 0, 0 });
+                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                    }
+                    else if (structProfileDim is Props.StructRHSProperties)
+                    {
+                        Props.StructRHSProperties structSectRhs = (Props.StructRHSProperties)structProfileDim;
+                        St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 4, new double[] { structSectRhs.b, structSectRhs.h, 0, structSectRhs.tf, structSectRhs.tw, 0 });
+                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                    }
+                    else if (structProfileDim is Props.StructCircProperties)
+                    {
+                        Props.StructCircProperties structSectCirc = (Props.StructCircProperties)structProfileDim;
+                        if (structSectCirc is Props.StructCHSProperties)
+                        {
+                            Props.StructCHSProperties structSectCHS = (Props.StructCHSProperties)structSectCirc;
+                            St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 2, new double[] { structSectCHS.d, 0, 0, structSectCHS.t, 0, 0 });
+                        }
+                        else
+                        {
+                            St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 1, new double[] { structSectCirc.d, 0, 0, 0, 0, 0 });
+                        }
+                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                    }
+                    else if (structProfileDim is Props.StructIProperties)
+                    {
+                        Props.StructIProperties structSectIBasic = (Props.StructIProperties)structProfileDim;
+                        St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 7, new double[] { structSectIBasic.b, structSectIBasic.b, structSectIBasic.h, structSectIBasic.tf, structSectIBasic.tf, structSectIBasic.tw });
+                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                    }
+                }
+            }
+        }
+        count = 0;
+        num10 = 0;
+        Rhino.UI.StatusBar.HideProgressMeter();
+        RhinoApp.Wait();
+        
+        
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cmo.Count, EmbeddedStringTable.LookupString(18351), true,true);
+        RhinoApp.Wait();
+        count = 0; num10 = 0;
+        foreach (STRAND7.STRAND7Prop2d stprop in model.Data.cmo)
+        {
+            count++;
+            num10++;
+            if (count > 10)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                count = 0;
+            }
+            if (stprop != null)
+            {
+                St7API.St7.St7NewPlateProperty(at, stprop.cru, 4, 1, stprop.crx);
+                St7API.St7.St7SetPlateThickness(at, stprop.cru, new double[] { stprop.mThickness, stprop.dhm });
+                StructMaterial item = null;
+                if (stprop.mMatIndex > 0)
+                    item = model.Data.cnd[stprop.mMatIndex];
+
+                if (item != null)
+                {
+
+                    double[] value = new double[]{
+                                item.ElasticModulus,
+                                item.ν,
+                                item.ρ,
+                                item.α,
+                                0,
+                                item.DampingValue,
+                                0,
+                                0
+                            };
+                    int val2 = St7API.St7.St7SetPlateIsotropicMaterial(at, stprop.cru, value);
+                }
+
+            }
+        }
+        Rhino.UI.StatusBar.HideProgressMeter();
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cms.Count, EmbeddedStringTable.LookupString(18298), true,true);
+        RhinoApp.Wait();
+        count = 0;
+        lastEntity = 1;
+        num10 = 0;
+        foreach (Elements.StructElem structElem in model.Data.cms)
+        {
+            count++;
+            num10++;
+            if (count > 50)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (structElem != null)
+            {
+                int nodeA = structElem.NodeA;
+                int nodeB = structElem.NodeB;
+                St7API.St7.St7SetElementConnection(at, 1, structElem.cru, structElem.PropID, new int[] { 2, nodeA, nodeB });
+                if (structElem.InternalRotationAngle != 0.0)
+                {
+                    St7API.St7.St7SetBeamReferenceAngle1(at, structElem.cru, new double[] { structElem.InternalRotationAngle });
+                }
+                Props.StructPropSec.Section_Analysis byb = structElem.AnalysisSection;
+                if (byb != null)
+                {
+                    
+                    double[] factors = new double[]{
+                                byb.dhf,
+                                byb.dhg,
+                                byb.dhb,
+                                byb.dhc,
+                                byb.dhd,
+                                byb.dhe,
+                                byb.dhh
+                            };
+                    St7API.St7.St7SetBeamSectionFactor7(at, structElem.cru, factors);
+                }
+                if (structElem.Releases != null)
+                {
+                    Elements.StructElementRelease structElemRelease = structElem.Releases[0];
+                    if (structElemRelease.x || structElemRelease.y || structElemRelease.z)
+                    {
+                        int[] dofs = new int[] { structElemRelease.y ? 0 : 1, structElemRelease.z ? 0 : 1, structElemRelease.x ? 0 : 1 };
+                        St7API.St7.St7SetBeamTRelease3(at, structElem.cru, 1, dofs, new double[3]);
+                    }
+                    if (structElemRelease.xx || structElemRelease.yy || structElemRelease.zz)
+                    {
+                        int[] dofr = new int[] { structElemRelease.yy ? 0 : 1, structElemRelease.zz ? 0 : 1, structElemRelease.xx ? 0 : 1 };
+                        St7API.St7.St7SetBeamRRelease3(at, structElem.cru, 1, dofr, new double[3]);
+                    }
+                    Elements.StructElementRelease bzc = structElem.Releases[1];
+                    if (bzc.x || bzc.y || bzc.z)
+                    {
+                        int[] dofs = new int[] { bzc.y ? 0 : 1, bzc.z ? 0 : 1, bzc.x ? 0 : 1 };
+                        St7API.St7.St7SetBeamTRelease3(at, structElem.cru, 2, dofs, new double[3]);
+                    }
+                    if (bzc.xx || bzc.yy || bzc.zz)
+                    {
+                        int[] dofr = new int[] { bzc.yy ? 0 : 1, bzc.zz ? 0 : 1, bzc.xx ? 0 : 1 };
+                        St7API.St7.St7SetBeamRRelease3(at, structElem.cru, 2, dofr, new double[3]);
+                    }
+                }
+                dictionary[EdgeKey(nodeA, nodeB)] = structElem.cru;
+                lastEntity = structElem.cru;
+            }
+        }
+        Rhino.UI.StatusBar.HideProgressMeter();
+        Rhino.UI.StatusBar.ShowProgressMeter(0,model.Data.cnc.Count, EmbeddedStringTable.LookupString(18203), true,true);
+        RhinoApp.Wait();
+        count = 0;
+        num10 = 0;
+        foreach (StructArea byc in model.Data.cnc)
+        {
+            count++;
+            num10++;
+            if (count > 50)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (byc != null)
+            {
+                int nodeCurrent = System.Linq.Enumerable.Last(byc.cgf);
+                List<int> edges = new List<int>();
+                foreach (int nodeNext in byc.cgf)
+                {
+                    string key = EdgeKey(nodeCurrent, nodeNext);
+                    if (dictionary.TryGetValue(key, out numberNodes))
+                    {
+                        edges.Add(numberNodes);
+                    }
+                    else
+                    {
+                        St7API.St7.St7SetElementConnection(at, 1, ++lastEntity, 0, new int[] { 2, nodeCurrent, nodeNext });
+                        edges.Add(lastEntity);
+                        dictionary[key] = lastEntity;
+                    }
+                    nodeCurrent = nodeNext;
+                }
+                foreach (int num16 in edges)
+                    St7API.St7.St7SetEntitySelectState(at, 1, num16, 0, 1);
+                try
+                {
+                    St7API.St7.St7SetSourceAction(at, 0);
+                    St7API.St7.St7SetKeepSelect(at, 0);
+                    if (St7API.St7.St7FaceFromBeamPolygon(at, byc.cru, byc.cgg, 5.0, 0, 0) != 0)
+                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18231) + byc.cru.ToString());
+                }
+                catch
+                {
+                    break;
+                }
+            }
+        }
+        Rhino.UI.StatusBar.HideProgressMeter();
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cnn.Count, EmbeddedStringTable.LookupString(18596), true,true);
+        RhinoApp.Wait();
+        count = 0; num10 = 0;
+        numberNodes = 0;
+        Dictionary<int, int> loadCaseNumberToProgramID = new Dictionary<int, int>();
+        St7API.St7.St7GetNumLoadCase(at, ref numberNodes);
+        var lastIndex = numberNodes + 1;
+        if (numberNodes == 1)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            St7API.St7.St7GetLoadCaseName(at, 1, stringBuilder, 255);
+            string tmp = stringBuilder.ToString();
+            if (string.Compare(EmbeddedStringTable.LookupString(18510), tmp, true) == 0)
+                lastIndex = 1;
+        }
+        foreach (StructLoads.StructLoadCase structLoadCase in model.Data.cnn)
+        {
+            count++;
+            num10++;
+            if (count > 10)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (structLoadCase != null)
+            {
+                if (lastIndex <= numberNodes)
+                {
+                    St7API.St7.St7SetLoadCaseName(at, lastIndex, structLoadCase.Name);
+                }
+                else
+                {
+                    St7API.St7.St7NewLoadCase(at, structLoadCase.Name);
+                }
+                loadCaseNumberToProgramID[structLoadCase.cru] = lastIndex++;
+            }
+        }
+        Dictionary<string, int> beamLoads = new Dictionary<string, int>();
+        Dictionary<Tuple<int, int>, Vector3d> faceLoads = new Dictionary<Tuple<int, int>, Vector3d>();
+        Dictionary<Tuple<int, int>, double> facePressures = new Dictionary<Tuple<int, int>, double>();
+        HashSet<string> loads = new HashSet<string>();
+        Rhino.UI.StatusBar.HideProgressMeter();
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cno.Count, EmbeddedStringTable.LookupString(18520), true,true);
+        RhinoApp.Wait();
+        count = 0; num10 = 0;
+        foreach (StructLoads.StructLoad structLoad in model.Data.cno)
+        {
+            count++;
+            num10++;
+            if (count > 50)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (structLoad != null)
+            {
+                int caseId = loadCaseNumberToProgramID[structLoad.LoadCaseId];
+                StructLoads.StructLoadNode structLoadNode = structLoad as StructLoads.StructLoadNode;
+                if (structLoadNode != null)
+                {
+                    if (structLoadNode.force.IsValid && !structLoadNode.force.IsZero)
+                    {
+                        St7API.St7.St7SetNodeForce3(at, structLoadNode.mAppliedTo, caseId, new double[]{
+                                structLoadNode.force.X,
+                                structLoadNode.force.Y,
+                                structLoadNode.force.Z
+                            });
+                    }
+                    if (structLoadNode.moment.IsValid && !structLoadNode.moment.IsZero)
+                    {
+                        St7API.St7.St7SetNodeMoment3(at, structLoadNode.mAppliedTo, caseId, new double[]{
+                                structLoadNode.moment.X,
+                                structLoadNode.moment.Y,
+                                structLoadNode.moment.Z
+                            });
+                    }
+                }
+                else
+                {
+                    StructLoads.StructLoad2DFace structLoad2DFace = structLoad as StructLoads.StructLoad2DFace;
+                    if (structLoad2DFace != null)
+                    {
+                        Tuple<int, int> key = new Tuple<int, int>(structLoad.mAppliedTo, caseId);
+                        Vector3d value = structLoad2DFace.LoadVector;
+                        if (structLoad2DFace.mAxisRef == LoadAxisEnum.Global)
+                        {
+                            Vector3d vector;
+                            if (faceLoads.TryGetValue(key, out vector))
+                            {
+                                faceLoads[key] = new Vector3d(vector.X + value.X, vector.Y + value.Y, vector.Z + value.Z);
+                            }
+                            else
+                            {
+                                faceLoads[key] = value;
+                            }
+                        }
+                        else
+                        {
+                            double z;
+                            if (facePressures.TryGetValue(key, out z))
+                            {
+                                facePressures[key] = z + value.Z;
+                            }
+                            else
+                            {
+                                facePressures[key] = value.Z;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        StructLoads.StructLoadBeamUDL structLoadBeamUDL = structLoad as StructLoads.StructLoadBeamUDL;
+                        if (structLoadBeamUDL != null)
+                        {
+                            int argindexprop = NextSequenceNumber(structLoadBeamUDL.mAppliedTo, structLoadBeamUDL.LoadCaseId, beamLoads);
+                            int str2 = structLoadBeamUDL.direction == DIRECTION.X ? 1 : structLoadBeamUDL.direction == DIRECTION.Y ? 2 : structLoadBeamUDL.direction == DIRECTION.Z ? 3 : structLoadBeamUDL.direction == DIRECTION.XX ? 4 : structLoadBeamUDL.direction == DIRECTION.YY ? 5 : 6;
+                            double[] evn = new double[]{
+                                    structLoadBeamUDL.load,
+                                    0,
+                                    0,
+                                    0,
+                                    0,
+                                    0
+                                };
+                            if (str2 <= 3)
+                            {
+                                int reactFlag = structLoadBeamUDL.mProjected ? 1 : 0;
+                                if (structLoadBeamUDL.mAxisRef == LoadAxisEnum.Global)
+                                    St7API.St7.St7SetBeamDistributedForceGlobal6ID(at, structLoadBeamUDL.mAppliedTo, str2, reactFlag, caseId, 0, argindexprop, evn);
+                                else
+                                    St7API.St7.St7SetBeamDistributedForcePrincipal6ID(at, structLoadBeamUDL.mAppliedTo, str2, caseId, 0, argindexprop, evn);
+                            }
+                            else
+                            {
+                                St7API.St7.St7SetBeamDistributedMomentPrincipal6ID(at, structLoadBeamUDL.mAppliedTo, str2, caseId, 0, argindexprop, evn);
+                            }
+                        }
+                        else
+                        {
+                            StructLoadDistributed structLoadBeamVariable = structLoad as StructLoadDistributed;
+                            if (structLoadBeamVariable != null)
+                            {
+                                int argindexprop = NextSequenceNumber(structLoadBeamVariable.mAppliedTo, structLoadBeamVariable.LoadCaseId, beamLoads);
+                                int str2 = structLoadBeamVariable.LoadDirection == DIRECTION.X ? 1 : structLoadBeamVariable.LoadDirection == DIRECTION.Y ? 2 : structLoadBeamVariable.LoadDirection == DIRECTION.Z ? 3 : structLoadBeamVariable.LoadDirection == DIRECTION.XX ? 4 : structLoadBeamVariable.LoadDirection == DIRECTION.YY ? 5 : 6;
+                                double[] values = new double[]{
+                                structLoadBeamVariable.LoadAtStart,
+                                double.IsNaN(structLoadBeamVariable.LoadAtSecondPoint) ? 0d : structLoadBeamVariable.LoadAtSecondPoint,
+                                0,
+                                0,
+                                structLoadBeamVariable.UniformIntensity,
+                                structLoadBeamVariable.EndOffsetRatio };
+                                if (str2 <= 3)
+                                {
+                                    int reactFlag = structLoadBeamVariable.mProjected ? 1 : 0;
+                                    if (structLoadBeamVariable.mAxisRef == LoadAxisEnum.Global)
+                                    {
+                                        St7API.St7.St7SetBeamDistributedForceGlobal6ID(at, structLoadBeamVariable.mAppliedTo, str2, reactFlag, caseId, 0, argindexprop, values);
+                                    }
+                                    else
+                                        St7API.St7.St7SetBeamDistributedForcePrincipal6ID(at, structLoad.mAppliedTo, str2, caseId, 0, argindexprop, values);
+                                }
+                                else
+                                {
+                                    St7API.St7.St7SetBeamDistributedMomentPrincipal6ID(at, structLoadBeamVariable.mAppliedTo, str2, caseId, 0, argindexprop, values);
+                                }
+                            }
+                            else
+                            {
+                                StructLoads.StructLoadBeamPoint structLoadBeamPoint = structLoad as StructLoads.StructLoadBeamPoint;
+                                if (structLoadBeamPoint != null)
+                                {
+                                    int argindexprop = NextSequenceNumber(structLoad.mAppliedTo, structLoad.LoadCaseId, beamLoads);
+                                    Vector3d vectord2 = structLoadBeamPoint.LoadVector;
+                                    if (vectord2.IsValid && vectord2.Length > 1E-06)
+                                    {
+                                        double[] values = new double[] { vectord2.X, vectord2.Y, vectord2.Z, structLoadBeamPoint.PositionRatio };
+                                        St7API.St7.St7SetBeamPointForceGlobal4ID(at, structLoad.mAppliedTo, caseId, argindexprop, values);
+                                    }
+                                }
+                                else
+                                {
+                                    string str3 = structLoad.GetType().Name;
+                                    if (loads.Add(str3))
+                                    {
+                                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18543) +  str3);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        foreach (KeyValuePair<Tuple<int, int>, Vector3d> keyValuePair in faceLoads)
+        {
+            Tuple<int, int> key2 = keyValuePair.Key;
+            int argindexprop = key2.Item1;
+            int caseId = key2.Item2;
+            Vector3d value2 = keyValuePair.Value;
+            St7API.St7.St7SetGeometryFaceGlobalPressure3S(at, argindexprop, 2, 0, caseId, new double[]{
+                        value2.X,
+                        value2.Y,
+                        value2.Z
+                    });
+        }
+        foreach (KeyValuePair<Tuple<int, int>, double> keyValuePair2 in facePressures)
+        {
+            Tuple<int, int> key3 = keyValuePair2.Key;
+            int argindexprop = key3.Item1;
+            int caseId = key3.Item2;
+            St7API.St7.St7SetGeometryFaceNormalPressure2(at, argindexprop, caseId, new double[] { keyValuePair2.Value });
+        }
+
+        Rhino.UI.StatusBar.HideProgressMeter();
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cnf.Count, EmbeddedStringTable.LookupString(18544), true,true);
+        RhinoApp.Wait();
+        count = 0; num10 = 0;
+        int numberEntitySet = 0;
+        St7API.St7.St7GetNumEntitySets(at, ref numberEntitySet);
+        foreach (EntitySet EntitySet in model.Data.cnf)
+        {
+            count++;
+            num10++;
+            if (count > 50)
+            {
+                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                RhinoApp.Wait();
+                count = 0;
+            }
+            if (EntitySet != null)
+            {
+                numberEntitySet++;
+                St7API.St7.St7NewEntitySet(at, EntitySet.Name);
+                if (EntitySet.NodeIds.Count > 0)
+                {
+                    foreach (int num16 in EntitySet.NodeIds)
+                        St7API.St7.St7SetEntitySelectState(at, 1, num16, 0, 1);
+                    try
+                    {
+                        St7API.St7.St7SetSourceAction(at, 0);
+                        St7API.St7.St7SetKeepSelect(at, 0);
+                        if (St7API.St7.St7AddSelectedToEntitySet(at, 1, numberEntitySet) != 0)
+                            continue;
+                    }
+                    catch
+                    {
+                        break;
+                    }
+                }
+                if (EntitySet.BeamIds.Count > 0)
+                {
+                    foreach (int num17 in EntitySet.BeamIds)
+                        St7API.St7.St7SetEntitySelectState(at, 7, num17, 0, 1);
+                    try
+                    {
+                        St7API.St7.St7SetSourceAction(at, 0);
+                        St7API.St7.St7SetKeepSelect(at, 0);
+                        St7API.St7.St7AddSelectedToEntitySet(at, 7, numberEntitySet);
+                    }
+                    catch
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+        Rhino.UI.StatusBar.HideProgressMeter();
+        St7API.St7.St7SaveFile(at);
+        St7API.St7.St7CloseFile(at);
+    }
+
+    internal int NextSequenceNumber(int entity, int loadCase, Dictionary<string, int> counters)
+    {
+        string key = entity.ToString() + EmbeddedStringTable.LookupString(20718) + loadCase.ToString();
+        int current;
+        if (counters.TryGetValue(key, out current))
+        {
+            counters[key] = ++current;
+            return current;
+        }
+        counters[key] = 1;
+        return 1;
+    }
+
+    internal string GetErrorMessage(int code)
+    {
+        if (code == 0)
+            return "";
+        StringBuilder message = new StringBuilder(255);
+        if (St7API.St7.St7GetAPIErrorString(code, message, message.Capacity) == 0)
+            return message.ToString();
+        if (St7API.St7.St7GetSolverErrorString(code, message, message.Capacity) == 0)
+            return message.ToString();
+        return "";
+    }
+}
