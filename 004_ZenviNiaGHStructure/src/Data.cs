@@ -9,6 +9,7 @@ using STR7 = ZenviNia.Structure.STRAND7;
 using GH_IO.Serialization;
 using Rhino.DocObjects;
 using Grasshopper.Kernel.Parameters;
+using Results = ZenviNia.Structure.Results;
 
 /// <summary>
 /// The namespace for Grasshopper extensions

@@ -118,13 +118,13 @@ namespace ZenviNia.GH.Structure
                // 5.
                double dTol2 = feOpts.mToleranceMetre < 0 ? dTol : feOpts.mToleranceMetre * GGRhino.GGRhino.mScaleToCAD;
                StructElem.StructFiniteElemAtts atts = new StructElem.StructFiniteElemAtts(feOpts.mLowElem, "", iGroup, 
-                  System.Drawing.Color.Empty, false, feOpts.mLowNode, null, null, dTol2);
+                  System.Drawing.Color.Empty, false, feOpts.mLowNode, null, null, dTol2, 0);
 
                if(gs!=null)
                   atts.FaceSupport = gs.Value;
                // Nodes and the breach mesh are filled by reference; the breach mesh collects faces
                // that fail shape checks.
-               List<IStructFiniteElement> elems = ggGHUtil.MeshGenFE(iProps, mesh, atts, ref nodes, feOpts.mCorrection, vx, angles, null, ref meshBreach);
+               List<IStructFiniteElement> elems = ggGHUtil.MeshGenFE(iProps, mesh, atts, out nodes, feOpts.mCorrection, vx, angles, null, out meshBreach);
                List<GH_FiniteElem> ghelems = new List<GH_FiniteElem>(elems.Count);
                for (int i = 0; i < elems.Count; ++i)
                {
@@ -242,8 +242,8 @@ namespace ZenviNia.GH.Structure
                   dTol = doc.ModelAbsoluteTolerance;
                double dTol2 = feOpts.mToleranceMetre < 0 ? dTol : feOpts.mToleranceMetre * GGRhino.GGRhino.mScaleToCAD;
                StructElem.StructFiniteElemAtts atts = new StructElem.StructFiniteElemAtts(feOpts.mLowElem, "", iGroup, 
-                  System.Drawing.Color.Empty, false, feOpts.mLowNode, null, null, dTol2);
-               List<IStructFiniteElement> elems = ggGHUtil.MeshGenFE(iProps, mesh, atts, ref nodes, feOpts.mCorrection, vx, angles, null, ref meshBreach);
+                  System.Drawing.Color.Empty, false, feOpts.mLowNode, null, null, dTol2, 0);
+               List<IStructFiniteElement> elems = ggGHUtil.MeshGenFE(iProps, mesh, atts, out nodes, feOpts.mCorrection, vx, angles, null, out meshBreach);
                List<GH_FiniteElem> ghelems = new List<GH_FiniteElem>(elems.Count);
                for (int i = 0; i < elems.Count; ++i)
                {
@@ -353,8 +353,8 @@ namespace ZenviNia.GH.Structure
                   dTol = doc.ModelAbsoluteTolerance;
                double dTol2 = feOpts.mToleranceMetre < 0 ? dTol : feOpts.mToleranceMetre * GGRhino.GGRhino.mScaleToCAD;
                StructElem.StructFiniteElemAtts atts = new StructElem.StructFiniteElemAtts(feOpts.mLowElem, "", iGroup, 
-                  System.Drawing.Color.Empty, false, feOpts.mLowNode, null, null, dTol2);
-               List<IStructFiniteElement> elems = ggGHUtil.MeshGenFE(iProps, mesh, atts, ref nodes, feOpts.mCorrection, vx, angles, null, ref meshBreach);
+                  System.Drawing.Color.Empty, false, feOpts.mLowNode, null, null, dTol2, 0);
+               List<IStructFiniteElement> elems = ggGHUtil.MeshGenFE(iProps, mesh, atts, out nodes, feOpts.mCorrection, vx, angles, null, out meshBreach);
                List<GH_FiniteElem> ghelems = new List<GH_FiniteElem>(elems.Count);
                for (int i = 0; i < elems.Count; ++i)
                {

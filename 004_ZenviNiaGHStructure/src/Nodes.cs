@@ -12,6 +12,7 @@ using ZenviNia.Structure;
 /// </summary>
 namespace ZenviNia.GH.Structure
 {
+    using STRAND7 = ZenviNia.Structure.STRAND7;
     /// <summary>
     /// Class ggSTR7CreateLinkMasterSlave.
     /// Implements the <see cref="ggGHCompStructureAttributes" />

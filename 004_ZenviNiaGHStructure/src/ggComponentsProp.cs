@@ -9,7 +9,6 @@ using ZenviNia.Structure;
 using ZenviNia.Structure.Props;
 using ZenviNia.SolviFen;
 using ZenviNia.GH;
-using ZenviNia.Utility;
 
 namespace ZenviNia.GH.Structure
 {

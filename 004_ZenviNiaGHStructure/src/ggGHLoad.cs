@@ -9,7 +9,7 @@ using ZenviNia.Structure.StructLists;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Parameters;
 using System.Linq;
-using ggRhinoSTRAND7;
+using StructLoads = ZenviNia.Structure.StructLoads;
 namespace ZenviNia.GH.Structure
 {
     /// <summary>

@@ -70,7 +70,7 @@ namespace ZenviNia.GH.Structure
       double A = 0.25;
       double B = 0.25;
       double dyn = 1;
-      double scaleToSAF = ZenviNia.SolviFen.GGRhino.mScaleFromCAD;
+      double scaleToSAF = GGRhino.GGRhino.mScaleFromCAD;
       ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE nsm = ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE.ALLLENGTH;
       int iNSM = 0;
       if (DA.GetData(2, ref iNSM))

@@ -10,6 +10,7 @@ using ZenviNia.Structure;
 
 namespace ZenviNia.GH.Structure
 {
+    using STRAND7 = ZenviNia.Structure.STRAND7;
     public class ggSTR7CreatePointContactProperty : ggGHCompStructureAttributes
     {
         public ggSTR7CreatePointContactProperty() : base(ggGH.mPref + "CreatePointContactProp", "ggPCP", "Create Structural Point Contact Property") { }
@@ -317,7 +318,7 @@ namespace ZenviNia.GH.Structure
                     // Either the node ids or the points are meaningful for each end; allocateBeam
                     // receives both sets plus the curve and chooses from the sentinel and Unset
                     // values.
-                    STRAND7.STRAND7Beam bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
+                    ZenviNia.Structure.Elements.StructElem bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
                     GH_Beam bE = new GH_Beam(bE8);
                     int iD = 0;
                     // An explicit ID is applied after allocation, so it overrides whatever id
@@ -484,7 +485,7 @@ namespace ZenviNia.GH.Structure
                     GH_BeamAtts beamAtts = new GH_BeamAtts();
                     // Beam Atts is index 6 here because this variant has no ID input.
                     DA.GetData(6, ref beamAtts);
-                    STRAND7.STRAND7Beam bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
+                    ZenviNia.Structure.Elements.StructElem bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
                     GH_Beam bE = new GH_Beam(bE8);
 
                     if (bE.IsValid)

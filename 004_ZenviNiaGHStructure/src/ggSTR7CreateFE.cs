@@ -13,7 +13,7 @@ using ZenviNia.Structure.Props;
 using ZenviNia.Ifc;
 using ZenviNia.SolviFen;
 using ZenviNia.Structure.Elements;
-using ZenviNia.Structure.Elements.StructElem;
+using static ZenviNia.Structure.Elements.StructElem;
 
 namespace ZenviNia.GH.Structure
 {

@@ -78,7 +78,7 @@ namespace ZenviNia.GH.Structure
             }
             // When an input is missing, its node ID stays 0 and the constraint is still allocated
             // with it.
-            StructObj c = ggGHUtil.allocateRigidConstraint(nodeA, nodeB, iAxis);
+            StructObj c = ggGHUtil.allocateRigidConstraint(nodeA, nodeB, iAxis, 0);
             mExistData.Add(c.ID);
             DA.SetData(0, new GH_StructObj(c));
         }

@@ -9,7 +9,7 @@ using GH_IO.Serialization;
 using ZenviNia.Structure.STRAND7;
 using static ZenviNia.Structure.StructStage;
 using ZenviNia.Properties;
-using static ZenviNia.Structure.StructLists;
+using ZenviNia.Structure.StructLists;
 
 namespace ZenviNia.GH.Structure
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using ZenviNia.Structure;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
+using StructLoads = ZenviNia.Structure.StructLoads;
 
 namespace ZenviNia.GH.Structure
 {

@@ -4,6 +4,8 @@ using ZenviNia.Structure;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
+using StructLoads = ZenviNia.Structure.StructLoads;
+using StructLists = ZenviNia.Structure.StructLists;
 
 namespace ZenviNia.GH.Structure
 {

@@ -30,7 +30,7 @@ internal class ContourMesh : ZenviNia.Structure.StructObj
             for (int i = 0; i < meshes.Length; i++)
                 mesh.Append(meshes[i]);
             for (int i = 0; i < mesh.Vertices.Count; i++)
-                mesh.VertexColors.Add(ZenviNia.valleBex.contourColour((top - mesh.Vertices[i].Z) / range));
+                mesh.VertexColors.Add(ZenviNia.ggBasic.contourColour((top - mesh.Vertices[i].Z) / range));
         }
         // Moves the coloured mesh back to world coordinates; colours are kept.
         mesh.Transform(Transform.ChangeBasis(plane, Plane.WorldXY));

@@ -31,9 +31,9 @@ class MasterSlaveLink2 : Strand7LinkBase
         firstNode = master;
         foreach (int i in slaves)
             SlaveNodes.Add(i);
-        // The load case number is kept in crw and written after the optional id part of the
+        // The load case number is kept in mGroupID and written after the optional id part of the
         // record.
-        crw = loadcase;
+        mGroupID = loadcase;
         fixDX = fixX;
         fixDY = fixY;
         fixDZ = fixZ;
@@ -47,6 +47,6 @@ class MasterSlaveLink2 : Strand7LinkBase
     /// </summary>
     public override string ToString(double version)
     {
-        return EmbeddedStringTable.LookupString(11275) + (version < 6.3 ? "" : cru.ToString() + EmbeddedStringTable.LookupString(11291)) + crw + EmbeddedStringTable.LookupString(11310) + (version < 7.3 ? EmbeddedStringTable.LookupString(11724) : EmbeddedStringTable.LookupString(11720)) + EmbeddedStringTable.LookupString(11714) + (fixDX == 0 ? "" : (fixDX == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11740) : EmbeddedStringTable.LookupString(11718))) + (fixDY == 0 ? "" : (fixDY == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11744) : EmbeddedStringTable.LookupString(11729))) + (fixDZ == 0 ? "" : (fixDZ == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11658) : EmbeddedStringTable.LookupString(11761))) + (fixRX == 0 ? "" : (fixRX == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11648) : EmbeddedStringTable.LookupString(11663))) + (fixRY == 0 ? "" : (fixRY == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11693) : EmbeddedStringTable.LookupString(11688))) + (fixRZ == 0 ? "" : (fixRZ == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11707) : EmbeddedStringTable.LookupString(11686))) + EmbeddedStringTable.LookupString(11714) + firstNode + EmbeddedStringTable.LookupString(11724) + String.Join(EmbeddedStringTable.LookupString(11708), SlaveNodes);
+        return EmbeddedStringTable.LookupString(11275) + (version < 6.3 ? "" : ID.ToString() + EmbeddedStringTable.LookupString(11291)) + mGroupID + EmbeddedStringTable.LookupString(11310) + (version < 7.3 ? EmbeddedStringTable.LookupString(11724) : EmbeddedStringTable.LookupString(11720)) + EmbeddedStringTable.LookupString(11714) + (fixDX == 0 ? "" : (fixDX == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11740) : EmbeddedStringTable.LookupString(11718))) + (fixDY == 0 ? "" : (fixDY == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11744) : EmbeddedStringTable.LookupString(11729))) + (fixDZ == 0 ? "" : (fixDZ == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11658) : EmbeddedStringTable.LookupString(11761))) + (fixRX == 0 ? "" : (fixRX == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11648) : EmbeddedStringTable.LookupString(11663))) + (fixRY == 0 ? "" : (fixRY == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11693) : EmbeddedStringTable.LookupString(11688))) + (fixRZ == 0 ? "" : (fixRZ == STRAND7FixType.Fix ? EmbeddedStringTable.LookupString(11707) : EmbeddedStringTable.LookupString(11686))) + EmbeddedStringTable.LookupString(11714) + firstNode + EmbeddedStringTable.LookupString(11724) + String.Join(EmbeddedStringTable.LookupString(11708), SlaveNodes);
     }
 }

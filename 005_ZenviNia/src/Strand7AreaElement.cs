@@ -93,8 +93,8 @@ internal class Strand7AreaElement : StructElem, IStructFiniteElement, IStructEle
     internal static Strand7AreaElement ParseElement(List<string> fields, StructureAnalysisModel m, double scale)
     {
         // Both tests ignore case. Lines with any other keyword give null.
-        bool isPlateElem = fields[0].StartsWith(EmbeddedStringTable.LookupString(11069), true, System.Globalization.CultureInfo.CurrentCulture);
-        bool isBEAMELEM = fields[0].StartsWith(EmbeddedStringTable.LookupString(11057), true, System.Globalization.CultureInfo.CurrentCulture);
+        bool isPlateElem = fields[0].StartsWith(EmbeddedStringTable.LookupString(11069), System.StringComparison.OrdinalIgnoreCase);
+        bool isBEAMELEM = fields[0].StartsWith(EmbeddedStringTable.LookupString(11057), System.StringComparison.OrdinalIgnoreCase);
         // Runs at most once, because the body always returns.
         while (isPlateElem || isBEAMELEM)
         {

@@ -15,8 +15,8 @@ internal class Strand7LinkConstraint : StructConstraint
     internal int firstNode;
     internal Strand7LinkConstraint(int linkID, int headID, STRAND7LinkPlane linkPlane, int supp)
     {
-        // Any plane other than None makes this a rigid link; otherwise it stays a pinned link.
-        if (linkPlane != STRAND7LinkPlane.None)
+        // Any plane other than PIN makes this a rigid link; otherwise it stays a pinned link.
+        if (linkPlane != STRAND7LinkPlane.PIN)
             linkType = STRAND7LinkType.RigidLink;
         this.linkPlane = linkPlane;
         firstNode = linkID;
@@ -27,7 +27,7 @@ internal class Strand7LinkConstraint : StructConstraint
     {
         // From version 7.3 the id is written with a Sup: prefix; before that only a tab is
         // written.
-        return linkType.ToString() + (version < 7.3 ? "\t" : "\tSup:" + mID.ToString() + "\t") + mGroupID.ToString() + "\t" + firstNode.ToString() + "\t" + secondNode.ToString() + "\t" + (linkPlane == STRAND7LinkPlane.None ? "" : linkPlane.ToString());
+        return linkType.ToString() + (version < 7.3 ? "\t" : "\tSup:" + mID.ToString() + "\t") + mGroupID.ToString() + "\t" + firstNode.ToString() + "\t" + secondNode.ToString() + "\t" + (linkPlane == STRAND7LinkPlane.PIN ? "" : linkPlane.ToString());
     }
 }
 /// <summary>

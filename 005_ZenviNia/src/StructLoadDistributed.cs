@@ -150,7 +150,7 @@ internal class StructLoadDistributed : StructLoadDist
 
         IfcStructuralLoadLinearForce force = new IfcStructuralLoadLinearForce(iad.mDatabase) { Name = mName };
         force.LinearForce = vSecond;
-        IfcStructuralCurveMember crvMember = NameResolver.Data.mBeams[mAppliedTo].IfcStructMember as IfcStructuralCurveMember;
+        IfcStructuralCurveMember crvMember = NameResolver.Data.Beams[mAppliedTo].IfcStructMember as IfcStructuralCurveMember;
         int type = ConfigurationType;
         double tol = 1e-9;
         // A type 2 load whose first two ordinates differ by less than 1e-9 is treated as uniform
@@ -163,7 +163,7 @@ internal class StructLoadDistributed : StructLoadDist
             IfcStructuralLinearAction load = new IfcStructuralLinearAction(lc, crvMember, force, local, mProjected) { Name = mName };
             return;
         }
-        Line l = NameResolver.Data.mBeams[mAppliedTo].GetAxisLine();
+        Line l = NameResolver.Data.Beams[mAppliedTo].GetAxisLine();
         // UniformIntensity and EndOffsetRatio act as fractions of the axis length. With len 10,
         // 0.2 and 0.1 give positions 2 and 9.
         double len = l.Length, dLengthA = UniformIntensity * len;

@@ -85,11 +85,11 @@ internal class St7Exporter
         string tempDirectory = GetTempDirectory();
         St7API.St7.St7NewFile(at, path, tempDirectory);
 
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cmw.Count, EmbeddedStringTable.LookupString(17510), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Nodes.Count, EmbeddedStringTable.LookupString(17510), true,true);
         RhinoApp.Wait();
         int count = 0, num10 = 0;
         
-        foreach (StrandNode structNode in model.Data.cmw)
+        foreach (StrandNode structNode in model.Data.Nodes)
         {
             count++;
             num10++;
@@ -101,11 +101,11 @@ internal class St7Exporter
             }
             if (structNode != null)
             {
-                Point3d point = structNode.qxp;
-                St7API.St7.St7SetNodeXYZ(at, structNode.cru, new double[] { point.X, point.Y, point.Z });
-                if (structNode.cio != null)
+                Point3d point = structNode.Point;
+                St7API.St7.St7SetNodeXYZ(at, structNode.ID, new double[] { point.X, point.Y, point.Z });
+                if (structNode.m_restraint != null)
                 {
-                    StructNodeRestraint str = structNode.cio;
+                    StructNodeRestraint str = structNode.m_restraint;
                     if (str.X || str.Y || str.Z || str.XX || str.YY || str.ZZ)
                     {
                         int[] restrained = new int[]{
@@ -117,7 +117,7 @@ internal class St7Exporter
                                 str.ZZ ? 1 : 0
                             };
                         double[] value = new double[6];
-                        St7API.St7.St7SetNodeRestraint6(at, structNode.cru, 1, 1, restrained, value);
+                        St7API.St7.St7SetNodeRestraint6(at, structNode.ID, 1, 1, restrained, value);
                     }
                 }
             }
@@ -127,10 +127,10 @@ internal class St7Exporter
         Rhino.UI.StatusBar.HideProgressMeter();
         RhinoApp.Wait();
         
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cmn.Count, EmbeddedStringTable.LookupString(17410), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Sections.Count, EmbeddedStringTable.LookupString(17410), true,true);
         RhinoApp.Wait();
         count = 0; num10 = 0;
-        foreach (STRAND7.STRAND7Sect STRAND7Sect in model.Data.cmn)
+        foreach (STRAND7.STRAND7Sect STRAND7Sect in model.Data.Sections)
         {
             count++;
             num10++;
@@ -143,10 +143,10 @@ internal class St7Exporter
             if (STRAND7Sect != null)
             {
                 int beamProperty = STRAND7Sect.ID;
-                St7API.St7.St7NewBeamProperty(at, beamProperty, 6, STRAND7Sect.crx);
+                St7API.St7.St7NewBeamProperty(at, beamProperty, 6, STRAND7Sect.Name);
                 StructMaterial item = null;
                 if (STRAND7Sect.mMatIndex > 0)
-                    item = model.Data.cnd[STRAND7Sect.mMatIndex];
+                    item = model.Data.Materials[STRAND7Sect.mMatIndex];
 
                 if (item != null)
                 {
@@ -164,7 +164,7 @@ internal class St7Exporter
                     St7API.St7.St7SetBeamMaterialData(at, beamProperty, material);
                 }
 
-                Props.StructBaseProperties structProfileDim = STRAND7Sect.dfb;
+                Props.StructBaseProperties structProfileDim = STRAND7Sect.StructProperty;
                 if (structProfileDim != null)
                 {
                     if (structProfileDim is Props.StructRectProperties)
@@ -208,10 +208,10 @@ internal class St7Exporter
         RhinoApp.Wait();
         
         
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cmo.Count, EmbeddedStringTable.LookupString(18351), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Props2d.Count, EmbeddedStringTable.LookupString(18351), true,true);
         RhinoApp.Wait();
         count = 0; num10 = 0;
-        foreach (STRAND7.STRAND7Prop2d stprop in model.Data.cmo)
+        foreach (STRAND7.STRAND7Prop2d stprop in model.Data.Props2d)
         {
             count++;
             num10++;
@@ -222,11 +222,11 @@ internal class St7Exporter
             }
             if (stprop != null)
             {
-                St7API.St7.St7NewPlateProperty(at, stprop.cru, 4, 1, stprop.crx);
-                St7API.St7.St7SetPlateThickness(at, stprop.cru, new double[] { stprop.mThickness, stprop.dhm });
+                St7API.St7.St7NewPlateProperty(at, stprop.ID, 4, 1, stprop.Name);
+                St7API.St7.St7SetPlateThickness(at, stprop.ID, new double[] { stprop.mThickness, stprop.dhm });
                 StructMaterial item = null;
                 if (stprop.mMatIndex > 0)
-                    item = model.Data.cnd[stprop.mMatIndex];
+                    item = model.Data.Materials[stprop.mMatIndex];
 
                 if (item != null)
                 {
@@ -241,18 +241,18 @@ internal class St7Exporter
                                 0,
                                 0
                             };
-                    int val2 = St7API.St7.St7SetPlateIsotropicMaterial(at, stprop.cru, value);
+                    int val2 = St7API.St7.St7SetPlateIsotropicMaterial(at, stprop.ID, value);
                 }
 
             }
         }
         Rhino.UI.StatusBar.HideProgressMeter();
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cms.Count, EmbeddedStringTable.LookupString(18298), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Beams.Count, EmbeddedStringTable.LookupString(18298), true,true);
         RhinoApp.Wait();
         count = 0;
         lastEntity = 1;
         num10 = 0;
-        foreach (Elements.StructElem structElem in model.Data.cms)
+        foreach (Elements.StructElem structElem in model.Data.Beams)
         {
             count++;
             num10++;
@@ -266,10 +266,10 @@ internal class St7Exporter
             {
                 int nodeA = structElem.NodeA;
                 int nodeB = structElem.NodeB;
-                St7API.St7.St7SetElementConnection(at, 1, structElem.cru, structElem.PropID, new int[] { 2, nodeA, nodeB });
+                St7API.St7.St7SetElementConnection(at, 1, structElem.ID, structElem.PropID, new int[] { 2, nodeA, nodeB });
                 if (structElem.InternalRotationAngle != 0.0)
                 {
-                    St7API.St7.St7SetBeamReferenceAngle1(at, structElem.cru, new double[] { structElem.InternalRotationAngle });
+                    St7API.St7.St7SetBeamReferenceAngle1(at, structElem.ID, new double[] { structElem.InternalRotationAngle });
                 }
                 Props.StructPropSec.Section_Analysis byb = structElem.AnalysisSection;
                 if (byb != null)
@@ -284,7 +284,7 @@ internal class St7Exporter
                                 byb.dhe,
                                 byb.dhh
                             };
-                    St7API.St7.St7SetBeamSectionFactor7(at, structElem.cru, factors);
+                    St7API.St7.St7SetBeamSectionFactor7(at, structElem.ID, factors);
                 }
                 if (structElem.Releases != null)
                 {
@@ -292,27 +292,27 @@ internal class St7Exporter
                     if (structElemRelease.x || structElemRelease.y || structElemRelease.z)
                     {
                         int[] dofs = new int[] { structElemRelease.y ? 0 : 1, structElemRelease.z ? 0 : 1, structElemRelease.x ? 0 : 1 };
-                        St7API.St7.St7SetBeamTRelease3(at, structElem.cru, 1, dofs, new double[3]);
+                        St7API.St7.St7SetBeamTRelease3(at, structElem.ID, 1, dofs, new double[3]);
                     }
                     if (structElemRelease.xx || structElemRelease.yy || structElemRelease.zz)
                     {
                         int[] dofr = new int[] { structElemRelease.yy ? 0 : 1, structElemRelease.zz ? 0 : 1, structElemRelease.xx ? 0 : 1 };
-                        St7API.St7.St7SetBeamRRelease3(at, structElem.cru, 1, dofr, new double[3]);
+                        St7API.St7.St7SetBeamRRelease3(at, structElem.ID, 1, dofr, new double[3]);
                     }
                     Elements.StructElementRelease bzc = structElem.Releases[1];
                     if (bzc.x || bzc.y || bzc.z)
                     {
                         int[] dofs = new int[] { bzc.y ? 0 : 1, bzc.z ? 0 : 1, bzc.x ? 0 : 1 };
-                        St7API.St7.St7SetBeamTRelease3(at, structElem.cru, 2, dofs, new double[3]);
+                        St7API.St7.St7SetBeamTRelease3(at, structElem.ID, 2, dofs, new double[3]);
                     }
                     if (bzc.xx || bzc.yy || bzc.zz)
                     {
                         int[] dofr = new int[] { bzc.yy ? 0 : 1, bzc.zz ? 0 : 1, bzc.xx ? 0 : 1 };
-                        St7API.St7.St7SetBeamRRelease3(at, structElem.cru, 2, dofr, new double[3]);
+                        St7API.St7.St7SetBeamRRelease3(at, structElem.ID, 2, dofr, new double[3]);
                     }
                 }
-                dictionary[EdgeKey(nodeA, nodeB)] = structElem.cru;
-                lastEntity = structElem.cru;
+                dictionary[EdgeKey(nodeA, nodeB)] = structElem.ID;
+                lastEntity = structElem.ID;
             }
         }
         Rhino.UI.StatusBar.HideProgressMeter();
@@ -355,8 +355,8 @@ internal class St7Exporter
                 {
                     St7API.St7.St7SetSourceAction(at, 0);
                     St7API.St7.St7SetKeepSelect(at, 0);
-                    if (St7API.St7.St7FaceFromBeamPolygon(at, byc.cru, byc.cgg, 5.0, 0, 0) != 0)
-                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18231) + byc.cru.ToString());
+                    if (St7API.St7.St7FaceFromBeamPolygon(at, byc.ID, byc.cgg, 5.0, 0, 0) != 0)
+                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18231) + byc.ID.ToString());
                 }
                 catch
                 {
@@ -365,7 +365,7 @@ internal class St7Exporter
             }
         }
         Rhino.UI.StatusBar.HideProgressMeter();
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cnn.Count, EmbeddedStringTable.LookupString(18596), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.LoadCases.Count, EmbeddedStringTable.LookupString(18596), true,true);
         RhinoApp.Wait();
         count = 0; num10 = 0;
         numberNodes = 0;
@@ -380,7 +380,7 @@ internal class St7Exporter
             if (string.Compare(EmbeddedStringTable.LookupString(18510), tmp, true) == 0)
                 lastIndex = 1;
         }
-        foreach (StructLoads.StructLoadCase structLoadCase in model.Data.cnn)
+        foreach (StructLoads.StructLoadCase structLoadCase in model.Data.LoadCases)
         {
             count++;
             num10++;
@@ -400,7 +400,7 @@ internal class St7Exporter
                 {
                     St7API.St7.St7NewLoadCase(at, structLoadCase.Name);
                 }
-                loadCaseNumberToProgramID[structLoadCase.cru] = lastIndex++;
+                loadCaseNumberToProgramID[structLoadCase.ID] = lastIndex++;
             }
         }
         Dictionary<string, int> beamLoads = new Dictionary<string, int>();
@@ -408,10 +408,10 @@ internal class St7Exporter
         Dictionary<Tuple<int, int>, double> facePressures = new Dictionary<Tuple<int, int>, double>();
         HashSet<string> loads = new HashSet<string>();
         Rhino.UI.StatusBar.HideProgressMeter();
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cno.Count, EmbeddedStringTable.LookupString(18520), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Loads.Count, EmbeddedStringTable.LookupString(18520), true,true);
         RhinoApp.Wait();
         count = 0; num10 = 0;
-        foreach (StructLoads.StructLoad structLoad in model.Data.cno)
+        foreach (StructLoads.StructLoad structLoad in model.Data.Loads)
         {
             count++;
             num10++;
@@ -451,7 +451,7 @@ internal class St7Exporter
                     {
                         Tuple<int, int> key = new Tuple<int, int>(structLoad.mAppliedTo, caseId);
                         Vector3d value = structLoad2DFace.LoadVector;
-                        if (structLoad2DFace.mAxisRef == LoadAxisEnum.Global)
+                        if (structLoad2DFace.mAxisRef == StructLoads.AxisReference.GLOBAL)
                         {
                             Vector3d vector;
                             if (faceLoads.TryGetValue(key, out vector))
@@ -494,7 +494,7 @@ internal class St7Exporter
                             if (str2 <= 3)
                             {
                                 int reactFlag = structLoadBeamUDL.mProjected ? 1 : 0;
-                                if (structLoadBeamUDL.mAxisRef == LoadAxisEnum.Global)
+                                if (structLoadBeamUDL.mAxisRef == StructLoads.AxisReference.GLOBAL)
                                     St7API.St7.St7SetBeamDistributedForceGlobal6ID(at, structLoadBeamUDL.mAppliedTo, str2, reactFlag, caseId, 0, argindexprop, evn);
                                 else
                                     St7API.St7.St7SetBeamDistributedForcePrincipal6ID(at, structLoadBeamUDL.mAppliedTo, str2, caseId, 0, argindexprop, evn);
@@ -521,7 +521,7 @@ internal class St7Exporter
                                 if (str2 <= 3)
                                 {
                                     int reactFlag = structLoadBeamVariable.mProjected ? 1 : 0;
-                                    if (structLoadBeamVariable.mAxisRef == LoadAxisEnum.Global)
+                                    if (structLoadBeamVariable.mAxisRef == StructLoads.AxisReference.GLOBAL)
                                     {
                                         St7API.St7.St7SetBeamDistributedForceGlobal6ID(at, structLoadBeamVariable.mAppliedTo, str2, reactFlag, caseId, 0, argindexprop, values);
                                     }

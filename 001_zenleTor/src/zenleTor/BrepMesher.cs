@@ -89,7 +89,7 @@ namespace zenleTor
             int result = St7.St7ImportRhino(file, file3dm, int6, glue, 1);
 
             int[] config = settings.configArray();
-            double lengthScale = ZenviNia.SolviFen.GGRhino.mScaleFromCAD;
+            double lengthScale = GGRhino.GGRhino.mScaleFromCAD;
             double[] ps = settings.settings(lengthScale);
             result = St7.St7SurfaceMesh(file, config, ps, 1);
             St7.St7SaveFile(file);

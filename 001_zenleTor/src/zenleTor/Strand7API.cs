@@ -11,8 +11,8 @@ namespace zenleTor
     {
         internal static bool mIsInitialized = false;
         /// <summary>
-        /// mIsInitialized is set before St7Init runs, so a failed init is not retried and later
-        /// calls return true.
+        /// mIsInitialized is set only when St7Init succeeds, so a refused init is tried again on
+        /// the next call.
         /// </summary>
         internal static bool Strand7Init(ref string errorMessage)
         {
@@ -20,10 +20,10 @@ namespace zenleTor
             {
                 return true;
             }
-            mIsInitialized = true;
             int status = St7.St7Init();
             if (status == 0)
             {
+                mIsInitialized = true;
                 return true;
             }
             // Status -2 is reported as a missing API licence; other codes are looked up in the

@@ -6,10 +6,6 @@ using Grasshopper.Kernel.Types;
 using Rhino.Display;
 using Rhino.Geometry;
 using System.Windows.Forms;
-using K7 = KarambaCommon;
-using K7P = KarambaCommonPenultimate;
-using K7AP = KarambaCommonAntepenultimate;
-using K7PAP = KarambaCommonPreantepenultimate;
 using STR7 = ZenviNia.Structure.STRAND7;
 
 namespace ZenviNia

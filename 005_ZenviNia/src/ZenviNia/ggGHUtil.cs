@@ -8,7 +8,6 @@ using ZenviNia.SolviFen;
 using Rhino;
 using ZenviNia.Structure.Results;
 using ZenviNia.Structure.Elements;
-using ZenviNia.Structure.Models;
 using ZenviNia.Structure.Props;
 using ZenviNia.Structure.STRAND7;
 using ZenviNia.Structure.StructLists;
@@ -232,7 +231,7 @@ namespace ZenviNia
                         verts[id] = counter;
                         // Node positions are in model units and are scaled to CAD units for the
                         // mesh.
-                        ret.Vertices.Add(model.Data.Nodes[id].m_pt * scale);
+                        ret.Vertices.Add(model.Data.Nodes[id].Point * scale);
                         faces.Add(counter);
                     }
                 }
@@ -546,7 +545,7 @@ namespace ZenviNia
             elem.Guid = atts.mGlobalID;
             int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, orientID = nodeIDOrient;
             Point3d ptdummy = Point3d.Unset;
-            int lowNodeID = Math.Max(1, atts.mLowID);
+            int lowNodeID = Math.Max(1, atts.mLowNodeID);
             double coincTol = atts.CoincTol;
             // A non-negative tolerance below 1e-6 is treated as unset and replaced by 0.0005 model
             // units converted to CAD units. A negative tolerance is passed through unchanged.
@@ -560,8 +559,8 @@ namespace ZenviNia
                 {
                     Point3d pt1 = scale * nPt1;
                     node = (StrandNode)allocateNode(nPt1, null, lowNodeID, coincTol, true);
-                    nodeOne = node.m_id;
-                    Point3d test1 = node.m_pt;
+                    nodeOne = node.ID;
+                    Point3d test1 = node.Point;
                     // An offset is kept only when the snapped node lies more than 0.001 from the
                     // requested point. That offset later becomes the beam's end axis vector.
                     if (test1.DistanceTo(pt1) > 0.001)
@@ -581,8 +580,8 @@ namespace ZenviNia
                 {
                     Point3d pt2 = scale * nPt2;
                     node2 = (StrandNode)allocateNode(nPt2, null, lowNodeID, coincTol, true);
-                    nodeTwo = node2.m_id;
-                    Point3d test2 = node2.m_pt;
+                    nodeTwo = node2.ID;
+                    Point3d test2 = node2.Point;
                     if (test2.DistanceTo(pt2) > coincTol)
                         vn2 = pt2 - test2;
                 }
@@ -602,9 +601,9 @@ namespace ZenviNia
             {
                 ptdummy = cl.PointAtStart;
                 node = (StrandNode)allocateNode(ptdummy, null, lowNodeID, coincTol, true);
-                nodeOne = node.m_id;
+                nodeOne = node.ID;
 
-                Point3d test2 = node.m_pt;
+                Point3d test2 = node.Point;
                 // The curve point is in CAD units while node positions are in model units, so it
                 // is scaled before the distance test and before the offset is taken.
                 ptdummy *= GGRhino.GGRhino.mScaleFromCAD;
@@ -613,9 +612,9 @@ namespace ZenviNia
 
                 ptdummy = cl.PointAtEnd;
                 node2 = (StrandNode)allocateNode(ptdummy, null, lowNodeID, coincTol, true);
-                nodeTwo = node2.m_id;
+                nodeTwo = node2.ID;
 
-                test2 = node2.m_pt;
+                test2 = node2.Point;
                 ptdummy *= GGRhino.GGRhino.mScaleFromCAD;
                 if (test2.DistanceTo(ptdummy) > coincTol)
                     vn2 = ptdummy - test2;
@@ -628,7 +627,7 @@ namespace ZenviNia
                 StructNode check = CurrentModel.Data.Nodes[nodeOne];
                 string sCheck = "";
                 if (check != null)
-                    sCheck = check.m_pt.ToString();
+                    sCheck = check.Point.ToString();
                 node.m_count--;
                 node2.m_count--;
                 throw new Exception("Node ID's are the same (" + nodeOne.ToString() + ") " + sCheck);
@@ -694,11 +693,11 @@ namespace ZenviNia
                 // The node is moved in CAD space: it goes to CAD coordinates, the user transform
                 // is applied, and it comes back to model coordinates. The result then goes through
                 // allocateNode, which can merge it with an existing node.
-                Point3d test = ret.m_pt;
+                Point3d test = ret.Point;
                 test.Transform(GGRhino.GGRhino.mXformToCAD);
                 test.Transform(xform);
                 test.Transform(GGRhino.GGRhino.mXformFromCAD);
-                StructNodeAttributes atts = new StructNodeAttributes(ret.m_color, ret.m_module, ret.m_really, ret.m_name, ret.m_restraint, loNode);
+                StructNodeAttributes atts = new StructNodeAttributes(ret.Color, ret.m_module, ret.cip, ret.Name, ret.m_restraint, loNode);
                 return allocateNode(test, atts, loNode, tol, false);
             }
             catch (Exception) { }
@@ -716,13 +715,13 @@ namespace ZenviNia
                 ret = new StructElem(elem);
                 // The copy gets a fresh ID reserved from loId. It keeps the source beam's property
                 // and attributes.
-                ret.m_id = CurrentModel.Data.Beams.reserveID(loId);
+                ret.ID = CurrentModel.Data.Beams.reserveID(loId);
                 if (group > 0)
-                    ret.m_group = group;
+                    ret.mGroupID = group;
                 StructNode node = CurrentModel.Data.Nodes[ret.NodeIds[0]];
                 if (node == null)
                     return null;
-                Point3d pt1 = node.m_pt;
+                Point3d pt1 = node.Point;
                 pt1.Transform(GGRhino.GGRhino.mXformToCAD);
                 pt1.Transform(xform);
                 pt1.Transform(GGRhino.GGRhino.mXformFromCAD);
@@ -778,7 +777,7 @@ namespace ZenviNia
             node = CurrentModel.Data.Nodes[e.NodeIds[1]];
             if (node != null && !node.m_BAKED)
                 bakeNode(rhinoDoc, node);
-            e.BakeToLayer(rhinoDoc, StructureModel.Layers.FrameLayer.LayerIndex);
+            e.DrawCenterline(rhinoDoc, StructureModel.Layers.FrameLayer.LayerIndex);
             if (StructureModel.DocOptions.optDraw3D)
             {
                 // A missing section is replaced by a new section object before the 3D shape is
@@ -788,7 +787,7 @@ namespace ZenviNia
                     STRAND7Sect s = new STRAND7Sect(CurrentModel.Data.Sections[e.PropertyNumber]);
                     CurrentModel.Data.Sections.Add(s);
                 }
-                e.Bake3D(rhinoDoc);
+                e.DrawSolid(rhinoDoc);
             }
             GGRhinoUtil.Instance.EventWatcher.SuspendAddEvent = orig;
             return e.Guid;
@@ -827,14 +826,14 @@ namespace ZenviNia
                 {
                     Point3d pt1 = new Point3d(nPt1.X * scale, nPt1.Y * scale, nPt1.Z * scale);
                     StrandNode node = CurrentModel.Data.NodeLookup(pt1, ref lowNodeID, out bFound);
-                    nodeOne = node.m_id;
+                    nodeOne = node.ID;
                     node.m_count++;
                 }
                 if (nodeIDTwo <= 0 && nPt2 != Point3d.Unset)
                 {
                     Point3d pt2 = new Point3d(nPt2.X * scale, nPt2.Y * scale, nPt2.Z * scale);
                     StrandNode node2 = CurrentModel.Data.NodeLookup(pt2, ref lowNodeID, out bFound);
-                    nodeTwo = node2.m_id;
+                    nodeTwo = node2.ID;
                     node2.m_count++;
                 }
 
@@ -844,10 +843,10 @@ namespace ZenviNia
                     crv.Transform(GGRhino.GGRhino.mXformFromCAD);
 
                     StrandNode node = CurrentModel.Data.NodeLookup(crv.PointAtStart, ref lowNodeID, out bFound);
-                    nodeOne = node.m_id;
+                    nodeOne = node.ID;
                     node.m_count++;
                     StrandNode node2 = CurrentModel.Data.NodeLookup(crv.PointAtEnd, ref lowNodeID, out bFound);
-                    nodeTwo = node2.m_id;
+                    nodeTwo = node2.ID;
                     node2.m_count++;
                 }
                 // Lines with both ends on the same node are refused and give null.
@@ -915,7 +914,7 @@ namespace ZenviNia
             }
             if (!StructureModel.Layers._bIsCapturingAddDelete)
                 StructureModel.Layers.CaptureAddDeleteObject(rhinoDoc, CurrentModel, true, false);
-            e.BakeToLayer(rhinoDoc, StructureModel.Layers.FrameLayer.LayerIndex);
+            e.DrawCenterline(rhinoDoc, StructureModel.Layers.FrameLayer.LayerIndex);
             // Every corner node is baked each time, including nodes that are already drawn.
             for (int i = 0; i <= e.NodeIds.GetUpperBound(0); i++)
             {
@@ -923,7 +922,7 @@ namespace ZenviNia
                 bakeNode(rhinoDoc, node);
             }
             if (StructureModel.DocOptions.optExtrude2d)
-                e.Bake3D(rhinoDoc);
+                e.DrawSolid(rhinoDoc);
             GGRhinoUtil.Instance.EventWatcher.SuspendAddEvent = orig;
             return e.Guid;
         }
@@ -1077,16 +1076,16 @@ namespace ZenviNia
                     {
                         Point3d pt = new Point3d(pt1.X * scale, pt1.Y * scale, pt1.Z * scale);
                         StrandNode node = CurrentModel.Data.NodeLookup(pt, ref lowNodeID, out bFound);
-                        nodeOne = node.m_id;
+                        nodeOne = node.ID;
                         node.m_count++;
-                        pt1 = node.m_pt;
+                        pt1 = node.Point;
                     }
                 }
                 else
                 {
                     StrandNode node = CurrentModel.Data.Nodes[nodeOne];
                     if (node != null)
-                        pt1 = node.m_pt;
+                        pt1 = node.Point;
                     else
                         ans = false;
                 }
@@ -1097,16 +1096,16 @@ namespace ZenviNia
                     {
                         Point3d pt = new Point3d(pt2.X * scale, pt2.Y * scale, pt2.Z * scale);
                         StrandNode node = CurrentModel.Data.NodeLookup(pt, ref lowNodeID, out bFound);
-                        nodeTwo = node.m_id;
+                        nodeTwo = node.ID;
                         node.m_count++;
-                        pt2 = node.m_pt;
+                        pt2 = node.Point;
                     }
                 }
                 else
                 {
                     StrandNode node = CurrentModel.Data.Nodes[nodeTwo];
                     if (node != null)
-                        pt2 = node.m_pt;
+                        pt2 = node.Point;
                     else
                         ans = false;
                 }
@@ -1117,16 +1116,16 @@ namespace ZenviNia
                     {
                         Point3d pt = new Point3d(pt3.X * scale, pt3.Y * scale, pt3.Z * scale);
                         StrandNode node = CurrentModel.Data.NodeLookup(pt, ref lowNodeID, out bFound);
-                        nodeTre = node.m_id;
+                        nodeTre = node.ID;
                         node.m_count++;
-                        pt3 = node.m_pt;
+                        pt3 = node.Point;
                     }
                 }
                 else
                 {
                     StrandNode node = CurrentModel.Data.Nodes[nodeTre];
                     if (node != null)
-                        pt3 = node.m_pt;
+                        pt3 = node.Point;
                     else
                         ans = false;
                 }
@@ -1140,16 +1139,16 @@ namespace ZenviNia
                     {
                         Point3d pt = new Point3d(pt4.X * scale, pt4.Y * scale, pt4.Z * scale);
                         StrandNode node = CurrentModel.Data.NodeLookup(pt, ref lowNodeID, out bFound);
-                        nodeFour = node.m_id;
+                        nodeFour = node.ID;
                         node.m_count++;
-                        pt4 = node.m_pt;
+                        pt4 = node.Point;
                     }
                 }
                 else
                 {
                     StrandNode node = CurrentModel.Data.Nodes[nodeFour];
                     if (node != null)
-                        pt4 = node.m_pt;
+                        pt4 = node.Point;
                     else
                         ans = false;
                 }
@@ -1176,7 +1175,7 @@ namespace ZenviNia
                             elem.SetRotationFromVector(direction, orientAngle);
                         else
                             elem.InternalRotationAngle = orientAngle;
-                        elem.m_group = group;
+                        elem.mGroupID = group;
                         elem.m_dummy = dummy;
                         elem.FaceSupport2 = atts.FaceSupport;
                         return elem;
@@ -1195,7 +1194,7 @@ namespace ZenviNia
                         elem.SetRotationFromVector(direction, orientAngle);
                     else
                         elem.InternalRotationAngle = orientAngle;
-                    elem.m_group = group;
+                    elem.mGroupID = group;
                     elem.m_dummy = dummy;
                     elem.FaceSupport2 = atts.FaceSupport;
                     return elem;
@@ -1218,7 +1217,7 @@ namespace ZenviNia
                             elem.SetRotationFromVector(direction, orientAngle);
                         else
                             elem.InternalRotationAngle = orientAngle;
-                        elem.m_group = group;
+                        elem.mGroupID = group;
                         elem.m_dummy = dummy;
                         elem.FaceSupport2 = atts.FaceSupport;
                         return elem;
@@ -1234,7 +1233,7 @@ namespace ZenviNia
                         quad.SetRotationFromVector(direction, orientAngle);
                     else
                         quad.InternalRotationAngle = orientAngle;
-                    quad.m_group = group;
+                    quad.mGroupID = group;
                     quad.m_dummy = dummy;
                     quad.FaceSupport2 = atts.FaceSupport;
                     return quad;
@@ -1299,7 +1298,7 @@ namespace ZenviNia
             int id = CurrentModel.Data.Groups.reserveID(Math.Max(1, loiD));
             StructGroup ret = new StructGroup()
             {
-                m_id = id,
+                ID = id,
                 Name = name,
                 Color = col
             };
@@ -1324,7 +1323,7 @@ namespace ZenviNia
             string sIn = string.Join("|", ids);
             StructList lst = new StructList(id, sName, type, sIn, CurrentModel);
             lst.unpackList();
-            lst.m_color = col;
+            lst.Color = col;
             CurrentModel.Data.Lists.Add(lst);
             return lst;
         }
@@ -1337,7 +1336,7 @@ namespace ZenviNia
         {
             StructList list = CurrentModel.Data.Lists[id];
             if (list != null)
-                CurrentModel.Data.Lists.Add(new StructList(list.m_id, list.m_name, list.Type, list.m_def, CurrentModel));
+                CurrentModel.Data.Lists.Add(new StructList(list.ID, list.Name, list.Type, list.Def, CurrentModel));
         }
         public static void releaseList(int id)
         {
@@ -1366,7 +1365,7 @@ namespace ZenviNia
             for (int i = 0; i < loadNodes.Count; i++)
             {
                 StructLoadNode n = loadNodes[i];
-                n.m_id = maxID++;
+                n.ID = maxID++;
                 CurrentModel.Data.Loads.Add(n);
                 loadNodesConverted.Add(n);
             }
@@ -1390,21 +1389,21 @@ namespace ZenviNia
             StructLoadCase lcUse = lc;
             // The ID is assigned to the caller's object, because lcUse refers to the same
             // instance.
-            lcUse.m_id = CurrentModel.Data.LoadCases.reserveID(Math.Max(lc.m_id, 1));
+            lcUse.ID = CurrentModel.Data.LoadCases.reserveID(Math.Max(lc.ID, 1));
             CurrentModel.Data.LoadCases.Add(lc);
-            return lc.m_id;
+            return lc.ID;
         }
         public static int allocateAnalysisCase(StructAnalysisCase ac)
         {
             validateLicense();
             StructAnalysisCase lcUse = ac;
-            lcUse.m_id = CurrentModel.Data.Analyses.reserveID(Math.Max(1, ac.m_id));
+            lcUse.ID = CurrentModel.Data.Analyses.reserveID(Math.Max(1, ac.ID));
             // The analysis case is also attached to its task when that task exists.
             StructTask task = CurrentModel.Data.Tasks[ac.TaskId];
             if (task != null)
                 task.AnalysisCases.Add(ac);
             CurrentModel.Data.Analyses.Add(ac);
-            return ac.m_id;
+            return ac.ID;
         }
         public static void releaseAnalysisCase(int id)
         {
@@ -1473,7 +1472,7 @@ namespace ZenviNia
             STRAND7Sect prop = new STRAND7Sect(CurrentModel.Data.Sections.reserveProID(prms.UserProID), name, material, prms);
             StructBaseProperties sectionProfile = profile;
             if (sectionProfile != null)
-                prop.m_properties = sectionProfile;
+                prop.StructProperty = sectionProfile;
             else if (!prop.setSectionProperties(profile, name, 1))
                 return null;
             CurrentModel.Data.Sections.Add(prop);
@@ -1507,9 +1506,9 @@ namespace ZenviNia
 
             STRAND7Sect ret = new STRAND7Sect(id, name, material, prms);
             ret.Name = name;
-            ret.m_properties = sectionProfile;
+            ret.StructProperty = sectionProfile;
             ret.m_integrated = false;
-            ret.m_prop = name;
+            ret.Def = name;
             CurrentModel.Data.Sections.Add(ret);
             return ret;
         }
@@ -1623,7 +1622,7 @@ namespace ZenviNia
         {
             validateLicense();
             StructPropSpring sUse = spring;
-            sUse.m_id = CurrentModel.Data.Springs.reserveID(Math.Max(1, spring.m_id));
+            sUse.ID = CurrentModel.Data.Springs.reserveID(Math.Max(1, spring.ID));
             CurrentModel.Data.Springs.Add(spring);
             return spring;
         }
@@ -1641,16 +1640,16 @@ namespace ZenviNia
             validateLicense();
             // A material ID of 0 means unassigned, and it then gets the lowest free ID from 1. Any
             // other ID is kept as given.
-            if (sm.m_id == 0)
+            if (sm.ID == 0)
             {
                 StructMaterial smUse = sm;
-                smUse.m_id = CurrentModel.Data.Materials.reserveID(1);
+                smUse.ID = CurrentModel.Data.Materials.reserveID(1);
             }
             CurrentModel.Data.Materials.Add(sm);
             // Reference materials are marked EXTERNAL after they are added.
             if (isReference)
                 sm.Status = StructObj.STATUS.EXTERNAL;
-            return sm.m_id;
+            return sm.ID;
         }
         public static void releaseMaterial(int id)
         {
@@ -1665,7 +1664,7 @@ namespace ZenviNia
         {
             validateLicense();
             int lcUse = CurrentModel.Data.Props2d.reserveID(loID);
-            p.m_id = lcUse;
+            p.ID = lcUse;
             CurrentModel.Data.Props2d.Add(p);
             return lcUse;
         }
@@ -1673,8 +1672,8 @@ namespace ZenviNia
         {
             validateLicense();
             // An ID of 0 means unassigned, the same rule as for materials.
-            if (p.m_id == 0)
-                p.m_id = CurrentModel.Data.Props2d.reserveID(1);
+            if (p.ID == 0)
+                p.ID = CurrentModel.Data.Props2d.reserveID(1);
             CurrentModel.Data.Props2d.Add(p);
         }
         public static STRAND7Prop2d allocate2dPropByRef(string name)
@@ -1728,8 +1727,8 @@ namespace ZenviNia
             List<StructLoadNode> ret = new List<StructLoadNode>();
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
-            StructLoadNode eTest = new StructLoadNode(node.ID, lc.m_id, 0, dir, moment);
-            eTest.m_id = counter;
+            StructLoadNode eTest = new StructLoadNode(node.ID, lc.ID, 0, dir, moment);
+            eTest.ID = counter;
             ret.Add(eTest);
             CurrentModel.Data.Loads.Add(eTest);
             return ret;
@@ -1743,8 +1742,8 @@ namespace ZenviNia
             List<int> ids = actual.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                StructLoadNode eTest = new StructLoadNode(lc.m_id, i, 0, dir, moment);
-                eTest.m_id = counter;
+                StructLoadNode eTest = new StructLoadNode(i, lc.ID, 0, dir, moment);
+                eTest.ID = counter;
                 ret.Add(eTest);
                 CurrentModel.Data.Loads.Add(eTest);
                 // The next ID is reserved starting from the one just used, so each node load gets
@@ -1758,8 +1757,8 @@ namespace ZenviNia
         {
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
-            StructLoad2DFace load = new StructLoad2DFace(lc.m_id, area.ID, pressure);
-            load.m_id = counter;
+            StructLoad2DFace load = new StructLoad2DFace(lc.ID, area.ID, pressure);
+            load.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             counter = CurrentModel.Data.Loads.reserveID(counter);
             return load;
@@ -1772,10 +1771,10 @@ namespace ZenviNia
             List<int> ids = list.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                StructLoad2DFace load = new StructLoad2DFace(lc.m_id, i, pressure);
+                StructLoad2DFace load = new StructLoad2DFace(lc.ID, i, pressure);
                 // counter carries the last reserved ID, so every element gets the next free ID
                 // after it.
-                load.m_id = counter = CurrentModel.Data.Loads.reserveID(counter);
+                load.ID = counter = CurrentModel.Data.Loads.reserveID(counter);
                 ret.Add(load);
                 CurrentModel.Data.Loads.Add(load);
             }
@@ -1797,7 +1796,7 @@ namespace ZenviNia
             for (int i = 0; i < ids.Count; i++)
             {
                 StructLoadBeamUDL l = new StructLoadBeamUDL(ids[i], lc, axis == AxisReference.LOCAL, projected, dir, load);
-                l.m_id = counter = CurrentModel.Data.Loads.reserveID(counter);
+                l.ID = counter = CurrentModel.Data.Loads.reserveID(counter);
                 CurrentModel.Data.Loads.Add(l);
                 ret.Add(l);
             }
@@ -1811,8 +1810,8 @@ namespace ZenviNia
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
             StructLoadBeamUDL l = new StructLoadBeamUDL(elem.ID, lc, axis == AxisReference.LOCAL, projected, dir, load);
-            l.m_id = counter;
-            l.m_name = name;
+            l.ID = counter;
+            l.Name = name;
             CurrentModel.Data.Loads.Add(l);
             return l;
         }
@@ -1824,8 +1823,8 @@ namespace ZenviNia
 
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
-            StructLoadDistributed ret = new StructLoadDistributed(elem.ID, lc.m_id, local, projected, dir, loadStart, pos1, load1, load2, pos2, loadEnd);
-            ret.m_id = counter;
+            StructLoadDistributed ret = new StructLoadDistributed(elem.ID, lc.ID, local, projected, dir, loadStart, pos1, load1, load2, pos2, loadEnd);
+            ret.ID = counter;
             CurrentModel.Data.Loads.Add(ret);
             return ret;
         }
@@ -1839,8 +1838,8 @@ namespace ZenviNia
             List<int> generic = list.expandList(CurrentModel.Data.Lists);
             for (int i = 0; i < generic.Count; i++)
             {
-                StructLoadDistributed l = new StructLoadDistributed(generic[i], lc.m_id, local, projected, dir, loadStart, pos1, load1, load2, pos2, loadEnd);
-                l.m_id = counter;
+                StructLoadDistributed l = new StructLoadDistributed(generic[i], lc.ID, local, projected, dir, loadStart, pos1, load1, load2, pos2, loadEnd);
+                l.ID = counter;
                 CurrentModel.Data.Loads.Add(l);
                 ret.Add(l);
                 // A fresh ID is reserved from 1 after each add.
@@ -1856,8 +1855,8 @@ namespace ZenviNia
             int counter = 1;
             foreach (int id in generic)
             {
-                StructLoadBeamPrestress p = new StructLoadBeamPrestress(id, lc.m_id, load);
-                p.m_id = counter = CurrentModel.Data.Loads.reserveID(counter);
+                StructLoadBeamPrestress p = new StructLoadBeamPrestress(id, lc.ID, load);
+                p.ID = counter = CurrentModel.Data.Loads.reserveID(counter);
                 CurrentModel.Data.Loads.Add(p);
                 ret.Add(p);
             }
@@ -1867,9 +1866,9 @@ namespace ZenviNia
         {
             validateLicense();
 
-            StructLoad p = new StructLoadBeamPrestress(beam.ID, lc.m_id, load);
+            StructLoad p = new StructLoadBeamPrestress(beam.ID, lc.ID, load);
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            p.m_id = counter;
+            p.ID = counter;
             CurrentModel.Data.Loads.Add(p);
             return p;
         }
@@ -1882,8 +1881,8 @@ namespace ZenviNia
             int counter = 1;
             foreach (int id in generic)
             {
-                StructLoadBeamStrain p = new StructLoadBeamStrain(lc.m_id, id, load);
-                p.m_id = counter = CurrentModel.Data.Loads.reserveID(counter);
+                StructLoadBeamStrain p = new StructLoadBeamStrain(id, lc.ID, load);
+                p.ID = counter = CurrentModel.Data.Loads.reserveID(counter);
                 CurrentModel.Data.Loads.Add(p);
                 ret.Add(p);
             }
@@ -1893,9 +1892,9 @@ namespace ZenviNia
         {
             validateLicense();
 
-            StructLoadBeamStrain p = new StructLoadBeamStrain(beam.ID, lc.m_id, load);
+            StructLoadBeamStrain p = new StructLoadBeamStrain(beam.ID, lc.ID, load);
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            p.m_id = counter;
+            p.ID = counter;
             CurrentModel.Data.Loads.Add(p);
             return p;
         }
@@ -1907,10 +1906,10 @@ namespace ZenviNia
             List<StructLoad> ret = new List<StructLoad>();
             foreach (int id in generic)
             {
-                StructLoad p = new StructLoadBeamTemp(id, lc.m_id, type, load);
+                StructLoad p = new StructLoadBeamTemp(id, lc.ID, type, load);
                 // Each load reserves the lowest free ID from 1, after the previous load has been
                 // added.
-                p.m_id = CurrentModel.Data.Loads.reserveID(1);
+                p.ID = CurrentModel.Data.Loads.reserveID(1);
                 CurrentModel.Data.Loads.Add(p);
                 ret.Add(p);
             }
@@ -1920,8 +1919,8 @@ namespace ZenviNia
         {
             validateLicense();
 
-            StructLoad ret = new StructLoadBeamTemp(beam.ID, lc.m_id, type, load);
-            ret.m_id = CurrentModel.Data.Loads.reserveID(1);
+            StructLoad ret = new StructLoadBeamTemp(beam.ID, lc.ID, type, load);
+            ret.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(ret);
             return ret;
         }
@@ -1964,7 +1963,7 @@ namespace ZenviNia
         /// </summary>
         public static List<STRAND7AttachmentLink> generateAttachmentLinkBeams(List<IStructBeam> elements, List<StructNode> nodes, STRAND7AttachmentLink.Connectivity connectivity, double seekThreshold)
         {
-            List<Point3d> testnodes = nodes.ConvertAll(x => x.m_pt);
+            List<Point3d> testnodes = nodes.ConvertAll(x => x.Point);
             List<STRAND7AttachmentLink> ret = new List<STRAND7AttachmentLink>();
             int counter = 0;
             StructureArray<StructConstraint> cons = CurrentModel.Data.Constraints;
@@ -2023,7 +2022,7 @@ namespace ZenviNia
             {
                 Strand7LinkConstraint rigid = new Strand7LinkConstraint(nodeA, nodeB, plane, group);
                 Strand7LinkConstraint rUse = rigid;
-                rUse.m_id = CurrentModel.Data.Constraints.reserveID(1);
+                rUse.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(rigid);
                 return rigid;
             }
@@ -2038,7 +2037,7 @@ namespace ZenviNia
             {
                 Strand7MasterSlaveLink shell = new Strand7MasterSlaveLink(master, slave, DXtype, DYtype, DZtype, RXtype, RYtype, RZtype, group);
                 Strand7MasterSlaveLink sUse = shell;
-                sUse.m_id = CurrentModel.Data.Constraints.reserveID(1);
+                sUse.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(shell);
                 return shell;
             }
@@ -2052,7 +2051,7 @@ namespace ZenviNia
             {
                 MasterSlaveLink2 multi = new MasterSlaveLink2(master, slaves, DXtype, DYtype, DZtype, RXtype, RYtype, RZtype, group);
                 MasterSlaveLink2 sUse = multi;
-                sUse.m_id = CurrentModel.Data.Constraints.reserveID(1);
+                sUse.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(multi);
                 return multi;
             }
@@ -2061,20 +2060,20 @@ namespace ZenviNia
         }
         public static string ListDiff(List<string> lists)
         {
-            StructList.SelectionMode data = CurrentModel.Data.Lists;
+            StructureArray<StructList> data = CurrentModel.Data.Lists;
             string ret = "";
             if (lists != null)
             {
                 foreach (StructList l in data)
                     foreach (string s in lists)
-                        if (l.m_name != null && l.m_name != s)
-                            ret += "\n" + l.m_id.ToString();
+                        if (l != null && l.Name != null && l.Name != s)
+                            ret += "\n" + l.ID.ToString();
             }
             else
             {
                 foreach (StructList l in data)
-                    if (l.m_name != null)
-                        ret += "\n" + l.m_id.ToString();
+                    if (l != null && l.Name != null)
+                        ret += "\n" + l.ID.ToString();
             }
             return ret;
         }
@@ -2087,7 +2086,7 @@ namespace ZenviNia
             {
                 foreach (StructGroup group in CurrentModel.Data.Groups.OfType<StructGroup>())
                 {
-                    if (string.Compare(group.m_name, name, false) == 0)
+                    if (string.Compare(group.Name, name, false) == 0)
                     {
                         bIs = true;
                         break;
@@ -2104,10 +2103,10 @@ namespace ZenviNia
         {
             validateLicense();
             // A stage with no ID, or whose ID is already taken, gets a fresh ID from 1.
-            if (st.m_id <= 0 || CurrentModel.Data.Stages[st.ID] != null)
-                st.m_id = CurrentModel.Data.Stages.reserveID(1);
+            if (st.ID <= 0 || CurrentModel.Data.Stages[st.ID] != null)
+                st.ID = CurrentModel.Data.Stages.reserveID(1);
             CurrentModel.Data.Stages.Add(st);
-            return st.m_id;
+            return st.ID;
         }
         public static void releaseStage(int id)
         {
@@ -2121,7 +2120,7 @@ namespace ZenviNia
             STRAND7SpectralDirectionVector load = new STRAND7SpectralDirectionVector(name, vector, table);
             STRAND7SpectralDirectionVector answer = load;
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.m_id = counter;
+            answer.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2132,7 +2131,7 @@ namespace ZenviNia
             STRAND7SpectralLoadFactor load = new STRAND7SpectralLoadFactor(name, loadCases, tables);
             STRAND7SpectralLoadFactor answer = load;
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.m_id = counter;
+            answer.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2141,10 +2140,10 @@ namespace ZenviNia
         {
             validateLicense();
 
-            STRAND7PlateNonStrMass load = new STRAND7PlateNonStrMass(area.ID, lc.m_id, mass, dynFactor, offset);
+            STRAND7PlateNonStrMass load = new STRAND7PlateNonStrMass(area.ID, lc.ID, mass, dynFactor, offset);
             STRAND7PlateNonStrMass answer = load;
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.m_id = counter;
+            answer.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2158,8 +2157,8 @@ namespace ZenviNia
             List<int> ids = list.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                STRAND7PlateNonStrMass load = new STRAND7PlateNonStrMass(i, lc.m_id, mass, dynFactor, offset);
-                load.m_id = counter;
+                STRAND7PlateNonStrMass load = new STRAND7PlateNonStrMass(i, lc.ID, mass, dynFactor, offset);
+                load.ID = counter;
                 ret.Add(load);
                 CurrentModel.Data.Loads.Add(load);
                 counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -2168,10 +2167,10 @@ namespace ZenviNia
         }
         public static StructLoad allocateLoad2dFace(IStructFiniteElement area, StructLoadCase lc, Vector3d pressure, bool projected)
         {
-            StructLoad2DFace load = new StructLoad2DFace(lc.m_id, area.ID, projected, pressure);
+            StructLoad2DFace load = new StructLoad2DFace(lc.ID, area.ID, projected, pressure);
             StructLoad2DFace answer = load;
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.m_id = counter;
+            answer.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2183,8 +2182,8 @@ namespace ZenviNia
             List<int> ids = list.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                StructLoad2DFace load = new StructLoad2DFace(lc.m_id, i, projected, pressure);
-                load.m_id = counter;
+                StructLoad2DFace load = new StructLoad2DFace(lc.ID, i, projected, pressure);
+                load.ID = counter;
                 ret.Add(load);
                 CurrentModel.Data.Loads.Add(load);
                 counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -2197,7 +2196,7 @@ namespace ZenviNia
             bool orientNode = string.Compare(CurrentModel.Data.Plates.getByID(area.ID).shapeName, "xyz", true) == 0;
 
             STRAND7PlatePatchType load = new STRAND7PlatePatchType(area.ID, patchType, edgeSelect, orientNode, edgeFactors);
-            load.m_id = CurrentModel.Data.Loads.reserveID(1);
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2211,7 +2210,7 @@ namespace ZenviNia
             {
                 bool orientNode = string.Compare(CurrentModel.Data.Plates.getByID(i).shapeName, "xyz", true) == 0;
                 STRAND7PlatePatchType load = new STRAND7PlatePatchType(i, patchType, edgeSelect, orientNode, edgeFactors);
-                load.m_id = counter;
+                load.ID = counter;
                 ret.Add(load);
                 CurrentModel.Data.Loads.Add(load);
                 counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -2233,8 +2232,8 @@ namespace ZenviNia
             List<int> ids = list.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                StructLoadDistributionVector load = new StructLoadDistributionVector(lc.m_id, i, force, u, v);
-                load.m_id = counter;
+                StructLoadDistributionVector load = new StructLoadDistributionVector(lc.ID, i, force, u, v);
+                load.ID = counter;
                 ret.Add(load);
                 CurrentModel.Data.Loads.Add(load);
                 counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -2251,8 +2250,8 @@ namespace ZenviNia
             }
             List<StructLoad> ret = new List<StructLoad>();
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            StructLoadDistributionVector load = new StructLoadDistributionVector(lc.m_id, area.ID, force, u, v);
-            load.m_id = counter;
+            StructLoadDistributionVector load = new StructLoadDistributionVector(lc.ID, area.ID, force, u, v);
+            load.ID = counter;
             ret.Add(load);
             CurrentModel.Data.Loads.Add(load);
             counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -2272,7 +2271,7 @@ namespace ZenviNia
                 int counter = CurrentModel.Data.Loads.reserveID(1);
                 STRAND7NodeNonStrMass load = new STRAND7NodeNonStrMass(i, lc.ID, mass, dynFactor, offset);
                 STRAND7NodeNonStrMass answer = load;
-                answer.m_id = counter;
+                answer.ID = counter;
                 CurrentModel.Data.Loads.Add(load);
                 ret.Add(load);
             }
@@ -2283,8 +2282,8 @@ namespace ZenviNia
             validateLicense();
 
             int counter = CurrentModel.Data.Loads.reserveID(1);
-            STRAND7NodeNonStrMass load = new STRAND7NodeNonStrMass(node.ID, lc.m_id, mass, dynFactor, offset);
-            load.m_id = counter;
+            STRAND7NodeNonStrMass load = new STRAND7NodeNonStrMass(node.ID, lc.ID, mass, dynFactor, offset);
+            load.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2302,7 +2301,7 @@ namespace ZenviNia
 
                 STRAND7BeamNonStrMass load = new STRAND7BeamNonStrMass(i, lc.ID, massType, massP1, massPA, massPB, massP2, a, b, dynFactor, offset);
                 STRAND7BeamNonStrMass answer = load;
-                answer.m_id = counter;
+                answer.ID = counter;
                 CurrentModel.Data.Loads.Add(load);
                 ret.Add(load);
             }
@@ -2315,7 +2314,7 @@ namespace ZenviNia
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
             STRAND7BeamNonStrMass load = new STRAND7BeamNonStrMass(elem.ID, lc.ID, massType, massP1, massPA, massPB, massP2, a, b, dynFactor, offset);
-            load.m_id = counter;
+            load.ID = counter;
             CurrentModel.Data.Loads.Add(load);
             return load;
 
@@ -2355,9 +2354,9 @@ namespace ZenviNia
         {
             validateLicense();
             SolverData sd = solverData;
-            sd.m_id = CurrentModel.Data.SolverDataSets.reserveID(1);
+            sd.ID = CurrentModel.Data.SolverDataSets.reserveID(1);
             CurrentModel.Data.SolverDataSets.Add(solverData);
-            return solverData.m_id;
+            return solverData.ID;
         }
 
         public static void releaseSolverData(int id)
@@ -2383,14 +2382,14 @@ namespace ZenviNia
         {
             STRAND7Sect prop = new STRAND7Sect(CurrentModel.Data.Sections.reserveProID(prms.UserProID), name, material, prms)
             {
-                mPropType = STRAND7Sect.PropType.BEAM_CABLE
+                mPropType = STRAND7Sect.PropType.CableProp
             };
             STRAND7Sect s = prop;
             // The diameter is stored as the cable length and is also used for the circular
             // section.
             s.CableLength = diameter;
             prop.CableFlag = prestrainChangesMass;
-            prop.m_properties = new StructCircProperties(name, diameter);
+            prop.StructProperty = new StructCircProperties(name, diameter);
             CurrentModel.Data.Sections.Add(prop);
             return prop;
         }
@@ -2398,7 +2397,7 @@ namespace ZenviNia
         {
             STRAND7Sect prop = new STRAND7Sect(CurrentModel.Data.Sections.reserveProID(prms.UserProID), name, material, prms)
             {
-                mPropType = STRAND7Sect.PropType.BEAM_SPRING
+                mPropType = STRAND7Sect.PropType.SpringProp
             };
             prop.AxialStiffness = axialStiff;
             prop.LateralStiffness = lateralStiff;
@@ -2437,9 +2436,9 @@ namespace ZenviNia
             try
             {
                 Strand7SolidElement s = new Strand7SolidElement(CurrentModel.Data.Solids.reserveID(lowElemID), prop, topo);
-                s.m_group = group;
+                s.mGroupID = group;
                 CurrentModel.Data.AddSolid(s);
-                return s.m_id;
+                return s.ID;
             }
             catch (Exception) { }
             return 0;

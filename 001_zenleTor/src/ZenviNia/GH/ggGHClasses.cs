@@ -47,5 +47,6 @@ namespace ZenviNia.GH
         /// </summary>
         internal static string mPref = "ggSTR7";
         internal static string mGHSubCat = "Strand7";
+        internal static string mLabelBeam = "Beam";
     }
 }

@@ -41,8 +41,8 @@ namespace ZenviNia.Ifc
                {
                   // Global coordinates pass the whole scaled force vector. Local coordinates pass
                   // only the scaled Z component.
-                  ZenviNia.Structure.StructLoads.StructLoad2DFace load = GlobalOrLocal == IfcGlobalOrLocalEnum.GLOBAL_COORDS ? new ZenviNia.Structure.StructLoads.StructLoad2DFace(i, ssm.ID, proj, force.PlanarForce * factors.PlanarForceFactor) : new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.StepId, i, force.PlanarForceZ * factors.PlanarForceFactor);
-                  load.StepId = sid;
+                  ZenviNia.Structure.StructLoads.StructLoad2DFace load = GlobalOrLocal == IfcGlobalOrLocalEnum.GLOBAL_COORDS ? new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.ID, i, proj, force.PlanarForce * factors.PlanarForceFactor) : new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.ID, i, force.PlanarForceZ * factors.PlanarForceFactor);
+                  load.ID = sid;
                   sid = lc.Model.Data.Loads.NextId(sid);
                   lc.Model.Data.Loads.Add(load);
                }
@@ -50,8 +50,8 @@ namespace ZenviNia.Ifc
             else
             {
                // Without triangles, one load is placed on the member id itself.
-               ZenviNia.Structure.StructLoads.StructLoad2DFace load = GlobalOrLocal == IfcGlobalOrLocalEnum.GLOBAL_COORDS ? new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.StepId, ssm.ID, proj, force.PlanarForce * factors.PlanarForceFactor) : new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.StepId, ssm.ID, force.PlanarForceZ * factors.PlanarForceFactor);
-               load.StepId = lc.Model.Data.Loads.NextId(1);
+               ZenviNia.Structure.StructLoads.StructLoad2DFace load = GlobalOrLocal == IfcGlobalOrLocalEnum.GLOBAL_COORDS ? new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.ID, ssm.ID, proj, force.PlanarForce * factors.PlanarForceFactor) : new ZenviNia.Structure.StructLoads.StructLoad2DFace(lc.ID, ssm.ID, force.PlanarForceZ * factors.PlanarForceFactor);
+               load.ID = lc.Model.Data.Loads.NextId(1);
                lc.Model.Data.Loads.Add(load);
             }
          }

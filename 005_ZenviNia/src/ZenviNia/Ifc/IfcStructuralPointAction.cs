@@ -28,8 +28,8 @@ namespace ZenviNia.Ifc
          if (AppliedLoad is IfcStructuralLoadSingleForce force && AssignedToStructuralItem is IfcRelConnectsStructuralActivity rcsa && rcsa.RelatingElement is IfcStructuralPointConnection spc && spc.ID > 0)   
          {
             // Without a name, the node id is used as the load name.
-            ZenviNia.Structure.StructLoads.StructLoadNode load = new ZenviNia.Structure.StructLoads.StructLoadNode(spc.ID, lc.StepId, 0, force.Force * factors.ForceFactor, force.Moment * factors.MomentFactor) { Name = !string.IsNullOrEmpty(Name) ? Name : spc.ID.ToString() };
-            load.StepId = lc.Model.Data.Loads.NextId(1);
+            ZenviNia.Structure.StructLoads.StructLoadNode load = new ZenviNia.Structure.StructLoads.StructLoadNode(spc.ID, lc.ID, 0, force.Force * factors.ForceFactor, force.Moment * factors.MomentFactor) { Name = !string.IsNullOrEmpty(Name) ? Name : spc.ID.ToString() };
+            load.ID = lc.Model.Data.Loads.NextId(1);
             lc.Model.Data.Loads.Add(load);
          }
          else if(AssignedToStructuralItem is IfcRelConnectsStructuralActivity rcsa2 && rcsa2.RelatingElement is IfcStructuralCurveMember cm && AppliedLoad is IfcStructuralLoadSingleForce force2)
@@ -46,7 +46,7 @@ namespace ZenviNia.Ifc
                      // The location is scaled by ScaleSI before being projected onto the member
                      // line.
                      Point3d pt = vp.Location * mDatabase.ScaleSI;
-                     param = Math.Max(Math.Min(0, line.ClosestParameter(pt)), line.Length);
+                     param = Math.Min(Math.Max(0, line.ClosestParameter(pt)), 1) * line.Length;
                      break;
                   }
                }
@@ -56,7 +56,9 @@ namespace ZenviNia.Ifc
             // becomes (3, -2, 1).
             if (GlobalOrLocal == IfcGlobalOrLocalEnum.LOCAL_COORDS)
                loadVector = new Vector3d(force2.ForceZ * factors.ForceFactor, -force2.ForceY * factors.ForceFactor, force2.ForceX * factors.ForceFactor);
-            ZenviNia.Structure.StructLoads.StructLoadBeamPoint l = new ZenviNia.Structure.StructLoads.StructLoadBeamPoint(cm.ID, lc.StepId, GlobalOrLocal == IfcGlobalOrLocalEnum.LOCAL_COORDS, param/line.Length, loadVector);
+            ZenviNia.Structure.StructLoads.StructLoadBeamPoint l = new ZenviNia.Structure.StructLoads.StructLoadBeamPoint(cm.ID, lc.ID, GlobalOrLocal == IfcGlobalOrLocalEnum.LOCAL_COORDS, param, loadVector);
+            l.ID = lc.Model.Data.Loads.NextId(1);
+            lc.Model.Data.Loads.Add(l);
          }
       }
    }

@@ -12,11 +12,11 @@ namespace ZenviNia.SolviFen
         /// command.
         /// </summary>
         public override Guid Id { get { return new Guid("5DDB3DBC-2FC8-419A-9C9E-8E74E196C51C"); } }
-        public override string EnglishName { get { return ggPlugin.Casing + " disableEventWatcher"; } }
+        public override string EnglishName { get { return ggPluginAssembly.strCmdPref + " disableEventWatcher"; } }
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             // Always reports success; later model edits stop being tracked.
-            SolviFenUtil.Instance.disableEventWatcher();
+            GGRhinoUtil.Instance.disableEventWatcher();
 			return Result.Success;
         }
     }

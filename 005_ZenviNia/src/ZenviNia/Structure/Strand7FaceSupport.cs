@@ -71,7 +71,7 @@ namespace ZenviNia.Structure
                 // stiffness and an optional compression-only flag are written.
                 while (version < 7.3)
                 {
-                    ret += FaceSupportNormal.ToString(valleBex.niDOT);
+                    ret += FaceSupportNormal.ToString(ggBasic.niDOT);
                     if (CompressionOnly)
                         ret += "\t1";
                     break;
@@ -80,8 +80,8 @@ namespace ZenviNia.Structure
                 // is put directly in front of the normal value.
                 while (version >= 7.3)
                 {
-                    ret += "\t" + (FaceSupportPosZ ? "POSZ" : "NEGZ") + FaceSupportNormal.ToString(valleBex.niDOT) + "\t" + FaceSupportLateral.ToString(valleBex.niDOT) + "\t" + Gap.ToString(valleBex.niDOT) + 
-                        "\t" + MaxBearingCapacity.ToString(valleBex.niDOT) + (CompressionOnly ? "\t1" : "\t0" ) + (BearingLimit ? "\t1" : "\t0");
+                    ret += "\t" + (FaceSupportPosZ ? "POSZ" : "NEGZ") + FaceSupportNormal.ToString(ggBasic.niDOT) + "\t" + FaceSupportLateral.ToString(ggBasic.niDOT) + "\t" + Gap.ToString(ggBasic.niDOT) + 
+                        "\t" + MaxBearingCapacity.ToString(ggBasic.niDOT) + (CompressionOnly ? "\t1" : "\t0" ) + (BearingLimit ? "\t1" : "\t0");
                     break;
                 }
                 return ret;

@@ -45,8 +45,8 @@ namespace ZenviNia.Structure
             public override string ToString()
             {
                 // Writes the beam strain record as tab-separated fields: case id, beam id, the
-                // word Uniform and the value formatted with valleBex.niDOT, ending in a tab.
-                return "BEAM\t" + LoadCaseId.ToString() + "\t"  + mAppliedTo.ToString() + "\tUniform\t" + LoadValue.ToString(valleBex.niDOT) + "\t";
+                // word Uniform and the value formatted with ggBasic.niDOT, ending in a tab.
+                return "BEAM\t" + LoadCaseId.ToString() + "\t"  + mAppliedTo.ToString() + "\tUniform\t" + LoadValue.ToString(ggBasic.niDOT) + "\t";
             }
             internal override void AddToIfcModel(IfcStructuralAnalysisModel model, IfcStructuralLoadCase lc)
             {

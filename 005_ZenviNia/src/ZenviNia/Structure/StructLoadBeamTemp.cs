@@ -70,7 +70,7 @@ namespace ZenviNia.Structure
                 // From version 7.3 an extra tab is added, so the Value: field moves one column
                 // right. Only the start value is written; the type, positions and end value are
                 // not.
-                return "BEAM\t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() + (version < 7.3 ? "" : "\t") + "\tValue:" + LoadValue.ToString(valleBex.niDOT) + "\t";
+                return "BEAM\t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() + (version < 7.3 ? "" : "\t") + "\tValue:" + LoadValue.ToString(ggBasic.niDOT) + "\t";
             }
             internal override void AddToIfcModel(IfcStructuralAnalysisModel model, IfcStructuralLoadCase lc)
             {

@@ -68,12 +68,12 @@ namespace ZenviNia.Structure
                     // The same value is written four times, giving identical start and end
                     // figures, so the distribution is uniform along the beam.
                     return ("BEAM\t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() +
-                        "\t" + (version < 7.3 ? "" : "Ref:") + axisRef.ToString() + "\t" + load.ToString(valleBex.niDOT) + "\t" + load.ToString(valleBex.niDOT) + "\t" + load.ToString(valleBex.niDOT) + "\t" + load.ToString(valleBex.niDOT) + "\t");
+                        "\t" + (version < 7.3 ? "" : "Ref:") + axisRef.ToString() + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t");
                 }
                 // Local loads write direction.ToString(), such as X or ZZ, in place of a number.
                 // The Ref: prefix is added only from version 7.3.
                 return (EmbeddedStringTable.LookupString(61787) + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() +
-                    "\t" + (version < 7.3 ? "" : "Ref:") + direction.ToString() + "\t" + load.ToString(valleBex.niDOT) + "\t" + load.ToString(valleBex.niDOT) + "\t" + load.ToString(valleBex.niDOT) + "\t" + load.ToString(valleBex.niDOT) + "\t" + (mProjected ? "Proj" : ""));
+                    "\t" + (version < 7.3 ? "" : "Ref:") + direction.ToString() + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + (mProjected ? "Proj" : ""));
             }
             /// <summary>
             /// Parses the specified string.

@@ -16,8 +16,8 @@ namespace ZenviNia.Structure
             if (arr == null) return null;
             StructGroup group = new StructGroup();
             {
-                group.cru = int.Parse(arr[1]);
-                group.csb = ggBasic.ColorFromRGB(int.Parse(arr[2]));
+                group.ID = int.Parse(arr[1]);
+                group.Color = ggBasic.ColorFromRGB(int.Parse(arr[2]));
                 // Files newer than 7.2 carry the name in field 6 and older ones in field 3; the
                 // same marker text is stripped from the name in both cases.
                 if (version > 7.2)
@@ -35,14 +35,14 @@ namespace ZenviNia.Structure
         public override string ToString(double version)
         {
             if (version < 7.3)
-                return EmbeddedStringTable.LookupString(20053) + cru + EmbeddedStringTable.LookupString(20092) + csm() + EmbeddedStringTable.LookupString(20015) + crx + EmbeddedStringTable.LookupString(20425);
+                return EmbeddedStringTable.LookupString(20053) + ID + EmbeddedStringTable.LookupString(20092) + csm() + EmbeddedStringTable.LookupString(20015) + Name + EmbeddedStringTable.LookupString(20425);
             // The flags are always written as fixed values: selected FALSE, broken FALSE and
             // hidden TRUE, upper-cased to match the file's boolean spelling.
             bool Selected = false;
             {
                 bool Broken = false;
                 bool Hidden = true;
-                return EmbeddedStringTable.LookupString(20053) + cru + EmbeddedStringTable.LookupString(20092) + csm() + EmbeddedStringTable.LookupString(20092) + Selected.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Broken.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Hidden.ToString().ToUpper() + EmbeddedStringTable.LookupString(20015) + crx + EmbeddedStringTable.LookupString(20425);
+                return EmbeddedStringTable.LookupString(20053) + ID + EmbeddedStringTable.LookupString(20092) + csm() + EmbeddedStringTable.LookupString(20092) + Selected.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Broken.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Hidden.ToString().ToUpper() + EmbeddedStringTable.LookupString(20015) + Name + EmbeddedStringTable.LookupString(20425);
             }
 
         }
@@ -97,7 +97,7 @@ namespace ZenviNia.Structure
         /// </summary>
         public StructMaterial(MaterialTypes type) : base()
         {
-            crx = type.ToString();
+            Name = type.ToString();
             IsCatalouge = true;
             MaterialType = type;
         }
@@ -184,7 +184,7 @@ namespace ZenviNia.Structure
         }
         public override string ToString()
         {
-            return crx;
+            return Name;
         }
         /// <summary>
         /// Numbers are written with the dot-decimal format so the file does not depend on the
@@ -192,7 +192,7 @@ namespace ZenviNia.Structure
         /// </summary>
         public string ToStringBeamProp()
         {
-            return EmbeddedStringTable.LookupString(10352) + crx + EmbeddedStringTable.LookupString(10283) + ElasticModulusValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10300) + ShearModulusValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10719) + PoissonValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10721) + mUsePoisson.ToString().ToUpper() + EmbeddedStringTable.LookupString(10632) + DensityValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10652) + ThermalExpansionValue.ToString(ggBasic.niDOT) + (DampingValue > 0 ? EmbeddedStringTable.LookupString(10662) + DampingValue.ToString(ggBasic.niDOT) : "");
+            return EmbeddedStringTable.LookupString(10352) + Name + EmbeddedStringTable.LookupString(10283) + ElasticModulusValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10300) + ShearModulusValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10719) + PoissonValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10721) + mUsePoisson.ToString().ToUpper() + EmbeddedStringTable.LookupString(10632) + DensityValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10652) + ThermalExpansionValue.ToString(ggBasic.niDOT) + (DampingValue > 0 ? EmbeddedStringTable.LookupString(10662) + DampingValue.ToString(ggBasic.niDOT) : "");
         }
         /// <summary>
         /// The shell record omits the shear modulus, the Poisson flag and damping, which the beam
@@ -200,7 +200,7 @@ namespace ZenviNia.Structure
         /// </summary>
         public string ToStringShellProp()
         {
-            return EmbeddedStringTable.LookupString(10565) + crx + EmbeddedStringTable.LookupString(10605) + ElasticModulusValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10614) + PoissonValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10521) + DensityValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10553) + ThermalExpansionValue.ToString(ggBasic.niDOT);
+            return EmbeddedStringTable.LookupString(10565) + Name + EmbeddedStringTable.LookupString(10605) + ElasticModulusValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10614) + PoissonValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10521) + DensityValue.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(10553) + ThermalExpansionValue.ToString(ggBasic.niDOT);
         }
         /// <summary>
         /// Materials are shared by their resolved name, so two materials that resolve to the same
@@ -209,7 +209,7 @@ namespace ZenviNia.Structure
         /// </summary>
         internal Ifc.IfcMaterial ToIfcMaterial(Ifc.DatabaseIfc m, StructureModel.IfcObjectCache dic)
         {
-            string name = NameResolver.cli.Lookup(crx);
+            string name = NameResolver.cli.Lookup(Name);
             Ifc.IfcMaterial basemat = null;
             if (!dic.Materials.TryGetValue(name, out basemat))
             {
@@ -252,7 +252,7 @@ namespace ZenviNia.Structure
         {
             if (arr == null)
                 return null;
-            if (string.Compare(FieldCleaner.cfd(arr[0]), EmbeddedStringTable.LookupString(19978), true) == 0)
+            if (string.Compare(FieldCleaner.tidy(arr[0]), EmbeddedStringTable.LookupString(19978), true) == 0)
                 return new StructMaterialElasticIso(int.Parse(arr[1]), arr[3], double.Parse(arr[4], ggBasic.ni), double.Parse(arr[5], ggBasic.ni), double.Parse(arr[6], ggBasic.ni), double.Parse(arr[7], ggBasic.ni), double.Parse(arr[8], ggBasic.ni), double.Parse(arr[9], ggBasic.ni), double.Parse(arr[10], ggBasic.ni), double.Parse(arr[11], ggBasic.ni), double.Parse(arr[12], ggBasic.ni), double.Parse(arr[13], ggBasic.ni)) { DescriptionText = arr[2] };
             return null;
 
@@ -270,8 +270,8 @@ namespace ZenviNia.Structure
         /// </summary>
         public StructMaterialFabric(int id, string Name, double Ex, double Ey, double ν, double G, bool compression)
         {
-            cru = id;
-            crx = Name;
+            ID = id;
+            this.Name = Name;
             ElasticModulusX = Ex;
             ElasticModulusY = Ey;
             PoissonValue = ν;

@@ -64,8 +64,8 @@ namespace ZenviNia.Structure
          InstanceId = mUID++;
          Scales = new ScaleFactors();
          Data = new ModelData(this as StructureAnalysisModel);
-         Data.cof(false);
-         Data.cmt = collapseTol;
+         Data.reset(false);
+         Data.Tolerance = collapseTol;
       }
       /// <summary>
       /// The id lists are filled while the method runs: ids of elements and slabs attached to the
@@ -87,10 +87,10 @@ namespace ZenviNia.Structure
          // Node ids are collected first so that lines can later be tested against the selected
          // nodes.
          for(int c = 0; c < count; c++)
-            nodeIds.Add(nodes[c].cru);
+            nodeIds.Add(nodes[c].ID);
          for (int c = 0; c < count; c++)
          {
-            StrandNode node = Data.cmw[nodes[c].cru];
+            StrandNode node = Data.Nodes[nodes[c].ID];
             if (node != null)
             {
                int j2 = node.cis.Count;
@@ -113,35 +113,35 @@ namespace ZenviNia.Structure
                }
             }
          }
-         // Data.cms.Last is treated as the highest index, so this loop runs inclusively from 0.
-         count = Data.cms.Last;
+         // Data.Beams.Last is treated as the highest index, so this loop runs inclusively from 0.
+         count = Data.Beams.Last;
          for (int c = 0; c <= count; c++)
          {
-            ZenviNia.Structure.Elements.StructElem el = Data.cms[c];
-            if (el != null && el.IsCurve() && propertyFilter.Contains(el.PropertyNumber) && !elementIds.Contains(el.cru))
-               elementIds.Add(el.cru);
+            ZenviNia.Structure.Elements.StructElem el = Data.Beams[c];
+            if (el != null && el.IsCurve() && propertyFilter.Contains(el.PropertyNumber) && !elementIds.Contains(el.ID))
+               elementIds.Add(el.ID);
          }
 
          count = elementIds.Count;
          if (count > 0)
          {
-           if (!Layers.cqf)
-                Layers.cqg(doc, this, true, false);
-            int layerindex = Layers.cpz.LayerIndex;
+           if (!Layers._bIsCapturingAddDelete)
+                Layers.CaptureAddDeleteObject(doc, this, true, false);
+            int layerindex = Layers.FrameLayer.LayerIndex;
             // The count was read before this loop, so ids that group ranges add to elementIds
             // during the loop are not visited here.
             for (int c = 0; c < count; c++)
             {
-               ZenviNia.Structure.Elements.StructElem el = Data.cms[elementIds[c]];
+               ZenviNia.Structure.Elements.StructElem el = Data.Beams[elementIds[c]];
                if (el != null)
                {
                   if (DocOptions.optDrawCL)
                   {
                      Guid guid = el.Guid;
-                     if (el.__nb50c70715eb4c08cb9cacfe3(doc, layerindex))
+                     if (el.DrawCenterline(doc, layerindex))
                         doc.Objects.Delete(guid, true);
                   }
-                  ro = doc.Objects.Find(el.csd);
+                  ro = doc.Objects.Find(el.SolidGuid);
                   if (ro != null)
                   {
                      // The group-range string is split on separator characters; fields 1 and 2 are
@@ -169,16 +169,16 @@ namespace ZenviNia.Structure
          count = slabIds.Count;
          if (count > 0)
          {
-            if (!Layers.cqf)
-               Layers.cqg(doc, this, true, false);
-            int layerindex = Layers.cpz.LayerIndex;
+            if (!Layers._bIsCapturingAddDelete)
+               Layers.CaptureAddDeleteObject(doc, this, true, false);
+            int layerindex = Layers.FrameLayer.LayerIndex;
             for (int c = 0; c < count; c++)
             {
-               Strand7AreaElement slab = Data.cnv[slabIds[c]];
+               Strand7AreaElement slab = Data.Plates[slabIds[c]];
                if (slab != null && DocOptions.optDrawCL)
                {
                   Guid guid = slab.Guid;
-                  if (slab.__nb50c70715eb4c08cb9cacfe3(doc, layerindex))
+                  if (slab.DrawCenterline(doc, layerindex))
                      doc.Objects.Delete(guid, true);
 
                }
@@ -186,32 +186,32 @@ namespace ZenviNia.Structure
          }
          if (DocOptions.optDrawLines)
          {
-            count = Data.cmx.Last;
+            count = Data.Lines.Last;
             if (count > 0)
             {
-               if (!Layers.cqf)
-                  Layers.cqg(doc, this, true, false);
+               if (!Layers._bIsCapturingAddDelete)
+                  Layers.CaptureAddDeleteObject(doc, this, true, false);
                int layerindex = Layers.cqc.LayerIndex;
                // Lines are indexed from 1. A line is redrawn when it is already listed or when any
                // of its nodes is selected, and a line with several selected nodes is drawn and
                // added once for each of them.
                for (int c = 1; c <= count; c++)
                {
-                  StructLine line = Data.cmx[c];
+                  StructLine line = Data.Lines[c];
                   if (line != null)
                   {
                      if (lineIds.Contains(c))
                      {
-                        line.cik(doc);
+                        line.BakeElements(doc);
                         lineIds.Add(c);
                      }
-                     else if (line.chw != null)
+                     else if (line.m_nodeIDs != null)
                      {
-                        for (int j2 = line.chw.Length, j1 = 0; j1 < j2; j1++)
+                        for (int j2 = line.m_nodeIDs.Length, j1 = 0; j1 < j2; j1++)
                         {
-                           if (nodeIds.Contains(line.chw[j1]))
+                           if (nodeIds.Contains(line.m_nodeIDs[j1]))
                            {
-                              line.cik(doc);
+                              line.BakeElements(doc);
                               lineIds.Add(c);
                            }
                         }
@@ -224,11 +224,11 @@ namespace ZenviNia.Structure
          {
             // The upper bound for this loop is read from the line collection, not from the area
             // collection that is indexed inside it.
-            count = Data.cmx.Last;
+            count = Data.Lines.Last;
             if (count > 0)
             {
-               if (!Layers.cqf)
-                  Layers.cqg(doc, this, true, false);
+               if (!Layers._bIsCapturingAddDelete)
+                  Layers.CaptureAddDeleteObject(doc, this, true, false);
                int layerindex = Layers.cqd.LayerIndex;
                layerindex = Layers.cpy.LayerIndex;
                for (int c = 1; c <= count; c++)
@@ -251,7 +251,7 @@ namespace ZenviNia.Structure
                               if (DocOptions.optDrawArea)
                                  area.cgo(doc);
                               if (DocOptions.optExtrudeArea)
-                                 area.__n41ada064598cacdc267014e0(doc);
+                                 area.DrawSolid(doc);
                               areaIds.Add(c);
                            }
                         }
@@ -262,23 +262,23 @@ namespace ZenviNia.Structure
          }
          if (DocOptions.optDraw3D)
          {
-            count = Data.cms.Last;
+            count = Data.Beams.Last;
             // The draw call returns the index the loop resumes from, so it can advance past
             // elements that were drawn together.
             for (int c = 0; c <= count; c++)
             {
-               ZenviNia.Structure.Elements.StructElem el = Data.cms[c];
+               ZenviNia.Structure.Elements.StructElem el = Data.Beams[c];
                if (el != null && elementIds.Contains(c))
-                  c = el.__n41ada064598cacdc267014e0(doc);
+                  c = el.DrawSolid(doc);
             }
             if (DocOptions.optExtrude2d)
             {
                count = slabIds.Count;
                for (int c = 0; c < count; c++)
                {
-                  Strand7AreaElement slab = Data.cnv[slabIds[c]];
+                  Strand7AreaElement slab = Data.Plates[slabIds[c]];
                   if (slab != null)
-                     slab.__n41ada064598cacdc267014e0(doc);
+                     slab.DrawSolid(doc);
                }
             }
          }

@@ -85,7 +85,7 @@ namespace ZenviNia.Structure.Elements
             }
             /// <summary>String record for Steel Restraint</summary>
             public override string ToString()
-            {return (IsNode ? "NODE" : "ELEM") + Reference + ", " + Height.ToString(valleBex.niDOT) + ", " + Description;}
+            {return (IsNode ? "NODE" : "ELEM") + Reference + ", " + Height.ToString(ggBasic.niDOT) + ", " + Description;}
         }
     }
 }

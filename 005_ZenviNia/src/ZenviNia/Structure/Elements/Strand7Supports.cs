@@ -63,15 +63,15 @@ namespace ZenviNia.Structure.Elements
             // Versions at or above 7.3 write direction, stiffness, gap and a COMP or TENS flag;
             // older versions have no gap field.
             if (!(version < 7.3))
-                ans += EmbeddedStringTable.LookupString(13579) + Direction.ToString() + " " + Stiffness.ToString(valleBex.niDOT) + " " + Gap.ToString(valleBex.niDOT) + (CompressionOnly ? "COMP" : "TENS");
+                ans += EmbeddedStringTable.LookupString(13579) + Direction.ToString() + " " + Stiffness.ToString(ggBasic.niDOT) + " " + Gap.ToString(ggBasic.niDOT) + (CompressionOnly ? "COMP" : "TENS");
             else
             {
                 // Before 7.3 the sign of the direction is not written, so Neg1 and Pos1 produce
                 // the same record, and so do Neg2 and Pos2.
                 if (Direction == SupportAxisDirection.Pos1 || Direction == SupportAxisDirection.Neg1)
-                    ans += Stiffness.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(13684);
+                    ans += Stiffness.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13684);
                 else
-                    ans += EmbeddedStringTable.LookupString(13579) + Stiffness.ToString(valleBex.niDOT);
+                    ans += EmbeddedStringTable.LookupString(13579) + Stiffness.ToString(ggBasic.niDOT);
                 // Tension-only supports add nothing in the pre-7.3 format, because that format
                 // only flags compression.
                 if (CompressionOnly)

@@ -43,6 +43,8 @@ namespace ZenviNia.Structure.Elements
         protected Vector3d mVerticalDirection = Vector3d.ZAxis;
         private Vector3d localOffset = Vector3d.Unset;
 
+        /// <summary>Id of the 3D solid drawn for this element (Guid is its centreline).</summary>
+        internal Guid SolidGuid = Guid.Empty;
         internal Point3d StartOverride = Point3d.Unset;
         internal Point3d EndOverride = Point3d.Unset;
 
@@ -88,7 +90,7 @@ namespace ZenviNia.Structure.Elements
         /// <summary>
         /// The raw record is split into fields by FieldCleaner before parsing.
         /// </summary>
-        internal static StructElem Parse(string strDef, StructureAnalysisModel m) { return FromStrings(FieldCleaner.cfk(strDef), m); }
+        internal static StructElem Parse(string strDef, StructureAnalysisModel m) { return FromStrings(FieldCleaner.SplitFields(strDef), m); }
 
         /// <summary>
         /// Replaces an orientation node with the equivalent extra rotation angle, so the element
@@ -136,7 +138,7 @@ namespace ZenviNia.Structure.Elements
             int id = int.Parse(data[1]);
             StructElem elem = new StructElem(id);
             elem.mStr7ID = int.Parse(data[2]);
-            elem.crw = int.Parse(data[3]);
+            elem.mGroupID = int.Parse(data[3]);
             elem.PropertyNumber = int.Parse(data[4]);
             elem.NodeIds = new int[] { int.Parse(data[5]), int.Parse(data[6]) };
             // Only tags with this suffix carry an orientation node in field 7.
@@ -158,7 +160,7 @@ namespace ZenviNia.Structure.Elements
             int id = int.Parse(data[1]);
             // The element must already be in the model. This record only refines one that was read
             // earlier.
-            StructElem elem = str7Model.Data.cms[id];
+            StructElem elem = str7Model.Data.Beams[id];
             // Marks the element so DrawSolid lofts the scaled section directly and
             // GetChainedElements never merges it with neighbours.
             elem.IsSectionExplicit = true;
@@ -191,14 +193,14 @@ namespace ZenviNia.Structure.Elements
                 str += EmbeddedStringTable.LookupString(13146);
             else
                 str += EmbeddedStringTable.LookupString(13145);
-            str += cru + EmbeddedStringTable.LookupString(13145) + mStr7ID + EmbeddedStringTable.LookupString(13145) + crw + EmbeddedStringTable.LookupString(13145) + PropertyNumber + EmbeddedStringTable.LookupString(13145) + NodeIds[0] + EmbeddedStringTable.LookupString(13145) + NodeIds[1];
+            str += ID + EmbeddedStringTable.LookupString(13145) + mStr7ID + EmbeddedStringTable.LookupString(13145) + mGroupID + EmbeddedStringTable.LookupString(13145) + PropertyNumber + EmbeddedStringTable.LookupString(13145) + NodeIds[0] + EmbeddedStringTable.LookupString(13145) + NodeIds[1];
             if (OrientNodeIndex != 0)
                 str += EmbeddedStringTable.LookupString(13145) + OrientNodeIndex;
 
             double tol = 0.001;
             // Angles within 0.001 of 0 or 360 are treated as no rotation and are not written.
             if (Math.Abs(InternalRotationAngle) > tol && Math.Abs(InternalRotationAngle - 360) > tol)
-                str += EmbeddedStringTable.LookupString(13151) + cru + (version > 7.2 ? EmbeddedStringTable.LookupString(13161) : EmbeddedStringTable.LookupString(13145)) + Math.Round(InternalRotationAngle, 3).ToString(ggBasic.niDOT);
+                str += EmbeddedStringTable.LookupString(13151) + ID + (version > 7.2 ? EmbeddedStringTable.LookupString(13161) : EmbeddedStringTable.LookupString(13145)) + Math.Round(InternalRotationAngle, 3).ToString(ggBasic.niDOT);
             if (AxisVectors != null)
             {
                 if (AxisVectors[0] != Vector3d.Unset)
@@ -209,8 +211,8 @@ namespace ZenviNia.Structure.Elements
                         // local axes.
                         Vector3d v = AxisVectors[0];
                         Vector3d vect = new Vector3d(v.X, v.Y, v.Z);
-                        Point3d n1 = qxv.Data.cmw[NodeIds[0]].qxp;
-                        Point3d n2 = qxv.Data.cmw[NodeIds[1]].qxp;
+                        Point3d n1 = Model.Data.Nodes[NodeIds[0]].Point;
+                        Point3d n2 = Model.Data.Nodes[NodeIds[1]].Point;
                         StructElem se = new StructElem(-1, 0, NodeIds[0], NodeIds[1]);
                         Plane p = se.OrientationPlane();
                         // The origin is zeroed so the change of basis only rotates the vector and
@@ -221,7 +223,7 @@ namespace ZenviNia.Structure.Elements
 
                         // Only the local Y and Z components are written. Any component along the
                         // member axis is dropped.
-                        str += EmbeddedStringTable.LookupString(13165) + cru + EmbeddedStringTable.LookupString(13145) + vect.Y + EmbeddedStringTable.LookupString(13145) + vect.Z;
+                        str += EmbeddedStringTable.LookupString(13165) + ID + EmbeddedStringTable.LookupString(13145) + vect.Y + EmbeddedStringTable.LookupString(13145) + vect.Z;
                     }
                 }
             }
@@ -232,7 +234,7 @@ namespace ZenviNia.Structure.Elements
                     // The first group holds translational releases at end A. The second group
                     // below holds rotational ones, and the same pattern repeats for end B. A group
                     // is written only when at least one flag in it is set.
-                    str += EmbeddedStringTable.LookupString(13180) + cru + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13063);
+                    str += EmbeddedStringTable.LookupString(13180) + ID + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13063);
                     if (Releases[0].y)
                         str += EmbeddedStringTable.LookupString(13083);
                     if (Releases[0].z)
@@ -243,7 +245,7 @@ namespace ZenviNia.Structure.Elements
                 }
                 if (Releases[0].yy || Releases[0].zz || Releases[0].xx)
                 {
-                    str += EmbeddedStringTable.LookupString(13077) + cru + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13063);
+                    str += EmbeddedStringTable.LookupString(13077) + ID + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13063);
                     if (Releases[0].yy)
                         str += EmbeddedStringTable.LookupString(13113);
                     if (Releases[0].zz)
@@ -255,7 +257,7 @@ namespace ZenviNia.Structure.Elements
 
                 if (Releases[1].y || Releases[1].z || Releases[1].x)
                 {
-                    str += EmbeddedStringTable.LookupString(13180) + cru + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13108);
+                    str += EmbeddedStringTable.LookupString(13180) + ID + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13108);
                     if (Releases[1].y)
                         str += EmbeddedStringTable.LookupString(13083);
                     if (Releases[1].z)
@@ -266,7 +268,7 @@ namespace ZenviNia.Structure.Elements
                 }
                 if (Releases[1].yy || Releases[1].zz || Releases[1].xx)
                 {
-                    str += EmbeddedStringTable.LookupString(13512) + cru + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13108);
+                    str += EmbeddedStringTable.LookupString(13512) + ID + (version > 7.2 ? EmbeddedStringTable.LookupString(13056) : "") + EmbeddedStringTable.LookupString(13108);
                     if (Releases[1].yy)
                         str += EmbeddedStringTable.LookupString(13113);
                     if (Releases[1].zz)
@@ -277,12 +279,12 @@ namespace ZenviNia.Structure.Elements
                 }
             }
             if (BeamSupport != null)
-                str += EmbeddedStringTable.LookupString(13532) + BeamSupport.ToString(version, cru) + EmbeddedStringTable.LookupString(13078);
+                str += EmbeddedStringTable.LookupString(13532) + BeamSupport.ToString(version, ID) + EmbeddedStringTable.LookupString(13078);
             StructPropSec.Section_Analysis sa = AnalysisSection;
             // The analysis section factors are written only for formats newer than 7.2. Older
             // files get nothing.
             if (sa != null && version > 7.2)
-                str += EmbeddedStringTable.LookupString(13454) + cru + EmbeddedStringTable.LookupString(13161) + sa.dhf.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhg.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhb.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhc.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhe.ToString(ggBasic.niDOT) + sa.dhh.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
+                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.dhf.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhg.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhb.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhc.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhe.ToString(ggBasic.niDOT) + sa.dhh.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
 
             return str;
         }
@@ -328,10 +330,10 @@ namespace ZenviNia.Structure.Elements
                 Mesh m = new Mesh();
                 for (int c = 0; c < uBound; c++)
                 {
-                    StructNode snod = qxv.Data.cmw[NodeIds[c]];
+                    StructNode snod = Model.Data.Nodes[NodeIds[c]];
                     if (snod == null)
                         return null;
-                    m.Vertices.Add(snod.qxp);
+                    m.Vertices.Add(snod.Point);
                 }
                 if (uBound == 3)
                     m.Faces.AddFace(0, 1, 2);
@@ -564,11 +566,11 @@ namespace ZenviNia.Structure.Elements
             ElemKind = ELEMTYPE.CURVE;
             if (atts == null)
                 return;
-            csb = atts.csp;
-            crw = atts.mGroup;
+            Color = atts.Color;
+            mGroupID = atts.mGroup;
             if (!string.IsNullOrEmpty(atts.Name))
-                crx = atts.Name;
-            csa = atts.mDummy;
+                Name = atts.Name;
+            m_dummy = atts.mDummy;
             // Offsets shorter than 0.0005 on both ends are ignored, so AxisVectors is not created
             // for them.
             if (atts.OffsetA.Length > 0.0005 || atts.OffsetB.Length > 0.0005)
@@ -600,10 +602,10 @@ namespace ZenviNia.Structure.Elements
             }
             if (hasRel)
             {
-                // The release flags are passed to the constructor in z, x, y order, matching its
-                // parameter order. Changing this order swaps the axes of every release.
-                StructElementRelease r1 = (atts.ReleaseA != null ? new StructElementRelease(atts.ReleaseA.z, atts.ReleaseA.x, atts.ReleaseA.y, atts.ReleaseA.zz, atts.ReleaseA.xx, atts.ReleaseA.yy) : new StructElementRelease());
-                StructElementRelease r2 = (atts.ReleaseB != null ? new StructElementRelease(atts.ReleaseB.z, atts.ReleaseB.x, atts.ReleaseB.y, atts.ReleaseB.zz, atts.ReleaseB.xx, atts.ReleaseB.yy) : new StructElementRelease());
+                // The release flags are passed to the constructor in its axis order 1, 2, 3 (y, z,
+                // x). Changing this order swaps the axes of every release.
+                StructElementRelease r1 = (atts.ReleaseA != null ? new StructElementRelease(atts.ReleaseA.y, atts.ReleaseA.z, atts.ReleaseA.x, atts.ReleaseA.yy, atts.ReleaseA.zz, atts.ReleaseA.xx) : new StructElementRelease());
+                StructElementRelease r2 = (atts.ReleaseB != null ? new StructElementRelease(atts.ReleaseB.y, atts.ReleaseB.z, atts.ReleaseB.x, atts.ReleaseB.yy, atts.ReleaseB.zz, atts.ReleaseB.xx) : new StructElementRelease());
                 Releases = new StructElementRelease[] { r1, r2 };
             }
         }
@@ -673,9 +675,9 @@ namespace ZenviNia.Structure.Elements
             Point3d insertionPoint = new Point3d();
             for (int c = 0; c < cnt; c++)
             {
-                StructNode node = qxv.Data.cmw[NodeIds[c]];
+                StructNode node = Model.Data.Nodes[NodeIds[c]];
                 if (node != null)
-                    insertionPoint = insertionPoint + node.qxp;
+                    insertionPoint = insertionPoint + node.Point;
             }
             // It divides by the full node count even if some nodes were missing. Missing nodes are
             // counted as the origin.
@@ -718,19 +720,19 @@ namespace ZenviNia.Structure.Elements
             Plane inverse = Plane.Unset;
             if (!IsArea())
                 return inverse;
-            Struct2DProp mat = qxv.Data.cmo[PropertyNumber];
-            StructNode n1 = qxv.Data.cmw[NodeIds[0]];
+            Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
+            StructNode n1 = Model.Data.Nodes[NodeIds[0]];
             if (n1 == null)
                 return inverse;
-            Point3d p = n1.qxp;
-            n1 = qxv.Data.cmw[NodeIds[1]];
+            Point3d p = n1.Point;
+            n1 = Model.Data.Nodes[NodeIds[1]];
             if (n1 == null)
                 return inverse;
-            Point3d p2 = n1.qxp;
-            n1 = qxv.Data.cmw[NodeIds[2]];
+            Point3d p2 = n1.Point;
+            n1 = Model.Data.Nodes[NodeIds[2]];
             if (n1 == null)
                 return inverse;
-            Point3d p3 = n1.qxp;
+            Point3d p3 = n1.Point;
 
             Point3d p4 = p;
             // A fourth corner counts only if the array has one and NodeCount does not limit the
@@ -738,9 +740,9 @@ namespace ZenviNia.Structure.Elements
             bool quad = (NodeIds.GetUpperBound(0) > 2 && ((NodeCount == 0) || NodeCount > 3));
             if (quad)
             {
-                n1 = qxv.Data.cmw[NodeIds[3]];
+                n1 = Model.Data.Nodes[NodeIds[3]];
                 if (n1 != null)
-                    p4 = n1.qxp;
+                    p4 = n1.Point;
             }
 
             if (AxisVectors != null)
@@ -781,9 +783,9 @@ namespace ZenviNia.Structure.Elements
             Point3d insertionPoint = GetMidPoint();
             if (mat.dhq)
             {
-                // The test uses the threshold from qxv.CosOneDegree, so a plate whose normal
+                // The test uses the threshold from Model.CosOneDegree, so a plate whose normal
                 // nearly lines up with global X takes its in-plane X from Z × normal.
-                if (Math.Abs(Math.Cos(BasicOpenNurbs.calcAngleBetweenVectors(zAxis, Vector3d.XAxis))) > qxv.CosOneDegree)
+                if (Math.Abs(Math.Cos(BasicOpenNurbs.calcAngleBetweenVectors(zAxis, Vector3d.XAxis))) > Model.CosOneDegree)
                 {
                     Vector3d xAxis = Vector3d.CrossProduct(zAxis, Vector3d.ZAxis);
                     Vector3d yAxis = Vector3d.CrossProduct(xAxis, zAxis);
@@ -812,25 +814,25 @@ namespace ZenviNia.Structure.Elements
             Plane inverse = Plane.Unset;
             if (!IsArea())
                 return inverse;
-            StructNode n1 = qxv.Data.cmw[NodeIds[0]];
+            StructNode n1 = Model.Data.Nodes[NodeIds[0]];
             if (n1 == null)
                 return inverse;
-            Point3d p = n1.qxp;
-            n1 = qxv.Data.cmw[NodeIds[1]];
+            Point3d p = n1.Point;
+            n1 = Model.Data.Nodes[NodeIds[1]];
             if (n1 == null)
                 return inverse;
-            Point3d p2 = n1.qxp;
-            n1 = qxv.Data.cmw[NodeIds[2]];
+            Point3d p2 = n1.Point;
+            n1 = Model.Data.Nodes[NodeIds[2]];
             if (n1 == null)
                 return inverse;
-            Point3d p3 = n1.qxp;
+            Point3d p3 = n1.Point;
             Point3d p4 = p;
             bool isQuad = (NodeIds.GetUpperBound(0) > 2 && ((NodeCount == 0) || NodeCount > 3));
             if (isQuad)
             {
-                n1 = qxv.Data.cmw[NodeIds[3]];
+                n1 = Model.Data.Nodes[NodeIds[3]];
                 if (n1 != null)
-                    p4 = n1.qxp;
+                    p4 = n1.Point;
             }
             if (AxisVectors != null)
             {
@@ -865,7 +867,7 @@ namespace ZenviNia.Structure.Elements
             v2.Unitize();
             Vector3d zAxis = Vector3d.CrossProduct(v1, v2);
             Point3d insertionPoint = GetMidPoint();
-            if (Math.Cos(BasicOpenNurbs.calcAngleBetweenVectors(Vector3d.XAxis, zAxis)) > qxv.CosOneDegree)
+            if (Math.Cos(BasicOpenNurbs.calcAngleBetweenVectors(Vector3d.XAxis, zAxis)) > Model.CosOneDegree)
             {
                 Vector3d xAxis = Vector3d.CrossProduct(zAxis, Vector3d.ZAxis);
                 xAxis.Unitize();
@@ -919,27 +921,27 @@ namespace ZenviNia.Structure.Elements
             if (IsArea())
             {
                 Plane inverse = Plane.Unset;
-                Struct2DProp mat = qxv.Data.cmo[PropertyNumber];
-                StructNode n1 = qxv.Data.cmw[NodeIds[0]];
+                Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
+                StructNode n1 = Model.Data.Nodes[NodeIds[0]];
                 if (n1 == null)
                     return inverse;
-                Point3d p = n1.qxp;
-                n1 = qxv.Data.cmw[NodeIds[1]];
+                Point3d p = n1.Point;
+                n1 = Model.Data.Nodes[NodeIds[1]];
                 if (n1 == null)
                     return inverse;
-                Point3d p2 = n1.qxp;
-                n1 = qxv.Data.cmw[NodeIds[2]];
+                Point3d p2 = n1.Point;
+                n1 = Model.Data.Nodes[NodeIds[2]];
                 if (n1 == null)
                     return inverse;
-                Point3d p3 = n1.qxp;
+                Point3d p3 = n1.Point;
 
                 Point3d p4 = p;
                 bool isQuad = (NodeIds.GetUpperBound(0) > 2 && ((NodeCount == 0) || NodeCount > 3));
                 if (isQuad)
                 {
-                    n1 = qxv.Data.cmw[NodeIds[3]];
+                    n1 = Model.Data.Nodes[NodeIds[3]];
                     if (n1 != null)
-                        p4 = n1.qxp;
+                        p4 = n1.Point;
                 }
 
                 if (AxisVectors != null)
@@ -991,7 +993,7 @@ namespace ZenviNia.Structure.Elements
                     }
                     return new Plane(insertionPoint, xAxis, yAxis);
                 }
-                if (Math.Cos(BasicOpenNurbs.calcAngleBetweenVectors(Vector3d.XAxis, zAxis)) > qxv.CosOneDegree)
+                if (Math.Cos(BasicOpenNurbs.calcAngleBetweenVectors(Vector3d.XAxis, zAxis)) > Model.CosOneDegree)
                 {
                     Vector3d xAxis = Vector3d.CrossProduct(zAxis, Vector3d.ZAxis);
                     xAxis.Unitize();
@@ -1026,12 +1028,12 @@ namespace ZenviNia.Structure.Elements
             Point3d pt3 = Point3d.Unset;
             if (OrientNodeIndex > 0)
             {
-                StructNode n = qxv.Data.cmw[OrientNodeIndex];
+                StructNode n = Model.Data.Nodes[OrientNodeIndex];
                 // A dangling orientation node makes the whole plane Unset instead of falling back
                 // to the default.
                 if (n == null)
                     return Plane.Unset;
-                pt3 = n.qxp;
+                pt3 = n.Point;
             }
             if (localOffset.IsValid)
                 pt3 = p1 + localOffset;
@@ -1062,14 +1064,14 @@ namespace ZenviNia.Structure.Elements
                 // Zero-length members have no axis.
                 if (NodeIds[0] == NodeIds[1])
                     return Line.Unset;
-                StructNode tmp = qxv.Data.cmw[NodeIds[0]];
+                StructNode tmp = Model.Data.Nodes[NodeIds[0]];
                 if (tmp == null)
                     return Line.Unset;
-                sP = tmp.qxp;
-                tmp = qxv.Data.cmw[NodeIds[1]];
+                sP = tmp.Point;
+                tmp = Model.Data.Nodes[NodeIds[1]];
                 if (tmp == null)
                     return Line.Unset;
-                eP = tmp.qxp;
+                eP = tmp.Point;
             }
             Point3d sP2 = sP, eP2 = eP;
             if (AxisVectors != null)
@@ -1123,7 +1125,7 @@ namespace ZenviNia.Structure.Elements
             Transform tr = GetChangeBasisTransform(1);
             if (tr.IsValid)
             {
-                StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+                StructPropSec mat = Model.Data.Sections[PropertyNumber];
                 if (mat != null)
                 {
                     Plane bilOR = OrientationPlane();
@@ -1155,16 +1157,16 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         protected virtual Brep getBrepWorker(bool accurate)
         {
-            StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+            StructPropSec mat = Model.Data.Sections[PropertyNumber];
             if (mat == null)
                 return null;
             Curve tmpC = ComputedCurve;
             Plane bilOR = OrientationPlane();
-            bool prevCap = mat.dff;
+            bool prevCap = mat.Cap;
             bool prevFill = mat.Fillets;
             if (!accurate)
             {
-                mat.dff = false;
+                mat.Cap = false;
                 mat.Fillets = false;
             }
             // The document tolerance is converted to analysis units. Without an open document,
@@ -1200,7 +1202,7 @@ namespace ZenviNia.Structure.Elements
                 if (!scale.IsValid)
                     return null;
                 Curve c = ComputedCurve;
-                StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+                StructPropSec mat = Model.Data.Sections[PropertyNumber];
                 if (mat == null)
                     return null;
                 Plane bilOR = OrientationPlane();
@@ -1211,9 +1213,9 @@ namespace ZenviNia.Structure.Elements
 
                 if (!c.IsLinear(tol))
                 {
-                    var prevCap = mat.dff;
+                    var prevCap = mat.Cap;
                     var prevFill = mat.Fillets;
-                    mat.dff = false;
+                    mat.Cap = false;
                     mat.Fillets = false;
                     var gb = mat.__n131650c50f7f051204527ec2(c, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
                     mat.Cap = prevCap;
@@ -1269,10 +1271,10 @@ namespace ZenviNia.Structure.Elements
             int uBound = NodeIds.GetUpperBound(0);
             for (int i = 0; i <= uBound; i++)
             {
-                StructNode node = qxv.Data.cmw[NodeIds[i]];
+                StructNode node = Model.Data.Nodes[NodeIds[i]];
                 if (node == null)
                     return null;
-                p.Add(node.qxp);
+                p.Add(node.Point);
             }
             return p;
         }
@@ -1280,7 +1282,7 @@ namespace ZenviNia.Structure.Elements
         {
             if (ID > NodeIds.GetUpperBound(0))
                 return Point3d.Unset;
-            return qxv.Data.cmw[NodeIds[ID]].qxp;
+            return Model.Data.Nodes[NodeIds[ID]].Point;
         }
         /// <summary>
         /// Neighbours merged into one physical member, running in order from one end to the other
@@ -1308,8 +1310,8 @@ namespace ZenviNia.Structure.Elements
             if (start == null)
                 return new List<StructElem>();
             List<StructElem> ret = new List<StructElem>();
-            StructNode nodeA = qxv.Data.cmw[NodeIds[0]];
-            StructNode nodeB = qxv.Data.cmw[NodeIds[1]];
+            StructNode nodeA = Model.Data.Nodes[NodeIds[0]];
+            StructNode nodeB = Model.Data.Nodes[NodeIds[1]];
             Plane p = OrientationPlane();
             if (jID == NodeSide.Both)
                 ret.Add(this);
@@ -1325,12 +1327,12 @@ namespace ZenviNia.Structure.Elements
                 {
                     foreach (int id in nodeB.cis)
                     {
-                        if (id != cru)
+                        if (id != ID)
                         {
-                            StructElem el = qxv.Data.cms[id];
+                            StructElem el = Model.Data.Beams[id];
                             if (el != null && el.PropertyNumber == PropertyNumber && el.IfcBuiltElem == null)
                             {
-                                if (el.csa == false)
+                                if (el.m_dummy == false)
                                 {
                                     if (el.IsSectionExplicit == false)
                                     {
@@ -1389,12 +1391,12 @@ namespace ZenviNia.Structure.Elements
                 {
                     foreach (int id in nodeA.cis)
                     {
-                        if (id != cru)
+                        if (id != ID)
                         {
-                            StructElem el = qxv.Data.cms[id];
+                            StructElem el = Model.Data.Beams[id];
                             if (el != null && el.PropertyNumber == PropertyNumber && el.IfcBuiltElem == null)
                             {
-                                if (el.csa == false)
+                                if (el.m_dummy == false)
                                 {
                                     if (el.IsSectionExplicit == false)
                                     {
@@ -1458,14 +1460,14 @@ namespace ZenviNia.Structure.Elements
                 {
                     if (NodeIds[0] == NodeIds[1])
                         return null;
-                    StructNode tmp = qxv.Data.cmw[NodeIds[0]];
+                    StructNode tmp = Model.Data.Nodes[NodeIds[0]];
                     if (tmp == null)
                         return null;
-                    sP = tmp.qxp;
-                    tmp = qxv.Data.cmw[NodeIds[1]];
+                    sP = tmp.Point;
+                    tmp = Model.Data.Nodes[NodeIds[1]];
                     if (tmp == null)
                         return null;
-                    eP = tmp.qxp;
+                    eP = tmp.Point;
                 }
                 Point3d sP2 = sP, eP2 = eP;
                 if (AxisVectors != null)
@@ -1500,18 +1502,18 @@ namespace ZenviNia.Structure.Elements
             double tol = 0.0001;
             for (int a = 0; a < cnt - 1; a++)
             {
-                StructNode tmp = qxv.Data.cmw[list[a]];
+                StructNode tmp = Model.Data.Nodes[list[a]];
                 if (tmp == null)
                     return null;
-                p.Add(tmp.qxp);
+                p.Add(tmp.Point);
             }
             int last = list[cnt - 1];
             if (last != 0 && last != list[cnt - 2])
             {
-                StructNode tmp = qxv.Data.cmw[last];
+                StructNode tmp = Model.Data.Nodes[last];
                 if (tmp == null)
                     return null;
-                p.Add(tmp.qxp);
+                p.Add(tmp.Point);
             }
             p.Add(p[0]);//Close polyline            
             if (p.Count == 5)
@@ -1599,10 +1601,10 @@ namespace ZenviNia.Structure.Elements
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             string name = genName();
             oa.Name = name;
-            oa.SetUserString(RhinoKeys.GroupRangeKey, EmbeddedStringTable.LookupString(15829) + cru + EmbeddedStringTable.LookupString(15849) + ID);
-            if (ID != cru)
+            oa.SetUserString(RhinoKeys.GroupRangeKey, EmbeddedStringTable.LookupString(15829) + this.ID + EmbeddedStringTable.LookupString(15849) + ID);
+            if (ID != this.ID)
             {
-                StructElem se = qxv.Data.cms[ID];
+                StructElem se = Model.Data.Beams[ID];
                 if (se != null)
                     oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + se.genName();
                 else
@@ -1610,13 +1612,13 @@ namespace ZenviNia.Structure.Elements
             }
             if (IsCurve())
             {
-                StructPropSec sect = qxv.Data.cmn[PropertyNumber];
+                StructPropSec sect = Model.Data.Sections[PropertyNumber];
                 if (sect != null)
                 {
                     oa.LayerIndex = sect.get3DLayer(doc);
-                    if (sect.csb != Color.Empty)
+                    if (sect.Color != Color.Empty)
                     {
-                        oa.ObjectColor = sect.csb;
+                        oa.ObjectColor = sect.Color;
                         oa.ColorSource = ObjectColorSource.ColorFromObject;
                     }
                 }
@@ -1624,21 +1626,21 @@ namespace ZenviNia.Structure.Elements
             }
             else
             {
-                Struct2DProp sect = qxv.Data.cmo.getByID(PropertyNumber);
+                Struct2DProp sect = Model.Data.Props2d.getByID(PropertyNumber);
                 if (sect != null)
                     oa.LayerIndex = sect.get3DLayer(doc);
             }
-            if (csb != Color.Empty)
+            if (Color != Color.Empty)
             {
-                oa.ObjectColor = csb;
+                oa.ObjectColor = Color;
                 oa.ColorSource = ObjectColorSource.ColorFromObject;
             }
             return oa;
         }
-        public override string genName() { return !string.IsNullOrEmpty(crx) ? crx : (StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(5) + GetTypeLabel() + EmbeddedStringTable.LookupString(5) + cru); }
+        public override string genName() { return !string.IsNullOrEmpty(Name) ? Name : (StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(5) + GetTypeLabel() + EmbeddedStringTable.LookupString(5) + ID); }
         public override string genNamePref() { return StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(47) + GetTypeLabel(); }
 
-        private StructNode GetNode(int r) { return qxv.Data.cmw[r]; }
+        private StructNode GetNode(int r) { return Model.Data.Nodes[r]; }
         /// <summary>
         /// Returns the other element IDs covered by this element's drawn object, excluding itself.
         /// An object without the range string gives an empty list.
@@ -1646,7 +1648,7 @@ namespace ZenviNia.Structure.Elements
         internal List<int> FindRhinoObjectIds(RhinoDoc doc)
         {
             List<int> IDs = new List<int>();
-            RhinoObject ro = doc.Objects.Find(csd);
+            RhinoObject ro = doc.Objects.Find(SolidGuid);
             if (ro == null)
                 return null;
             string str = ro.Attributes.GetUserString(RhinoKeys.GroupRangeKey);
@@ -1659,7 +1661,7 @@ namespace ZenviNia.Structure.Elements
                 int lastID = int.Parse(elems[2]);
                 for (int b = firstID; b <= lastID; b++)
                 {
-                    if (b == cru)
+                    if (b == ID)
                         continue;
                     IDs.Add(b);
                 }
@@ -1675,10 +1677,10 @@ namespace ZenviNia.Structure.Elements
         internal virtual int DrawSolid(RhinoDoc doc)
         {
             if (IsQuadratic)
-                return cru;
-            StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+                return ID;
+            StructPropSec mat = Model.Data.Sections[PropertyNumber];
             if (mat == null)
-                return cru;
+                return ID;
             if (IsSectionExplicit)//Force Finite Element as STRAND7 does strange things
             {
                 LineCurve lc2 = new LineCurve(GetAxisLine());
@@ -1686,12 +1688,12 @@ namespace ZenviNia.Structure.Elements
                 Plane p = OrientationPlane();
                 if (!mat.dfg)
                     mat.initSection(true);
-                if (mat.dfb == null)
-                    return cru;
+                if (mat.StructProperty == null)
+                    return ID;
 
                 // The profile is placed at the start of the CAD-space axis with the MID cardinal
                 // point. It is then copied to the end, so each end can be scaled on its own.
-                Curve bil = Props.StructPropSec.dgo(mat.dfb, lc2, lc2.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
+                Curve bil = Props.StructPropSec.dgo(mat.StructProperty, lc2, lc2.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
                 Curve bil2 = bil.DuplicateCurve();
                 bil2.Transform(Transform.Translation(lc2.PointAtEnd - lc2.PointAtStart));
                 if (ScaleZStart != 1 || ScaleZEnd != 1)
@@ -1708,7 +1710,7 @@ namespace ZenviNia.Structure.Elements
                     {
                         Vector3d v = p.ZAxis;
                         v.Unitize();
-                        v = v * (mat.dfb.getDepth() / 2);
+                        v = v * (mat.StructProperty.getDepth() / 2);
                         if (JustifyZ == Justify.Mid)
                         {
                             bil.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
@@ -1733,7 +1735,7 @@ namespace ZenviNia.Structure.Elements
                     {
                         Vector3d v = p.YAxis;
                         v.Unitize();
-                        v = v * (mat.dfb.getWidth() / 2);
+                        v = v * (mat.StructProperty.getWidth() / 2);
                         if (JustifyY == Justify.Mid)
                         {
                             bil.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
@@ -1757,53 +1759,53 @@ namespace ZenviNia.Structure.Elements
                         var b = bReps[0].CapPlanarHoles(doc.ModelAbsoluteTolerance);
                         if (b == null)
                             b = bReps[0];
-                        ObjectAttributes oa = CreateAttributes(doc, cru);
+                        ObjectAttributes oa = CreateAttributes(doc, ID);
                         oa.LayerIndex = mat.get3DLayer(doc);
                         doc.Objects.AddBrep(b, oa);
                         RhinoObject ro = doc.Objects.Find(Guid);
                         if (ro != null)
                         {
                             ObjectAttributes oaN = ro.Attributes.Duplicate();
-                            oaN.SetUserString(RhinoKeys.ElementKey, csd.ToString());
+                            oaN.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
                             oaN.LayerIndex = oaN.LayerIndex;
                             doc.Objects.ModifyAttributes(ro, oaN, true);
                         }
                     }
                 }
-                return cru;
+                return ID;
             }
-            if (csa && !StructureModel.DocOptions.optDrawDummy)
-                return cru;
+            if (m_dummy && !StructureModel.DocOptions.optDrawDummy)
+                return ID;
             EndCut tmpOR1 = null, tmpOR2 = null;
-            int lastID = cru;
+            int lastID = ID;
             bool singleMatch = false;
             // The old solid is removed before the dummy check that follows, so hiding dummies also
             // clears anything drawn before.
             DeleteRhinoObject(doc);
-            if (csa)
-                return cru;
+            if (m_dummy)
+                return ID;
             if (IsVolume())
-                return cru;
+                return ID;
             double tol = 0.0001;
             tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             if (IsArea())
             {
                 double th = Thickness;
-                ObjectAttributes oa = CreateAttributes(doc, cru);
+                ObjectAttributes oa = CreateAttributes(doc, ID);
                 oa.LayerIndex = StructureModel.Layers.cpy.LayerIndex;
                 // A thickness of zero or less on the element falls back to the plate property's
                 // thickness. The layer then comes from that property too.
                 if (th <= 0)
                 {
-                    Struct2DProp sect = qxv.Data.cmo.getByID(PropertyNumber);
+                    Struct2DProp sect = Model.Data.Props2d.getByID(PropertyNumber);
                     if (sect == null)
-                        return cru;
+                        return ID;
                     th = sect.mThickness;
                     oa.LayerIndex = sect.get3DLayer(doc);
                 }
 
                 if (th <= 0)
-                    return cru;
+                    return ID;
                 List<Point3d> p = new List<Point3d>();
                 int ub;
                 if (NodeCount > 0)
@@ -1812,7 +1814,7 @@ namespace ZenviNia.Structure.Elements
                     ub = NodeIds.GetUpperBound(0) + 1;
                 for (int c = 0; c < ub; c++)
                 {
-                    Point3d node = qxv.Data.cmw[NodeIds[c]].qxp;
+                    Point3d node = Model.Data.Nodes[NodeIds[c]].Point;
                     p.Add(node);
                 }
                 Brep b = Brep.CreatePlanarBreps(new PolylineCurve(p), tol)[0];
@@ -1821,24 +1823,24 @@ namespace ZenviNia.Structure.Elements
                     if (th > 0)
                         b = aw.apd(b, th, tol);
                     b.Transform(GGRhino.GGRhino.mXformToCAD);
-                    csd = doc.Objects.AddBrep(b, oa);
+                    SolidGuid = doc.Objects.AddBrep(b, oa);
                     RhinoObject ro = doc.Objects.Find(Guid);
                     ObjectAttributes oaNew = ro.Attributes;
-                    oaNew.SetUserString(RhinoKeys.ElementKey, csd.ToString());
+                    oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
                     oaNew.LayerIndex = oaNew.LayerIndex;
                     doc.Objects.ModifyAttributes(ro, oaNew, true);
-                    return cru;
+                    return ID;
                 }
-                ggBasic.printMessage(EmbeddedStringTable.LookupString(15785) + cru + EmbeddedStringTable.LookupString(15702));
-                return cru;
+                ggBasic.printMessage(EmbeddedStringTable.LookupString(15785) + ID + EmbeddedStringTable.LookupString(15702));
+                return ID;
             }
             if (!IsCurve())
-                return cru;
+                return ID;
             if (!mat.dfr.djw)
-                return cru;
+                return ID;
             Curve curve = ComputedCurve;
             if (curve == null)
-                return cru;
+                return ID;
             if (!curve.IsLinear())
             {
                 AddSectionGeometry(doc, curve, tol);
@@ -1846,24 +1848,24 @@ namespace ZenviNia.Structure.Elements
             }
             else if (mat.dgc() != null)
             {
-                int lastElem = qxv.Data.cms.Last;
+                int lastElem = Model.Data.Beams.Last;
                 if (!mat.dfr.djv)//dyFixedToRigid
                 {
                     // Tapered elements are chained with the following IDs into one swept solid.
                     // This is skipped when mesh drawing is on.
                     if (mat.dfr.djn && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
                     {
-                        StructElem se = qxv.Data.cms[++lastID];
+                        StructElem se = Model.Data.Beams[++lastID];
                         while (lastID < lastElem && IsChainedWith(se))
                         {
                             se.DeleteRhinoObject(doc);
-                            se = qxv.Data.cms[++lastID];
+                            se = Model.Data.Beams[++lastID];
                         }
                         se.DeleteRhinoObject(doc);
                         if (mat.dfr.djo)//dyTaperStart
                             tmpOR1 = GetEndCut(true, tol);
-                        if (qxv.Data.cmn[qxv.Data.cms[lastID].PropertyNumber].dfr.djp)
-                            tmpOR2 = qxv.Data.cms[lastID].GetEndCut(false, tol);
+                        if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)
+                            tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
                         AddSweptChain(doc, lastID, tmpOR1, tmpOR2);
                         singleMatch = true;
                     }
@@ -1871,7 +1873,7 @@ namespace ZenviNia.Structure.Elements
                     {
                         Curve testEl = ComputedCurve;
                         if (testEl == null)
-                            return cru;
+                            return ID;
                         Vector3d elemVect = testEl.PointAtEnd - testEl.PointAtStart;
                         elemVect.Unitize();
                         Point3d startP = testEl.PointAtStart;
@@ -1881,21 +1883,21 @@ namespace ZenviNia.Structure.Elements
                         // segment is checked against start + direction × total length.
                         if (IsAlignedWith(this, startP, elemVect, tLength))
                         {
-                            StructElem tmpEl = qxv.Data.cms[++lastID];
+                            StructElem tmpEl = Model.Data.Beams[++lastID];
                             Curve c = tmpEl.ComputedCurve;
                             double tmpLength = c.GetLength();
                             tLength += tmpLength;
                             while (lastID < lastElem && IsAlignedWith(tmpEl, startP, elemVect, tLength))
                             {
                                 tmpEl.DeleteRhinoObject(doc);
-                                tmpEl = qxv.Data.cms[++lastID];
+                                tmpEl = Model.Data.Beams[++lastID];
                                 c = tmpEl.ComputedCurve;
                                 tLength += c.GetLength();
                             }
                             tmpEl.DeleteRhinoObject(doc);//del last
                             if (mat.dfr.djo)//dyTaperStart
                                 tmpOR1 = GetEndCut(true, tol);
-                            if (qxv.Data.cmn[qxv.Data.cms[lastID].PropertyNumber].dfr.djp)//dyTaperEnd
+                            if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)//dyTaperEnd
                                 tmpOR2 = GetEndCut(false, tol);
                             AddSweptCurve(doc, lastID, tmpOR1, tmpOR2);
                             singleMatch = true;
@@ -1909,15 +1911,15 @@ namespace ZenviNia.Structure.Elements
             {
                 // Every element in the merged range is tagged with the shared object's ID, so
                 // selecting any one of them finds the solid.
-                for (int b = cru; b <= lastID; b++)
+                for (int b = ID; b <= lastID; b++)
                 {
-                    StructElem se = qxv.Data.cms[b];
-                    se.csd = csd;
+                    StructElem se = Model.Data.Beams[b];
+                    se.SolidGuid = SolidGuid;
                     RhinoObject ro = doc.Objects.Find(se.Guid);
                     if (ro != null)
                     {
                         ObjectAttributes oaNew = ro.Attributes;
-                        oaNew.SetUserString(RhinoKeys.ElementKey, csd.ToString());
+                        oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
                         oaNew.LayerIndex = oaNew.LayerIndex;
                         doc.Objects.ModifyAttributes(ro, oaNew, true);
                     }
@@ -1930,7 +1932,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         protected Brep getSweptBrep(Curve cl, double tol)
         {
-            StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+            StructPropSec mat = Model.Data.Sections[PropertyNumber];
             if (mat == null)
                 return null;
             Plane bilOR = OrientationPlane();
@@ -1940,11 +1942,11 @@ namespace ZenviNia.Structure.Elements
         private bool AddSectionGeometry(RhinoDoc doc, Curve c, double tol)
         {
             double Scale = GGRhino.GGRhino.mScaleToCAD;
-            StructPropSec prop = qxv.Data.cmn[PropertyNumber];
+            StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop == null)
                 return false;
-            fp ex = prop.dfr;
-            ObjectAttributes oa = CreateAttributes(doc, cru);
+            StructPropSec.Parameters ex = prop.dfr;
+            ObjectAttributes oa = CreateAttributes(doc, ID);
             oa.LayerIndex = prop.get3DLayer(doc);
             if (!c.IsLinear())
             {
@@ -1955,16 +1957,16 @@ namespace ZenviNia.Structure.Elements
                     return false;
                 obj.Transform(GGRhino.GGRhino.mXformToCAD);
                 if (obj is Mesh)
-                    csd = doc.Objects.AddMesh((Mesh)obj, oa);
+                    SolidGuid = doc.Objects.AddMesh((Mesh)obj, oa);
                 else if (obj is Brep)
-                    csd = doc.Objects.AddBrep((Brep)obj, oa);
-                if (doc.Objects.Find(csd) != null)
+                    SolidGuid = doc.Objects.AddBrep((Brep)obj, oa);
+                if (doc.Objects.Find(SolidGuid) != null)
                 {
                     RhinoObject ro = doc.Objects.Find(Guid);
                     if (ro != null)
                     {
                         ObjectAttributes oaNew = ro.Attributes.Duplicate();
-                        oaNew.SetUserString(RhinoKeys.ElementKey, csd.ToString());
+                        oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
                         oaNew.LayerIndex = oaNew.LayerIndex;
                         doc.Objects.ModifyAttributes(ro, oaNew, true);
                     }
@@ -1982,12 +1984,12 @@ namespace ZenviNia.Structure.Elements
             {
                 Mesh m = CreateSectionMesh();
                 m.Transform(GGRhino.GGRhino.mXformToCAD);
-                csd = doc.Objects.AddMesh(m, oa);
-                if (doc.Objects.Find(csd) == null)
+                SolidGuid = doc.Objects.AddMesh(m, oa);
+                if (doc.Objects.Find(SolidGuid) == null)
                     return false;
                 RhinoObject ro = doc.Objects.Find(Guid);
                 ObjectAttributes oaNew = ro.Attributes.Duplicate();
-                oaNew.SetUserString(RhinoKeys.ElementKey, csd.ToString());
+                oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
                 oaNew.LayerIndex = oaNew.LayerIndex;
                 doc.Objects.ModifyAttributes(ro, oaNew, true);
             }
@@ -1998,14 +2000,14 @@ namespace ZenviNia.Structure.Elements
                     OR1 = GetEndCut(true, tol);
                 if (prop.dfr.djp)//dyTaperEnd                    
                     OR2 = GetEndCut(false, tol);
-                csd = AddExtrusion(doc, tmp, OR1, OR2, oa, CardinalPointRef);
-                if (doc.Objects.Find(csd) == null)
+                SolidGuid = AddExtrusion(doc, tmp, OR1, OR2, oa, CardinalPointRef);
+                if (doc.Objects.Find(SolidGuid) == null)
                     return false;
                 RhinoObject ro = doc.Objects.Find(Guid);
                 if (ro != null)
                 {
                     ObjectAttributes oaNew = ro.Attributes.Duplicate();
-                    oaNew.SetUserString(RhinoKeys.ElementKey, csd.ToString());
+                    oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
                     oaNew.LayerIndex = oaNew.LayerIndex;
                     doc.Objects.ModifyAttributes(ro, oaNew, true);
                 }
@@ -2013,7 +2015,7 @@ namespace ZenviNia.Structure.Elements
             return true;
         }
         /// <summary>
-        /// Lofts one solid through the sections of elements cru to lastID. The rail is a degree-3
+        /// Lofts one solid through the sections of elements ID to lastID. The rail is a degree-3
         /// curve through the offset node positions. Each element's section is placed at the rail
         /// point nearest the midpoint of its segment.
         /// </summary>
@@ -2022,30 +2024,30 @@ namespace ZenviNia.Structure.Elements
             double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             List<Point3d> railPoints = new List<Point3d>();
             int nodeId = NodeIds[0];
-            StructNode node = qxv.Data.cmw[nodeId];
+            StructNode node = Model.Data.Nodes[nodeId];
             if (node == null)
                 return false;
-            Point3d pt = node.qxp;
+            Point3d pt = node.Point;
             if (AxisVectors != null)
                 pt += AxisVectors[0];
             railPoints.Add(pt);
-            int id = cru;
+            int id = ID;
             StructElem se;
             for (; id < lastID; id++)
             {
-                se = qxv.Data.cms[id];
+                se = Model.Data.Beams[id];
                 nodeId = se.NodeIds[1];
-                pt = qxv.Data.cmw[nodeId].qxp;
+                pt = Model.Data.Nodes[nodeId].Point;
                 if (se.AxisVectors != null)
                     pt += se.AxisVectors[1];
                 railPoints.Add(pt);
             }
-            se = qxv.Data.cms[id];
+            se = Model.Data.Beams[id];
             nodeId = se.NodeIds[1];
-            node = qxv.Data.cmw[nodeId];
+            node = Model.Data.Nodes[nodeId];
             if (node == null)
                 return false;
-            pt = node.qxp;
+            pt = node.Point;
             if (se.AxisVectors != null)
                 pt += se.AxisVectors[1];
             railPoints.Add(pt);
@@ -2053,28 +2055,28 @@ namespace ZenviNia.Structure.Elements
             List<Curve> sections = new List<Curve>();
             Curve section;
             StructPropSec otherSect;
-            StructPropSec sect = qxv.Data.cmn[PropertyNumber];
+            StructPropSec sect = Model.Data.Sections[PropertyNumber];
             double startExtension = sect.dfr.djs;
             if (startCut != null)
-                startExtension += Math.Max(sect.dfb.getWidth(), sect.dfb.getDepth()) / Math.Atan(startCut.Angle);
+                startExtension += Math.Max(sect.StructProperty.getWidth(), sect.StructProperty.getDepth()) / Math.Atan(startCut.Angle);
             Curve path = rail.DuplicateCurve();
             path.Extend(CurveEnd.Start, startExtension, CurveExtensionStyle.Smooth);
             Curve thisCurve = ComputedCurve;
-            Curve nextCurve = qxv.Data.cms[cru + 1].ComputedCurve;
+            Curve nextCurve = Model.Data.Beams[ID + 1].ComputedCurve;
             Point3d midPoint = nextCurve.PointAt(nextCurve.Domain.Mid);
             double span = thisCurve.PointAt(thisCurve.Domain.Mid).DistanceTo(midPoint);
             Point3d pathStart = path.PointAtStart;
-            midPoint = qxv.Data.cms[cru + 1].ComputedCurve.PointAt(0.5);
+            midPoint = Model.Data.Beams[ID + 1].ComputedCurve.PointAt(0.5);
             double dist = pathStart.DistanceTo(midPoint);
             StructBaseProperties otherProps;
-            StructBaseProperties props = sect.dfb;
-            se = qxv.Data.cms[cru + 1];
-            if (se.PropertyNumber == sect.cru)
+            StructBaseProperties props = sect.StructProperty;
+            se = Model.Data.Beams[ID + 1];
+            if (se.PropertyNumber == sect.ID)
                 section = sect.dgc();
             else
             {
-                otherSect = qxv.Data.cmn[se.PropertyNumber];
-                otherProps = otherSect.dfb;
+                otherSect = Model.Data.Sections[se.PropertyNumber];
+                otherProps = otherSect.StructProperty;
                 // When the next element has a different section, an interpolated profile is used.
                 // The ratio dist/span is the start's position between the two element midpoints.
                 section = fo.din(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
@@ -2082,32 +2084,32 @@ namespace ZenviNia.Structure.Elements
             if (se.mSectTransform.IsValid)
                 section.Transform(se.mSectTransform);
             Point3d orientPoint = Point3d.Unset;
-            StructNode orientNode = qxv.Data.cmw[OrientNodeIndex];
+            StructNode orientNode = Model.Data.Nodes[OrientNodeIndex];
             if (orientNode != null)
-                orientPoint = orientNode.qxp;
+                orientPoint = orientNode.Point;
             Transform toSection = Transform.ChangeBasis(GetPlaneAtCurve(path.Domain.Min, orientPoint, path), Plane.WorldXY);
             section.Transform(toSection);
             sections.Add(section);
-            Point3d previous = qxv.Data.cmw[NodeIds[0]].qxp;
+            Point3d previous = Model.Data.Nodes[NodeIds[0]].Point;
             // InternalRotationAngle is reset to each element's angle in the loop so
             // GetPlaneAtCurve uses it. The saved value is restored once the end plane is built.
             double rotation = InternalRotationAngle;
-            for (id = cru; id <= lastID; id++)
+            for (id = ID; id <= lastID; id++)
             {
-                se = qxv.Data.cms[id];
+                se = Model.Data.Beams[id];
                 InternalRotationAngle = se.InternalRotationAngle;
-                Point3d next = qxv.Data.cmw[se.NodeIds[1]].qxp;
+                Point3d next = Model.Data.Nodes[se.NodeIds[1]].Point;
                 if (se.AxisVectors != null)
                     next += se.AxisVectors[1];
                 Point3d mid = BasicOpenNurbs.calcMidPoint(previous, next);
-                sect = qxv.Data.cmn[se.PropertyNumber];
+                sect = Model.Data.Sections[se.PropertyNumber];
                 section = sect.dgc();
                 if (se.mSectTransform.IsValid)
                     section.Transform(se.mSectTransform);
                 orientPoint = Point3d.Unset;
-                orientNode = qxv.Data.cmw[se.OrientNodeIndex];
+                orientNode = Model.Data.Nodes[se.OrientNodeIndex];
                 if (orientNode != null)
-                    orientPoint = orientNode.qxp;
+                    orientPoint = orientNode.Point;
                 double t = 0;
                 path.ClosestPoint(mid, out t);
                 toSection = Transform.ChangeBasis(GetPlaneAtCurve(t, orientPoint, path), Plane.WorldXY);
@@ -2115,16 +2117,16 @@ namespace ZenviNia.Structure.Elements
                 sections.Add(section);
                 previous = next;
             }
-            StructElem lastElem = qxv.Data.cms[lastID];
-            sect = qxv.Data.cmn[lastElem.PropertyNumber];
+            StructElem lastElem = Model.Data.Beams[lastID];
+            sect = Model.Data.Sections[lastElem.PropertyNumber];
             double endExtension = sect.dfr.djt;
             if (endCut != null)
-                endExtension += sect.dfb.getWidth() / Math.Atan(endCut.Angle);
+                endExtension += sect.StructProperty.getWidth() / Math.Atan(endCut.Angle);
             path.Extend(CurveEnd.End, endExtension, CurveExtensionStyle.Smooth);
             orientPoint = Point3d.Unset;
-            orientNode = qxv.Data.cmw[lastElem.OrientNodeIndex];
+            orientNode = Model.Data.Nodes[lastElem.OrientNodeIndex];
             if (orientNode != null)
-                orientPoint = orientNode.qxp;
+                orientPoint = orientNode.Point;
             InternalRotationAngle = lastElem.InternalRotationAngle;
             // The end plane is evaluated on the rail at the extended path's end parameter.
             Plane endPlane = GetPlaneAtCurve(path.Domain.Max, orientPoint, rail);
@@ -2132,17 +2134,17 @@ namespace ZenviNia.Structure.Elements
             toSection = Transform.ChangeBasis(endPlane, Plane.WorldXY);
             Point3d pathEnd = path.PointAtEnd;
             midPoint = lastElem.ComputedCurve.PointAt(0.5);
-            StructElem previousElem = qxv.Data.cms[lastID - 1];
+            StructElem previousElem = Model.Data.Beams[lastID - 1];
             Point3d previousMid = previousElem.ComputedCurve.PointAt(0.5);
             span = midPoint.DistanceTo(previousMid);
             dist = pathEnd.DistanceTo(previousMid);
-            props = sect.dfb;
-            otherSect = qxv.Data.cmn[previousElem.PropertyNumber];
-            if (sect.cru == otherSect.cru)
+            props = sect.StructProperty;
+            otherSect = Model.Data.Sections[previousElem.PropertyNumber];
+            if (sect.ID == otherSect.ID)
                 section = sect.dgc().DuplicateCurve();
             else
             {
-                otherProps = otherSect.dfb;
+                otherProps = otherSect.StructProperty;
                 section = fo.din(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
             }
             if (lastElem.mSectTransform.IsValid)
@@ -2171,10 +2173,10 @@ namespace ZenviNia.Structure.Elements
                 }
                 brep.Transform(GGRhino.GGRhino.mXformToCAD);
                 ObjectAttributes oa = CreateAttributes(doc, lastID);
-                csd = doc.Objects.AddBrep(brep, oa);
+                SolidGuid = doc.Objects.AddBrep(brep, oa);
                 return true;
             }
-            ggBasic.printMessage(EmbeddedStringTable.LookupString(16198) + cru + EmbeddedStringTable.LookupString(16237));
+            ggBasic.printMessage(EmbeddedStringTable.LookupString(16198) + ID + EmbeddedStringTable.LookupString(16237));
             return false;
         }
         /// <summary>
@@ -2183,39 +2185,39 @@ namespace ZenviNia.Structure.Elements
         internal bool AddSweptCurve(RhinoDoc doc, int lastID, EndCut tmpOR1, EndCut tmpOR2)
         {
             Curve c = ComputedCurve;
-            Point3d p = qxv.Data.cms[lastID].ComputedCurve.PointAtEnd;
+            Point3d p = Model.Data.Beams[lastID].ComputedCurve.PointAtEnd;
             double currentLength = p.DistanceTo(c.PointAtStart);
             ObjectAttributes oa = CreateAttributes(doc, lastID);
             if (StructureModel.DocOptions.optDrawMeshElements)//Temporary - taper not supported
             {
                 Transform tr2 = GetChangeBasisTransform(1);
-                Mesh m = qxv.Data.cmn[PropertyNumber].dgd(CardinalPoint);
+                Mesh m = Model.Data.Sections[PropertyNumber].dgd(CardinalPoint);
                 if (m == null)
                     return false;
                 if (mSectTransform.IsValid)
                     m.Transform(mSectTransform);
                 m.Transform(tr2);
                 m.Transform(GGRhino.GGRhino.mXformToCAD);
-                csd = doc.Objects.AddMesh(m, oa);
+                SolidGuid = doc.Objects.AddMesh(m, oa);
                 return true;
             }
-            csd = AddExtrusion(doc, currentLength, tmpOR1, tmpOR2, oa, CardinalPointRef);
+            SolidGuid = AddExtrusion(doc, currentLength, tmpOR1, tmpOR2, oa, CardinalPointRef);
             return true;
         }
 
         internal Brep CreateProfileBrep(RhinoDoc doc)
         {
             double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
-            StructPropSec prop = qxv.Data.cmn[PropertyNumber];
+            StructPropSec prop = Model.Data.Sections[PropertyNumber];
             List<Curve> csecs = new List<Curve>(2);
             Transform tr2 = GetChangeBasisTransform(1);
             if (!tr2.IsValid)
                 return null;            
-            prop.dfb.extrapSect2d(prop.dfr.dju);
-            csecs.Add(prop.dfb.extrapSect2d(prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
+            prop.StructProperty.extrapSect2d(prop.dfr.dju);
+            csecs.Add(prop.StructProperty.extrapSect2d(prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
             // The end profile uses the reciprocal ratio. With ratio 2, for example, the start is
             // extrapolated by 2 and the end by 0.5.
-            csecs.Add(prop.dfb.extrapSect2d(1 / prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
+            csecs.Add(prop.StructProperty.extrapSect2d(1 / prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
             csecs[0].Transform(tr2);
             Transform tr1 = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
             csecs[1].Transform(tr2 * tr1);
@@ -2232,7 +2234,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Guid AddExtrusion(RhinoDoc doc, double length, EndCut OR1, EndCut OR2, ObjectAttributes dp1, IfcCardinalPointReference ipr)
         {
-            StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+            StructPropSec mat = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
             double oOffset = mat.dfr.djs * GGRhino.GGRhino.mScaleToCAD;
             double oOffset2 = mat.dfr.djt * GGRhino.GGRhino.mScaleToCAD;
@@ -2254,7 +2256,7 @@ namespace ZenviNia.Structure.Elements
                 tmpC.Transform(mSectTransform);
             tmpC.Transform(trans);
             // The first profile curve is the outer boundary. Every later one is added as a hole.
-            ext.SetOuterProfile(tmpC, mat.dff);
+            ext.SetOuterProfile(tmpC, mat.Cap);
             for (int i = 1; i < cc1.Count; i++)
             {
                 tmpC = cc1[i];
@@ -2278,14 +2280,14 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Brep CreateTrimmedBrep(double length, EndCut OR1, EndCut OR2, bool Elongate, double tol)
         {
-            StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+            StructPropSec mat = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
             double oOffset = mat.dfr.djs * GGRhino.GGRhino.mScaleToCAD;
             double oOffset2 = mat.dfr.djt * GGRhino.GGRhino.mScaleToCAD;
             if (OR1 != null)
-                oOffset += mat.dfb.getWidth() / Math.Atan(OR1.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
+                oOffset += mat.StructProperty.getWidth() / Math.Atan(OR1.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
             if (OR2 != null)
-                oOffset2 += mat.dfb.getWidth() / Math.Atan(OR2.Angle) * GGRhino.GGRhino.mScaleToCAD;
+                oOffset2 += mat.StructProperty.getWidth() / Math.Atan(OR2.Angle) * GGRhino.GGRhino.mScaleToCAD;
             Transform sc2 = Transform.Scale(Plane.WorldXY, length * GGRhino.GGRhino.mScaleToCAD + oOffset + oOffset2, 1, 1);
             Transform trn = Transform.Translation(-oOffset, 0, 0);
             Transform scale1 = GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);
@@ -2351,19 +2353,19 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal static bool IsChainedWith(StructElem se)
         {
-            int first = se.cru;
-            int last = se.qxv.Data.cms.Last;
+            int first = se.ID;
+            int last = se.Model.Data.Beams.Last;
             while (first++ < last)
             {
-                StructElem seNext = se.qxv.Data.cms[se.cru + 1];
+                StructElem seNext = se.Model.Data.Beams[se.ID + 1];
                 StructElem seMatch = seNext;
                 if (seMatch == null)
                     return false;
-                if (seMatch.csa)
+                if (seMatch.m_dummy)
                     return false;
                 if (!seMatch.IsCurve())
                     return false;
-                StructPropSec mat = se.qxv.Data.cmn[seMatch.PropertyNumber];
+                StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
                 if (mat == null)
                     return false;
                 if (mat.dgc() == null)
@@ -2376,7 +2378,7 @@ namespace ZenviNia.Structure.Elements
                     return false;
                 if (se.NodeIds[1] != seMatch.NodeIds[0])
                     return false;
-                if (Math.Abs(se.PropertyNumber - seMatch.PropertyNumber) > se.qxv.ModelRevision)
+                if (Math.Abs(se.PropertyNumber - seMatch.PropertyNumber) > se.Model.ModelRevision)
                     return false;
                 if (se.mSectTransform != seMatch.mSectTransform)
                     return false;
@@ -2400,19 +2402,19 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal static bool IsAlignedWith(StructElem se, Point3d startP, Vector3d elemVect, double totalLength)
         {
-            int first = se.cru;
-            int last = se.qxv.Data.cms.Last;
+            int first = se.ID;
+            int last = se.Model.Data.Beams.Last;
             while (first++ < last)
             {
-                StructElem seNext = se.qxv.Data.cms[se.cru + 1];
+                StructElem seNext = se.Model.Data.Beams[se.ID + 1];
                 StructElem seMatch = seNext;
                 if (seMatch == null)
                     return false;
-                if (seMatch.csa)
+                if (seMatch.m_dummy)
                     return false;
                 if (!seMatch.IsCurve())
                     return false;
-                StructPropSec mat = se.qxv.Data.cmn[seMatch.PropertyNumber];
+                StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
                 if (mat == null)
                     return false;
                 if (mat.dgc() == null)
@@ -2465,23 +2467,23 @@ namespace ZenviNia.Structure.Elements
         internal virtual bool DrawCenterline(RhinoDoc doc, int layer)
         {
             doc.Objects.Delete(Guid, true);
-            if (csa && !StructureModel.DocOptions.optDrawDummy)
+            if (m_dummy && !StructureModel.DocOptions.optDrawDummy)
                 return false;
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             oa.LayerIndex = layer;
             csk(oa);
-            StructPropSec mat = qxv.Data.cmn[PropertyNumber];
+            StructPropSec mat = Model.Data.Sections[PropertyNumber];
             if (mat != null)
             {
-                if (mat.csb != Color.Empty)
+                if (mat.Color != Color.Empty)
                 {
-                    oa.ObjectColor = mat.csb;
+                    oa.ObjectColor = mat.Color;
                     oa.ColorSource = ObjectColorSource.ColorFromObject;
                 }
             }
-            if (csb != Color.Empty)
+            if (Color != Color.Empty)
             {
-                oa.ObjectColor = csb;
+                oa.ObjectColor = Color;
                 oa.ColorSource = ObjectColorSource.ColorFromObject;
             }
             if (IsVolume())
@@ -2505,7 +2507,7 @@ namespace ZenviNia.Structure.Elements
                     Guid = doc.Objects.AddMesh(tmpF2, oa);
                     return true;
                 }
-                ggBasic.printMessage(EmbeddedStringTable.LookupString(59) + cru + EmbeddedStringTable.LookupString(495));
+                ggBasic.printMessage(EmbeddedStringTable.LookupString(59) + ID + EmbeddedStringTable.LookupString(495));
                 return false;
             }
             Curve curve = ComputedCurve;
@@ -2515,14 +2517,14 @@ namespace ZenviNia.Structure.Elements
                 // Members shorter than the document tolerance are reported and skipped.
                 if (curve.PointAtStart.DistanceTo(curve.PointAtEnd) < doc.ModelAbsoluteTolerance)
                 {
-                    ggBasic.printMessage(EmbeddedStringTable.LookupString(412) + cru + EmbeddedStringTable.LookupString(344));
+                    ggBasic.printMessage(EmbeddedStringTable.LookupString(412) + ID + EmbeddedStringTable.LookupString(344));
                     return false;
                 }
                 Guid = doc.Objects.AddCurve(curve, oa);
             }
             else
             {
-                ggBasic.printMessage(EmbeddedStringTable.LookupString(412) + cru + EmbeddedStringTable.LookupString(417) + NodeIds[0] + EmbeddedStringTable.LookupString(320) + NodeIds[1] + EmbeddedStringTable.LookupString(325));
+                ggBasic.printMessage(EmbeddedStringTable.LookupString(412) + ID + EmbeddedStringTable.LookupString(417) + NodeIds[0] + EmbeddedStringTable.LookupString(320) + NodeIds[1] + EmbeddedStringTable.LookupString(325));
                 return false;
             }           
             return true;
@@ -2532,7 +2534,7 @@ namespace ZenviNia.Structure.Elements
         {
             if (IsCurve())
                 return true;
-            StructPropSec prop = qxv.Data.cmn[PropertyNumber];
+            StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop != null)
             {
                 if (prop.dgc() != null)
@@ -2546,8 +2548,8 @@ namespace ZenviNia.Structure.Elements
                     bRep.Transform(scale2);
                     bRep.Transform(GGRhino.GGRhino.mXformToCAD);
                     ObjectAttributes oa = doc.CreateDefaultAttributes();
-                    oa.Name = StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(277) + GetTypeLabel() + EmbeddedStringTable.LookupString(277) + cru;
-                    csd = doc.Objects.AddBrep(bRep, oa);
+                    oa.Name = StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(277) + GetTypeLabel() + EmbeddedStringTable.LookupString(277) + ID;
+                    SolidGuid = doc.Objects.AddBrep(bRep, oa);
                 }
             }
             return true;
@@ -2566,7 +2568,7 @@ namespace ZenviNia.Structure.Elements
             Vector3d v1, v2;
             if (atStart)
             {
-                seMatch = qxv.Data.cms[(cru - 1)];
+                seMatch = Model.Data.Beams[(ID - 1)];
                 if (seMatch == null)
                     return null;
                 Curve c2 = seMatch.ComputedCurve;
@@ -2578,9 +2580,9 @@ namespace ZenviNia.Structure.Elements
             }
             else
             {
-                if (cru >= qxv.Data.cms.Last)
+                if (ID >= Model.Data.Beams.Last)
                     return null;
-                seMatch = qxv.Data.cms[cru + 1];
+                seMatch = Model.Data.Beams[ID + 1];
                 if (seMatch == null)
                     return null;
                 p = c1.PointAtEnd;
@@ -2605,7 +2607,7 @@ namespace ZenviNia.Structure.Elements
             return new EndCut(new Plane(p, v4, v3), ang);
         }
 
-        internal bool DeleteRhinoObject(RhinoDoc doc) { return doc.Objects.Delete(csd, true); }
+        internal bool DeleteRhinoObject(RhinoDoc doc) { return doc.Objects.Delete(SolidGuid, true); }
         public override bool deleteObj(RhinoDoc rhinoDoc, bool removeHigher)
         {
             if (removeHigher)
@@ -2617,7 +2619,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal virtual IfcStructuralCurveMemberTypeEnum GetCurveMemberType(ref string type)
         {
-            STRAND7Sect mat = qxv.Data.cmn[PropertyNumber];
+            STRAND7Sect mat = Model.Data.Sections[PropertyNumber];
             if (mat != null)
             {
                 switch (mat.mPropType)
@@ -2632,10 +2634,10 @@ namespace ZenviNia.Structure.Elements
         }
         protected void setIfcAnalytic()
         {
-            if (!string.IsNullOrEmpty(crx))
+            if (!string.IsNullOrEmpty(Name))
             {
-                IfcStructMember.Description = crx;
-                IfcStructMember.Name = crx;
+                IfcStructMember.Description = Name;
+                IfcStructMember.Name = Name;
             }
         }
 
@@ -2647,23 +2649,23 @@ namespace ZenviNia.Structure.Elements
         {
             if (IfcBuiltElem != null)
                 return IfcBuiltElem;
-            if (csa)
+            if (m_dummy)
                 return null;
             DatabaseIfc db = host.Database;
             if (IsCurve())
             {
-                StructPropSec sSect = qxv.Data.cmn[PropertyNumber];
+                StructPropSec sSect = Model.Data.Sections[PropertyNumber];
                 List<StructElem> elements;
                 if (sSect == null)
                 {
-                    ggBasic.printMessage(EmbeddedStringTable.LookupString(310) + cru + EmbeddedStringTable.LookupString(742) + crx);
+                    ggBasic.printMessage(EmbeddedStringTable.LookupString(310) + ID + EmbeddedStringTable.LookupString(742) + Name);
                     return null;
                 }
                 if(!sSect.dfg)
                 {
                     sSect.initSection(true);
                 }
-                if (sSect.mIsExplicit && sSect.dfb == null)
+                if (sSect.mIsExplicit && sSect.StructProperty == null)
                     return null;
                 Line l = GetAxisLine();
                 Plane p = OrientationPlane();
@@ -2683,7 +2685,7 @@ namespace ZenviNia.Structure.Elements
                 if (l.Length < 0.001)
                     return null;
                 // In a Y-up model, Y and Z are swapped so the export is Z-up.
-                if (qxv.LoadDirection == DIRECTION.Y)
+                if (Model.LoadDirection == DIRECTION.Y)
                 {
                     Transform yToX = Transform.ChangeBasis(new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.ZAxis), Plane.WorldXY);
                     l.Transform(yToX);
@@ -2697,11 +2699,11 @@ namespace ZenviNia.Structure.Elements
                 IfcMaterial material = null;
                 if (MaterialIndex > 0)
                 {
-                    StructMaterial mat = qxv.Data.cnd[MaterialIndex];
+                    StructMaterial mat = Model.Data.Materials[MaterialIndex];
                     if (mat != null)
                         material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet mps = sSect.dfx(db,qxv, material,convertHelper);
+                IfcMaterialProfileSet mps = sSect.dfx(db,Model, material,convertHelper);
                 if (!mps.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
                     return null;
                 Vector3d v = l.To - l.From;
@@ -2713,34 +2715,34 @@ namespace ZenviNia.Structure.Elements
                     if (options.HasPendingChanges && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
                         ifcPR = IfcCardinalPointReference.TOPMID;
                     IfcBeamType type = null;
-                    if (!convertHelper.BeamTypes.TryGetValue(sSect.cru, out type))
+                    if (!convertHelper.BeamTypes.TryGetValue(sSect.ID, out type))
                     {
                         if (mps.mTaperEnd != null)
                         {
-                            type = new IfcBeamType(db, sSect.crx, IfcBeamTypeEnum.BEAM);
+                            type = new IfcBeamType(db, sSect.Name, IfcBeamTypeEnum.BEAM);
                             type.mTapering = mps;
                         }
                         else
-                            type = new IfcBeamType(sSect.crx, mps, IfcBeamTypeEnum.BEAM);
+                            type = new IfcBeamType(sSect.Name, mps, IfcBeamTypeEnum.BEAM);
                         db.Context.AddDeclared(type);
-                        convertHelper.BeamTypes[sSect.cru] = type;
+                        convertHelper.BeamTypes[sSect.ID] = type;
                     }
                     beamc = new IfcBeamStandardCase(host, type, l, yAxis, ifcPR, null, new List<int>()) { Guid = Guid, Name = Name };
                 }
                 else
                 {
                     IfcColumnType type = null;
-                    if (!convertHelper.ColumnTypes.TryGetValue(sSect.cru, out type))
+                    if (!convertHelper.ColumnTypes.TryGetValue(sSect.ID, out type))
                     {
                         if (mps.mTaperEnd != null)
                         {
-                            type = new IfcColumnType(db, sSect.crx, IfcColumnTypeEnum.COLUMN);
+                            type = new IfcColumnType(db, sSect.Name, IfcColumnTypeEnum.COLUMN);
                             type.mTapering = mps;
                         }
                         else
-                            type = new IfcColumnType(sSect.crx, mps, IfcColumnTypeEnum.COLUMN);
+                            type = new IfcColumnType(sSect.Name, mps, IfcColumnTypeEnum.COLUMN);
                         db.Context.AddDeclared(type);
-                        convertHelper.ColumnTypes[sSect.cru] = type;
+                        convertHelper.ColumnTypes[sSect.ID] = type;
                     }
                     // Columns always run from bottom to top.
                     if (l.From.Z > l.To.Z)
@@ -2792,7 +2794,7 @@ namespace ZenviNia.Structure.Elements
                 Brep b = CreateAreaBrep();
                 if (b == null)
                     return null;
-                Struct2DProp mat = qxv.Data.cmo[PropertyNumber];
+                Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
                 if (mat == null)
                     return null;
                 if (mat.mThickness < db.Tolerance)
@@ -2804,14 +2806,14 @@ namespace ZenviNia.Structure.Elements
                     if (temp.Normal.IsParallelTo(Vector3d.ZAxis, Math.PI / 6.0) != 0)
                     {
                         IfcSlabType type = null;
-                        if (!convertHelper.cmd.TryGetValue(mat.cru, out type))
+                        if (!convertHelper.SlabTypes.TryGetValue(mat.ID, out type))
                         {
                             type = new IfcSlabType(db, mat.Name, IfcSlabTypeEnum.FLOOR);
-                            StructMaterial str7Mat = qxv.Data.cnd[mat.mMatIndex];
+                            StructMaterial str7Mat = Model.Data.Materials[mat.mMatIndex];
                             IfcMaterial ifcMat = (str7Mat == null ? null : str7Mat.ToIfcMaterial(db,convertHelper));
                             IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, mat.mThickness, mat.Name) : new IfcMaterialLayer(ifcMat, mat.mThickness, mat.Name));
                             type.MaterialSelect = new IfcMaterialLayerSet(matLayer, mat.Name);
-                            convertHelper.cmd[mat.cru] = type;
+                            convertHelper.SlabTypes[mat.ID] = type;
                         }
                         IfcRepresentationItem.ConvertCurveOptions cc = new IfcRepresentationItem.ConvertCurveOptions(db);
                         IfcSlab slab = new IfcSlab(host, type, b, -mat.mThickness / 2, true, new List<Plane>(), cc, new List<int>()); //Need to set curve transform
@@ -2824,14 +2826,14 @@ namespace ZenviNia.Structure.Elements
                     if (temp.Normal.IsPerpendicularTo(Vector3d.ZAxis, Math.PI / 6.0) && NodeIds.Length == 4)
                     {
                         IfcWallType type = null;
-                        if (!convertHelper.WallTypes.TryGetValue(mat.cru, out type))
+                        if (!convertHelper.WallTypes.TryGetValue(mat.ID, out type))
                         {
                             type = new IfcWallType(db, mat.Name, IfcWallTypeEnum.STANDARD);
-                            StructMaterial str7Mat = qxv.Data.cnd[mat.mMatIndex];
+                            StructMaterial str7Mat = Model.Data.Materials[mat.mMatIndex];
                             IfcMaterial ifcMat = (str7Mat == null ? null : str7Mat.ToIfcMaterial(db,convertHelper));
                             IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, mat.mThickness, mat.Name) : new IfcMaterialLayer(ifcMat, mat.mThickness, mat.Name));
                             type.MaterialSelect = new IfcMaterialLayerSet(matLayer, mat.Name);
-                            convertHelper.WallTypes[mat.cru] = type;
+                            convertHelper.WallTypes[mat.ID] = type;
                         }
                         List<Point3d> points = (from i in NodeIds select GetNodePosition(i)).ToList();
                         Line l = new Line(points[3], points[0]);
@@ -2862,7 +2864,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal virtual IfcStructuralMember ConvertToIfcMember(IfcStructuralAnalysisModel mod, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper)
         {
-            if (csa && options.IgnoreDummyElements)
+            if (m_dummy && options.IgnoreDummyElements)
                 return null;
             IfcStructuralAnalysisModel mod2 = mod;
             if (mod2 == null)
@@ -2872,18 +2874,18 @@ namespace ZenviNia.Structure.Elements
             {
                 if (NodeIds[0] == NodeIds[1])
                 {
-                    ggBasic.printMessage(EmbeddedStringTable.LookupString(1986) + cru + EmbeddedStringTable.LookupString(2024) + ToString());
+                    ggBasic.printMessage(EmbeddedStringTable.LookupString(1986) + ID + EmbeddedStringTable.LookupString(2024) + ToString());
                     return null;
                 }
-                StructNode s1 = qxv.Data.cmw[NodeIds[0]], s2 = qxv.Data.cmw[NodeIds[1]];
+                StructNode s1 = Model.Data.Nodes[NodeIds[0]], s2 = Model.Data.Nodes[NodeIds[1]];
                 if (s1 == null|| s2 == null)
                     return null;
-                StructPropSec sSect = qxv.Data.cmn[PropertyNumber];
+                StructPropSec sSect = Model.Data.Sections[PropertyNumber];
                 if (sSect == null)
                     sSect = null;
                 Line beamL = GetAxisLine();
                 Plane p = OrientationPlane();
-                if (qxv.LoadDirection == DIRECTION.Y)
+                if (Model.LoadDirection == DIRECTION.Y)
                 {
                     Transform yToX = Transform.ChangeBasis(new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.ZAxis), Plane.WorldXY);
                     beamL.Transform(yToX);
@@ -2913,20 +2915,20 @@ namespace ZenviNia.Structure.Elements
                 IfcMaterial mat = null;
                 if (MaterialIndex > 0)
                 {
-                    StructMaterial prop = qxv.Data.cnd[MaterialIndex];
+                    StructMaterial prop = Model.Data.Materials[MaterialIndex];
                     if (prop != null)
                         mat = prop.ToIfcMaterial(db,convertHelper);
                 }
                 IfcMaterialProfileSet mps = null;
                 if (sSect != null)
-                    mps = sSect.dfx(db, qxv, mat, convertHelper);
+                    mps = sSect.dfx(db, Model, mat, convertHelper);
                 IfcMaterialProfile mp = null;
                 if (mps != null)
                     mp = mps.mMaterialProfiles[0];
                 else if (sSect != null)
-                    mp = sSect.dfy(db, qxv, mat, convertHelper);                
+                    mp = sSect.dfy(db, Model, mat, convertHelper);                
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
-                IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod2, s1.ciy, ea1, s2.ciy, ea2, mp, xAxis,cru);
+                IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod2, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
                 cm.PredefinedType = GetCurveMemberType(ref PredefinedTypeStr);
                 if (!string.IsNullOrEmpty(PredefinedTypeStr))
@@ -2934,16 +2936,16 @@ namespace ZenviNia.Structure.Elements
                 if (IfcBuiltElem != null)
                     IfcBuiltElem.AddMember(IfcStructMember);
                 IfcGroup ig;
-                if (crw > 0)
+                if (mGroupID > 0)
                 {
-                    if (!convertHelper.Groups.TryGetValue(crw, out ig))
+                    if (!convertHelper.Groups.TryGetValue(mGroupID, out ig))
                     {
-                        StructGroup grp = qxv.Data.cne[crw];
+                        StructGroup grp = Model.Data.Groups[mGroupID];
                         if(grp != null)
                         {
                             ig = new IfcGroup(mod2.Database,grp.Name);
                             mod2.AddRelated(ig);
-                            convertHelper.Groups[crw] = ig;
+                            convertHelper.Groups[mGroupID] = ig;
                         }
                     }
                     if (ig != null)
@@ -2986,13 +2988,13 @@ namespace ZenviNia.Structure.Elements
             List<int> ia = new List<int>();
             StructMaterial mat = null;
             if (MaterialIndex > 0)
-                mat = qxv.Data.cnd[MaterialIndex];
+                mat = Model.Data.Materials[MaterialIndex];
             // Thickness order: the element's own value, then prop.dhm, then the property
             // thickness. Values below 1e-6 count as unset.
             double dNSM = Thickness;
             double tol = 1e-06;
             IfcFace face = new IfcFace(lpt, ia);
-            Struct2DProp prop = qxv.Data.cmo[PropertyNumber];
+            Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
             if (prop != null)
             {
                 // Load-only plate properties give no structural member.
@@ -3000,7 +3002,7 @@ namespace ZenviNia.Structure.Elements
                     return null;
                 if (mat == null)
                     if (prop.mMatIndex > 0)
-                        mat = qxv.Data.cnd[prop.mMatIndex];
+                        mat = Model.Data.Materials[prop.mMatIndex];
                 if (dNSM < tol)
                     dNSM = prop.dhm;
                 if (dNSM < tol)
@@ -3009,7 +3011,7 @@ namespace ZenviNia.Structure.Elements
             IfcMaterial material = null;
             if (mat != null)
                 material = mat.ToIfcMaterial(mod.Database,convertHelper);
-            IfcStructuralSurfaceMember cSurfM = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, dNSM, material, cru, ia) { Guid = Guid };
+            IfcStructuralSurfaceMember cSurfM = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, dNSM, material, ID, ia) { Guid = Guid };
             IfcStructMember = cSurfM;
             setIfcAnalytic();
             return cSurfM;
@@ -3024,7 +3026,7 @@ namespace ZenviNia.Structure.Elements
             int pID = PropertyNumber;
             if (pID < 1)
                 return null;
-            Struct2DProp prop = qxv.Data.cmo[pID];
+            Struct2DProp prop = Model.Data.Props2d[pID];
             Struct2dPropLoad sp2 = prop as Struct2dPropLoad;
             double tol = host.Database.Tolerance;
             if (sp2 != null)
@@ -3105,24 +3107,24 @@ namespace ZenviNia.Structure.Elements
                     }
                 }
                 IfcWallType type = null;
-                if(!convertHelper.WallTypes.TryGetValue(prop.cru,out type))
+                if(!convertHelper.WallTypes.TryGetValue(prop.ID,out type))
                 {
                     IfcMaterialLayer layer = prop.dhw(host.Database,convertHelper);
                     if (layer == null)
                         return null;
                     type = new IfcWallType(prop.Name, new IfcMaterialLayerSet(layer, ""), IfcWallTypeEnum.STANDARD);
-                    convertHelper.WallTypes[prop.cru] = type;
+                    convertHelper.WallTypes[prop.ID] = type;
                 }
                 IfcWall wall = new IfcWall(host, type, new Line(pt0, pt1), th, -prop.mThickness / 2, true, null, new List<int>());
                 wall.AddMember(ssm);
             }
             return null;
         }
-        private Point3d GetNodePosition(int nodeRef) { return qxv.Data.cmw[nodeRef].qxp; }
+        private Point3d GetNodePosition(int nodeRef) { return Model.Data.Nodes[nodeRef].Point; }
 
         private IfcVertexPoint GetNodeVertex(int nodeRef)
         {
-            return qxv.Data.cmw[nodeRef].ciy.Vertex;
+            return Model.Data.Nodes[nodeRef].mIFCStructuralPointConnection.Vertex;
         }
 
         public class StructCurveElemAtts : StructObj.StructAtts
@@ -3210,8 +3212,8 @@ namespace ZenviNia.Structure.Elements
                 }
                 if (Releases != null)
                     se.Releases = Releases;
-                se.csb = csp;
-                se.crx = Name;
+                se.Color = Color;
+                se.Name = Name;
             }
         }
 

@@ -74,8 +74,8 @@ namespace ZenviNia.Structure.Elements
         /// Writes the four day values separated by commas. The exposure is not included.
         /// </summary>
         public override string ToString()
-        { return Creation.ToString(valleBex.ni) + ", " + DryingStart.ToString(valleBex.ni)
-                + ", " + LoadingStart.ToString(valleBex.ni) + ", " + Destroyed.ToString(valleBex.ni); }
+        { return Creation.ToString(ggBasic.ni) + ", " + DryingStart.ToString(ggBasic.ni)
+                + ", " + LoadingStart.ToString(ggBasic.ni) + ", " + Destroyed.ToString(ggBasic.ni); }
         }
         internal MemberTimeExposureParams TimeExposure;
 

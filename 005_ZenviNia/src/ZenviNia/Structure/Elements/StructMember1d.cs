@@ -88,7 +88,7 @@ namespace ZenviNia.Structure.Elements
                 mAboutY = aboutY; mAboutZ = aboutZ; mLateralTorsion = lateralTorsion;
             }
             /// <summary>String Value</summary>
-            public override string ToString() { return "NA, " + mAboutY.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(2131) + mAboutZ.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(2131) + mLateralTorsion.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(2131); }
+            public override string ToString() { return "NA, " + mAboutY.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(2131) + mAboutZ.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(2131) + mLateralTorsion.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(2131); }
         }
         /// <summary>
         /// Both ends default to automatic offset. ApplyAttributes overwrites them, and a

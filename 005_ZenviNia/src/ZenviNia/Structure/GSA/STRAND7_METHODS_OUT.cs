@@ -4,7 +4,6 @@ using System.Linq;
 using Rhino.Geometry;
 using ZenviNia.Ifc;
 using ZenviNia.Structure.GSA;
-using St7;
 
 namespace ZenviNia.Structure.GSA
 {
@@ -78,11 +77,13 @@ namespace ZenviNia.Structure.StructLoads
         public bool RestrainRY { get => restrainRY; set { restrainRY = value;  } }
         public bool RestrainRZ { get => restrainRZ; set { restrainRZ = value;  } }
         public FreedomCase(int id, string name) : base(id,name) { }
+        /// <summary>Keyword the record starts with.</summary>
+        internal string cks { get { return "FREEDOM_CASE"; } }
         public override string ToString()
         {
             // Each restraint flag adds "1" with no separator when set and nothing when clear, so
             // the field's length varies with the flags. For example, DX and RZ set gives "11".
-            return "" + cks + ","+cru.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"") + (RestrainDY ? "1":"") + (RestrainDZ ? "1":"") + (RestrainRX ? "1":"") +(RestrainRY ? "1":"") + (RestrainRZ ? "1":"");
+            return "" + cks + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"") + (RestrainDY ? "1":"") + (RestrainDZ ? "1":"") + (RestrainRX ? "1":"") +(RestrainRY ? "1":"") + (RestrainRZ ? "1":"");
         }
     }
 
@@ -160,21 +161,24 @@ namespace ZenviNia.Structure.StructLoads
         /// </summary>
         public StructLoadCase(int caseID, string name, INERTIATYPE type, LCInclude massIncluded, AXIS gravitydirection, double gravitymagnitude) : base(caseID, name)
         { inertiaType = type;  gravityDirection = gravitydirection; gravityMagnitude = gravitymagnitude; includeMass = massIncluded;  }
+        /// <summary>Keyword the record starts with; FromFields reads records that start with it.</summary>
+        internal virtual string cks { get { return "LOAD_CASE"; } }
         public override string ToString()
         {
             string rval = ""; 
-                // Commas are removed from the name so it cannot split the comma-separated record.
-                // The trailing comma leaves an empty field before the optional blocks.
-                rval = "" + cks + ","+cru.ToString() + "," + ((int)inertiaType).ToString() + ",1," + crx.Replace(",", "") + ",";
+                // Commas are removed from the name so it cannot split the comma-separated record,
+                // and it is quoted so it stays one field. The trailing comma leaves an empty field
+                // before the optional blocks.
+                rval = "" + cks + ","+ID.ToString() + "," + ((int)inertiaType).ToString() + ",\"" + Name.Replace(",", "").Replace("\"", "") + "\",";
             // The gravity block is written only for GRAVITY cases whose magnitude exceeds 0.1 in
             // size. The direction is written 1-based (AXIS value + 1), and FromFields subtracts 1
             // when reading it back.
             if (inertiaType == INERTIATYPE.GRAVITY)
                 if (System.Math.Abs(gravityMagnitude) > 0.1)
-                    rval += ",1," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString();
+                    rval += ",GRAV," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString();
             // The mass-inclusion flag is written as the LCInclude ordinal, from 0 for NONE to 3
             // for AllMass.
-            rval += ",0," + ((int)includeMass).ToString();
+            rval += ",END_INC," + ((int)includeMass).ToString();
             // Each optional triple is tagged: 1 for linear acceleration, 2 for angular velocity
             // and 3 for angular acceleration. The components are formatted with ggBasic.niDOT.
             if (mAcceleration != null)
@@ -183,8 +187,6 @@ namespace ZenviNia.Structure.StructLoads
                 rval += ",2," + mAngularVelocity.AngularVelocityX.ToString(ggBasic.niDOT) + "," + mAngularVelocity.AngularVelocityY.ToString(ggBasic.niDOT) + "," + mAngularVelocity.AngularVelocityZ.ToString(ggBasic.niDOT);
             if (mAngularAcceleration != null)
                 rval += ",3," + mAngularAcceleration.AngularAccelerationX.ToString(ggBasic.niDOT) + "," + mAngularAcceleration.AngularAccelerationY.ToString(ggBasic.niDOT) + "," + mAngularAcceleration.AngularAccelerationZ.ToString(ggBasic.niDOT);
-            if (mAngularAcceleration != null)
-                rval += ",3," + mAngularAcceleration.AngularAccelerationX.ToString(ggBasic.niDOT) + "," + mAngularAcceleration.AngularAccelerationY.ToString(ggBasic.niDOT) + "," + mAngularAcceleration.AngularAccelerationZ.ToString(ggBasic.niDOT); 
             return rval;
         }
         public static StructLoadCase Parse(string str) { return FromFields(getFields(str)); }
@@ -278,10 +280,10 @@ namespace ZenviNia.Structure.StructLoads
         internal IfcStructuralLoadCase ToIfcStructuralLoadCase(IfcStructuralAnalysisModel model)
         {
             StructLoadCase lc = this;
-            // The IFC case takes crx as its name, and its description holds cru as text.
-            IfcStructuralLoadCase loadCase = new IfcStructuralLoadCase(model, crx);
+            // The IFC case takes Name as its name, and its description holds ID as text.
+            IfcStructuralLoadCase loadCase = new IfcStructuralLoadCase(model, Name);
             loadCase.Guid = Guid;
-            loadCase.Description = cru.ToString();
+            loadCase.Description = ID.ToString();
             // The created case is also kept in ifcLoadCase, so the lines below reach it through
             // that field.
             lc.ifcLoadCase = loadCase;
@@ -306,11 +308,11 @@ namespace ZenviNia.Structure.StructLoads
         public List<StructLoad> getLoads(List<string> types)
         {
             List<StructLoad> rval = new List<StructLoad>();
-            // Scans every load in NameResolver.cle.cno and keeps those whose LoadCaseId equals
-            // this case's cru. Null entries are skipped.
-            foreach (StructLoad ll in NameResolver.cle.cno)
+            // Scans every load in NameResolver.Data.Loads and keeps those whose LoadCaseId equals
+            // this case's ID. Null entries are skipped.
+            foreach (StructLoad ll in NameResolver.Data.Loads)
             {
-                if (ll != null && cru == ll.LoadCaseId)
+                if (ll != null && ID == ll.LoadCaseId)
                 {
                     // Appends the short type name of each match to the caller's list, so types
                     // grows in step with the result, duplicates included. A null types list throws
@@ -355,13 +357,14 @@ namespace ZenviNia.Structure.StructLoads
             mStructuralMassFactor = massFactor; mNonStructuralMassFactor = nonStrFactor; mBaseShearFactor = baseShearFactor; mEvaluaionExp = evalExp;
             mListNonStrLoadCases = new StructLists.StructList(0, "CASE LIST", StructLists.StructListType.CASE, caseIds);
         }
+        internal override string cks { get { return "LOAD_CASE_SEISMIC"; } }
 
         public override string ToString()
         {
             string rval = "";
-            // This layout differs from the base record. A literal 1 precedes cru, and no
+            // This layout differs from the base record. A literal 1 precedes ID, and no
             // inertia-type field is written.
-            rval = "" + cks + ",1," + cru.ToString() + ",1," + crx + ",";
+            rval = "" + cks + ",1," + ID.ToString() + ",1," + Name + ",";
             rval += "" + mStructuralMassFactor.ToString(ggBasic.ni) + "," + mNonStructuralMassFactor.ToString(ggBasic.ni) + "," + mEvaluaionExp.ToString(ggBasic.ni) + "," + mBaseShearFactor.ToString(ggBasic.ni);
             // The gravity block is always written here, whatever the magnitude, and the direction
             // is again 1-based.
@@ -369,7 +372,7 @@ namespace ZenviNia.Structure.StructLoads
             rval += "," + mSeismicBaseRef.ToString(ggBasic.ni);
             rval += "," + mSeismicV1.ToString(ggBasic.ni) + "," + mSeismicV2.ToString(ggBasic.ni);
             // The non-structural case list is written through its dmh text.
-            rval += "," + mListNonStrLoadCases.dmh;
+            rval += "," + mListNonStrLoadCases.Def;
             return rval;
         }
     }

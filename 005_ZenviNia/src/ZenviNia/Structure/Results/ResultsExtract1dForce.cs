@@ -38,7 +38,7 @@ namespace ZenviNia.Structure.Results
         internal override List<object> GetResultsByIndex(int modelId, int combinationOffset)
         {
             List<object> results = new List<object>();
-            string title = IsCombination ? Model.Data.cnp[CaseId].Name : Model.Data.cnn[CaseId].crx;
+            string title = IsCombination ? Model.Data.Combinations[CaseId].Name : Model.Data.LoadCases[CaseId].Name;
             // Each member contributes exactly two samples: end 1, then end 2.
             int nbSample = 2;
             ResultSet1dElements fxresult = null;
@@ -89,7 +89,7 @@ namespace ZenviNia.Structure.Results
             for (int i = 0; i < Ids.Count; i++)
             {
                 int member = Ids[i];
-                Structure.Elements.StructElem lmem = Model.Data.cms[member];
+                Structure.Elements.StructElem lmem = Model.Data.Beams[member];
                 int type = 0;
                 // The solver writes both member ends into this buffer. End 1 takes slots 0 to 5
                 // and end 2 takes slots 6 to 11, so each component reads slot k and slot k + 6.
@@ -324,7 +324,7 @@ namespace ZenviNia.Structure.Results
                 // The whole file is read at once and split into lines. The loop index is advanced
                 // by hand inside the blocks below, so one pass of the outer loop can consume many
                 // lines.
-                List<string> lines = FieldCleaner.cft(sr.ReadToEnd());
+                List<string> lines = FieldCleaner.SplitLines(sr.ReadToEnd());
                 List<string> loadcasetypes = new List<string>();
                 List<string> names = new List<string>();
                 for (int i = 0; i < lines.Count; i++)
@@ -339,15 +339,15 @@ namespace ZenviNia.Structure.Results
                     // A header section lists the load cases the file holds, either as a block of
                     // "id:name" lines ended by a terminator line, or as a single "label:id:name"
                     // line. CaseId must appear among the listed ids, or nothing is extracted.
-                    if (line.StartsWith(EmbeddedStringTable.LookupString(21704)))
+                    if (line.StartsWith(EmbeddedStringTable.LookupString(21704), System.StringComparison.Ordinal))
                     {
-                        if (line.StartsWith(EmbeddedStringTable.LookupString(21718)))
+                        if (line.StartsWith(EmbeddedStringTable.LookupString(21718), System.StringComparison.Ordinal))
                         {
                             i++;
                             for (; i < lines.Count; i++)
                             {
                                 line = lines[i];
-                                if (line.StartsWith(EmbeddedStringTable.LookupString(21728)))
+                                if (line.StartsWith(EmbeddedStringTable.LookupString(21728), System.StringComparison.Ordinal))
                                     break;
                                 else
                                 {
@@ -358,7 +358,7 @@ namespace ZenviNia.Structure.Results
                                 }
                             }
                         }
-                        else if (line.StartsWith(EmbeddedStringTable.LookupString(21755)))
+                        else if (line.StartsWith(EmbeddedStringTable.LookupString(21755), System.StringComparison.Ordinal))
                         {
                             string num = line.Split(':')[1].Trim();
                             loadcasetypes.Add(num);
@@ -374,7 +374,7 @@ namespace ZenviNia.Structure.Results
                     // Start of the member results section. Each non-blank line begins with a
                     // member id, and consecutive lines with the same id form that member's
                     // samples.
-                    if (line.StartsWith(EmbeddedStringTable.LookupString(21668)))
+                    if (line.StartsWith(EmbeddedStringTable.LookupString(21668), System.StringComparison.Ordinal))
                     {
                         List<List<double>> axials = new List<List<double>>();
                         List<List<double>>  momx1 = new List<List<double>>();
@@ -404,7 +404,7 @@ namespace ZenviNia.Structure.Results
                                 i++;
                             else
                             {
-                                string numMem = FieldCleaner.cfv(line);
+                                string numMem = FieldCleaner.GetFirstDataID(line);
                                 // A line with no member id ends the section.
                                 if (string.IsNullOrEmpty(numMem))
                                     break;
@@ -425,7 +425,7 @@ namespace ZenviNia.Structure.Results
                                     // Consumes every consecutive line that carries the same member
                                     // id. The loop stops at the end of the file, at a blank line,
                                     // or when the id read from the next line changes.
-                                    for (string newmem = mem; i < lines.Count && mem == newmem; newmem = FieldCleaner.cfv(lines[i]))
+                                    for (string newmem = mem; i < lines.Count && mem == newmem; newmem = FieldCleaner.GetFirstDataID(lines[i]))
                                     {
                                         line = lines[i];
                                         char[] ch = line.ToCharArray();
@@ -463,7 +463,7 @@ namespace ZenviNia.Structure.Results
                                             // The content holds six numeric columns in a fixed
                                             // order, parsed with the numeric format kept in
                                             // ggBasic.niDOT.
-                                            List<string> strs = FieldCleaner.cfk(content);
+                                            List<string> strs = FieldCleaner.SplitFields(content);
 
                                             newAxials.Add(double.Parse(strs[0], ggBasic.niDOT));
                                             newMomx1.Add(double.Parse(strs[1], ggBasic.niDOT));
@@ -476,7 +476,7 @@ namespace ZenviNia.Structure.Results
                                             // numeric positions. Otherwise the position is the
                                             // leading token up to the first whitespace.
                                             string Endat = subHeaders[1].Trim();
-                                            if (Endat.StartsWith(EmbeddedStringTable.LookupString(21689)))
+                                            if (Endat.StartsWith(EmbeddedStringTable.LookupString(21689), System.StringComparison.Ordinal))
                                             {
                                                 if (Endat == EmbeddedStringTable.LookupString(21693))
                                                     Endat = EmbeddedStringTable.LookupString(21687);

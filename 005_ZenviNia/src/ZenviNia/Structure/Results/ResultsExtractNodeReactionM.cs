@@ -26,7 +26,7 @@ namespace ZenviNia.Structure.Results
             // For a combination the solver case number is CaseId offset by uni; for a plain load
             // case uni is ignored and CaseId is used as is.
             int caseNo = (IsCombination ? uni : 0) + CaseId;
-            string caseName = IsCombination ? Model.Data.LoadCombinations[CaseId].Name : Model.Data.LoadCases[CaseId].Reference;
+            string caseName = IsCombination ? Model.Data.Combinations[CaseId].Name : Model.Data.LoadCases[CaseId].Name;
             foreach (int id in Ids)
             {
                 StructNode sn = Model.Data.Nodes[id];
@@ -105,7 +105,7 @@ namespace ZenviNia.Structure.Results
                             return null;
                         }
                     }
-                    if (line.StartsWith(EmbeddedStringTable.LookupString(24142)))
+                    if (line.StartsWith(EmbeddedStringTable.LookupString(24142), System.StringComparison.Ordinal))
                     {
                         List<int> nids = new List<int>();
                         List < Vector3d > forces = new List<Vector3d>();
@@ -121,7 +121,7 @@ namespace ZenviNia.Structure.Results
                                 i++;
                                 continue;
                             }
-                            string s2 = FieldCleaner.ExtractNodeId(line);
+                            string s2 = FieldCleaner.GetFirstDataID(line);
                             if (string.IsNullOrEmpty(s2))
                                 break;
                             id = s2;
@@ -149,7 +149,7 @@ namespace ZenviNia.Structure.Results
                             if (find)
                             {
                                 nids.Add(Convert.ToInt16(id));
-                                List<string> ss = FieldCleaner.ExtractValues(right);
+                                List<string> ss = FieldCleaner.GetDataParts(right);
                                 // Values 3 to 5 of the row are the moments, matching the solver
                                 // path.
                                 forces.Add(new Vector3d(double.Parse(ss[3]), double.Parse(ss[4]), double.Parse(ss[5]) ));
@@ -179,7 +179,7 @@ namespace ZenviNia.Structure.Results
                         }
                         // Always labelled with the load case reference, even when the report came
                         // from a combination.
-                        ri = new ResultSetNode(nids, Model.Data.LoadCases[CaseId].Reference, "Node Reactions", "N,Nm,gRot", forces, max, min);
+                        ri = new ResultSetNode(nids, Model.Data.LoadCases[CaseId].Name, "Node Reactions", "N,Nm,gRot", forces, max, min);
                     }
                     if (s.Count < i)
                         break;

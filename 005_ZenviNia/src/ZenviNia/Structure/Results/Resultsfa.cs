@@ -238,10 +238,10 @@ namespace ZenviNia.Structure.Results
         /// </summary>
         internal string GetCaseName()
         {
-            StructLoads.StructLoadCase lc = Model.Data.ResultCases[CaseId];
+            StructLoads.StructLoadCase lc = Model.Data.LoadCases[CaseId];
             if (lc != null)
                 return lc.Name;
-            StructLoads.StructLoadCaseCombination co = Model.Data.ResultCombinations[CaseId];
+            StructLoads.StructLoadCaseCombination co = Model.Data.Combinations[CaseId];
             if (co != null)
                 return co.Name;
             return "";

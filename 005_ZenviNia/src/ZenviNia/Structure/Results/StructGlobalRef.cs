@@ -17,7 +17,7 @@ namespace ZenviNia.Structure.Results {
                 return null;
             using StreamReader srbdl = new StreamReader(bdlPath);
             string strBDL = srbdl.ReadToEnd();
-            List<string> lstLines = FieldCleaner.GetLines(strBDL);
+            List<string> lstLines = FieldCleaner.SplitLines(strBDL);
             List<string> resultCaseName = new List<string>();
             List<string> caseType = new List<string>();
             List<object> results = [];
@@ -126,12 +126,12 @@ namespace ZenviNia.Structure.Results {
                                 // shear or moment components, and two further values. The order
                                 // matters because the constructor call at the end passes these
                                 // lists in a different order.
-                                dblAxialList.Add(double.Parse(tstls[0], valleBex.niDOT));
-                                dbls1List.Add(double.Parse(tstls[1], valleBex.niDOT));
-                                dbls2List.Add(double.Parse(tstls[2], valleBex.niDOT));
-                                dbls3List.Add(double.Parse(tstls[3], valleBex.niDOT));
-                                dblss1List.Add(double.Parse(tstls[4], valleBex.niDOT));
-                                dblse1List.Add(double.Parse(tstls[5], valleBex.niDOT));
+                                dblAxialList.Add(double.Parse(tstls[0], ggBasic.niDOT));
+                                dbls1List.Add(double.Parse(tstls[1], ggBasic.niDOT));
+                                dbls2List.Add(double.Parse(tstls[2], ggBasic.niDOT));
+                                dbls3List.Add(double.Parse(tstls[3], ggBasic.niDOT));
+                                dblss1List.Add(double.Parse(tstls[4], ggBasic.niDOT));
+                                dblse1List.Add(double.Parse(tstls[5], ggBasic.niDOT));
                                 string idOfRCnPos = splt[1].Trim();
                                 // Positions written as words map onto the normalised beam length:
                                 // "Start" becomes 0.0 and any other label beginning with "Start"
@@ -142,7 +142,7 @@ namespace ZenviNia.Structure.Results {
                                         idOfRCnPos = "0.0000";
                                     else
                                         idOfRCnPos = "1.0000";
-                                    dblPosList.Add(double.Parse(idOfRCnPos, valleBex.niDOT));
+                                    dblPosList.Add(double.Parse(idOfRCnPos, ggBasic.niDOT));
                                 } else {
                                     char[] chardblPos = idOfRCnPos.ToCharArray();
                                     string stringdblPos = "";
@@ -153,7 +153,7 @@ namespace ZenviNia.Structure.Results {
                                         if (char.IsWhiteSpace(chardblPos[j])) break;
                                         stringdblPos += chardblPos[j].ToString();
                                     }
-                                    dblPosList.Add(double.Parse(stringdblPos, valleBex.niDOT));
+                                    dblPosList.Add(double.Parse(stringdblPos, ggBasic.niDOT));
                                 }
                             }
                             i++;
@@ -188,7 +188,7 @@ namespace ZenviNia.Structure.Results {
                     // The arguments are not in declaration order: after positions come axial, then
                     // lst_s2, lsts1s, lsts1e, lst_s3, and lsts1 last. Reordering them silently
                     // swaps force components.
-                    results.Add(new ResultSet1dElementForces(Ids, filename, ResultSetResults.ForceAxial, Units.Force, pos, lstaxial, lst_s2, lsts1s, lsts1e, lst_s3, lsts1));
+                    results.Add(new ResultSet1dElementForces(Ids, filename, ResultSetResults.ForceAxial, ResultSetResults.UnitForce, pos, lstaxial, lst_s2, lsts1s, lsts1e, lst_s3, lsts1));
                 }
                 if (lstLines.Count < i)
                     break;
@@ -218,7 +218,7 @@ namespace ZenviNia.Structure.Results {
             List<Vector3d> lstPostive = new List<Vector3d>();
             Vector3d vecMax = new Vector3d();
             Vector3d vecMin = new Vector3d();
-            string identifier = IsCombination ? Model.Data.LoadCombinations[CaseId].Name : Model.Data.LoadCases[CaseId].CaseName;
+            string identifier = IsCombination ? Model.Data.Combinations[CaseId].Name : Model.Data.LoadCases[CaseId].Name;
             // In the solver's result buffer, combination results come after the load-case results,
             // so a combination index is offset by bufferSize. For example, with bufferSize 5,
             // combination 2 reads mode 7.
@@ -242,7 +242,7 @@ namespace ZenviNia.Structure.Results {
                 lstNodeIDs.Add(node);
                 lstPostive.Add(pntResult);
             }
-            return [new ResultSetNode(lstNodeIDs, identifier, ResultSetResults.Displacement, Units.Length, lstPostive, vecMax, vecMin)];
+            return [new ResultSetNode(lstNodeIDs, identifier, ResultSetResults.Displacement, ResultSetResults.UnitLength, lstPostive, vecMax, vecMin)];
         }
         internal override List<object> GetResultObjects(string bdlPath, string warningsString) {
             string filename = GetCaseName();
@@ -251,7 +251,7 @@ namespace ZenviNia.Structure.Results {
             //Read Results
             using StreamReader srbdl = new StreamReader(bdlPath);
             string strBDL = srbdl.ReadToEnd();
-            List<string> lstLines = FieldCleaner.GetLines(strBDL);
+            List<string> lstLines = FieldCleaner.SplitLines(strBDL);
 
             //To check if the Case is present
             List<string> resultCaseName = [];
@@ -387,7 +387,7 @@ namespace ZenviNia.Structure.Results {
                         if (pntResult.Length < vecMin.Length)
                             vecMin = pntResult;
                     }
-                    results.Add(new ResultSetNode(lstIDs, filename, ResultSetResults.Displacement, Units.Length, jaggedTranslations, vecMax, vecMin));
+                    results.Add(new ResultSetNode(lstIDs, filename, ResultSetResults.Displacement, ResultSetResults.UnitLength, jaggedTranslations, vecMax, vecMin));
                 }
                 // Leave the outer loop once the block-reading loop has consumed the file, so a
                 // trailing NODE block is not scanned again.
@@ -434,7 +434,7 @@ namespace ZenviNia.Structure.Results {
             List<Vector3d> lstPostive = new List<Vector3d>();
             Vector3d vecMax = new Vector3d();
             Vector3d vecMin = new Vector3d();
-            string identifier = IsCombination ? Model.Data.LoadCombinations[CaseId].Name : Model.Data.LoadCases[CaseId].CaseName;
+            string identifier = IsCombination ? Model.Data.Combinations[CaseId].Name : Model.Data.LoadCases[CaseId].Name;
             int mode = (IsCombination ? bufferSize : 0) + CaseId;
             foreach (int node in Ids) {
                 _ = Model.Data.Nodes[node];
@@ -448,7 +448,7 @@ namespace ZenviNia.Structure.Results {
                 lstNodeIDs.Add(node);
                 lstPostive.Add(pntResult);
             }
-            return [new ResultSetNode(lstNodeIDs, identifier, ResultSetResults.ExternalForces, Units.Force, lstPostive, vecMax, vecMin)];
+            return [new ResultSetNode(lstNodeIDs, identifier, ResultSetResults.ExternalForces, ResultSetResults.UnitForce, lstPostive, vecMax, vecMin)];
         }
 
         internal override object GetResultObject(string bdlPath, string warningsString) {
@@ -460,7 +460,7 @@ namespace ZenviNia.Structure.Results {
             //Read Results
             using StreamReader srbdl = new StreamReader(bdlPath);
             string strBDL = srbdl.ReadToEnd();
-            List<string> lstLines = FieldCleaner.GetLines(strBDL);
+            List<string> lstLines = FieldCleaner.SplitLines(strBDL);
 
             //To check if the Case is present
             List<string> resultCaseName = []; ;
@@ -587,7 +587,7 @@ namespace ZenviNia.Structure.Results {
                     }
                     // The set is labelled with the load-case name even when CaseId refers to a
                     // combination. Only the last NODE block read is returned.
-                    result = new ResultSetNode(lstIDs, Model.Data.LoadCases[CaseId].CaseName, ResultSetResults.ExternalForces, Units.Force, lstPostive, vecMax, vecMin);
+                    result = new ResultSetNode(lstIDs, Model.Data.LoadCases[CaseId].Name, ResultSetResults.ExternalForces, ResultSetResults.UnitForce, lstPostive, vecMax, vecMin);
                 }
                 if (lstLines.Count < i)
                     break;

@@ -42,7 +42,7 @@ namespace ZenviNia.Structure.STRAND7
         /// </summary>
         internal STRAND7AttachmentLink(int id, int startNode, int endNode, double stiffness, Connectivity connectivity)
         {
-            cru = id;
+            ID = id;
             StartNode = startNode;
             EndNode = endNode;
             Stiffness = stiffness;
@@ -57,7 +57,7 @@ namespace ZenviNia.Structure.STRAND7
         {
             // Connectivity is written by its enum name, so renaming a member changes the output
             // text.
-            return "MASTERNODELINK " + cru + EmbeddedStringTable.LookupString(11359) + crw + " " + StartNode + EmbeddedStringTable.LookupString(11379) + EndNode + " " + CentreNode + " " + Stiffness.ToString(ggBasic.niDOT) + " " + StiffnessY.ToString(ggBasic.niDOT) + " " + StiffnessZ.ToString(ggBasic.niDOT) + " " + LinkConnectivity.ToString();
+            return "MASTERNODELINK " + ID + EmbeddedStringTable.LookupString(11359) + mGroupID + " " + StartNode + EmbeddedStringTable.LookupString(11379) + EndNode + " " + CentreNode + " " + Stiffness.ToString(ggBasic.niDOT) + " " + StiffnessY.ToString(ggBasic.niDOT) + " " + StiffnessZ.ToString(ggBasic.niDOT) + " " + LinkConnectivity.ToString();
         }
     }
 }

@@ -35,11 +35,11 @@ namespace ZenviNia.Structure.STRAND7
         /// </summary>
         public override string ToString()
         {
-            // Uses the same R*65536 + G*256 + B packing as the section record.
-            int rgb = csb.R * 256 * 256 + csb.G * 256 + csb.B;
-            string str = EmbeddedStringTable.LookupString(12116) + cru.ToString() + EmbeddedStringTable.LookupString(12154) + rgb.ToString() + EmbeddedStringTable.LookupString(12152) + crx + EmbeddedStringTable.LookupString(12159);
+            // Uses the same packing as the section record.
+            int rgb = ggBasic.ToRGB(Color);
+            string str = EmbeddedStringTable.LookupString(12116) + ID.ToString() + EmbeddedStringTable.LookupString(12154) + rgb.ToString() + EmbeddedStringTable.LookupString(12152) + Name + EmbeddedStringTable.LookupString(12159);
             if (mMatIndex > 0)
-                str += qxv.Data.cnd[mMatIndex].ToStringBeamProp() + EmbeddedStringTable.LookupString(12147);
+                str += Model.Data.Materials[mMatIndex].ToStringBeamProp() + EmbeddedStringTable.LookupString(12147);
             else if(mStrMaterial!="")
                 str += EmbeddedStringTable.LookupString(12150) + mStrMaterial + EmbeddedStringTable.LookupString(12039);
             str += EmbeddedStringTable.LookupString(12056) + IsRigid.ToString().ToUpper() + EmbeddedStringTable.LookupString(12147);
@@ -47,12 +47,12 @@ namespace ZenviNia.Structure.STRAND7
             str += EmbeddedStringTable.LookupString(12066);
             str += EmbeddedStringTable.LookupString(12495);
             str += EmbeddedStringTable.LookupString(12515);
-            str += EmbeddedStringTable.LookupString(12418) + FirstVectorX.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(12147);
-            str += EmbeddedStringTable.LookupString(12458) + FirstVectorY.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(12147);
-            str += EmbeddedStringTable.LookupString(12466) + FirstVectorZ.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(12147);
-            str += EmbeddedStringTable.LookupString(12378) + SecondVectorX.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(12147);
-            str += EmbeddedStringTable.LookupString(12386) + SecondVectorY.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(12147);
-            str += EmbeddedStringTable.LookupString(12298) + SecondVectorZ.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(12147);
+            str += EmbeddedStringTable.LookupString(12418) + FirstVectorX.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12147);
+            str += EmbeddedStringTable.LookupString(12458) + FirstVectorY.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12147);
+            str += EmbeddedStringTable.LookupString(12466) + FirstVectorZ.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12147);
+            str += EmbeddedStringTable.LookupString(12378) + SecondVectorX.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12147);
+            str += EmbeddedStringTable.LookupString(12386) + SecondVectorY.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12147);
+            str += EmbeddedStringTable.LookupString(12298) + SecondVectorZ.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12147);
             // Ends with an extra terminator after the last vector component, matching the section
             // record layout.
             return str + EmbeddedStringTable.LookupString(12147);

@@ -106,7 +106,7 @@ namespace ZenviNia.Structure.STRAND7
             // ForceScale converts the shape dimensions read below. The section constants (A, Iyy,
             // Izz, It, Asy, Asz) are stored unscaled.
             double uscale = m.Scales.ForceScale;
-            string type = FieldCleaner.cfd(list[0]).ToString();
+            string type = FieldCleaner.tidy(list[0]).ToString();
             PropType pt = PropType.BeamProp;
             // Both tests must pass. The lower-cased type must contain the keyword, and the raw
             // type must also parse as a PropType name, ignoring case.
@@ -118,24 +118,24 @@ namespace ZenviNia.Structure.STRAND7
                     // name with one substring stripped. Records with fewer than four fields throw
                     // here rather than returning null.
                     STRAND7Sect sect = new STRAND7Sect(int.Parse(list[1]), list[3].Replace(EmbeddedStringTable.LookupString(12031), "")) { mPropType = pt };
-                    sect.qxv = m;
-                    sect.csb = valleBex.ColorFromRGB(int.Parse(list[2]));
+                    sect.Model = m;
+                    sect.Color = ggBasic.ColorFromRGB(int.Parse(list[2]));
                     // A fresh material is allocated and registered for every parsed section. Any
                     // material keywords in the record are written into it by
                     // TryParseMaterialField.
-                    int matIndex = m.Data.cnd.ccj(1);
+                    int matIndex = m.Data.Materials.reserveID(1);
                     StructMaterial mat = new StructMaterial(matIndex, "");
-                    m.Data.cnd.Add(mat);
+                    m.Data.Materials.Add(mat);
                     sect.mMatIndex = matIndex;
                     bool rectangularOrSteel = true;
                     // For names with this prefix the shape type is the text after the first 11
                     // characters, up to the first digit. Such sections skip the explicit
                     // shape-dimension block below.
-                    if (sect.crx.StartsWith(EmbeddedStringTable.LookupString(12029), true, System.Globalization.CultureInfo.CurrentCulture))
+                    if (sect.Name.StartsWith(EmbeddedStringTable.LookupString(12029), System.StringComparison.OrdinalIgnoreCase))
                     {
                         // This assumes the prefix is exactly 11 characters long. A shorter name
                         // throws here.
-                        string str = sect.crx.Substring(11);
+                        string str = sect.Name.Substring(11);
                         int i = 0, l = str.Length;
                         for (; i < l; i++)
                             if (char.IsDigit(str[i]))
@@ -177,19 +177,19 @@ namespace ZenviNia.Structure.STRAND7
                                 // The two CHS keywords can arrive in either order. The first one
                                 // creates the shape with the other dimension at 0, and the second
                                 // fills in the missing value on the existing object.
-                                StructCHSProperties chs = sect.dfb as StructCHSProperties;
+                                StructCHSProperties chs = sect.StructProperty as StructCHSProperties;
                                 if (chs == null)
-                                    sect.dfb = new StructCHSProperties(sect.crx, double.Parse(list[++j]) * uscale, 0);
+                                    sect.StructProperty = new StructCHSProperties(sect.Name, double.Parse(list[++j]) * uscale, 0);
                                 else
-                                    chs.dcg = double.Parse(list[++j]) * uscale;
+                                    chs.d = double.Parse(list[++j]) * uscale;
                             }
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11847), true) == 0)
                             {
-                                StructCHSProperties chs = sect.dfb as StructCHSProperties;
+                                StructCHSProperties chs = sect.StructProperty as StructCHSProperties;
                                 if (chs == null)
-                                    sect.dfb = new StructCHSProperties(sect.crx, 0, double.Parse(list[++j]) * uscale);
+                                    sect.StructProperty = new StructCHSProperties(sect.Name, 0, double.Parse(list[++j]) * uscale);
                                 else
-                                    chs.dcl = double.Parse(list[++j]) * uscale;
+                                    chs.t = double.Parse(list[++j]) * uscale;
                             }
                             else if (rectangularOrSteel && string.Compare(str, EmbeddedStringTable.LookupString(11857), true) == 0)
                             {
@@ -204,22 +204,22 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11879), true) == 0)
-                                            webThickness = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            webThickness = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11898), true) == 0)
-                                            flangeWidthTop = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            flangeWidthTop = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            baseThickness = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            baseThickness = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11903), true) == 0)
-                                            wf2 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            wf2 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11888), true) == 0)
-                                            tf2 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            tf2 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11895), true) == 0)
-                                            tf1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            tf1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     if (webThickness == flangeWidthTop && wf2 == tf2)
-                                        sect.dfb = new StructIProperties(sect.Name, baseThickness, webThickness, tf1, tf2, 0);
+                                        sect.StructProperty = new StructIProperties(sect.Name, baseThickness, webThickness, tf1, tf2, 0);
                                     else
-                                        sect.dfb = new StructTapIProperties(sect.Name, baseThickness, webThickness, flangeWidthTop, tf1, tf1, wf2, tf2);
+                                        sect.StructProperty = new StructTapIProperties(sect.Name, baseThickness, webThickness, flangeWidthTop, tf1, tf1, wf2, tf2);
                                     // The shape now comes from explicit dimensions, so the
                                     // name-derived flag is cleared before the section is
                                     // initialised.
@@ -232,15 +232,15 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11777), true) == 0)
-                                            D = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            D = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            wf = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            wf = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11903), true) == 0)
-                                            tf1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            tf1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11888), true) == 0)
-                                            twl1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            twl1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
-                                    sect.dfb = new StructChannelProperties(sect.Name, wf, D, twl1, tf1);
+                                    sect.StructProperty = new StructChannelProperties(sect.Name, wf, D, twl1, tf1);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -250,15 +250,15 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11777), true) == 0)
-                                            hw = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            hw = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            wf = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            wf = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11903), true) == 0)
-                                            tf1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            tf1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11888), true) == 0)
-                                            twl1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            twl1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
-                                    sect.dfb = new StructAngleProperties(sect.Name, wf, hw, twl1, tf1);
+                                    sect.StructProperty = new StructAngleProperties(sect.Name, wf, hw, twl1, tf1);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -268,11 +268,11 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            d = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            d = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11797), true) == 0)
-                                            t = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            t = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
-                                    sect.dfb = new StructCHSProperties(sect.Name, d, t);
+                                    sect.StructProperty = new StructCHSProperties(sect.Name, d, t);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -282,15 +282,15 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11777), true) == 0)
-                                            b = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            b = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            d = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            d = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11903), true) == 0)
-                                            th = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            th = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11888), true) == 0)
-                                            ttop = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            ttop = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
-                                    sect.dfb = new StructRHSProperties(sect.Name, d, b, ttop, th);
+                                    sect.StructProperty = new StructRHSProperties(sect.Name, d, b, ttop, th);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -300,11 +300,11 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            td = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            td = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11777), true) == 0)
-                                            wf = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            wf = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
-                                    sect.dfb = new StructRectProperties(sect.Name, td, wf);
+                                    sect.StructProperty = new StructRectProperties(sect.Name, td, wf);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -314,9 +314,9 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            d = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            d = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
-                                    sect.dfb = new StructCircProperties(sect.Name, d);
+                                    sect.StructProperty = new StructCircProperties(sect.Name, d);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -329,17 +329,17 @@ namespace ZenviNia.Structure.STRAND7
                                     while (++j < count)
                                     {
                                         if (string.Compare(list[j], EmbeddedStringTable.LookupString(11777), true) == 0)
-                                            t = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            t = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11897), true) == 0)
-                                            d1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            d1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11903), true) == 0)
-                                            tf1 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            tf1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                         else if (string.Compare(list[j], EmbeddedStringTable.LookupString(11888), true) == 0)
-                                            tf2 = double.Parse(list[++j], valleBex.ni) * uscale;
+                                            tf2 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     // tf2 is passed twice and tf1 once. The argument order is what
                                     // the constructor receives.
-                                    sect.dfb = new StructTapTeeProperties(sect.Name, d1, t, tf2, tf2, tf1);
+                                    sect.StructProperty = new StructTapTeeProperties(sect.Name, d1, t, tf2, tf2, tf1);
                                     sect.dfi = false;
                                     sect.initSection(false);
                                 }
@@ -347,10 +347,10 @@ namespace ZenviNia.Structure.STRAND7
                         }
                         // With no shape the section constants stand alone. With a shape they are
                         // merged into it, after the shape was built and initialised.
-                        if (sect.dfb == null)
-                            sect.dfb = ag;
+                        if (sect.StructProperty == null)
+                            sect.StructProperty = ag;
                         else
-                            sect.dfb.dby(ag);
+                            sect.StructProperty.dby(ag);
 
                         return sect;
                     }
@@ -367,7 +367,7 @@ namespace ZenviNia.Structure.STRAND7
             string str = list[index];
             if (string.Compare(str, EmbeddedStringTable.LookupString(14379), true) == 0)
             {
-                mat.crx = list[++index];
+                mat.Name = list[++index];
                 return true;
             }
             if (string.Compare(str, EmbeddedStringTable.LookupString(14799), true) == 0)
@@ -399,14 +399,14 @@ namespace ZenviNia.Structure.STRAND7
         /// </summary>
         public override string ToString()
         {
-            // Packs the colour as R*65536 + G*256 + B. For example, R=1, G=2, B=3 gives 66051, the
-            // same integer form that Parse reads back through ColorFromRGB.
-            int rgb = csb.R * 256 * 256 + csb.G * 256 + csb.B;
-            string str = EmbeddedStringTable.LookupString(14819) + mPropType.ToString() + EmbeddedStringTable.LookupString(14817) + cru.ToString() + EmbeddedStringTable.LookupString(14819) + rgb.ToString() + EmbeddedStringTable.LookupString(14820) + crx + EmbeddedStringTable.LookupString(14841) + (mPropType == PropType.SpringProp ? EmbeddedStringTable.LookupString(14845) : "") + EmbeddedStringTable.LookupString(14728);
+            // Packs the colour as ggBasic.ToRGB does, the same integer form that Parse reads back
+            // through ColorFromRGB.
+            int rgb = ggBasic.ToRGB(Color);
+            string str = EmbeddedStringTable.LookupString(14819) + mPropType.ToString() + EmbeddedStringTable.LookupString(14817) + ID.ToString() + EmbeddedStringTable.LookupString(14819) + rgb.ToString() + EmbeddedStringTable.LookupString(14820) + Name + EmbeddedStringTable.LookupString(14841) + (mPropType == PropType.SpringProp ? EmbeddedStringTable.LookupString(14845) : "") + EmbeddedStringTable.LookupString(14728);
             // A registered material index takes precedence. The name-only material is written only
             // when there is no index and the name is non-empty.
             if (mMatIndex > 0)
-                str += qxv.Data.cnd[mMatIndex].ToStringBeamProp() + EmbeddedStringTable.LookupString(14728);
+                str += Model.Data.Materials[mMatIndex].ToStringBeamProp() + EmbeddedStringTable.LookupString(14728);
             else if (!string.IsNullOrEmpty(mStrMaterial))
                 str += EmbeddedStringTable.LookupString(14735) + mStrMaterial + EmbeddedStringTable.LookupString(5511);
             if (mPropType == PropType.SpringProp)
@@ -414,48 +414,48 @@ namespace ZenviNia.Structure.STRAND7
                 // Spring values still at NaN are left out of the output, so unset fields are not
                 // emitted.
                 if (!double.IsNaN(AxialStiffness))
-                    str += EmbeddedStringTable.LookupString(5528) + AxialStiffness.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(5528) + AxialStiffness.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 if (!double.IsNaN(LateralStiffness))
-                    str += EmbeddedStringTable.LookupString(5544) + LateralStiffness.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(5544) + LateralStiffness.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 if (!double.IsNaN(TorsionStiffness))
-                    str += EmbeddedStringTable.LookupString(5567) + TorsionStiffness.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(5567) + TorsionStiffness.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 if (!double.IsNaN(AxialDamper))
-                    str += EmbeddedStringTable.LookupString(5453) + AxialDamper.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(5453) + AxialDamper.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 if (!double.IsNaN(LateralDamper))
-                    str += EmbeddedStringTable.LookupString(5469) + LateralDamper.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(5469) + LateralDamper.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 if (!double.IsNaN(TorsionDamper))
-                    str += EmbeddedStringTable.LookupString(5474) + TorsionDamper.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(5474) + TorsionDamper.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
             }
             else if (mPropType == PropType.CableProp)
             {
                 // Cable length is written even when it is NaN, unlike the spring values.
-                str += EmbeddedStringTable.LookupString(5491) + CableLength.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                str += EmbeddedStringTable.LookupString(5491) + CableLength.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 str += EmbeddedStringTable.LookupString(5376) + CableFlag.ToString().ToUpper() + EmbeddedStringTable.LookupString(14728);
             }
-            if (dfb != null)
+            if (StructProperty != null)
             {
                 // Constants are written only when strictly positive, so zero or negative values
                 // disappear from the output.
-                if (dfb.A > 0)
-                    str += EmbeddedStringTable.LookupString(5421) + dfb.A.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.A > 0)
+                    str += EmbeddedStringTable.LookupString(5421) + StructProperty.A.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
                 // Each guard tests the opposite moment of inertia from the one it writes, so the
                 // output depends on both values being positive.
-                if (dfb.Izz > 0)
-                    str += EmbeddedStringTable.LookupString(5439) + dfb.Iyy.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
-                if (dfb.Iyy > 0)
-                    str += EmbeddedStringTable.LookupString(6450) + dfb.Izz.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
-                if (dfb.It > 0)
-                    str += EmbeddedStringTable.LookupString(8103) + dfb.It.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
-                if (dfb.ShearLength_y > 0)
-                    str += EmbeddedStringTable.LookupString(8000) + dfb.ShearLength_y.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
-                if (dfb.ShearLength_z > 0)
-                    str += EmbeddedStringTable.LookupString(8034) + dfb.ShearLength_z.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
-                if (dfb.Asy > 0)
-                    str += EmbeddedStringTable.LookupString(7980) + dfb.Asy.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
-                if (dfb.Asz > 0)
-                    str += EmbeddedStringTable.LookupString(7996) + dfb.Asz.ToString(valleBex.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.Izz > 0)
+                    str += EmbeddedStringTable.LookupString(5439) + StructProperty.Iyy.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.Iyy > 0)
+                    str += EmbeddedStringTable.LookupString(6450) + StructProperty.Izz.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.It > 0)
+                    str += EmbeddedStringTable.LookupString(8103) + StructProperty.It.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.ShearLength_y > 0)
+                    str += EmbeddedStringTable.LookupString(8000) + StructProperty.ShearLength_y.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.ShearLength_z > 0)
+                    str += EmbeddedStringTable.LookupString(8034) + StructProperty.ShearLength_z.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.Asy > 0)
+                    str += EmbeddedStringTable.LookupString(7980) + StructProperty.Asy.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
+                if (StructProperty.Asz > 0)
+                    str += EmbeddedStringTable.LookupString(7996) + StructProperty.Asz.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
                 // Shape-specific text is appended only when the shape returns a non-empty string.
-                string ok = dfb.__n42a0be5f7b8fe531de3052a9();
+                string ok = StructProperty.__n42a0be5f7b8fe531de3052a9();
                 if (ok != "")
                 {
                     str += ok;
@@ -467,9 +467,9 @@ namespace ZenviNia.Structure.STRAND7
                 str += EmbeddedStringTable.LookupString(57560) + CutOffKeepMass.ToString().ToUpper() + EmbeddedStringTable.LookupString(14728);
                 // Cut-off limits within 1e-05 of zero are treated as unset and not written.
                 if (!double.IsNaN(CutoffMaxTension) && Math.Abs(CutoffMaxTension)>1e-05)
-                    str += EmbeddedStringTable.LookupString(57570) + CutoffMaxTension.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(57570) + CutoffMaxTension.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
                 if (!double.IsNaN(CutoffMaxComp) && Math.Abs(CutoffMaxComp)>1e-05)
-                    str += EmbeddedStringTable.LookupString(57472) + CutoffMaxComp.ToString(valleBex.niDOT) + EmbeddedStringTable.LookupString(14728);
+                    str += EmbeddedStringTable.LookupString(57472) + CutoffMaxComp.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(14728);
             }
             // The record ends with one extra terminator after the last field's own terminator.
             return str + EmbeddedStringTable.LookupString(14728);

@@ -33,7 +33,7 @@ class CartesianAxis : StructAxis
         // For origin (1,2,3) with unit axes, corner1 is (2,2,3) and corner2 is (1,3,3).
         Point3d corner1 = csv.Origin + csv.XAxis;
         Point3d corner2 = csv.Origin + csv.YAxis;
-        return "AXIS" + " " + cru.ToString() + " " + crx + " 0 " + csv.OriginX.ToString(ggBasic.ni) + " " + csv.OriginY.ToString(ggBasic.ni) + " " + csv.OriginZ.ToString(ggBasic.ni) + " " + corner1.X.ToString(ggBasic.ni) + " " + corner1.Y.ToString(ggBasic.ni) + " " + corner1.Z.ToString(ggBasic.ni) + " " + corner2.X.ToString(ggBasic.ni) + " " + corner2.Y.ToString(ggBasic.ni) + " " + corner2.Z.ToString(ggBasic.ni);
+        return "AXIS" + " " + ID.ToString() + " " + Name + " 0 " + csv.OriginX.ToString(ggBasic.ni) + " " + csv.OriginY.ToString(ggBasic.ni) + " " + csv.OriginZ.ToString(ggBasic.ni) + " " + corner1.X.ToString(ggBasic.ni) + " " + corner1.Y.ToString(ggBasic.ni) + " " + corner1.Z.ToString(ggBasic.ni) + " " + corner2.X.ToString(ggBasic.ni) + " " + corner2.Y.ToString(ggBasic.ni) + " " + corner2.Z.ToString(ggBasic.ni);
     }
 }
 /// <summary>
@@ -75,7 +75,7 @@ class StrandNode : StructNode
 
     internal static StrandNode Parse(StructureAnalysisModel m, string strDef)
     {
-        return ParseFields(m, FieldCleaner.cfk(strDef));
+        return ParseFields(m, FieldCleaner.SplitFields(strDef));
     }
     /// <summary>
     /// Expects fields "Node id sequence x y z"; fewer than six fields makes the indexing throw, not
@@ -92,7 +92,7 @@ class StrandNode : StructNode
             StrandNode node = new StrandNode(int.Parse(strs[1]));
             // Coordinates are multiplied by the model's length scale so the node is held in model
             // units.
-            node.qxp = new Point3d(double.Parse(strs[3], ggBasic.ni), double.Parse(strs[4], ggBasic.ni), double.Parse(strs[5], ggBasic.ni)) * m.Scales.qxq;
+            node.Point = new Point3d(double.Parse(strs[3], ggBasic.ni), double.Parse(strs[4], ggBasic.ni), double.Parse(strs[5], ggBasic.ni)) * m.Scales.LengthScale;
             node.SequenceNumber = int.Parse(strs[2]);
             return node;
         }
@@ -101,54 +101,64 @@ class StrandNode : StructNode
 
     /// <summary>
     /// Reads a restraint or spring record and applies it to a node already in the model, looked up
-    /// by the third field.
+    /// by the field after the keyword.
     /// </summary>
     internal static StrandNode ParseRestraintOrSupport(StructureAnalysisModel m, List<string> strs)
     {
+        // Versions above 7.2 label the load case number with LC; the label is skipped.
+        strs = strs.FindAll(f => string.Compare(f, "LC", true) != 0);
         int len = strs.Count;
         if (len < 3)
             return null;
         if (strs[0].StartsWith("Restraint", true, System.Globalization.CultureInfo.CurrentCulture))
         {
-            int index = int.Parse(strs[2]);
-            StrandNode node = m.Data.cmw[index];
+            int index = int.Parse(strs[1]);
+            StrandNode node = m.Data.Nodes[index];
             if (node == null)
                 return null;
             // Each restraint record replaces any earlier restraint on the node rather than adding
             // to it.
-            node.cio = new StructNodeRestraint();
+            node.m_restraint = new StructNodeRestraint();
             for (int j = 3; j < strs.Count; j++)
             {
-                string str = strs[j];
-                // Each field must equal a whole "Fix ..." token; "Fix X" does not match "Fix XX"
-                // because the comparison is on the full string.
+                // A field and the one after it must equal a whole "Fix ..." token; "Fix X" does not
+                // match "Fix XX" because the comparison is on the full string.
+                string str = strs[j] + (j + 1 < strs.Count ? " " + strs[j + 1] : "");
                 if (string.Compare(str, "Fix X", true) == 0)
-                    node.cio.X = true;
+                    node.m_restraint.X = true;
                 if (string.Compare(str, "Fix Y", true) == 0)
-                    node.cio.Y = true;
+                    node.m_restraint.Y = true;
                 if (string.Compare(str, "Fix Z", true) == 0)
-                    node.cio.Z = true;
+                    node.m_restraint.Z = true;
                 if (string.Compare(str, "Fix XX", true) == 0)
-                    node.cio.XX = true;
+                    node.m_restraint.XX = true;
                 if (string.Compare(str, "Fix YY", true) == 0)
-                    node.cio.YY = true;
+                    node.m_restraint.YY = true;
                 if (string.Compare(str, "Fix ZZ", true) == 0)
-                    node.cio.ZZ = true;
+                    node.m_restraint.ZZ = true;
             }
             return node;
         }
         if (strs[0].StartsWith("Spring", true, System.Globalization.CultureInfo.CurrentCulture))
         {
             int index = int.Parse(strs[2]);
-            StrandNode node = m.Data.cmw[index];
+            StrandNode node = m.Data.Nodes[index];
             if (node == null)
                 return null;
-            // An existing support is kept, so only the translational values are overwritten.
+            // An existing support is kept, so only the values of the record's kind are overwritten.
             if (node.cip == null)
                 node.cip = new StructNodeSupport();
+            if (string.Compare(strs[1], "ROTATION", true) == 0)
+            {
+                // Rotational stiffness is moment per radian.
+                node.cip.XX = double.Parse(strs[4], ggBasic.ni) * m.Scales.MomentScale;
+                node.cip.YY = double.Parse(strs[5], ggBasic.ni) * m.Scales.MomentScale;
+                node.cip.ZZ = double.Parse(strs[6], ggBasic.ni) * m.Scales.MomentScale;
+                return node;
+            }
             // Stiffness is force over length, so the ratio of the force scale to the length scale
             // converts it; with scales 1000 and 1 a value of 2 becomes 2000.
-            double d = m.Scales.qxs / m.Scales.qxq;
+            double d = m.Scales.ForceScale / m.Scales.LengthScale;
             // Field 3 is skipped; the three values are taken from fields 4 to 6.
             node.cip.X = double.Parse(strs[4], ggBasic.ni) * d;
             node.cip.Y = double.Parse(strs[5], ggBasic.ni) * d;
@@ -159,16 +169,16 @@ class StrandNode : StructNode
     }
     public override string ToString(double version)
     {
-        Point3d p = qxp;
+        Point3d p = Point;
         // Coordinates are rounded to five decimals, so positions closer than 0.00001 apart are
         // written the same.
-        string s = "NODE " + cru.ToString() + " " + SequenceNumber.ToString() + " " + Math.Round(p.X, 5).ToString(ggBasic.niDOT) + " " + Math.Round(p.Y, 5).ToString(ggBasic.niDOT) + " " + Math.Round(p.Z, 5).ToString(ggBasic.niDOT);
-        StructNodeRestraint r = cio;
+        string s = "NODE " + ID.ToString() + " " + SequenceNumber.ToString() + " " + Math.Round(p.X, 5).ToString(ggBasic.niDOT) + " " + Math.Round(p.Y, 5).ToString(ggBasic.niDOT) + " " + Math.Round(p.Z, 5).ToString(ggBasic.niDOT);
+        StructNodeRestraint r = m_restraint;
         if (r != null)
         {
             // A restraint with no fixed direction writes no record.
-            if (cio.X || cio.Y || cio.Z || cio.XX || cio.YY || cio.ZZ)
-                s += Environment.NewLine + "RESTRAINT " + cru.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + (cio.X ? "FIX X" : "") + (cio.Y ? "FIX Y" : "") + (cio.Z ? "FIX Z" : "") + (cio.XX ? "FIX XX" : "") + (cio.YY ? "FIX YY" : "") + (cio.ZZ ? "FIX ZZ" : "");
+            if (m_restraint.X || m_restraint.Y || m_restraint.Z || m_restraint.XX || m_restraint.YY || m_restraint.ZZ)
+                s += Environment.NewLine + "RESTRAINT " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + (m_restraint.X ? " FIX X" : "") + (m_restraint.Y ? " FIX Y" : "") + (m_restraint.Z ? " FIX Z" : "") + (m_restraint.XX ? " FIX XX" : "") + (m_restraint.YY ? " FIX YY" : "") + (m_restraint.ZZ ? " FIX ZZ" : "");
         }
         if (cip != null)
         {
@@ -177,9 +187,9 @@ class StrandNode : StructNode
             double eps = 1.0e-12;
             // Versions above 7.2 need the "LC" keyword before the load case number.
             if (Math.Abs(cip.X) > eps || Math.Abs(cip.Y) > eps || Math.Abs(cip.Z) > eps)
-                s += Environment.NewLine + "SPRING TRANSLATION " + cru.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + cip.X.ToString(ggBasic.niDOT) + " " + cip.Y.ToString(ggBasic.niDOT) + " " + cip.Z.ToString(ggBasic.niDOT);
+                s += Environment.NewLine + "SPRING TRANSLATION " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + cip.X.ToString(ggBasic.niDOT) + " " + cip.Y.ToString(ggBasic.niDOT) + " " + cip.Z.ToString(ggBasic.niDOT);
             if (Math.Abs(cip.XX) > eps || Math.Abs(cip.YY) > eps || Math.Abs(cip.ZZ) > eps)
-                s += Environment.NewLine + "SPRING ROTATION " + cru.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + cip.XX.ToString(ggBasic.niDOT) + " " + cip.YY.ToString(ggBasic.niDOT) + " " + cip.ZZ.ToString(ggBasic.niDOT);
+                s += Environment.NewLine + "SPRING ROTATION " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + cip.XX.ToString(ggBasic.niDOT) + " " + cip.YY.ToString(ggBasic.niDOT) + " " + cip.ZZ.ToString(ggBasic.niDOT);
         }
         return s;
     }
@@ -223,7 +233,7 @@ namespace ZenviNia.Structure.STRAND7
             mStrMaterial = material;
             mThickness = memThick;
             dhm = bendThick;
-            csb = col;
+            Color = col;
         }
 
         internal static STRAND7Prop2d Parse(StructureAnalysisModel m, string str)
@@ -237,18 +247,18 @@ namespace ZenviNia.Structure.STRAND7
             int len = arrText.Count;
             if (len < 1)
                 return null;
-            string s = FieldCleaner.cfd(arrText[0]);
+            string s = FieldCleaner.tidy(arrText[0]);
             if (string.Compare(s, "PLATEPROPERTY", true) == 0)
             {
                 // The name field loses its quotes; the loop below starts at that same name field,
                 // so it is also offered to the material parser.
                 STRAND7Prop2d prop = new STRAND7Prop2d(int.Parse(arrText[1]), arrText[3].Replace("\"", ""));
-                prop.csb = ggBasic.ColorFromRGB(int.Parse(arrText[2]));
+                prop.Color = ggBasic.ColorFromRGB(int.Parse(arrText[2]));
                 // Every parsed plate property adds a new, unnamed material with the next free id,
                 // even when an equal one exists.
-                int materialID = m.Data.cnd.ccj(1);
+                int materialID = m.Data.Materials.reserveID(1);
                 StructMaterial mat = new StructMaterial(materialID, "");
-                m.Data.cnd.Add(mat);
+                m.Data.Materials.Add(mat);
                 prop.mMatIndex = materialID;
                 for (int i = 3; i < arrText.Count; i++)
                 {
@@ -283,7 +293,7 @@ namespace ZenviNia.Structure.STRAND7
                 // read.
                 return new STRAND7Prop2d(int.Parse(arrText[1]), arrText[3].Replace("\"", ""))
                 {
-                    csb = ggBasic.ColorFromRGB(int.Parse(arrText[2]))
+                    Color = ggBasic.ColorFromRGB(int.Parse(arrText[2]))
                 };
             }
             else
@@ -296,10 +306,10 @@ namespace ZenviNia.Structure.STRAND7
         /// <returns>The string.</returns>
         public override string ToString()
         {
-            string strDef = "PLATEPROPERTY = " + cru.ToString() + " " + ggBasic.ToRGB(csb).ToString() + " \"" + crx + "\"";
+            string strDef = "PLATEPROPERTY = " + ID.ToString() + " " + ggBasic.ToRGB(Color).ToString() + " \"" + Name + "\"";
             // Material fields are written only when a material with this exact name exists in the
             // model.
-            StructMaterial sm = qxv.Data.cnd.getByName(mStrMaterial);
+            StructMaterial sm = Model.Data.Materials.getByName(mStrMaterial);
             if (sm != null)
                 strDef += sm.ToStringShellProp() + EmbeddedStringTable.LookupString(12176);
             return strDef + " THICK " + mThickness.ToString(ggBasic.niDOT) + " STRAND7BENDTHICK "+ dhm.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12208);
@@ -312,7 +322,7 @@ class ColouredProp2d : Struct2DProp //Plate, Wall AND Floor properties
     internal ColouredProp2d(int id, string name, System.Drawing.Color col)
         : base(id, name)
     {
-        csb = col;
+        Color = col;
     }
     /// <summary>
     /// Returns String Representation of this instance.
@@ -320,7 +330,7 @@ class ColouredProp2d : Struct2DProp //Plate, Wall AND Floor properties
     /// <returns>The string.</returns>
     public override string ToString()
     {
-        return "WALLPROPERTY = " + cru.ToString() + EmbeddedStringTable.LookupString(11633) + ggBasic.ToRGB(csb).ToString() + EmbeddedStringTable.LookupString(11633) + crx;
+        return "WALLPROPERTY = " + ID.ToString() + EmbeddedStringTable.LookupString(11633) + ggBasic.ToRGB(Color).ToString() + EmbeddedStringTable.LookupString(11633) + Name;
     }
 }
 class ColouredStructProp : StructProp
@@ -330,11 +340,11 @@ class ColouredStructProp : StructProp
     internal ColouredStructProp(int id, string name, StructMaterial mat, System.Drawing.Color col)
         : base(id, name, mat)
     {
-        csb = col;
+        Color = col;
     }        
     public override string ToString()
     {
-        return "STIFFENER = " + cru.ToString() + " " + ggBasic.ToRGB(csb).ToString() + " \"" + crx + "\"";
+        return "STIFFENER = " + ID.ToString() + " " + ggBasic.ToRGB(Color).ToString() + " \"" + Name + "\"";
     }
 }
 
@@ -352,11 +362,11 @@ namespace ZenviNia.Structure.STRAND7
         public STRAND7PatchProp(int id, string name, double tol, Color color) : base(id, name)
         {
             mPatchTol = tol;
-            csb = color;
+            Color = color;
         }
         public override string ToString()
         {
-            string strDef = "PATCH = " + cru.ToString() + " " + ggBasic.ToRGB(csb).ToString() + " \"" + crx + "\"";
+            string strDef = "PATCH = " + ID.ToString() + " " + ggBasic.ToRGB(Color).ToString() + " \"" + Name + "\"";
             // Tolerance is formatted with ggBasic.ni, not niDOT as the thicknesses are.
             strDef += " TOLERANCE " + mPatchTol.ToString(ggBasic.ni);
             return strDef;

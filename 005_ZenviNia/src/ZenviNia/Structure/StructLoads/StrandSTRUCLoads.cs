@@ -91,7 +91,7 @@ namespace ZenviNia.Structure.StructLoads
             StructLoadCase slc = getLoadCase();
             if (slc != null)
             {
-                if (slc.inertiaType == StructLoadCase.INERTIATYPE.Acceleration)
+                if (slc.inertiaType == StructLoadCase.INERTIATYPE.ACCELERATIONS)
                 {
                     if (slc.includeMass == StructLoadCase.LCInclude.NonStructuralMass || slc.includeMass == StructLoadCase.LCInclude.StructuralMass)
                     {

@@ -53,7 +53,7 @@ namespace ZenviNia.Structure.StructLoads
             for (int i = 0; i < myBeams.Count; i++)
             {
                 IfcStructuralLoadConfiguration local = config;
-                StructElem elem = NameResolver.Data.mBeams[myBeams[i]];
+                StructElem elem = NameResolver.Data.Beams[myBeams[i]];
                 IfcStructuralCurveMember member = elem.IfcStructMember as IfcStructuralCurveMember;
                 if (member != null)
                 {

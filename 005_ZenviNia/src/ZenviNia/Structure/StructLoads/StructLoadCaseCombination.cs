@@ -13,26 +13,22 @@ namespace ZenviNia.Structure.StructLoads
     {
         private IfcStructuralLoadGroup mIfcLoadGroup;
         /// <summary>
-        /// Record layout: LCC, ID, name, a "0" line from version 7.3 on, then one case ID and
-        /// factor per member. Missing factors are written as 1.
+        /// Record layout, on one line as ParseCombination reads it: LCC, ID, quoted name, then per
+        /// member its case ID, 0 and factor. Missing factors are written as 1.
         /// </summary>
         public override string ToString(double version)
         {
-            // Newlines are stripped from the name so it stays on one line of the record.
-            string stringRes = "LCC"+ System.Environment. NewLine + ID.ToString() + System.Environment. NewLine + Name.Replace(System.Environment.NewLine,"") + System.Environment. NewLine + (version<7.3?"":"0")+"\r\n";
+            // Newlines and quotes are stripped from the name so it stays one field of the record.
+            string stringRes = "LCC," + ID.ToString() + ",\"" + Name.Replace(System.Environment.NewLine,"").Replace("\"", "") + "\"";
             if (CaseIds == null)
                 return stringRes;
             for (int i = 0; i < CaseIds.Count; i++)
             {
-                // Pairs are separated by a line break, and there is no trailing break after the
-                // last factor.
-                if (i != 0)
-                    stringRes += "\r\n";
-                stringRes += CaseIds[i].ToString() + "\r\n";
+                stringRes += "," + CaseIds[i].ToString() + ",0,";
                 if (Factors == null || Factors.Count <= i)
                     stringRes += "1";
                 else
-                    stringRes += Factors[i].ToString();
+                    stringRes += Factors[i].ToString(ggBasic.niDOT);
             }
             return stringRes;
         }
@@ -49,7 +45,7 @@ namespace ZenviNia.Structure.StructLoads
         {
             if (fields == null || fields.Count < 1)
                 return null;
-            if (string.Compare(FieldCleaner.sString(fields[0]), "LCC", true) != 0)
+            if (string.Compare(FieldCleaner.tidy(fields[0]), "LCC", true) != 0)
                 return null;
             List<int> loadCases = new List<int>();
             List<double> combS = new List<double>();
@@ -60,7 +56,7 @@ namespace ZenviNia.Structure.StructLoads
                 loadCases.Add(int.Parse(fields[i]));
                 combS.Add(double.Parse(fields[i + 2]));
             }
-            return new StructLoadCaseCombination(int.Parse(fields[1]), fields[2].Replace("\r\n", ""), loadCases, combS);
+            return new StructLoadCaseCombination(int.Parse(fields[1]), fields[2].Replace("\r\n", "").Trim('"'), loadCases, combS);
         }
         internal List<int> CaseIds = new List<int>();
         internal List<double> Factors = new List<double>();
@@ -105,12 +101,12 @@ namespace ZenviNia.Structure.StructLoads
             List<IfcStructuralLoadGroup> items = new List<IfcStructuralLoadGroup>(CaseIds.Count);
             foreach (int i in CaseIds)
             {
-                StructLoadCase slc = Model.Data.mCases[i];
+                StructLoadCase slc = Model.Data.LoadCases[i];
                 if (slc != null)
                     items.Add((IfcStructuralLoadGroup)slc.ifcLoadCase);
                 else
                 {
-                    StructLoadCaseCombination models = Model.Data.mCombinations[i];
+                    StructLoadCaseCombination models = Model.Data.Combinations[i];
                     if (models != null)
                     {
                         // Builds a nested group only once. A combination that contains itself,

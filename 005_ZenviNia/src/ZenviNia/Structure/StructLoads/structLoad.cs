@@ -46,7 +46,7 @@ namespace ZenviNia.Structure.StructLoads
         /// </summary>
         public StructLoadCase getLoadCase()
         {
-            return NameResolver.Data.mCases[LoadCaseId];
+            return NameResolver.Data.LoadCases[LoadCaseId];
         }
         /// <summary>
         /// Scales the stored value on the fly; LoadValue itself is never changed, so a value of 2.5
@@ -71,7 +71,7 @@ namespace ZenviNia.Structure.StructLoads
             List<IfcStructuralPointConnection> ss = new List<IfcStructuralPointConnection>(nodes.Count);
             foreach (int id in nodes)
             {
-                StructNode sn = NameResolver.Data.mNodes[id];
+                StructNode sn = NameResolver.Data.Nodes[id];
                 if (sn != null)
                     ss.Add(sn.mIFCStructuralPointConnection);
             }
@@ -83,7 +83,7 @@ namespace ZenviNia.Structure.StructLoads
         /// </summary>
         internal List<IfcStructuralCurveMember> GetCurveMembers()
         {
-            return new List<IfcStructuralCurveMember>() { NameResolver.Data.mBeams[mAppliedTo].IfcStructMember as IfcStructuralCurveMember };
+            return new List<IfcStructuralCurveMember>() { NameResolver.Data.Beams[mAppliedTo].IfcStructMember as IfcStructuralCurveMember };
         }
         /// <summary>
         /// Same pattern for plates; a member that is not a surface member gives a single null
@@ -91,7 +91,7 @@ namespace ZenviNia.Structure.StructLoads
         /// </summary>
         internal List<IfcStructuralSurfaceMember> GetSurfaceMembers()
         {
-            return new List<IfcStructuralSurfaceMember>() { NameResolver.Data.mPlates[mAppliedTo].IfcStructMember as IfcStructuralSurfaceMember };
+            return new List<IfcStructuralSurfaceMember>() { NameResolver.Data.Plates[mAppliedTo].IfcStructMember as IfcStructuralSurfaceMember };
         }
     }
 
@@ -144,7 +144,7 @@ namespace ZenviNia.Structure.StructLoads
         /// Only LOCAL looks up the axis table by AxisIndex. Every other reference gets a new
         /// world-XY Cartesian axis.
         /// </summary>
-        public StructAxis StructAxis() { return mAxisRef == AxisReference.LOCAL ? NameResolver.Data.mAxes[AxisIndex] : new StructAxis(0, EmbeddedStringTable.LookupString(10256), STRUCTAXISTYPE.CART, Plane.WorldXY); }
+        public StructAxis StructAxis() { return mAxisRef == AxisReference.LOCAL ? NameResolver.Data.Axes[AxisIndex] : new StructAxis(0, EmbeddedStringTable.LookupString(10256), STRUCTAXISTYPE.CART, Plane.WorldXY); }
     }
     public class StructLoad2DFace : StructLoadDist
     {

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+
+namespace ZenviNia.Structure
+{
+    /// <summary>
+    /// Area bounded by a polygon of nodes (cgf), with property cgg and its node loops (cge: the
+    /// boundary first, then openings). It is meshed into plates by the analysis program, which
+    /// builds it from the beam polygon.
+    /// </summary>
+    [Serializable]
+    public class StructArea : StructObj
+    {
+        internal List<int> cgf = new List<int>();
+        internal int cgg;
+        internal List<List<int>> cge = new List<List<int>>();
+
+        public StructArea() { }
+        internal StructArea(int id, int prop, List<int> boundary) : base(id)
+        {
+            cgg = prop;
+            cgf = boundary ?? new List<int>();
+            cge = new List<List<int>>() { cgf };
+        }
+
+        /// <summary>Whether any node of the area is among the ids.</summary>
+        internal bool cgs(List<int> ids)
+        {
+            if (ids == null)
+                return false;
+            return cge.Any(loop => loop != null && loop.Any(ids.Contains));
+        }
+        private Polyline Outline()
+        {
+            if (Model == null || cgf == null || cgf.Count < 3)
+                return null;
+            Polyline pl = new Polyline();
+            foreach (int id in cgf)
+            {
+                StructNode n = Model.Data.Nodes[id];
+                if (n == null)
+                    return null;
+                pl.Add(n.Point);
+            }
+            pl.Add(pl[0]);
+            return pl;
+        }
+        private ObjectAttributes Attributes(RhinoDoc doc, ModelLayer layer)
+        {
+            ObjectAttributes oa = doc.CreateDefaultAttributes();
+            if (layer != null)
+                oa.LayerIndex = layer.LayerIndex;
+            csk(oa);
+            if (mColor != Color.Empty)
+            {
+                oa.ObjectColor = mColor;
+                oa.ColorSource = ObjectColorSource.ColorFromObject;
+            }
+            return oa;
+        }
+        /// <summary>Draws the boundary of the area on the area layer, replacing the outline drawn before.</summary>
+        internal Guid cgo(RhinoDoc doc)
+        {
+            Polyline pl = Outline();
+            if (doc == null || pl == null)
+                return Guid.Empty;
+            if (mGuid != Guid.Empty)
+                doc.Objects.Delete(mGuid, true);
+            PolylineCurve c = new PolylineCurve(pl);
+            c.Transform(GGRhino.GGRhino.mXformToCAD);
+            mGuid = doc.Objects.AddCurve(c, Attributes(doc, StructureModel.Layers.cqd));
+            return mGuid;
+        }
+        /// <summary>Draws the area as a surface, thickened by its plate property's thickness; answers the area's id.</summary>
+        internal int DrawSolid(RhinoDoc doc)
+        {
+            Polyline pl = Outline();
+            if (doc == null || pl == null)
+                return mID;
+            double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
+            Brep[] bs = Brep.CreatePlanarBreps(new PolylineCurve(pl), tol);
+            if (bs == null || bs.Length == 0)
+                return mID;
+            Brep b = bs[0];
+            Props.Struct2DProp prop = Model.Data.Props2d[cgg];
+            if (prop != null && prop.mThickness > 0)
+                b = Elements.aw.apd(b, prop.mThickness, tol) ?? b;
+            b.Transform(GGRhino.GGRhino.mXformToCAD);
+            doc.Objects.AddBrep(b, Attributes(doc, StructureModel.Layers.cpy));
+            return mID;
+        }
+        public override string ToString(double version) { return ""; }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Rhino.Geometry;
+using Xunit;
+using ZenviNia.SolviFen;
+using ZenviNia.Structure;
+using ZenviNia.Structure.STRAND7;
+
+namespace ZenviNia.Tests
+{
+    public class ModelRoundTripTests
+    {
+        private static string TempFile()
+        {
+            return Path.Combine(Path.GetTempPath(), "h5-" + Guid.NewGuid().ToString("N") + ".txt");
+        }
+
+        private static StructureAnalysisModel Read(params string[] lines)
+        {
+            StructureAnalysisModel model = new StructureAnalysisModel();
+            List<string> errors = new List<string>();
+            Assert.True(model.ParseLines(lines.ToList(), StructObj.STATUS.INITIALIZE, false, ref errors), string.Join("\n", errors));
+            return model;
+        }
+
+        [Fact]
+        public void BakedModelReadsBackAndBakesToTheSameText()
+        {
+            StructureAnalysisModel model = new StructureAnalysisModel();
+            model.Data.AddNode(new StrandNode(1, new Point3d(0, 0, 0)) { m_restraint = new StructNodeRestraint(true, true, true, false, false, true) });
+            model.Data.AddNode(new StrandNode(2, new Point3d(2.5, 0, -1.25)) { cip = new StructNodeSupport(1000, 0, 2500, 0, 0, 40) });
+            model.Data.AddNode(new StrandNode(4, new Point3d(2.5, 3, 0)));
+            model.Data.Props2d.Add(new STRAND7Prop2d(1, "Slab 200", "", 0.2, 0.15, Color.FromArgb(10, 20, 30)));
+
+            string first = TempFile(), second = TempFile();
+            try
+            {
+                Assert.True(model.BakeDocument(first, Strand7Version.latest));
+                StructureAnalysisModel read = new StructureAnalysisModel();
+                Assert.True(read.ImportFile(first));
+
+                StrandNode n2 = read.Data.Nodes[2];
+                Assert.Equal(new Point3d(2.5, 0, -1.25), n2.Point);
+                Assert.Equal(2500, n2.cip.Z);
+                Assert.Equal(40, n2.cip.ZZ);
+                StructNodeRestraint r = read.Data.Nodes[1].m_restraint;
+                Assert.True(r.X && r.Y && r.Z && r.ZZ && !r.XX && !r.YY);
+                Assert.Null(read.Data.Nodes[3]);
+                STRAND7Prop2d plate = read.Data.Props2d[1];
+                Assert.Equal("Slab 200", plate.Name);
+                Assert.Equal(0.2, plate.mThickness);
+                Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), plate.Color.ToArgb());
+
+                Assert.True(read.BakeDocument(second, Strand7Version.latest));
+                Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
+            }
+            finally
+            {
+                File.Delete(first);
+                File.Delete(second);
+            }
+        }
+
+        [Fact]
+        public void RestraintIsReadWithAndWithoutTheLoadCaseLabel()
+        {
+            StructureAnalysisModel model = Read("NODE 7 0 1 2 3", "NODE 8 0 4 5 6",
+                "VERSION 7.2", "RESTRAINT 7 1 FIX X FIX YY",
+                "VERSION 7.3", "RESTRAINT 8 LC 1 FIX Z FIX XX FIX ZZ");
+            StructNodeRestraint a = model.Data.Nodes[7].m_restraint, b = model.Data.Nodes[8].m_restraint;
+            Assert.True(a.X && a.YY && !a.Y && !a.XX);
+            Assert.True(b.Z && b.XX && b.ZZ && !b.X && !b.YY);
+        }
+
+        [Fact]
+        public void RotationalSpringKeepsTheTranslationalOne()
+        {
+            StructureAnalysisModel model = Read("NODE 1 0 0 0 0",
+                "SPRING TRANSLATION 1 LC 1 10 20 30", "SPRING ROTATION 1 LC 1 4 5 6");
+            StructNodeSupport s = model.Data.Nodes[1].cip;
+            Assert.Equal(new double[] { 10, 20, 30, 4, 5, 6 }, new double[] { s.X, s.Y, s.Z, s.XX, s.YY, s.ZZ });
+        }
+
+        [Fact]
+        public void BadLinesAreReportedByNumberAndTheRestIsRead()
+        {
+            StructureAnalysisModel model = new StructureAnalysisModel();
+            List<string> errors = null;
+            bool ok = model.ParseLines(new List<string>() { "NODE 1 0 0 0 0", "GARBAGE 1 2", "RESTRAINT 9 1 FIX X", "NODE 2 0 x 0 0", "NODE 3 0 1 1 1" },
+                StructObj.STATUS.INITIALIZE, false, ref errors);
+            Assert.False(ok);
+            Assert.Equal(3, errors.Count);
+            Assert.StartsWith("Line 2:", errors[0]);
+            Assert.StartsWith("Line 3:", errors[1]);
+            Assert.StartsWith("Line 4:", errors[2]);
+            Assert.NotNull(model.Data.Nodes[1]);
+            Assert.Null(model.Data.Nodes[2]);
+            Assert.NotNull(model.Data.Nodes[3]);
+
+            StructureAnalysisModel stopped = new StructureAnalysisModel();
+            errors = new List<string>();
+            stopped.ParseLines(new List<string>() { "NODE 1 0 0 0 0", "GARBAGE", "NODE 3 0 1 1 1" }, StructObj.STATUS.INITIALIZE, true, ref errors);
+            Assert.Single(errors);
+            Assert.Null(stopped.Data.Nodes[3]);
+        }
+
+        [Fact]
+        public void VersionIsWrittenAsStrand7VersionSays()
+        {
+            StructureAnalysisModel model = new StructureAnalysisModel();
+            model.Data.AddNode(new StrandNode(1, new Point3d(1, 2, 3)) { m_restraint = new StructNodeRestraint(true, false, false, false, false, false) });
+            string path = TempFile();
+            try
+            {
+                Assert.True(model.BakeDocument(path, Strand7Version.V2449));
+                string[] old = File.ReadAllLines(path);
+                Assert.True(model.BakeDocument(path, Strand7Version.latest));
+                string[] latest = File.ReadAllLines(path);
+                Assert.Equal(new[] { "VERSION 7.2", "NODE 1 0 1 2 3", "RESTRAINT 1 1 FIX X" }, old);
+                Assert.Equal(new[] { "VERSION 7.3", "NODE 1 0 1 2 3", "RESTRAINT 1 LC 1 FIX X" }, latest);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void LicensingRefusesAndModelReadingStopsAtIt()
+        {
+            string error = "";
+            Assert.NotEqual(Licensing.VALIDATE.FREE, Licensing.Current.ValidateFree(ref error));
+            Assert.Contains(ProductInfo.LicenseMessage, error);
+            Assert.NotEqual(Licensing.VALIDATE.FREE, Licensing.Current.ValidatePartial(ref error));
+            Assert.NotEqual(Licensing.VALIDATE.FREE, Licensing.Current.ValidateBasic());
+            Assert.NotEqual(Licensing.VALIDATE.FREE, Licensing.Current.ValidateFallback());
+
+            ggGHUtil.LicenseSuppression = true;
+            List<string> errors = new List<string>();
+            Exception e = Assert.Throws<Exception>(() => ggGHUtil.extractModel(new List<string>() { "NODE 1 0 0 0 0" }, false, null, null, null, null, null, null, null, null, null, ref errors));
+            Assert.Contains(ProductInfo.LicenseMessage, e.Message);
+        }
+    }
+}
