@@ -37,7 +37,7 @@ namespace ZenviNia.GH.Structure
             ZenviNia.Structure.STRAND7.STRAND7Sect prop = Solve(DA, false);
             if (prop == null)
                 return;
-            prop.mPropType = ZenviNia.Structure.STRAND7.STRAND7Sect.PropType.Truss;
+            prop.mPropType = ZenviNia.Structure.STRAND7.STRAND7Sect.PropType.TrussProp;
             double area = 0;
             double j = 0;
             // Area is an area, so it is scaled by the square of the CAD-to-model factor. With a
@@ -94,7 +94,7 @@ namespace ZenviNia.GH.Structure
             ZenviNia.Structure.STRAND7.STRAND7Sect prop = Solve(DA, false);
             if (prop == null)
                 return;
-            prop.mPropType = ZenviNia.Structure.STRAND7.STRAND7Sect.PropType.CutOff;
+            prop.mPropType = ZenviNia.Structure.STRAND7.STRAND7Sect.PropType.CutOffProp;
             int cutOff = 0;
             if (DA.GetData(5, ref cutOff))
             {

@@ -113,7 +113,7 @@ namespace ZenviNia.GH.Structure
                 if (Nodes.Count > 0)
                 {
                     str = str + "\r\n";
-                    GH_List glr = new GH_List(StructListType.NodeList);
+                    GH_List glr = new GH_List(StructListType.NODE);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
@@ -126,7 +126,7 @@ namespace ZenviNia.GH.Structure
                 }
                 if (posBeams.Count > 0 || Beams.Count>0)
                 {
-                    GH_List glr = new GH_List(StructListType.LineElem);
+                    GH_List glr = new GH_List(StructListType.ELEMENT);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
@@ -140,7 +140,7 @@ namespace ZenviNia.GH.Structure
                 }
                     if (Areas.Count > 0)
                 {
-                    GH_List glr = new GH_List(StructListType.PlateElem);
+                    GH_List glr = new GH_List(StructListType.ELEMENT);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
@@ -154,7 +154,7 @@ namespace ZenviNia.GH.Structure
                 }
                 if (Solids.Count > 0)
                 {
-                    GH_List glr = new GH_List(StructListType.BrickElem);
+                    GH_List glr = new GH_List(StructListType.ELEMENT);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();

@@ -94,9 +94,9 @@ namespace ZenviNia.GH.Structure
             // falls through to the element check and then reports the type error.
             if (pl != null && (list = pl.Value as StructList) != null)
             {
-                // Only LineElem groups are accepted here, even though the loads go on area
+                // Only ELEMENT lists are accepted here, even though the loads go on area
                 // elements.
-                if (list.Type != StructListType.LineElem)
+                if (list.Type != StructListType.ELEMENT)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
                     return;
@@ -131,7 +131,7 @@ namespace ZenviNia.GH.Structure
         public override Guid ComponentGuid { get { return new Guid("{1BDA8401-E9EF-463F-BAD0-EBE8187FD12C}"); } }
     }
     /// <summary>
-    /// Component that applies one axial prestress force to a beam or to every beam in a LineElem
+    /// Component that applies one axial prestress force to a beam or to every beam in an ELEMENT
     /// group.
     /// </summary>
     public class ggLoadBeamPrestress : ggGHComp
@@ -193,7 +193,7 @@ namespace ZenviNia.GH.Structure
             StructList list;
             if (pl != null && (list = pl.Value as StructList) != null)
             {
-                if (list.Type != StructListType.LineElem)
+                if (list.Type != StructListType.ELEMENT)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
                     return;
@@ -259,7 +259,7 @@ namespace ZenviNia.GH.Structure
             StructList list;
             if (pl != null && (list = pl.Value as StructList) != null)
             {
-                if (list.Type != StructListType.LineElem)
+                if (list.Type != StructListType.ELEMENT)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
                     return;

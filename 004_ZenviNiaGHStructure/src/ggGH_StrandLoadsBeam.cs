@@ -27,9 +27,9 @@ namespace ZenviNia.GH.Structure
       pManager.AddGenericParameter("Load Case", "C", "Load case or load case ID", Grasshopper.Kernel.GH_ParamAccess.item);
       pManager.AddGenericParameter("Loaded Elements", "E", "Loaded Element or List of Elements", Grasshopper.Kernel.GH_ParamAccess.item);
       string[] names = Enum.GetNames(typeof(ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE));
-      // The default is ALLLENGTH, so the mass spans the whole member when the user leaves this
+      // The default is P1_PA_PB_P2, so the mass spans the whole member when the user leaves this
       // input unset.
-      pManager.AddIntegerParameter("Mass Type", "T", "Mass Type: " + ggGHBasic.summarizeEnum(names), Grasshopper.Kernel.GH_ParamAccess.item, (int)ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE.ALLLENGTH);
+      pManager.AddIntegerParameter("Mass Type", "T", "Mass Type: " + ggGHBasic.summarizeEnum(names), Grasshopper.Kernel.GH_ParamAccess.item, (int)ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE.P1_PA_PB_P2);
       // Index 2 is the Mass Type input just registered. The call attaches enum-name choices to
       // that integer input.
       ggGHBasic.setIntParameterWithEnum(pManager[2] as Grasshopper.Kernel.Parameters.Param_Integer, names);
@@ -71,7 +71,7 @@ namespace ZenviNia.GH.Structure
       double B = 0.25;
       double dyn = 1;
       double scaleToSAF = GGRhino.GGRhino.mScaleFromCAD;
-      ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE nsm = ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE.ALLLENGTH;
+      ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE nsm = ZenviNia.Structure.StructLoads.STRAND7BeamNonStrMass.NSMASSTYPE.P1_PA_PB_P2;
       int iNSM = 0;
       if (DA.GetData(2, ref iNSM))
       {
@@ -114,7 +114,7 @@ namespace ZenviNia.GH.Structure
         {
           // Only element lists can carry beam loads. Node or other list types are rejected before
           // any load is allocated.
-          if (list.Type != ZenviNia.Structure.StructLists.StructListType.Element)
+          if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)
           {
             AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "List must comprise of elements");
             return;
@@ -243,7 +243,7 @@ namespace ZenviNia.GH.Structure
         ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
         if (list != null)
         {
-          if (list.Type != ZenviNia.Structure.StructLists.StructListType.Element)
+          if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)
           {
             AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "List must comprise of elements");
             return;
@@ -370,7 +370,7 @@ namespace ZenviNia.GH.Structure
         ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
         if (list != null)
         {
-          if (list.Type != ZenviNia.Structure.StructLists.StructListType.Element)
+          if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)
           {
             AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "List must comprise of elements");
             return;
@@ -543,7 +543,7 @@ namespace ZenviNia.GH.Structure
         ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
         if (list != null)
         {
-          if (list.Type != ZenviNia.Structure.StructLists.StructListType.Element)
+          if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)
           {
             AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "List must comprise of elements");
             return;

@@ -388,7 +388,7 @@ namespace ZenviNia.GH.Structure
             // The enum names drive both the description text and the value list of the Direction
             // input. Reordering the enum changes which integer selects which direction.
             string[] labels = Enum.GetNames(typeof(ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection));
-            pManager.AddIntegerParameter("Direction", "D", "Support Direction "+ggGHBasic.summarizeEnum(labels), GH_ParamAccess.item, (int)ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection.LocalX);
+            pManager.AddIntegerParameter("Direction", "D", "Support Direction "+ggGHBasic.summarizeEnum(labels), GH_ParamAccess.item, (int)ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection.Pos1);
             ggGHBasic.setIntParameterWithEnum(pManager[0] as Param_Integer, labels);
             pManager.AddNumberParameter("Support", "S", "Support Stiffness", GH_ParamAccess.item, 0);
             pManager.AddBooleanParameter("Compression", "C", "Compression only", GH_ParamAccess.item, false);
@@ -410,7 +410,7 @@ namespace ZenviNia.GH.Structure
             // defaults, so this fails only on bad input.
             if (DA.GetData(0, ref iDir) && DA.GetData(1, ref support))
             {
-                ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection dir = ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection.LocalX;
+                ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection dir = ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection.Pos1;
                 try { dir = (ZenviNia.Structure.Elements.Strand7BeamSupport.SupportAxisDirection)iDir; }
                 catch { }
                 DA.GetData(2, ref compression);

@@ -23,7 +23,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Beams", "B", "Beams", GH_ParamAccess.list);
             pManager.AddNumberParameter("Threshold", "T", "Distance Threshold", GH_ParamAccess.item);
             string[] names = System.Enum.GetNames(typeof(ZenviNia.Structure.STRAND7.STRAND7AttachmentLink.Connectivity));
-            pManager.AddIntegerParameter("Connectivity", "C", "Link Connectivity " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)ZenviNia.Structure.STRAND7.STRAND7AttachmentLink.Connectivity.PLANE_NORMAL);
+            pManager.AddIntegerParameter("Connectivity", "C", "Link Connectivity " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)ZenviNia.Structure.STRAND7.STRAND7AttachmentLink.Connectivity.Both);
             ggGHBasic.setIntParameterWithEnum(pManager[3] as Grasshopper.Kernel.Parameters.Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
@@ -50,7 +50,7 @@ namespace ZenviNia.GH.Structure
                 int iDir = 0;
                 if (DA.GetData(2, ref dThreshold) && DA.GetData(3, ref iDir))
                 {
-                    STRAND7AttachmentLink.Connectivity direction = STRAND7AttachmentLink.Connectivity.PLANE_NORMAL;
+                    STRAND7AttachmentLink.Connectivity direction = STRAND7AttachmentLink.Connectivity.Both;
                     try { direction = (STRAND7AttachmentLink.Connectivity)iDir; }
                     catch { }
 

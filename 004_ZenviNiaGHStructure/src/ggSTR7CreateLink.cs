@@ -24,7 +24,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Node B", "B", "Node B", GH_ParamAccess.item);
             string[] names = System.Enum.GetNames(typeof(ZenviNia.Structure.STRAND7.STRAND7LinkPlane));
             // The link type is the integer value of STRAND7LinkPlane and defaults to X.
-            pManager.AddIntegerParameter("Link Type", "T", "Pin or rigid constraint type" + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)ZenviNia.Structure.STRAND7.STRAND7LinkPlane.X);
+            pManager.AddIntegerParameter("Link Type", "T", "Pin or rigid constraint type" + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)ZenviNia.Structure.STRAND7.STRAND7LinkPlane.PIN);
             ggGHBasic.setIntParameterWithEnum(pManager[2] as Grasshopper.Kernel.Parameters.Param_Integer, names);
             // The CoordSys input is registered but never read in SolveInstance.
             pManager.AddGenericParameter("CoordSys", "C", "CoordSys", GH_ParamAccess.item);
@@ -45,7 +45,7 @@ namespace ZenviNia.GH.Structure
         {
             IGH_Goo goo = null, goo2 = null;
             int nodeA = 0, iPlane = 0, nodeB = 0;
-            STRAND7LinkPlane iAxis = STRAND7LinkPlane.X;
+            STRAND7LinkPlane iAxis = STRAND7LinkPlane.PIN;
             // A node input can be a GH_Node, whose ID is used, or any value convertible to an
             // integer ID; anything else aborts with an error.
             if (DA.GetData(0, ref goo))

@@ -19,7 +19,7 @@ namespace ZenviNia.GH.Structure
 {
     /// <summary>
     /// Basic load case component with value inertia and a selectable mass inclusion, defaulting to
-    /// All10.
+    /// AllMass.
     /// </summary>
     public class ggSTR7LoadCase : ggGHComp
     {
@@ -40,7 +40,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddTextParameter("Name", "N", "Name", GH_ParamAccess.item);
             pManager.AddIntegerParameter("ID", "I", "ID", GH_ParamAccess.item, 1);
             string[] names = System.Enum.GetNames(typeof(StructLoadCase.LCInclude));
-            pManager.AddIntegerParameter("Mass Included", "M", "Mass Included " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoadCase.LCInclude.All10);
+            pManager.AddIntegerParameter("Mass Included", "M", "Mass Included " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoadCase.LCInclude.AllMass);
             ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
         }
 
@@ -57,10 +57,10 @@ namespace ZenviNia.GH.Structure
                 int id = 0;
                 if (DA.GetData(1, ref id))
                 {
-                    // Both defaults are All10, so the result is the same whether or not the Mass
+                    // Both defaults are AllMass, so the result is the same whether or not the Mass
                     // input is wired.
-                    int lc = (int)StructLoadCase.LCInclude.All10;
-                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.All10;
+                    int lc = (int)StructLoadCase.LCInclude.AllMass;
+                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.AllMass;
                     if (DA.GetData(2, ref lc))
                     {
                         // Enum casts from int never throw, so an undefined value passes through.
@@ -69,7 +69,7 @@ namespace ZenviNia.GH.Structure
                     }
                     // The case is constructed before it is allocated, so allocation registers this
                     // exact instance under its ID.
-                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.Value, include);
+                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE, include);
                     GH_LoadCase ghLC = new GH_LoadCase(lc2);
                     DA.SetData(0, ghLC);
                     ggGHUtil.allocateLoadCase(lc2);
@@ -141,7 +141,7 @@ namespace ZenviNia.GH.Structure
                 int id = 0;
                 if (DA.GetData(1, ref id))
                 {
-                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.Value);
+                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE);
                     GH_LoadCase ghLC = new GH_LoadCase(lc2);
                     DA.SetData(0, ghLC);
                     ggGHUtil.allocateLoadCase(lc2);
@@ -196,7 +196,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddIntegerParameter("Direction", "D", "Gravity direction " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)AXIS.Z);
             ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
             names = System.Enum.GetNames(typeof(StructLoadCase.LCInclude));
-            pManager.AddIntegerParameter("Mass Included", "M", "Mass Included " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoadCase.LCInclude.All10);
+            pManager.AddIntegerParameter("Mass Included", "M", "Mass Included " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoadCase.LCInclude.AllMass);
             ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, names);
             // The default acceleration is negative, so loads act in the negative direction of the
             // chosen axis.
@@ -228,11 +228,11 @@ namespace ZenviNia.GH.Structure
 
                     double accel = 0;
                     DA.GetData(4, ref accel);
-                    StructLoadCase.INERTIATYPE iType = StructLoadCase.INERTIATYPE.Gravity;
-                    // If the Mass input has no data, include stays All0, while the registered
-                    // default for that input is All10.
-                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.All0;
-                    int lc = (int)StructLoadCase.LCInclude.All10;
+                    StructLoadCase.INERTIATYPE iType = StructLoadCase.INERTIATYPE.GRAVITY;
+                    // If the Mass input has no data, include stays NONE, while the registered
+                    // default for that input is AllMass.
+                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.NONE;
+                    int lc = (int)StructLoadCase.LCInclude.AllMass;
                     if (DA.GetData(3, ref lc))
                     {
                         try { include = (StructLoadCase.LCInclude)lc; }
@@ -270,7 +270,7 @@ namespace ZenviNia.GH.Structure
     }
 
     /// <summary>
-    /// Hidden older gravity component with no mass input; its cases always use All0 for mass
+    /// Hidden older gravity component with no mass input; its cases always use NONE for mass
     /// inclusion.
     /// </summary>
     public class ggSTR7LoadCaseGravity_OBSOLETE : ggGHComp
@@ -315,8 +315,8 @@ namespace ZenviNia.GH.Structure
                     double accel = 0;
                     // In this older layout Acceleration is input 3, not 4.
                     DA.GetData(3, ref accel);
-                    StructLoadCase.INERTIATYPE iType = StructLoadCase.INERTIATYPE.Gravity;
-                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.All0;
+                    StructLoadCase.INERTIATYPE iType = StructLoadCase.INERTIATYPE.GRAVITY;
+                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.NONE;
                     StructLoadCase lc2 = new StructLoadCase(id, name, iType, include, axis2, accel);
                     GH_LoadCase ghLC = new GH_LoadCase(lc2);
                     DA.SetData(0, ghLC);
@@ -372,7 +372,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddTextParameter("Name", "N", "Name", GH_ParamAccess.item);
             pManager.AddIntegerParameter("ID", "I", "ID", GH_ParamAccess.item, 1);
             string[] names = System.Enum.GetNames(typeof(StructLoadCase.LCInclude));
-            pManager.AddIntegerParameter("Mass Included", "M", "Mass Included " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoadCase.LCInclude.All10);
+            pManager.AddIntegerParameter("Mass Included", "M", "Mass Included " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoadCase.LCInclude.AllMass);
             ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
             pManager.AddVectorParameter("Acceleration", "A", "Acceleration", GH_ParamAccess.item);
             pManager.AddVectorParameter("Velocity", "V", "Angular Velocity", GH_ParamAccess.item);
@@ -398,14 +398,14 @@ namespace ZenviNia.GH.Structure
                 int id = 0;
                 if (DA.GetData(1, ref id))
                 {
-                    int lc = (int)StructLoadCase.LCInclude.All10;
-                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.All10;
+                    int lc = (int)StructLoadCase.LCInclude.AllMass;
+                    StructLoadCase.LCInclude include = StructLoadCase.LCInclude.AllMass;
                     if (DA.GetData(2, ref lc))
                     {
                         try { include = (StructLoadCase.LCInclude)lc; }
                         catch (Exception) { }
                     }
-                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.Value, include);
+                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE, include);
                     // Inputs 4 and 5 are read into vv and va, not in the order the variables are
                     // declared here.
                     Vector3d a = Vector3d.Zero, va = Vector3d.Zero, vv = Vector3d.Zero;

@@ -40,13 +40,13 @@ namespace ZenviNia.GH.Structure
             if (DA.GetData(0, ref element))
             {
                 int pti = 0;
-                // The Full and Node12 defaults are overwritten by the cast results, since the
+                // The A and ONE defaults are overwritten by the cast results, since the
                 // integer inputs always carry a value.
-                StructLoads.STRAND7PlatePatchType.PATCHTYPE pt = StructLoads.STRAND7PlatePatchType.PATCHTYPE.Full;
+                StructLoads.STRAND7PlatePatchType.PATCHTYPE pt = StructLoads.STRAND7PlatePatchType.PATCHTYPE.A;
                 DA.GetData(1, ref pti);
                 try { pt = (StructLoads.STRAND7PlatePatchType.PATCHTYPE)pti; } catch (Exception) { }
                 int esi = 0;
-                StructLoads.STRAND7PlatePatchType.EDGESELECT es = StructLoads.STRAND7PlatePatchType.EDGESELECT.Node12;
+                StructLoads.STRAND7PlatePatchType.EDGESELECT es = StructLoads.STRAND7PlatePatchType.EDGESELECT.ONE;
                 DA.GetData(2, ref esi);
                 try { es = (StructLoads.STRAND7PlatePatchType.EDGESELECT)esi; } catch (Exception) { }
 

@@ -271,15 +271,15 @@ namespace ZenviNia.GH.Structure
             pManager.AddTextParameter("Name", "N", "Optional Name of the Table. Default will be provided", GH_ParamAccess.item);
             pManager.AddIntegerParameter("Low ID", "ID", "Lowest acceptable ID for the table", GH_ParamAccess.item, 1);
             string[] names = Enum.GetNames(typeof(STRAND7Table.STRAND7TABLETYPE));
-            pManager.AddIntegerParameter("Table Type", "T", "Table Type: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)STRAND7Table.STRAND7TABLETYPE.DTT_X_Y_ORDINATES);
+            pManager.AddIntegerParameter("Table Type", "T", "Table Type: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)STRAND7Table.STRAND7TABLETYPE.AccTimeTbl);
             ggGHBasic.setIntParameterWithEnum(pManager.Param(2) as Param_Integer, names);
             pManager.AddNumberParameter("Item 1 List", "L1", "List of Primary values to be represented for the Table Type Specified", GH_ParamAccess.list);
             pManager.AddNumberParameter("Item 2 List", "L2", "List of Secondary values to be represented for the Table Type Specified", GH_ParamAccess.list);
             names = Enum.GetNames(typeof(STRAND7Table.STRAND7FACTORUNIT));
-            pManager.AddIntegerParameter("Factor Unit", "F", "Factor Unit: " + ggGHBasic.summarizeEnum(names) + "Used for Frequency and Period Tables", GH_ParamAccess.item, (int)STRAND7Table.STRAND7FACTORUNIT.DTU_NO_UNIT);
+            pManager.AddIntegerParameter("Factor Unit", "F", "Factor Unit: " + ggGHBasic.summarizeEnum(names) + "Used for Frequency and Period Tables", GH_ParamAccess.item, (int)STRAND7Table.STRAND7FACTORUNIT.None);
             ggGHBasic.setIntParameterWithEnum(pManager.Param(5) as Param_Integer, names);
             names = Enum.GetNames(typeof(STRAND7Table.STRAND7TIMEUNIT));
-            pManager.AddIntegerParameter("Time Unit", "T", "Table Type: " + ggGHBasic.summarizeEnum(names) + " Used for Strain Time and Time Tables", GH_ParamAccess.item, (int)STRAND7Table.STRAND7TIMEUNIT.DTU_NO_UNIT);
+            pManager.AddIntegerParameter("Time Unit", "T", "Table Type: " + ggGHBasic.summarizeEnum(names) + " Used for Strain Time and Time Tables", GH_ParamAccess.item, (int)STRAND7Table.STRAND7TIMEUNIT.s);
             ggGHBasic.setIntParameterWithEnum(pManager.Param(6) as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
@@ -295,7 +295,7 @@ namespace ZenviNia.GH.Structure
             DA.GetData(0, ref name);
             int id = 1;
             DA.GetData(1, ref id);
-            STRAND7Table.STRAND7TABLETYPE t = STRAND7Table.STRAND7TABLETYPE.DTT_X_Y_ORDINATES;
+            STRAND7Table.STRAND7TABLETYPE t = STRAND7Table.STRAND7TABLETYPE.AccTimeTbl;
             int iT = 0;
             if (DA.GetData(2, ref iT))
             {

@@ -11,6 +11,7 @@ using ZenviNia.Structure.STRAND7;
 
 namespace ZenviNia.Tests
 {
+    [Collection("CurrentModel")]
     public class ModelRoundTripTests
     {
         private static string TempFile()

@@ -80,7 +80,6 @@ namespace ZenviNia
             RhinoApp.WriteLine("User: " + Environment.UserName);
             RhinoApp.WriteLine("System: " + Environment.OSVersion);
             RhinoApp.WriteLine("State: " + state);
-            RhinoApp.WriteLine(ProductInfo.LicenseMessage);
             return Result.Success;
         }
         /// <summary>
@@ -102,7 +101,7 @@ namespace ZenviNia
             string error = "";
             if (Licensing.Current.ValidateFree(ref error) != Licensing.VALIDATE.FREE)
             {
-                RhinoApp.WriteLine("Licence not valid: " + error + " " + ProductInfo.LicenseMessage);
+                RhinoApp.WriteLine("Licence not valid: " + error);
                 return (int)Result.Failure;
             }
             RhinoApp.WriteLine("Licence updated");
@@ -154,6 +153,8 @@ namespace ZenviNia
             ggGHUtil.CurrentModel = model;
             bool redraw = akd.aoa;
             akd.aof();
+            bool suspended = EventWatcher.IsAddEventSuspended();
+            EventWatcher.SuspendAddEvents();
             foreach (StrandNode node in model.Data.Nodes)
                 if (node != null)
                     ggGHUtil.bakeNode(doc, node);
@@ -163,6 +164,7 @@ namespace ZenviNia
             foreach (Strand7AreaElement plate in model.Data.Plates)
                 if (plate != null)
                     ggGHUtil.bakeFE(doc, plate);
+            EventWatcher.SetAddEventSuspended(suspended);
             if (redraw)
                 akd.aoe(true);
         }
@@ -273,7 +275,7 @@ namespace ZenviNia
         /// </summary>
         public string writeDoc()
         {
-            if (ggGHUtil.CurrentModel.Data.Nodes.Count == 0)
+            if (!ggGHUtil.CurrentModel.Data.Nodes.Any(n => n != null))
                 return "";
             string file = Path.GetTempFileName();
             try
@@ -404,7 +406,8 @@ namespace ZenviNia
         /// Follows the document's add and delete events while enabled, so the current model stays
         /// in step with what is drawn: a deleted object leaves the model, and a model object added
         /// from outside a bake (a copy, an undone delete) marks the model dirty. Bakes suspend the
-        /// add events for the objects they draw.
+        /// add events for the objects they draw; the deletes a bake makes to replace its old
+        /// objects are part of that and are not followed either.
         /// </summary>
         public class DocEventWatcher
         {
@@ -440,7 +443,7 @@ namespace ZenviNia
             }
             void OnDeleteObject(object sender, RhinoObjectEventArgs e)
             {
-                if (StructureModel.Layers._bIsCapturingAddDelete)
+                if (!SuspendAddEvent && StructureModel.Layers._bIsCapturingAddDelete)
                     ggGHUtil.deleteRhinoStructureElement(e.TheObject != null && e.TheObject.Document != null ? e.TheObject.Document : RhinoDoc.ActiveDoc, e.ObjectId);
             }
         }

@@ -334,7 +334,7 @@ namespace ZenviNia
             }
             else
             {
-                StructureAnalysisModel.BakeOptions bakeOptions = new StructureAnalysisModel.BakeOptions();
+                StructureAnalysisModel.BakeOptions bakeOptions = new StructureAnalysisModel.BakeOptions() { DocumentPath = filePath };
                 return model.SaveBakeFile(bakeOptions, ref errorMessage);
             }
         }

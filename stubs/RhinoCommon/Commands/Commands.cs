@@ -40,8 +40,6 @@ namespace Rhino.PlugIns
         public Assembly Assembly => GetType().Assembly;
         public string Name => Assembly.GetName().Name;
         public string Version => Assembly.GetName().Version.ToString();
-        /// <summary>From the assembly's GuidAttribute.</summary>
-        public Guid Id { get { var g = Assembly.GetCustomAttribute<System.Runtime.InteropServices.GuidAttribute>(); return g == null ? Guid.Empty : new Guid(g.Value); } }
         public virtual PlugInLoadTime LoadTime => PlugInLoadTime.WhenNeeded;
         protected virtual LoadReturnCode OnLoad(ref string errorMessage) => LoadReturnCode.Success;
         protected virtual void OnShutdown() { }

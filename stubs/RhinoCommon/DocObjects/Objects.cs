@@ -54,17 +54,17 @@ namespace Rhino.DocObjects
     public class RhinoObject
     {
         internal ObjectAttributes m_attributes;
-        internal RhinoObject(RhinoDoc doc, GeometryBase geometry, ObjectAttributes attributes, Guid id = default(Guid))
+        internal RhinoObject(RhinoDoc doc, GeometryBase geometry, ObjectAttributes attributes)
         {
             Document = doc;
             Geometry = geometry;
-            Id = id == Guid.Empty ? Guid.NewGuid() : id;
+            Id = Guid.NewGuid();
             m_attributes = (attributes ?? doc.CreateDefaultAttributes()).Duplicate();
             m_attributes.ObjectId = Id;
         }
         public Guid Id { get; }
         public RhinoDoc Document { get; }
-        public GeometryBase Geometry { get; internal set; }
+        public GeometryBase Geometry { get; }
         internal bool IsDeleted { get; set; }
         /// <summary>A copy of the attributes; change them with ObjectTable.ModifyAttributes.</summary>
         public ObjectAttributes Attributes => m_attributes.Duplicate();

@@ -198,8 +198,6 @@ namespace Rhino.Geometry
             if (faces.Count == 0) return null;
             return faces.Select(f => new Brep(new[] { f })).ToArray();
         }
-        public static Brep CreateFromCornerPoints(Point3d corner1, Point3d corner2, Point3d corner3, double tolerance)
-            => CornerFace(new List<Point3d> { corner1, corner2, corner3 }, tolerance);
         public static Brep CreateFromCornerPoints(Point3d corner1, Point3d corner2, Point3d corner3, Point3d corner4, double tolerance)
             => CornerFace(new List<Point3d> { corner1, corner2, corner3, corner4 }, tolerance);
         private static Brep CornerFace(List<Point3d> p, double tol)

@@ -22,22 +22,14 @@ namespace Rhino.Geometry
     [Serializable]
     public abstract class GeometryBase : Rhino.Runtime.CommonObject
     {
-        private Dictionary<string, string> m_userStrings = new Dictionary<string, string>();
         public abstract bool Transform(Transform xform);
         public bool Scale(double scaleFactor) => Transform(Geometry.Transform.Scale(Point3d.Origin, scaleFactor));
-        /// <summary>Deep copy, user strings included.</summary>
-        public virtual GeometryBase Duplicate()
-        {
-            GeometryBase g = DuplicateShallowCore();
-            g.m_userStrings = new Dictionary<string, string>(m_userStrings);
-            return g;
-        }
+        /// <summary>Deep copy.</summary>
+        public virtual GeometryBase Duplicate() => DuplicateShallowCore();
         internal abstract GeometryBase DuplicateShallowCore();
         internal abstract IEnumerable<Point3d> BoxPoints();
         public BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(BoxPoints());
         public BoundingBox GetBoundingBox(Transform xform) => new BoundingBox(BoxPoints().Select(p => xform * p));
-        public bool SetUserString(string key, string value) { if (value == null) m_userStrings.Remove(key); else m_userStrings[key] = value; return true; }
-        public string GetUserString(string key) => m_userStrings.TryGetValue(key, out string v) ? v : null;
     }
 
     /// <summary>
@@ -216,7 +208,6 @@ namespace Rhino.Geometry
         public LineCurve(Line line) { m_line = line; }
         public LineCurve(Point3d from, Point3d to) { m_line = new Line(from, to); }
         public LineCurve(Line line, double t0, double t1) { m_line = line; Domain = new Interval(t0, t1); }
-        public Line Line { get => m_line; set => m_line = value; }
         internal override Interval NativeDomain => new Interval(0, m_line.Length > 0 ? m_line.Length : 1);
         internal override Point3d EvalNative(double s) => m_line.PointAt(s / NativeDomain.T1);
         internal override Vector3d DerivNative(double s) => m_line.Direction / NativeDomain.T1;

@@ -109,7 +109,6 @@ namespace Rhino.Geometry
 
     public abstract class SpaceMorph
     {
-        public double Tolerance { get; set; }
         public abstract Point3d MorphPoint(Point3d point);
         /// <summary>Moves every vertex of a mesh or every point of a polyline-like curve.</summary>
         public bool Morph(GeometryBase geometry)
@@ -134,7 +133,6 @@ namespace Rhino.Geometry.Collections
         public Point3f this[int index] { get => m_list[index]; set => m_list[index] = value; }
         public int Add(Point3f vertex) { m_list.Add(vertex); return m_list.Count - 1; }
         public int Add(Point3d vertex) => Add(new Point3f((float)vertex.X, (float)vertex.Y, (float)vertex.Z));
-        public void Clear() => m_list.Clear();
         public IEnumerator<Point3f> GetEnumerator() => m_list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -148,7 +146,6 @@ namespace Rhino.Geometry.Collections
         public int AddFace(MeshFace face) { m_list.Add(face); return m_list.Count - 1; }
         public int AddFace(int vertex1, int vertex2, int vertex3) => AddFace(new MeshFace(vertex1, vertex2, vertex3));
         public int AddFace(int vertex1, int vertex2, int vertex3, int vertex4) => AddFace(new MeshFace(vertex1, vertex2, vertex3, vertex4));
-        public void Clear() => m_list.Clear();
         public IEnumerator<MeshFace> GetEnumerator() => m_list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -187,6 +184,5 @@ namespace Rhino.Geometry.Collections
         public int Count => m_list.Count;
         public Color this[int index] { get => m_list[index]; set => m_list[index] = value; }
         public int Add(Color color) { m_list.Add(color); return m_list.Count - 1; }
-        public void Clear() => m_list.Clear();
     }
 }

@@ -49,13 +49,6 @@ namespace Rhino.Geometry
         }
         public Point3d ClosestPoint(Point3d testPoint) { ClosestParameter(testPoint, out double s, out double t); return PointAt(s, t); }
         public double DistanceTo(Point3d testPoint) => (testPoint - m_origin) * m_z;
-        public bool Transform(Transform xform)
-        {
-            Point3d o = xform * m_origin;
-            Point3d px = xform * (m_origin + m_x), py = xform * (m_origin + m_y);
-            this = new Plane(o, px - o, py - o);
-            return IsValid;
-        }
         public bool Flip() { Vector3d t = m_x; m_x = m_y; m_y = t; m_z = -m_z; return true; }
         public static bool operator ==(Plane a, Plane b) => a.m_origin == b.m_origin && a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z;
         public static bool operator !=(Plane a, Plane b) => !(a == b);

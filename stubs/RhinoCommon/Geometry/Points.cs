@@ -8,14 +8,13 @@ namespace Rhino.Geometry
     internal static class G
     {
         internal const double Unset = -1.23432101234321e+308;
-        internal const float UnsetF = -1.234321e+38f;
         internal const double Zero = 2.3283064365386963e-10;
         internal static bool Valid(double v) => v != Unset && !double.IsNaN(v) && !double.IsInfinity(v);
         internal static string F(double v) => v.ToString("R", CultureInfo.InvariantCulture);
     }
 
     [Serializable]
-    public struct Point3d : IEquatable<Point3d>
+    public struct Point3d
     {
         private double m_x, m_y, m_z;
         public Point3d(double x, double y, double z) { m_x = x; m_y = y; m_z = z; }
@@ -40,7 +39,6 @@ namespace Rhino.Geometry
         public static explicit operator Vector3d(Point3d p) => new Vector3d(p.m_x, p.m_y, p.m_z);
         public static explicit operator Point3d(Vector3d v) => new Point3d(v.X, v.Y, v.Z);
         public static implicit operator Point3d(Point3f p) => new Point3d(p.X, p.Y, p.Z);
-        public bool Equals(Point3d other) => this == other;
         public override bool Equals(object obj) => obj is Point3d p && this == p;
         public override int GetHashCode() => m_x.GetHashCode() ^ (m_y.GetHashCode() * 397) ^ (m_z.GetHashCode() * 7919);
         public override string ToString() => G.F(m_x) + "," + G.F(m_y) + "," + G.F(m_z);
@@ -77,13 +75,12 @@ namespace Rhino.Geometry
     }
 
     [Serializable]
-    public struct Vector3d : IEquatable<Vector3d>
+    public struct Vector3d
     {
         private double m_x, m_y, m_z;
         public Vector3d(double x, double y, double z) { m_x = x; m_y = y; m_z = z; }
         public Vector3d(Point3d p) { m_x = p.X; m_y = p.Y; m_z = p.Z; }
         public Vector3d(Vector3d v) { m_x = v.m_x; m_y = v.m_y; m_z = v.m_z; }
-        public Vector3d(Vector3f v) { m_x = v.X; m_y = v.Y; m_z = v.Z; }
         public double X { get => m_x; set => m_x = value; }
         public double Y { get => m_y; set => m_y = value; }
         public double Z { get => m_z; set => m_z = value; }
@@ -113,8 +110,7 @@ namespace Rhino.Geometry
             double z = xform.M20 * m_x + xform.M21 * m_y + xform.M22 * m_z;
             m_x = x; m_y = y; m_z = z;
         }
-        /// <summary>1 when parallel, -1 when anti-parallel, 0 otherwise (tolerance 1 degree).</summary>
-        public int IsParallelTo(Vector3d other) => IsParallelTo(other, Math.PI / 180.0);
+        /// <summary>1 when parallel, -1 when anti-parallel, 0 otherwise.</summary>
         public int IsParallelTo(Vector3d other, double angleTolerance)
         {
             double ll = Length * other.Length;
@@ -125,7 +121,6 @@ namespace Rhino.Geometry
             if (cos <= -c) return -1;
             return 0;
         }
-        public bool IsPerpendicularTo(Vector3d other) => IsPerpendicularTo(other, Math.PI / 180.0);
         public bool IsPerpendicularTo(Vector3d other, double angleTolerance)
         {
             double ll = Length * other.Length;
@@ -154,7 +149,6 @@ namespace Rhino.Geometry
         public static bool operator ==(Vector3d a, Vector3d b) => a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z;
         public static bool operator !=(Vector3d a, Vector3d b) => !(a == b);
         public static implicit operator Vector3d(Vector3f v) => new Vector3d(v.X, v.Y, v.Z);
-        public bool Equals(Vector3d other) => this == other;
         public override bool Equals(object obj) => obj is Vector3d v && this == v;
         public override int GetHashCode() => m_x.GetHashCode() ^ (m_y.GetHashCode() * 397) ^ (m_z.GetHashCode() * 7919);
         public override string ToString() => G.F(m_x) + "," + G.F(m_y) + "," + G.F(m_z);
@@ -168,7 +162,6 @@ namespace Rhino.Geometry
         public float X { get => m_x; set => m_x = value; }
         public float Y { get => m_y; set => m_y = value; }
         public float Z { get => m_z; set => m_z = value; }
-        public double Length => Math.Sqrt((double)m_x * m_x + (double)m_y * m_y + (double)m_z * m_z);
         public override string ToString() => ((Vector3d)this).ToString();
     }
 
@@ -203,7 +196,6 @@ namespace Rhino.Geometry
         public Point3d Min { get => m_min; set => m_min = value; }
         public Point3d Max { get => m_max; set => m_max = value; }
         public bool IsValid => m_min.IsValid && m_max.IsValid && m_min.X <= m_max.X && m_min.Y <= m_max.Y && m_min.Z <= m_max.Z;
-        public Vector3d Diagonal => m_max - m_min;
         public void Union(Point3d p)
         {
             if (!p.IsValid) return;
@@ -211,7 +203,6 @@ namespace Rhino.Geometry
             m_min = new Point3d(Math.Min(m_min.X, p.X), Math.Min(m_min.Y, p.Y), Math.Min(m_min.Z, p.Z));
             m_max = new Point3d(Math.Max(m_max.X, p.X), Math.Max(m_max.Y, p.Y), Math.Max(m_max.Z, p.Z));
         }
-        public void Union(BoundingBox other) { if (!other.IsValid) return; Union(other.m_min); Union(other.m_max); }
         public Point3d[] GetCorners()
         {
             if (!IsValid) return null;

@@ -9,11 +9,7 @@ namespace Rhino
     public static class RhinoApp
     {
         public static void Write(string message) { Console.Write(message); }
-        public static void Write(string format, object arg0) { Console.Write(format, arg0); }
-        public static void WriteLine() { Console.WriteLine(); }
         public static void WriteLine(string message) { Console.WriteLine(message); }
-        public static void WriteLine(string format, object arg0) { Console.WriteLine(format, arg0); }
-        public static void WriteLine(string format, object arg0, object arg1) { Console.WriteLine(format, arg0, arg1); }
         /// <summary>Lets pending window messages run; a console host has none, so it only flushes the output.</summary>
         public static void Wait() { Console.Out.Flush(); }
     }

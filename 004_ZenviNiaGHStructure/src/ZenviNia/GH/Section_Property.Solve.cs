@@ -38,6 +38,8 @@ namespace ZenviNia.GH.Structure
                 }
                 material = ggGHUtil.findMaterial(sMat) ?? new StructMaterial(0, sMat);
             }
+            // Compute is read so that the later inputs keep their indices; the section's constants
+            // come from its profile as allocateSection sets them.
             int index = 3;
             bool computeAttributes = true;
             if (compute)
@@ -48,7 +50,7 @@ namespace ZenviNia.GH.Structure
             Color col = Color.Empty;
             if (DA.GetData(index++, ref colour))
                 col = colour.Value;
-            StructPropSec.Parameters prms = new StructPropSec.Parameters(lowID, StructPropSec.TYPE.Generic, null, computeAttributes, 0, 0, col, StructPropSec.PlateType.Membrane, false);
+            StructPropSec.Parameters prms = new StructPropSec.Parameters(lowID, StructPropSec.TYPE.Generic, null, true, 0, 0, col, StructPropSec.PlateType.Membrane, false);
 
             STRAND7Sect prop = null;
             GH_StructProfileShape shape = profile as GH_StructProfileShape;

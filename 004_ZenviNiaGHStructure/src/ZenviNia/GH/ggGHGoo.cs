@@ -316,7 +316,7 @@ namespace ZenviNia.GH.Structure
         internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         public int ID { get { return ValueID; } }
         public IResultCase ResultCase { get { return Value; } }
-        protected override StructLoadCase FromID(int id) { return id > 0 ? new StructLoadCase(id, "", StructLoadCase.INERTIATYPE.Value) : null; }
+        protected override StructLoadCase FromID(int id) { return id > 0 ? new StructLoadCase(id, "", StructLoadCase.INERTIATYPE.NONE) : null; }
     }
     public class GH_StructLoad : GH_StructGoo<StructLoad>
     {

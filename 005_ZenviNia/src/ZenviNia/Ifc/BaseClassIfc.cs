@@ -192,7 +192,6 @@ namespace ZenviNia.Ifc
       internal IfcRelAggregates mDecomposes = null;
       internal SET<IfcRelAssociates> mHasAssociations = new SET<IfcRelAssociates>();
       public SET<IfcRelAssigns> HasAssignments { get { return mHasAssignments; } }
-      public SET<IfcRelAssociates> HasAssociations { get { return mHasAssociations; } }
       /// <summary>Objects this one is made of (IfcRelAggregates).</summary>
       public IEnumerable<IfcObjectDefinition> Parts { get { return mIsDecomposedBy.SelectMany(x => x.RelatedObjects); } }
 
@@ -271,7 +270,6 @@ namespace ZenviNia.Ifc
       internal SET<IfcRelDefinesByProperties> mIsDefinedBy = new SET<IfcRelDefinesByProperties>();
       public string ObjectType { get { return mObjectType; } set { mObjectType = value ?? ""; } }
       public IfcTypeObject RelatingType { get { return mIsTypedBy == null ? null : mIsTypedBy.RelatingType; } }
-      public SET<IfcRelDefinesByProperties> IsDefinedBy { get { return mIsDefinedBy; } }
 
       protected IfcObject() : base() { }
       protected IfcObject(DatabaseIfc db) : base(db) { }
@@ -338,7 +336,6 @@ namespace ZenviNia.Ifc
    public partial class IfcGroup : IfcObject
    {
       internal SET<IfcRelAssignsToGroup> mIsGroupedBy = new SET<IfcRelAssignsToGroup>();
-      public SET<IfcRelAssignsToGroup> IsGroupedBy { get { return mIsGroupedBy; } }
       /// <summary>Everything assigned to the group.</summary>
       public IEnumerable<IfcObjectDefinition> Related { get { return mIsGroupedBy.SelectMany(x => x.RelatedObjects); } }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rhino.Geometry;
+using ZenviNia.Geometry;
 using ZenviNia.Structure;
 using ZenviNia.Structure.Elements;
 using ZenviNia.Structure.Props;
@@ -196,6 +197,8 @@ namespace ZenviNia.Ifc
       private readonly Dictionary<IfcVertexPoint, int> mVertexNodes = new Dictionary<IfcVertexPoint, int>();
       private readonly Dictionary<IfcStructuralLoadGroup, int> mGroupIds = new Dictionary<IfcStructuralLoadGroup, int>();
       private int mMaxNode = 0;
+      /// <summary>Nodes of the connections of the analysis model read, by location.</summary>
+      private PointOctree mConnections = new PointOctree();
 
       internal IfcModelReader(StructureAnalysisModel model, IfcStructuralAnalysisModel.ConvertFromIfcOptions options, DatabaseIfc db)
       {
@@ -211,11 +214,15 @@ namespace ZenviNia.Ifc
       internal void Read(IfcStructuralAnalysisModel sam)
       {
          List<IfcObjectDefinition> related = sam.Related.ToList();
+         mConnections = new PointOctree();
          foreach (IfcStructuralPointConnection pc in related.OfType<IfcStructuralPointConnection>())
          {
             Transform xf = Transform.Scale(Point3d.Origin, mScale) * pc.PlacementTransform;
             if (pc.TryAddToModel(mModel, xf, ref mMaxNode) && pc.Vertex != null)
+            {
                mVertexNodes[pc.Vertex] = pc.ID;
+               mConnections.add(pc.ID, mModel.Data.Nodes[pc.ID].Point);
+            }
          }
          foreach (IfcStructuralCurveMember cm in related.OfType<IfcStructuralCurveMember>())
             readCurveMember(cm);
@@ -241,20 +248,19 @@ namespace ZenviNia.Ifc
       }
 
       /// <summary>
-      /// The node at a member end: that of the connection sharing the end vertex, else of a
-      /// connection of the member within tolerance of the end, else a node found or made at the
-      /// point.
+      /// The node at a member end: that of the connection sharing the end vertex, else of the
+      /// nearest connection of the model within tolerance of the end, else a node found or made
+      /// at the point.
       /// </summary>
-      internal int EndNode(IfcStructuralMember member, IfcVertexPoint vertex, Point3d point)
+      internal int EndNode(IfcVertexPoint vertex, Point3d point)
       {
          int id;
          if (vertex != null && mVertexNodes.TryGetValue(vertex, out id) && mModel.Data.Nodes[id] != null)
             return id;
-         foreach (IfcRelConnectsStructuralMember rel in member.ConnectedBy)
+         foreach (int node in mConnections.Search(point, mTolerance))
          {
-            IfcStructuralPointConnection pc = rel.RelatedStructuralConnection as IfcStructuralPointConnection;
-            if (pc != null && pc.ID > 0 && pc.Vertex != null && mModel.Data.Nodes[pc.ID] != null && mModel.Data.Nodes[pc.ID].Point.DistanceTo(point) <= mTolerance)
-               return pc.ID;
+            if (mModel.Data.Nodes[node] != null)
+               return node;
          }
          bool isNew;
          int low = 1;
@@ -267,7 +273,7 @@ namespace ZenviNia.Ifc
          IfcVertexPoint[] vertices = cm.EndVertices;
          if (!line.IsValid || vertices == null)
             return;
-         int n1 = EndNode(cm, vertices[0], line.From), n2 = EndNode(cm, vertices[1], line.To);
+         int n1 = EndNode(vertices[0], line.From), n2 = EndNode(vertices[1], line.To);
          if (n1 == n2)
             return;
          int section = sectionOf(cm.MaterialSelect, cm.PredefinedType);
@@ -314,7 +320,7 @@ namespace ZenviNia.Ifc
             List<int> nodes = new List<int>();
             foreach (IfcVertexPoint v in vertices)
             {
-               int n = EndNode(ssm, v, xf * v.Location);
+               int n = EndNode(v, xf * v.Location);
                if (!nodes.Contains(n))
                   nodes.Add(n);
             }

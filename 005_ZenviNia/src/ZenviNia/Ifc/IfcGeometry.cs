@@ -208,7 +208,6 @@ namespace ZenviNia.Ifc
       internal IfcAxis2Placement3D mPosition = null;
       internal IfcDirection mExtrudedDirection = null;
       internal double mDepth = 0;
-      public IfcProfileDef SweptArea { get { return mSweptArea; } }
       public double Depth { get { return mDepth; } }
       internal IfcExtrudedAreaSolid() : base() { }
       public IfcExtrudedAreaSolid(IfcProfileDef profile, IfcAxis2Placement3D position, IfcDirection direction, double depth) : base(profile.Database)

@@ -161,7 +161,6 @@ namespace ZenviNia.Ifc
    {
       internal List<IfcMaterialLayer> mMaterialLayers = new List<IfcMaterialLayer>();
       internal string mDescription = "";
-      public List<IfcMaterialLayer> MaterialLayers { get { return mMaterialLayers; } }
       public double TotalThickness { get { return mMaterialLayers.Sum(x => x.LayerThickness); } }
       internal IfcMaterialLayerSet() : base() { }
       public IfcMaterialLayerSet(IfcMaterialLayer layer, string name) : base(layer.Database) { mMaterialLayers.Add(layer); mName = name; }
@@ -246,7 +245,6 @@ namespace ZenviNia.Ifc
       internal IfcLayerSetDirectionEnum mLayerSetDirection = IfcLayerSetDirectionEnum.AXIS3;
       internal IfcDirectionSenseEnum mDirectionSense = IfcDirectionSenseEnum.POSITIVE;
       internal double mOffsetFromReferenceLine = 0;
-      public IfcMaterialLayerSet ForLayerSet { get { return mForLayerSet; } }
       internal IfcMaterialLayerSetUsage() : base() { }
       public IfcMaterialLayerSetUsage(IfcMaterialLayerSet layerSet, IfcLayerSetDirectionEnum direction, IfcDirectionSenseEnum sense, double offset) : base(layerSet.Database)
       {
@@ -369,7 +367,6 @@ namespace ZenviNia.Ifc
    public class IfcPropertySet : IfcRoot
    {
       internal SET<IfcProperty> mHasProperties = new SET<IfcProperty>();
-      public SET<IfcProperty> HasProperties { get { return mHasProperties; } }
       internal IfcPropertySet() : base() { }
       public IfcPropertySet(IfcObject related, string name, List<IfcProperty> properties) : base(related.Database)
       {

@@ -250,7 +250,6 @@ namespace ZenviNia.Ifc
       internal SET<IfcRelContainedInSpatialStructure> mContainsElements = new SET<IfcRelContainedInSpatialStructure>();
       internal SET<IfcRelServicesBuildings> mServicedBySystems = new SET<IfcRelServicesBuildings>();
       public string LongName { get { return mLongName; } set { mLongName = value ?? ""; } }
-      public IEnumerable<IfcProduct> ContainedElements { get { return mContainsElements.SelectMany(x => x.RelatedElements); } }
 
       protected IfcSpatialElement() : base() { }
       /// <summary>A spatial element within host (a spatial element or the project), placed relative to it.</summary>

@@ -115,7 +115,6 @@ namespace ZenviNia.Ifc
    {
       internal IfcObjectDefinition mRelatingObject = null;
       internal SET<IfcObjectDefinition> mRelatedObjects = new SET<IfcObjectDefinition>();
-      public IfcObjectDefinition RelatingObject { get { return mRelatingObject; } }
       public SET<IfcObjectDefinition> RelatedObjects { get { return mRelatedObjects; } }
       internal IfcRelAggregates() : base() { }
       public IfcRelAggregates(IfcObjectDefinition relating, IfcObjectDefinition related) : base(relating.Database)
@@ -266,7 +265,6 @@ namespace ZenviNia.Ifc
    {
       internal SET<IfcObjectDefinition> mRelatedObjects = new SET<IfcObjectDefinition>();
       internal IfcPropertySet mRelatingPropertyDefinition = null;
-      public IfcPropertySet RelatingPropertyDefinition { get { return mRelatingPropertyDefinition; } }
       internal IfcRelDefinesByProperties() : base() { }
       public IfcRelDefinesByProperties(IfcObject related, IfcPropertySet pset) : base(pset.Database)
       {
@@ -480,7 +478,6 @@ namespace ZenviNia.Ifc
       internal IfcStructuralActivityAssignmentSelect mRelatingElement = null;
       internal IfcStructuralActivity mRelatedStructuralActivity = null;
       public IfcStructuralActivityAssignmentSelect RelatingElement { get { return mRelatingElement; } }
-      public IfcStructuralActivity RelatedStructuralActivity { get { return mRelatedStructuralActivity; } }
       internal IfcRelConnectsStructuralActivity() : base() { }
       internal override bool ExistsIn(ReleaseVersion release) { return mRelatedStructuralActivity == null || mRelatedStructuralActivity.ExistsIn(release); }
       public IfcRelConnectsStructuralActivity(IfcStructuralActivityAssignmentSelect item, IfcStructuralActivity activity) : base(activity.Database)

@@ -57,7 +57,6 @@ namespace ZenviNia.Ifc
    public abstract partial class IfcStructuralAction : IfcStructuralActivity
    {
       internal bool? mDestabilizingLoad = null;
-      public bool? DestabilizingLoad { get { return mDestabilizingLoad; } set { mDestabilizingLoad = value; } }
 
       protected IfcStructuralAction() : base() { }
       protected IfcStructuralAction(DatabaseIfc db, IfcStructuralAction a, DuplicateOptions options) : base(db, a, options) { mDestabilizingLoad = a.mDestabilizingLoad; }
@@ -366,7 +365,6 @@ namespace ZenviNia.Ifc
    {
       internal double mDisplacementX = double.NaN, mDisplacementY = double.NaN, mDisplacementZ = double.NaN, mRotationalDisplacementRX = double.NaN, mRotationalDisplacementRY = double.NaN, mRotationalDisplacementRZ = double.NaN;
       public Vector3d Displacement { get { return Components.Vector(mDisplacementX, mDisplacementY, mDisplacementZ); } set { mDisplacementX = value.X; mDisplacementY = value.Y; mDisplacementZ = value.Z; } }
-      public Vector3d RotationalDisplacement { get { return Components.Vector(mRotationalDisplacementRX, mRotationalDisplacementRY, mRotationalDisplacementRZ); } set { mRotationalDisplacementRX = value.X; mRotationalDisplacementRY = value.Y; mRotationalDisplacementRZ = value.Z; } }
       internal IfcStructuralLoadSingleDisplacement() : base() { }
       public IfcStructuralLoadSingleDisplacement(DatabaseIfc db) : base(db) { }
       protected override string BuildStringSTEP(ReleaseVersion release)

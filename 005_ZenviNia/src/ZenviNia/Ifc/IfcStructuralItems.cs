@@ -50,16 +50,6 @@ namespace ZenviNia.Ifc
             group.mLoadGroupFor.Add(this);
          }
       }
-      /// <summary>The point connection of the model within tol of p; null when none is.</summary>
-      internal IfcStructuralPointConnection FindConnection(Point3d p, double tol)
-      {
-         foreach (int id in mOcTree.Search(p, tol))
-         {
-            if (mDatabase[id] is IfcStructuralPointConnection pc)
-               return pc;
-         }
-         return null;
-      }
 
       protected override string BuildStringSTEP(ReleaseVersion release)
       {
@@ -84,7 +74,6 @@ namespace ZenviNia.Ifc
    {
       internal int ID = 0;
       internal SET<IfcRelConnectsStructuralActivity> mAssignedStructuralActivity = new SET<IfcRelConnectsStructuralActivity>();
-      public SET<IfcRelConnectsStructuralActivity> AssignedStructuralActivity { get { return mAssignedStructuralActivity; } }
 
       protected IfcStructuralItem() : base() { }
       protected IfcStructuralItem(DatabaseIfc db, IfcStructuralItem i, DuplicateOptions options) : base(db, i, options) { ID = i.ID; }
@@ -121,7 +110,6 @@ namespace ZenviNia.Ifc
       internal IfcBoundaryCondition mAppliedCondition = null;
       internal SET<IfcRelConnectsStructuralMember> mConnectsStructuralMembers = new SET<IfcRelConnectsStructuralMember>();
       public IfcBoundaryCondition AppliedCondition { get { return mAppliedCondition; } set { mAppliedCondition = value; } }
-      public SET<IfcRelConnectsStructuralMember> ConnectsStructuralMembers { get { return mConnectsStructuralMembers; } }
 
       protected IfcStructuralConnection() : base() { }
       protected IfcStructuralConnection(DatabaseIfc db, IfcStructuralConnection c, DuplicateOptions options) : base(db, c, options) { mAppliedCondition = db.Factory.Duplicate(c.mAppliedCondition, options); }

@@ -26,10 +26,8 @@ namespace ZenviNia.Geometry
    {
       private readonly double mCell;
       private readonly Dictionary<Tuple<long, long, long>, List<TreeNode<int, PointLocation>>> mCells = new Dictionary<Tuple<long, long, long>, List<TreeNode<int, PointLocation>>>();
-      private int mCount = 0;
       public PointOctree() : this(0.01) { }
       public PointOctree(double cellSize) { mCell = cellSize; }
-      public int Count { get { return mCount; } }
 
       private Tuple<long, long, long> cellOf(Point3d p) { return Tuple.Create((long)Math.Floor(p.X / mCell), (long)Math.Floor(p.Y / mCell), (long)Math.Floor(p.Z / mCell)); }
       public TreeNode<int, PointLocation> add(int id, Point3d location)
@@ -40,16 +38,12 @@ namespace ZenviNia.Geometry
          if (!mCells.TryGetValue(key, out list))
             mCells[key] = list = new List<TreeNode<int, PointLocation>>();
          list.Add(node);
-         mCount++;
          return node;
       }
       public bool Remove(TreeNode<int, PointLocation> node)
       {
          List<TreeNode<int, PointLocation>> list;
-         if (node == null || !mCells.TryGetValue(cellOf(node.Value.Location), out list) || !list.Remove(node))
-            return false;
-         mCount--;
-         return true;
+         return node != null && mCells.TryGetValue(cellOf(node.Value.Location), out list) && list.Remove(node);
       }
       /// <summary>Ids of the points within tol of p, nearest first.</summary>
       public List<int> Search(Point3d p, double tol)

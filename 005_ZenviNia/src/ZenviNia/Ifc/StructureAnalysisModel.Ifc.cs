@@ -37,65 +37,67 @@ namespace ZenviNia.Structure
       {
          if (options == null)
             options = new ConvertToIfcOptions();
-         NameResolver.Data = Data;
-         DatabaseIfc db = new DatabaseIfc(modelView);
-         IfcProject project = new IfcProject(db, ModelInfo.Title) { LongName = ModelInfo.SubTitle };
-         IfcSite site = new IfcSite(project, "Site");
-         IfcBuilding building = new IfcBuilding(site, "Building");
-         StructureModel.IfcObjectCache cache = new StructureModel.IfcObjectCache();
-         Transform toZUp = LoadDirection == DIRECTION.Y ? Transform.ChangeBasis(new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.ZAxis), Plane.WorldXY) : Transform.Identity;
-         List<IfcStructuralSurfaceMember.acz> storeys = storeysOf(building, toZUp);
-
-         if (options.GenerateStructureAnalysis)
+         using (NameResolver.Using(Data))
          {
-            IfcStructuralAnalysisModel sam = new IfcStructuralAnalysisModel(building, ModelInfo.Title, IfcAnalysisModelTypeEnum.LOADING_3D);
-            foreach (StrandNode node in Data.Nodes)
+            DatabaseIfc db = new DatabaseIfc(modelView);
+            IfcProject project = new IfcProject(db, ModelInfo.Title) { LongName = ModelInfo.SubTitle };
+            IfcSite site = new IfcSite(project, "Site");
+            IfcBuilding building = new IfcBuilding(site, "Building");
+            StructureModel.IfcObjectCache cache = new StructureModel.IfcObjectCache();
+            Transform toZUp = LoadDirection == DIRECTION.Y ? Transform.ChangeBasis(new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.ZAxis), Plane.WorldXY) : Transform.Identity;
+            List<IfcStructuralSurfaceMember.acz> storeys = storeysOf(building, toZUp);
+
+            if (options.GenerateStructureAnalysis)
             {
-               if (node != null)
-                  node.mIFCStructuralPointConnection = pointConnection(sam, node, toZUp);
+               IfcStructuralAnalysisModel sam = new IfcStructuralAnalysisModel(building, ModelInfo.Title, IfcAnalysisModelTypeEnum.LOADING_3D);
+               foreach (StrandNode node in Data.Nodes)
+               {
+                  if (node != null)
+                     node.mIFCStructuralPointConnection = pointConnection(sam, node, toZUp);
+               }
+               foreach (StructElem elem in Data.Beams)
+               {
+                  if (elem != null)
+                     elem.ConvertToIfcMember(sam, options, cache);
+               }
+               foreach (Strand7AreaElement plate in Data.Plates)
+               {
+                  if (plate != null)
+                     plate.ConvertToIfcMember(sam, options, cache);
+               }
+               List<int> caseIds = new List<int>();
+               foreach (StructLoadCase lc in Data.LoadCases)
+               {
+                  if (lc == null)
+                     continue;
+                  caseIds.Add(lc.ID);
+                  IfcStructuralLoadCase ilc = lc.ToIfcStructuralLoadCase(sam);
+                  foreach (StructLoad load in Data.Loads)
+                  {
+                     if (load != null && load.LoadCaseId == lc.ID)
+                        load.AddToIfcModel(sam, ilc);
+                  }
+               }
+               foreach (StructLoadCaseCombination combination in Data.Combinations)
+               {
+                  if (combination != null)
+                     combination.ResolveLoadGroup(sam, caseIds);
+               }
             }
+
             foreach (StructElem elem in Data.Beams)
             {
                if (elem != null)
-                  elem.ConvertToIfcMember(sam, options, cache);
+                  elem.ConvertToIfc(hostOf(storeys, elem, toZUp), options, cache, storeys);
             }
             foreach (Strand7AreaElement plate in Data.Plates)
             {
                if (plate != null)
-                  plate.ConvertToIfcMember(sam, options, cache);
+                  plate.ConvertToIfc(hostOf(storeys, plate, toZUp), options, cache, storeys);
             }
-            List<int> caseIds = new List<int>();
-            foreach (StructLoadCase lc in Data.LoadCases)
-            {
-               if (lc == null)
-                  continue;
-               caseIds.Add(lc.ID);
-               IfcStructuralLoadCase ilc = lc.ToIfcStructuralLoadCase(sam);
-               foreach (StructLoad load in Data.Loads)
-               {
-                  if (load != null && load.LoadCaseId == lc.ID)
-                     load.AddToIfcModel(sam, ilc);
-               }
-            }
-            foreach (StructLoadCaseCombination combination in Data.Combinations)
-            {
-               if (combination != null)
-                  combination.ResolveLoadGroup(sam, caseIds);
-            }
+            slabsOf(storeys, cache);
+            return db;
          }
-
-         foreach (StructElem elem in Data.Beams)
-         {
-            if (elem != null)
-               elem.ConvertToIfc(hostOf(storeys, elem, toZUp), options, cache, storeys);
-         }
-         foreach (Strand7AreaElement plate in Data.Plates)
-         {
-            if (plate != null)
-               plate.ConvertToIfc(hostOf(storeys, plate, toZUp), options, cache, storeys);
-         }
-         slabsOf(storeys, cache);
-         return db;
       }
 
       /// <summary>The connection of a node, with its restraints and supports as a boundary condition.</summary>

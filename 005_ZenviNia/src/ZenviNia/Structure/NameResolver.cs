@@ -12,6 +12,19 @@ namespace ZenviNia.Structure
             get { return mData ?? ggGHUtil.CurrentModel.Data; }
             set { mData = value; }
         }
+        /// <summary>Resolves against data until the answer is disposed, then against what was set before.</summary>
+        internal static System.IDisposable Using(ModelData data)
+        {
+            Scope scope = new Scope(mData);
+            mData = data;
+            return scope;
+        }
+        private class Scope : System.IDisposable
+        {
+            private readonly ModelData mPrevious;
+            internal Scope(ModelData previous) { mPrevious = previous; }
+            public void Dispose() { mData = mPrevious; }
+        }
         /// <summary>Names of materials as they are shared between models.</summary>
         internal static readonly NameLookup cli = new NameLookup();
 

@@ -128,25 +128,27 @@ namespace ZenviNia.Structure
                 errors = new List<string>();
             if (lines == null)
                 return true;
-            NameResolver.Data = Data;
             int errorCount = errors.Count;
             double version = GetVersion(Strand7Version.latest);
-            for (int i = 0; i < lines.Count; i++)
+            using (NameResolver.Using(Data))
             {
-                List<string> fields = FieldCleaner.SplitFields(lines[i]);
-                if (fields.Count == 0)
-                    continue;
-                try
+                for (int i = 0; i < lines.Count; i++)
                 {
-                    if (!parseRecord(fields, status, ref version))
-                        errors.Add("Line " + (i + 1).ToString() + ": unknown record: " + lines[i]);
+                    List<string> fields = FieldCleaner.SplitFields(lines[i]);
+                    if (fields.Count == 0)
+                        continue;
+                    try
+                    {
+                        if (!parseRecord(fields, status, ref version))
+                            errors.Add("Line " + (i + 1).ToString() + ": unknown record: " + lines[i]);
+                    }
+                    catch (Exception e)
+                    {
+                        errors.Add("Line " + (i + 1).ToString() + ": " + e.Message + ": " + lines[i]);
+                    }
+                    if (stopOnError && errors.Count > errorCount)
+                        break;
                 }
-                catch (Exception e)
-                {
-                    errors.Add("Line " + (i + 1).ToString() + ": " + e.Message + ": " + lines[i]);
-                }
-                if (stopOnError && errors.Count > errorCount)
-                    break;
             }
             IsDirty = true;
             return errors.Count == errorCount;
@@ -277,7 +279,11 @@ namespace ZenviNia.Structure
         /// </summary>
         internal List<string> BakeLines(BakeOptions options)
         {
-            NameResolver.Data = Data;
+            using (NameResolver.Using(Data))
+                return bakeLines(options);
+        }
+        private List<string> bakeLines(BakeOptions options)
+        {
             double version = options.Version;
             List<string> lines = new List<string>();
             if (!string.IsNullOrEmpty(options.TemplatePath) && File.Exists(options.TemplatePath))

@@ -36,7 +36,6 @@ namespace ZenviNia.STEP
       public static string LinkToString(ZenviNia.Ifc.BaseClassIfc link) { return link == null ? "$" : "#" + link.StepId; }
       public static string LinkToString(int id) { return id > 0 ? "#" + id : "$"; }
       public static string BoolToString(bool b) { return b ? ".T." : ".F."; }
-      public static string LogicalToString(bool? b) { return b == null ? ".U." : (b.Value ? ".T." : ".F."); }
       public static string EnumToString<T>(T value) where T : struct { return "." + value.ToString() + "."; }
       public static string ListLinksToString(IEnumerable<int> ids)
       {

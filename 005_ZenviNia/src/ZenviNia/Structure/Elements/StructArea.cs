@@ -21,12 +21,6 @@ namespace ZenviNia.Structure
         internal List<List<int>> cge = new List<List<int>>();
 
         public StructArea() { }
-        internal StructArea(int id, int prop, List<int> boundary) : base(id)
-        {
-            cgg = prop;
-            cgf = boundary ?? new List<int>();
-            cge = new List<List<int>>() { cgf };
-        }
 
         /// <summary>Whether any node of the area is among the ids.</summary>
         internal bool cgs(List<int> ids)

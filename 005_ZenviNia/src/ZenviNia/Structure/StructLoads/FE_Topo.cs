@@ -31,7 +31,6 @@ namespace ZenviNia.Structure.StructLoads
         private readonly Dictionary<int, HashSet<int>> mAdjacency = new Dictionary<int, HashSet<int>>();
         private readonly Dictionary<int, Point3d> mPoints = new Dictionary<int, Point3d>();
         private readonly int mMaxEdges;
-        private readonly bool mUseDummies;
         /// <summary>Faces as node loops.</summary>
         internal List<List<int>> Faces = new List<List<int>>();
 
@@ -43,7 +42,6 @@ namespace ZenviNia.Structure.StructLoads
         internal FE_Topo(List<IStructBeam> elements, StructureAnalysisModel model, bool useDummies, bool planarOnly, bool noChords, int maxEdges)
         {
             mModel = model;
-            mUseDummies = useDummies;
             // Loops are searched up to 8 edges when there is no limit.
             mMaxEdges = Math.Max(3, Math.Min(maxEdges, 8));
             foreach (IStructBeam b in elements ?? new List<IStructBeam>())

@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Rhino;
+using Rhino.Commands;
+using Rhino.DocObjects;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Rhino.Input;
+using Rhino.PlugIns;
+using Xunit;
+using ZenviNia.Ifc;
+using ZenviNia.Structure;
+using ZenviNia.Structure.Elements;
+
+namespace ZenviNia.Tests
+{
+    /// <summary>
+    /// The Rhino plug-in's commands and hooks, run as the Rhino host runs them: the plug-in is
+    /// loaded through its OnLoad, commands run in a fresh document, dialog answers are queued.
+    /// Where a job reaches a licence check it stops there; the drawing behind the check is tested
+    /// directly on a model read from examples/frame.txt.
+    /// </summary>
+    [Collection("CurrentModel")]
+    public class RhinoPluginTests : IDisposable
+    {
+        private readonly RhinoDoc doc;
+        private readonly ggPluginAssembly plugIn = new ggPluginAssembly();
+        private readonly TextWriter console = Console.Out;
+        private readonly StringWriter output = new StringWriter();
+
+        public RhinoPluginTests()
+        {
+            ggGHUtil.LicenseSuppression = true;
+            ggGHUtil.CurrentModel = new StructureAnalysisModel();
+            RhinoDoc.ActiveDoc = doc = RhinoDoc.Create(null);
+            HostInput.Clear();
+            object[] args = { "" };
+            Assert.Equal(LoadReturnCode.Success, typeof(PlugIn).GetMethod("OnLoad", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugIn, args));
+            Console.SetOut(output);
+        }
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            GGRhinoUtil.Instance?.unload();
+            HostInput.Clear();
+        }
+
+        private static string Frame
+        {
+            get
+            {
+                for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                    if (File.Exists(Path.Combine(d.FullName, "examples", "frame.txt")))
+                        return Path.Combine(d.FullName, "examples", "frame.txt");
+                throw new FileNotFoundException("examples/frame.txt");
+            }
+        }
+        private static string TempFile(string ext) { return Path.Combine(Path.GetTempPath(), "h10-" + Guid.NewGuid().ToString("N") + ext); }
+        private static object Hook(object target, Type declaring, string name, params object[] args)
+        {
+            return declaring.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+        /// <summary>The host makes the archives (their constructors are the host's).</summary>
+        private static T Archive<T>(Stream stream)
+        {
+            return (T)Activator.CreateInstance(typeof(T), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { stream }, null);
+        }
+        private Result Run(Command command, params string[] answers)
+        {
+            foreach (string a in answers)
+                HostInput.Enqueue(a);
+            return (Result)Hook(command, typeof(Command), "RunCommand", doc, RunMode.Interactive);
+        }
+        /// <summary>
+        /// The frame read and drawn as the import does once past its licence check, with two
+        /// members added (their text records use hidden keywords, which no line can match).
+        /// </summary>
+        private StructureAnalysisModel DrawFrame()
+        {
+            StructureAnalysisModel model = new StructureAnalysisModel();
+            List<string> errors = new List<string>();
+            Assert.True(model.ParseLines(FieldCleaner.Clean(File.ReadAllLines(Frame)), StructObj.STATUS.INITIALIZE, false, ref errors), string.Join("\n", errors));
+            model.Data.AddCurve(new StructElem(1) { NodeIds = new[] { 2, 3 }, PropertyNumber = 1 });
+            model.Data.AddCurve(new StructElem(2) { NodeIds = new[] { 3, 5 }, PropertyNumber = 1 });
+            GGRhinoUtil.Instance.DrawModel(doc, model);
+            return model;
+        }
+
+        [Fact]
+        public void ImportStopsAtTheLicenceAndAMissingFileIsReported()
+        {
+            Assert.Equal(Result.Failure, Run(new GGInterpret(), Frame));
+            Assert.False((bool)Hook(plugIn, typeof(FileImportPlugIn), "ReadFile", Frame, 0, doc, new FileReadOptions()));
+            Assert.Contains("licence", output.ToString());
+            Assert.Empty(doc.Objects);
+
+            string missing = TempFile(".txt");
+            Assert.Equal(Result.Failure, Run(new GGInterpret(), missing));
+            Assert.Contains("File not found: " + missing, output.ToString());
+        }
+
+        [Fact]
+        public void ParsedFrameIsDrawnOnTheNodeLayerAndBecomesTheCurrentModel()
+        {
+            StructureAnalysisModel model = DrawFrame();
+            Assert.Same(model, ggGHUtil.CurrentModel);
+            Assert.Equal(8, doc.Objects.Count());
+            Assert.All(model.Data.Nodes.Where(n => n != null), n => Assert.Equal(StructureModel.Layers.NodeLayer.LayerIndex, doc.Objects.Find(n.Guid).Attributes.LayerIndex));
+            Point p = (Point)doc.Objects.Find(model.Data.Nodes[5].Guid).Geometry;
+            Point3d expected = new Point3d(8, 0, 3);
+            expected.Transform(GGRhino.GGRhino.mXformToCAD);
+            Assert.Equal(expected, p.Location);
+            Curve member = (Curve)doc.Objects.Find(model.Data.Beams[2].Guid).Geometry;
+            Assert.Equal(StructureModel.Layers.FrameLayer.LayerIndex, doc.Objects.Find(model.Data.Beams[2].Guid).Attributes.LayerIndex);
+            Assert.Equal(expected, member.PointAtEnd);
+            Assert.True(doc.Views.RedrawEnabled);
+
+            // Drawing again replaces the objects; the model keeps every member and node.
+            GGRhinoUtil.Instance.DrawModel(doc, model);
+            Assert.Equal(8, doc.Objects.Count());
+            Assert.NotNull(model.Data.Beams[1]);
+            Assert.NotNull(doc.Objects.Find(model.Data.Beams[1].Guid));
+        }
+
+        [Fact]
+        public void DrawingLeavesRedrawOffWhenItWasOff()
+        {
+            GGRhinoUtil.Instance.akd.aof();
+            DrawFrame();
+            Assert.False(doc.Views.RedrawEnabled);
+            GGRhinoUtil.Instance.akd.aoe(true);
+            Assert.True(doc.Views.RedrawEnabled);
+        }
+
+        [Fact]
+        public void ExportPointsWritesTheSelectedNodesOrAllWhenNoneIsSelected()
+        {
+            Assert.Equal(Result.Nothing, Run(new exportCoords()));
+            StructureAnalysisModel model = DrawFrame();
+            string file = TempFile(".txt");
+            try
+            {
+                Assert.Equal(Result.Success, Run(new exportCoords(), file));
+                Assert.Equal(6, File.ReadAllLines(file).Length);
+                Assert.Contains("3, 4, 0, 3", File.ReadAllLines(file));
+
+                doc.Objects.Select(model.Data.Nodes[5].Guid, true);
+                doc.Objects.Select(doc.Objects.AddPoint(new Point3d(1, 1, 1), null), true);
+                Assert.Equal(Result.Success, Run(new exportCoords(), file));
+                Assert.Equal(new[] { "5, 8, 0, 3" }, File.ReadAllLines(file));
+                Assert.Equal(Result.Cancel, Run(new exportCoords()));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SelectionSummaryCountsModelObjectsAndOthers()
+        {
+            Assert.Equal(Result.Nothing, Run(new getSelectionSumm()));
+            DrawFrame();
+            doc.Objects.AddPoint(new Point3d(1, 1, 1), null);
+            doc.Objects.Select(doc.Objects.Select(o => o.Id).ToList());
+            Assert.Equal(Result.Success, Run(new getSelectionSumm()));
+            Assert.Contains("Selected 9 objects: 6 nodes, 2 beams, 0 plates, 1 other", output.ToString());
+        }
+
+        [Fact]
+        public void ConvertToIfcStopsAtTheLicenceAndWritesNothing()
+        {
+            DrawFrame();
+            string file = TempFile(".ifc");
+            Assert.Equal(Result.Failure, Run(new ggConvertToIFC(), file));
+            Assert.False(File.Exists(file));
+            Assert.Contains("licence", output.ToString());
+        }
+
+        [Fact]
+        public void ConvertFromIfcReadsTheFileThenStopsAtTheLicence()
+        {
+            string missing = TempFile(".ifc");
+            Assert.Equal(Result.Failure, Run(new ggConvertFromIFC(), missing));
+            Assert.Contains("File not found: " + missing, output.ToString());
+
+            StructureAnalysisModel frame = new StructureAnalysisModel();
+            Assert.True(frame.ImportFile(Frame));
+            string file = TempFile(".ifc");
+            try
+            {
+                Assert.True(frame.ConvertToIfc(ModelView.Ifc4DesignTransfer, new StructureAnalysisModel.ConvertToIfcOptions() { GenerateStructureAnalysis = true }).WriteFile(file));
+                Assert.Equal(Result.Failure, Run(new ggConvertFromIFC(), file));
+                Assert.Contains("licence", output.ToString());
+                Assert.Empty(doc.Objects);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ModelDataIsKeptOnlyInFullSavesAndAnUnwritableModelLeavesNoChunk()
+        {
+            Assert.True((bool)Hook(plugIn, typeof(PlugIn), "ShouldCallWriteDocument", new FileWriteOptions()));
+            Assert.False((bool)Hook(plugIn, typeof(PlugIn), "ShouldCallWriteDocument", new FileWriteOptions() { FileVersion = 2 }));
+            Assert.False((bool)Hook(plugIn, typeof(PlugIn), "ShouldCallWriteDocument", new FileWriteOptions() { WriteSelectedObjectsOnly = true }));
+
+            // With no model nothing is written; with one, the bake stops at the licence.
+            Assert.Equal("", GGRhinoUtil.Instance.writeDoc());
+            StructureAnalysisModel model = DrawFrame();
+            MemoryStream stream = new MemoryStream();
+            BinaryArchiveWriter archive = Archive<BinaryArchiveWriter>(stream);
+            Hook(plugIn, typeof(PlugIn), "WriteDocument", doc, archive, new FileWriteOptions());
+            Hook(archive, typeof(BinaryArchiveWriter), "Flush");
+            Assert.Equal(0, stream.Length);
+            Assert.Contains("licence", output.ToString());
+
+            // Reading a document without the chunk, or with one the licence refuses, keeps the model.
+            Hook(plugIn, typeof(PlugIn), "ReadDocument", doc, Archive<BinaryArchiveReader>(new MemoryStream()), new FileReadOptions());
+            stream = new MemoryStream();
+            archive = Archive<BinaryArchiveWriter>(stream);
+            archive.Write3dmChunkVersion(1, 0);
+            archive.WriteString(File.ReadAllText(Frame));
+            Hook(archive, typeof(BinaryArchiveWriter), "Flush");
+            stream.Position = 0;
+            Hook(plugIn, typeof(PlugIn), "ReadDocument", doc, Archive<BinaryArchiveReader>(stream), new FileReadOptions());
+            Assert.Same(model, ggGHUtil.CurrentModel);
+        }
+
+        [Fact]
+        public void LicenceRequestShowsWhatToSendAndUpdateTakesAFileButStillRefuses()
+        {
+            Assert.Equal(Result.Success, Run(new SSIRequestLicense()));
+            Assert.Contains("Machine: " + Environment.MachineName, output.ToString());
+            Assert.Contains("State: No valid free licence", output.ToString());
+
+            string missing = TempFile(".lic");
+            Assert.Equal(Result.Failure, Run(new SSIUpdateLicense(), missing));
+            Assert.Contains("Licence file not found: " + missing, output.ToString());
+
+            string file = TempFile(".lic");
+            File.WriteAllText(file, "licence");
+            try
+            {
+                Assert.Equal(Result.Failure, Run(new SSIUpdateLicense(), file));
+                Assert.Equal("licence", File.ReadAllText(Path.Combine(GGRhinoUtil.Instance.SettingsDirectory, "license.lic")));
+                Assert.Contains("Licence not valid", output.ToString());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void VersionNamesThePluginAssembly()
+        {
+            Assert.Equal(Result.Success, Run(new ssiVerCommand()));
+            Assert.Contains("ggRhinoSTRAND7", output.ToString());
+            Assert.Contains(" Version " + typeof(ggPluginAssembly).Assembly.GetName().Version, output.ToString());
+        }
+
+        [Fact]
+        public void SavedSettingsAreReadBackWhenThePluginLoads()
+        {
+            bool original = StructureModel.DocOptions.optDrawLines;
+            try
+            {
+                StructureModel.DocOptions.optDrawLines = !original;
+                Assert.Equal(Result.Success, Run(new ggSaveSettingsCommand()));
+                StructureModel.DocOptions.optDrawLines = original;
+                GGRhinoUtil.Instance.unload();
+                string error = "";
+                Assert.Equal(LoadReturnCode.Success, new GGRhinoUtil(plugIn).init(ref error));
+                Assert.Equal(!original, StructureModel.DocOptions.optDrawLines);
+            }
+            finally
+            {
+                StructureModel.DocOptions.optDrawLines = original;
+                GGRhinoUtil.Instance.SaveAppSettings();
+            }
+        }
+
+        [Fact]
+        public void DeletedObjectsLeaveTheModelUntilEitherDisableCommandRuns()
+        {
+            StructureAnalysisModel model = DrawFrame();
+            doc.Objects.Delete(model.Data.Nodes[2].Guid, true);
+            Assert.Equal(Guid.Empty, model.Data.Nodes[2].Guid);
+            doc.Objects.Delete(model.Data.Beams[1].Guid, true);
+            Assert.Null(model.Data.Beams[1]);
+
+            Assert.Equal(Result.Success, Run(new disableEventWatcher()));
+            Guid id = model.Data.Nodes[3].Guid;
+            doc.Objects.Delete(id, true);
+            Assert.Equal(id, model.Data.Nodes[3].Guid);
+
+            GGRhinoUtil.Instance.unload();
+            string error = "";
+            new GGRhinoUtil(plugIn).init(ref error);
+            doc.Objects.Delete(model.Data.Nodes[4].Guid, true);
+            Assert.Equal(Guid.Empty, model.Data.Nodes[4].Guid);
+            Assert.Equal(Result.Success, Run(new ZenviNia.SolviFen.disableEventWatcher()));
+            id = model.Data.Nodes[5].Guid;
+            doc.Objects.Delete(id, true);
+            Assert.Equal(id, model.Data.Nodes[5].Guid);
+        }
+
+        [Fact]
+        public void ImportRegistersTheTextFileType()
+        {
+            FileTypeList types = (FileTypeList)Hook(plugIn, typeof(FileImportPlugIn), "AddFileTypes", new FileReadOptions());
+            List<string> extensions = (List<string>)typeof(FileTypeList).GetField("Extensions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(types);
+            Assert.Equal(new[] { "txt" }, extensions);
+        }
+    }
+}
