@@ -18,6 +18,7 @@ namespace ZenviNia.Tests
    /// behind ConvertFromIFC/BakeFromIFC (IFC file to model to Strand7 text), and the rules they
    /// rest on. The ggGHUtil entries themselves stop at the licence check.
    /// </summary>
+   [Collection("CurrentModel")]
    public class IfcTests
    {
       private static string tempFile(string extension) { return Path.Combine(Path.GetTempPath(), "ifctest_" + Guid.NewGuid().ToString("N") + extension); }
