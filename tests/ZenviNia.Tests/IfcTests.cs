@@ -139,6 +139,13 @@ namespace ZenviNia.Tests
          string baked = File.ReadAllText(text);
          Assert.Contains("LOAD_CASE", baked);
          Assert.Contains("PLATEPROPERTY", baked);
+
+         // With SaveUsingAPI the same model goes through the Strand7 API into an .st7 file.
+         string st7 = tempFile(".st7");
+         new St7Exporter().WriteModelToSt7(st7, model);
+         string saved = File.ReadAllText(st7);
+         foreach (string keyword in new[] { "NODE", "RESTRAINT", "BEAMPROPERTY", "PLATEPROPERTY", "BEAMELEM", "BEAMLOAD" })
+            Assert.Contains(keyword + " ", saved);
       }
 
       /// <summary>A hand written file in millimetres and kilonewtons: two connections, a member whose end vertex is not the connection's own, a member with a free end, a linear load between two locations and a point load.</summary>
