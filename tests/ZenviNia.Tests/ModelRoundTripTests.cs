@@ -8,6 +8,7 @@ using Xunit;
 using ZenviNia.SolviFen;
 using ZenviNia.Structure;
 using ZenviNia.Structure.STRAND7;
+using ZenviNia.Structure.StructLoads;
 
 namespace ZenviNia.Tests
 {
@@ -35,6 +36,7 @@ namespace ZenviNia.Tests
             model.Data.AddNode(new StrandNode(2, new Point3d(2.5, 0, -1.25)) { cip = new StructNodeSupport(1000, 0, 2500, 0, 0, 40) });
             model.Data.AddNode(new StrandNode(4, new Point3d(2.5, 3, 0)));
             model.Data.Props2d.Add(new STRAND7Prop2d(1, "Slab 200", "", 0.2, 0.15, Color.FromArgb(10, 20, 30)));
+            model.Data.Loads.Add(new StructLoadNode(4, 1, 0, new Vector3d(0, 0, -5), new Vector3d(1, 0, 0)));
 
             string first = TempFile(), second = TempFile();
             try
@@ -54,6 +56,9 @@ namespace ZenviNia.Tests
                 Assert.Equal("Slab 200", plate.Name);
                 Assert.Equal(0.2, plate.mThickness);
                 Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), plate.Color.ToArgb());
+                List<StructLoadNode> loads = read.Data.Loads.OfType<StructLoadNode>().ToList();
+                Assert.Equal(new Vector3d(0, 0, -5), loads.Single(l => l.force.Length > 0).force);
+                Assert.Equal(new Vector3d(1, 0, 0), loads.Single(l => l.moment.Length > 0).moment);
 
                 Assert.True(read.BakeDocument(second, Strand7Version.latest));
                 Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));

@@ -122,9 +122,8 @@ namespace ZenviNia.Structure
                     // than 1e-6.
                     while (l > tol)
                     {
-                        // From version 7.3 the text PROG is put directly in front of X, with no
-                        // tab between them.
-                        ret = "LOAD_FORCE_FLOAT\t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() + "\t" + (version < 7.3 ? "" : "PROG") + force.X.ToString(ggBasic.niDOT) + "\t" + force.Y.ToString(ggBasic.niDOT) + "\t" + force.Z.ToString(ggBasic.niDOT);
+                        // From version 7.3 the field PROG comes before X, as ParseNodeForce reads it.
+                        ret = "LOAD_FORCE_FLOAT\t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() + "\t" + (version < 7.3 ? "" : "PROG\t") + force.X.ToString(ggBasic.niDOT) + "\t" + force.Y.ToString(ggBasic.niDOT) + "\t" + force.Z.ToString(ggBasic.niDOT);
                         break;
                     }
                 }
@@ -133,7 +132,7 @@ namespace ZenviNia.Structure
                     // The moment goes on its own line; CRLF is added only when a force line was
                     // written first.
                     if (moment.Length > 1E-06)
-                        ret += (string.IsNullOrEmpty(ret) ? "" : "\r\n") + "LOAD_MOMENT_STR \t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() + "\t" + (version < 7.3 ? "" : "PROG") + moment.X.ToString(ggBasic.niDOT) + "\t" + moment.Y.ToString(ggBasic.niDOT) + "\t" + moment.Z.ToString(ggBasic.niDOT);
+                        ret += (string.IsNullOrEmpty(ret) ? "" : "\r\n") + "LOAD_MOMENT_STR \t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() + "\t" + (version < 7.3 ? "" : "PROG\t") + moment.X.ToString(ggBasic.niDOT) + "\t" + moment.Y.ToString(ggBasic.niDOT) + "\t" + moment.Z.ToString(ggBasic.niDOT);
                 }
                 return ret;
             }
