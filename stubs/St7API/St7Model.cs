@@ -205,10 +205,10 @@ namespace St7API
                 case "LOAD_FORCE_FLOAT":
                 case "LOAD_MOMENT_STR":
                 {
-                    f[3] = f[3].StartsWith("PROG", StringComparison.OrdinalIgnoreCase) ? f[3].Substring(4) : f[3];
+                    int at = string.Compare(f[3], "PROG", true) == 0 ? 4 : 3;
                     int node = I(f[2]); lc = I(f[1]);
                     EnsureCase(lc);
-                    (f[0].ToUpperInvariant() == "LOAD_FORCE_FLOAT" ? Forces : Moments)[(node, lc)] = Ds(f, 3, 3);
+                    (f[0].ToUpperInvariant() == "LOAD_FORCE_FLOAT" ? Forces : Moments)[(node, lc)] = Ds(f, at, 3);
                     break;
                 }
                 case "BEAM":

@@ -259,7 +259,7 @@ namespace ZenviNia.Tests
             StructLoadNode l = new StructLoadNode(3, 1, 0, new Vector3d(1e-9, 0, -5), new Vector3d(double.NaN, 0, 0));
             Assert.Equal(0, l.force.X);
             Assert.Equal(Vector3d.Zero, l.moment);
-            Assert.Equal("LOAD_FORCE_FLOAT\t1\t3\tPROG0\t0\t-5", l.ToString(7.3));
+            Assert.Equal("LOAD_FORCE_FLOAT\t1\t3\tPROG\t0\t0\t-5", l.ToString(7.3));
         }
 
         [Fact]
