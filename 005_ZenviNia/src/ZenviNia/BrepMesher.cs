@@ -115,6 +115,7 @@ namespace ZenviNia
                 l = Math.Max(l, verts[f[i]].DistanceTo(verts[f[(i + 1) % f.Length]]));
             return l;
         }
+        private static long edgeKey(int a, int b) { return (long)Math.Min(a, b) * int.MaxValue + Math.Max(a, b); }
         /// <summary>
         /// Splits every face with an edge longer than the limit into four (a quad through its edge
         /// middles and centre, a triangle through its edge middles); edge middles are shared with
@@ -125,7 +126,7 @@ namespace ZenviNia
             Dictionary<long, int> mids = new Dictionary<long, int>();
             Func<int, int, int> mid = (a, b) =>
             {
-                long key = (long)Math.Min(a, b) * int.MaxValue + Math.Max(a, b);
+                long key = edgeKey(a, b);
                 int m;
                 if (!mids.TryGetValue(key, out m))
                 {
@@ -139,13 +140,13 @@ namespace ZenviNia
             HashSet<long> splitEdges = new HashSet<long>();
             foreach (int[] f in faces.Where(f => longestEdge(verts, f) > limit))
                 for (int i = 0; i < f.Length; i++)
-                    splitEdges.Add((long)Math.Min(f[i], f[(i + 1) % f.Length]) * int.MaxValue + Math.Max(f[i], f[(i + 1) % f.Length]));
+                    splitEdges.Add(edgeKey(f[i], f[(i + 1) % f.Length]));
             List<int[]> ret = new List<int[]>();
             foreach (int[] f in faces)
             {
                 bool touches = false;
                 for (int i = 0; i < f.Length && !touches; i++)
-                    touches = splitEdges.Contains((long)Math.Min(f[i], f[(i + 1) % f.Length]) * int.MaxValue + Math.Max(f[i], f[(i + 1) % f.Length]));
+                    touches = splitEdges.Contains(edgeKey(f[i], f[(i + 1) % f.Length]));
                 if (!touches)
                 {
                     ret.Add(f);

@@ -118,18 +118,13 @@ namespace ZenviNia
         {
             if (string.IsNullOrEmpty(file))
                 file = AskOpenPath(ggPluginBasic.mStrModelType + " (*" + ggPluginBasic.mExtText + ")|*" + ggPluginBasic.mExtText, "Strand7 text file", interactive);
-            if (string.IsNullOrEmpty(file))
+            if (!FileFound(file))
                 return false;
-            if (!File.Exists(file))
-            {
-                RhinoApp.WriteLine("File not found: " + file);
-                return false;
-            }
             StructureAnalysisModel model;
             List<string> errors = new List<string>();
             try
             {
-                model = ggGHUtil.extractModel(File.ReadAllLines(file).ToList(), false, new List<StructNode>(), new List<IStructBeam>(), new List<IStructFiniteElement>(), new List<StructMaterial>(), new List<StructPropSec>(), new List<Struct2DProp>(), new List<StructList>(), new List<StructLoadCase>(), new List<StructLoadCaseCombination>(), ref errors);
+                model = ExtractModel(File.ReadAllLines(file).ToList(), ref errors);
             }
             catch (Exception e)
             {
@@ -234,13 +229,8 @@ namespace ZenviNia
         public bool convertFromIFC()
         {
             string file = AskOpenPath("IFC (*.ifc)|*.ifc", "IFC file", true);
-            if (string.IsNullOrEmpty(file))
+            if (!FileFound(file))
                 return false;
-            if (!File.Exists(file))
-            {
-                RhinoApp.WriteLine("File not found: " + file);
-                return false;
-            }
             string log = "";
             try
             {
@@ -302,7 +292,7 @@ namespace ZenviNia
             List<string> errors = new List<string>();
             try
             {
-                StructureAnalysisModel model = ggGHUtil.extractModel(text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None).ToList(), false, new List<StructNode>(), new List<IStructBeam>(), new List<IStructFiniteElement>(), new List<StructMaterial>(), new List<StructPropSec>(), new List<Struct2DProp>(), new List<StructList>(), new List<StructLoadCase>(), new List<StructLoadCaseCombination>(), ref errors);
+                StructureAnalysisModel model = ExtractModel(text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None).ToList(), ref errors);
                 ggGHUtil.Databases.Add(model);
                 ggGHUtil.CurrentModel = model;
             }
@@ -312,6 +302,10 @@ namespace ZenviNia
             }
             foreach (string error in errors)
                 RhinoApp.WriteLine(error);
+        }
+        static StructureAnalysisModel ExtractModel(List<string> lines, ref List<string> errors)
+        {
+            return ggGHUtil.extractModel(lines, false, new List<StructNode>(), new List<IStructBeam>(), new List<IStructFiniteElement>(), new List<StructMaterial>(), new List<StructPropSec>(), new List<Struct2DProp>(), new List<StructList>(), new List<StructLoadCase>(), new List<StructLoadCaseCombination>(), ref errors);
         }
         /// <summary>
         /// Answers the description of the import file type and gives its extension through the ref,
@@ -395,6 +389,16 @@ namespace ZenviNia
             Rhino.UI.OpenFileDialog dlg = new Rhino.UI.OpenFileDialog() { Filter = filter, Title = title };
             return dlg.ShowOpenDialog() ? dlg.FileName : "";
         }
+        /// <summary>Whether a file was named and is there; says so when it is not there.</summary>
+        static bool FileFound(string file)
+        {
+            if (string.IsNullOrEmpty(file))
+                return false;
+            if (File.Exists(file))
+                return true;
+            RhinoApp.WriteLine("File not found: " + file);
+            return false;
+        }
         static string AskSavePath(string filter, string title)
         {
             Rhino.UI.SaveFileDialog dlg = new Rhino.UI.SaveFileDialog() { Filter = filter, Title = title };
@@ -416,7 +420,6 @@ namespace ZenviNia
             public bool IsAddEventSuspended() { return SuspendAddEvent; }
             public void SuspendAddEvents() { SuspendAddEvent = true; }
             public void SetAddEventSuspended(bool suspended) { SuspendAddEvent = suspended; }
-            internal bool IsEnabled { get { return mEnabled; } }
 
             internal void Enable()
             {

@@ -5,15 +5,14 @@ using Grasshopper.Kernel;
 
 namespace Grasshopper.GUI.Canvas
 {
-    public enum GH_ObjectResponse { Ignore = 0, Capture = 1, Release = 2, Handled = 3 }
+    public enum GH_ObjectResponse { Ignore = 0, Capture = 1, Release = 2 }
 
-    public enum GH_CanvasChannel { Groups = 0, Wires = 1, Objects = 2, Overlay = 3 }
+    public enum GH_CanvasChannel { Objects = 2 }
 
-    /// <summary>The surface a document is shown on.</summary>
+    /// <summary>The surface a document is shown on (the stand-in draws nothing on it).</summary>
     public class GH_Canvas
     {
-        public GH_Canvas(GH_Document document) { Document = document; }
-        public GH_Document Document { get; }
+        public GH_Canvas(GH_Document document) { }
     }
 }
 

@@ -12,7 +12,6 @@ namespace Grasshopper.Kernel
     public interface IGH_Component : IGH_ActiveObject
     {
         GH_ComponentParamServer Params { get; }
-        string Message { get; set; }
     }
 
     public class GH_ComponentParamServer
@@ -91,12 +90,6 @@ namespace Grasshopper.Kernel
             if (Message != null) writer.SetString("Message", Message);
             return true;
         }
-        public override bool Read(GH_IReader reader)
-        {
-            base.Read(reader);
-            if (reader.ItemExists("Hidden")) Hidden = reader.GetBoolean("Hidden");
-            return true;
-        }
 
         /// <summary>Adds parameters to one side of a component.</summary>
         public abstract class GH_ParamManager
@@ -105,7 +98,6 @@ namespace Grasshopper.Kernel
             private readonly List<IGH_Param> mList;
             internal GH_ParamManager(GH_Component owner, List<IGH_Param> list) { mOwner = owner; mList = list; }
 
-            public int ParamCount => mList.Count;
             public IGH_Param this[int index] => mList[index];
             public IGH_Param Param(int index) => mList[index];
 

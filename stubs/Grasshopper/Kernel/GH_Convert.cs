@@ -47,49 +47,23 @@ namespace Grasshopper.Kernel
             return false;
         }
 
-        public static bool ToPoint3d(object data, ref Point3d destination, GH_Conversion conversion)
+        /// <summary>Run for the ref forms: the destination is left as it is when the conversion fails.</summary>
+        private static bool RunRef<X>(object data, GH_Conversion conversion, Secondary<X> secondary, ref X destination)
         {
-            if (!Run(data, conversion, PointFrom, out Point3d p)) return false;
-            destination = p;
+            if (!Run(data, conversion, secondary, out X r)) return false;
+            destination = r;
             return true;
         }
+
+        public static bool ToPoint3d(object data, ref Point3d destination, GH_Conversion conversion) => RunRef(data, conversion, PointFrom, ref destination);
         public static bool ToPoint3d_Primary(object data, ref Point3d destination) => ToPoint3d(data, ref destination, GH_Conversion.Primary);
         public static bool ToPoint3d_Secondary(object data, ref Point3d destination) => ToPoint3d(data, ref destination, GH_Conversion.Secondary);
 
-        public static bool ToVector3d(object data, ref Vector3d destination, GH_Conversion conversion)
-        {
-            if (!Run(data, conversion, VectorFrom, out Vector3d v)) return false;
-            destination = v;
-            return true;
-        }
-
-        public static bool ToCurve(object data, ref Curve destination, GH_Conversion conversion)
-        {
-            if (!Run(data, conversion, CurveFrom, out Curve c)) return false;
-            destination = c;
-            return true;
-        }
-
-        public static bool ToBrep(object data, ref Brep destination, GH_Conversion conversion)
-        {
-            if (!Run(data, conversion, None, out Brep b)) return false;
-            destination = b;
-            return true;
-        }
-
-        public static bool ToSurface(object data, ref Surface destination, GH_Conversion conversion)
-        {
-            if (!Run(data, conversion, SurfaceFrom, out Surface s)) return false;
-            destination = s;
-            return true;
-        }
-
-        public static bool ToMesh(object data, ref Mesh destination, GH_Conversion conversion)
-        {
-            if (!Run(data, conversion, None, out Mesh m)) return false;
-            destination = m;
-            return true;
-        }
+        public static bool ToVector3d(object data, ref Vector3d destination, GH_Conversion conversion) => RunRef(data, conversion, VectorFrom, ref destination);
+        public static bool ToCurve(object data, ref Curve destination, GH_Conversion conversion) => RunRef(data, conversion, CurveFrom, ref destination);
+        public static bool ToBrep(object data, ref Brep destination, GH_Conversion conversion) => RunRef(data, conversion, None, ref destination);
+        public static bool ToSurface(object data, ref Surface destination, GH_Conversion conversion) => RunRef(data, conversion, SurfaceFrom, ref destination);
+        public static bool ToMesh(object data, ref Mesh destination, GH_Conversion conversion) => RunRef(data, conversion, None, ref destination);
 
         /// <summary>The Rhino geometry a value or goo carries (a line becomes a line curve); null when none.</summary>
         public static GeometryBase ToGeometryBase(object data)

@@ -11,7 +11,6 @@ namespace Grasshopper.Kernel
 {
     public interface IGH_DataAccess
     {
-        int Iteration { get; }
         bool GetData<T>(int index, ref T destination);
         bool GetDataList<T>(int index, List<T> list);
         bool GetDataTree<T>(int index, out GH_Structure<T> tree) where T : IGH_Goo;
@@ -45,8 +44,6 @@ namespace Grasshopper.Kernel
             mResult = new object[mOut.Count];
         }
 
-        public int Iteration { get; private set; }
-
         internal void Solve(Action<IGH_DataAccess> solveInstance)
         {
             List<IGH_Param> matched = mIn.Where(p => p.Access != GH_ParamAccess.tree).ToList();
@@ -69,7 +66,6 @@ namespace Grasshopper.Kernel
                     try { solveInstance(this); }
                     catch (Exception ex) { mComponent.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception: " + ex.Message); }
                     finally { Commit(path, items > 1); }
-                    Iteration++;
                 }
             }
         }

@@ -10,7 +10,6 @@ namespace Grasshopper.Kernel
         private readonly List<IGH_DocumentObject> mObjects = new List<IGH_DocumentObject>();
         private readonly List<KeyValuePair<GH_DocumentObject, bool>> mExpireLater = new List<KeyValuePair<GH_DocumentObject, bool>>();
 
-        public IList<IGH_DocumentObject> Objects => mObjects.AsReadOnly();
         /// <summary>The file the definition was read from.</summary>
         public string FilePath { get; set; }
         public bool SolutionRunning { get; private set; }

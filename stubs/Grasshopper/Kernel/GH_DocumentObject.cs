@@ -11,15 +11,14 @@ namespace Grasshopper.Kernel
 {
     public class GH_InstanceDescription
     {
+        /// <summary>category and subcategory pick the toolbar tab of a real host; the stand-in has no toolbar, so it keeps neither.</summary>
         public GH_InstanceDescription(string name, string nickname, string description, string category, string subcategory)
         {
-            Name = name; NickName = nickname; Description = description; Category = category; SubCategory = subcategory;
+            Name = name; NickName = nickname; Description = description;
         }
         public string Name { get; set; }
         public string NickName { get; set; }
         public string Description { get; set; }
-        public string Category { get; set; }
-        public string SubCategory { get; set; }
     }
 
     public interface IGH_DocumentObject
@@ -27,27 +26,14 @@ namespace Grasshopper.Kernel
         string Name { get; set; }
         string NickName { get; set; }
         string Description { get; set; }
-        string Category { get; set; }
-        string SubCategory { get; set; }
-        Guid InstanceGuid { get; }
-        Guid ComponentGuid { get; }
-        GH_Exposure Exposure { get; }
-        Bitmap Icon_24x24 { get; }
-        IGH_Attributes Attributes { get; set; }
+        IGH_Attributes Attributes { get; }
         void CreateAttributes();
         GH_Document OnPingDocument();
-        void ExpireSolution(bool recompute);
-        bool Write(GH_IWriter writer);
-        bool Read(GH_IReader reader);
     }
 
     public interface IGH_ActiveObject : IGH_DocumentObject
     {
-        GH_SolutionPhase Phase { get; set; }
-        GH_RuntimeMessageLevel RuntimeMessageLevel { get; }
-        void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text);
-        IList<string> RuntimeMessages(GH_RuntimeMessageLevel level);
-        void ClearRuntimeMessages();
+        GH_SolutionPhase Phase { get; }
         void ClearData();
         void CollectData();
         void ComputeData();
@@ -61,7 +47,6 @@ namespace Grasshopper.Kernel
         protected GH_DocumentObject(GH_InstanceDescription tag)
         {
             Name = tag.Name; NickName = tag.NickName; Description = tag.Description;
-            Category = tag.Category; SubCategory = tag.SubCategory;
         }
         protected GH_DocumentObject(string name, string nickname, string description, string category, string subCategory)
             : this(new GH_InstanceDescription(name, nickname, description, category, subCategory)) { }
@@ -69,18 +54,14 @@ namespace Grasshopper.Kernel
         public string Name { get; set; }
         public string NickName { get; set; }
         public string Description { get; set; }
-        public string Category { get; set; }
-        public string SubCategory { get; set; }
-        public Guid InstanceGuid { get; internal set; } = Guid.NewGuid();
+        public Guid InstanceGuid { get; } = Guid.NewGuid();
         public abstract Guid ComponentGuid { get; }
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
         protected virtual Bitmap Icon => null;
-        public Bitmap Icon_24x24 => Icon;
 
         public IGH_Attributes Attributes
         {
             get { if (m_attributes == null) CreateAttributes(); return m_attributes; }
-            set { m_attributes = value; }
         }
         public virtual void CreateAttributes() { }
 
@@ -105,19 +86,8 @@ namespace Grasshopper.Kernel
             writer.SetString("Description", Description);
             return true;
         }
-        public virtual bool Read(GH_IReader reader)
-        {
-            if (reader.ItemExists("InstanceGuid")) InstanceGuid = reader.GetGuid("InstanceGuid");
-            if (reader.ItemExists("NickName")) NickName = reader.GetString("NickName");
-            return true;
-        }
 
         /// <summary>Fills the object's context menu.</summary>
-        public virtual bool AppendMenuItems(ToolStripDropDown menu)
-        {
-            AppendAdditionalMenuItems(menu);
-            return true;
-        }
         public virtual void AppendAdditionalMenuItems(ToolStripDropDown menu) { }
 
         public static ToolStripMenuItem Menu_AppendItem(ToolStripDropDown menu, string text, EventHandler click = null, bool enabled = true, bool @checked = false)
@@ -127,7 +97,6 @@ namespace Grasshopper.Kernel
             menu.Items.Add(item);
             return item;
         }
-        public static void Menu_AppendSeparator(ToolStripDropDown menu) => menu.Items.Add(new ToolStripSeparator());
 
         /// <summary>Puts a control in the menu; keys pressed in it go to keydown.</summary>
         public static GH_MenuCustomControl Menu_AppendCustomItem(ToolStripDropDown menu, Control control, GH_MenuCustomControl.KeyDownEventHandler keydown = null)
@@ -158,8 +127,6 @@ namespace Grasshopper.Kernel
         }
         public IList<string> RuntimeMessages(GH_RuntimeMessageLevel level) =>
             mMessages.Where(m => m.Key == level).Select(m => m.Value).ToList();
-        public GH_RuntimeMessageLevel RuntimeMessageLevel =>
-            mMessages.Count == 0 ? GH_RuntimeMessageLevel.Blank : mMessages.Max(m => m.Key);
         public virtual void ClearRuntimeMessages() => mMessages.Clear();
 
         public virtual void ClearData()

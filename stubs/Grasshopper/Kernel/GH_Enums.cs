@@ -25,5 +25,5 @@ namespace Grasshopper.Kernel
     /// Graft puts each item in a branch of its own.</summary>
     public enum GH_DataMapping { None = 0, Flatten = 1, Graft = 2 }
 
-    public enum GH_SolutionPhase { Blank = 0, Collecting = 1, Computing = 2, Computed = 3, Failed = 4 }
+    public enum GH_SolutionPhase { Blank = 0, Computing = 2, Computed = 3 }
 }

@@ -14,12 +14,11 @@ namespace Grasshopper.Kernel
     {
         GH_ParamAccess Access { get; set; }
         bool Optional { get; set; }
-        GH_DataMapping DataMapping { get; set; }
+        GH_DataMapping DataMapping { set; }
         IList<IGH_Param> Sources { get; }
         IList<IGH_Param> Recipients { get; }
         IGH_Structure VolatileData { get; }
         int VolatileDataCount { get; }
-        string TypeName { get; }
         void AddSource(IGH_Param source);
         void AddVolatileDataList(GH_Path path, IEnumerable list);
     }
@@ -190,14 +189,11 @@ namespace Grasshopper.Kernel
         protected virtual GH_GetterResult Prompt_Singular(ref T value) => GH_GetterResult.cancel;
         protected virtual GH_GetterResult Prompt_Plural(ref List<T> values) => GH_GetterResult.cancel;
         protected virtual ToolStripMenuItem Menu_CustomSingleValueItem() => null;
-        protected virtual ToolStripMenuItem Menu_CustomMultiValueItem() => null;
 
         public override void AppendAdditionalMenuItems(ToolStripDropDown menu)
         {
             ToolStripMenuItem single = Menu_CustomSingleValueItem();
             if (single != null) menu.Items.Add(single);
-            ToolStripMenuItem multi = Menu_CustomMultiValueItem();
-            if (multi != null) menu.Items.Add(multi);
         }
     }
 }

@@ -21,7 +21,6 @@ namespace Grasshopper.Kernel
 
     public class GH_PreviewWireArgs
     {
-        public GH_PreviewWireArgs(DisplayPipeline pipeline, Color color, int thickness) { Pipeline = pipeline; Color = color; Thickness = thickness; }
         public DisplayPipeline Pipeline { get; }
         public Color Color { get; }
         public int Thickness { get; }
@@ -29,7 +28,6 @@ namespace Grasshopper.Kernel
 
     public class GH_PreviewMeshArgs
     {
-        public GH_PreviewMeshArgs(DisplayPipeline pipeline) { Pipeline = pipeline; }
         public DisplayPipeline Pipeline { get; }
     }
 }

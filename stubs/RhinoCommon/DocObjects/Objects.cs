@@ -35,7 +35,6 @@ namespace Rhino.DocObjects
         public int LayerIndex { get; set; }
         public Color ObjectColor { get; set; } = Color.Black;
         public ObjectColorSource ColorSource { get; set; } = ObjectColorSource.ColorFromLayer;
-        public Guid ObjectId { get; internal set; }
         public bool SetUserString(string key, string value)
         {
             if (string.IsNullOrEmpty(key)) return false;
@@ -60,7 +59,6 @@ namespace Rhino.DocObjects
             Geometry = geometry;
             Id = Guid.NewGuid();
             m_attributes = (attributes ?? doc.CreateDefaultAttributes()).Duplicate();
-            m_attributes.ObjectId = Id;
         }
         public Guid Id { get; }
         public RhinoDoc Document { get; }
@@ -123,7 +121,6 @@ namespace Rhino.DocObjects.Tables
         {
             if (obj == null || obj.IsDeleted || newAttributes == null) return false;
             obj.m_attributes = newAttributes.Duplicate();
-            obj.m_attributes.ObjectId = obj.Id;
             return true;
         }
         public bool Select(Guid objectId, bool select)
@@ -150,7 +147,7 @@ namespace Rhino.DocObjects.Tables
         private readonly RhinoDoc m_doc;
         private readonly List<Layer> m_layers = new List<Layer>();
         internal LayerTable(RhinoDoc doc) { m_doc = doc; Add(new Layer { Name = "Default" }); }
-        public int CurrentLayerIndex { get; private set; }
+        public int CurrentLayerIndex { get; }
         /// <summary>Adds a copy of the layer; -1 when the name is empty or already used.</summary>
         public int Add(Layer layer)
         {
@@ -178,12 +175,11 @@ namespace Rhino.DocObjects.Tables
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>Views of a document; with no window, redraw only counts.</summary>
+    /// <summary>Views of a document; with no window, there is nothing to redraw.</summary>
     public sealed class ViewTable
     {
         internal ViewTable(RhinoDoc doc) { }
         public bool RedrawEnabled { get; set; } = true;
-        internal int RedrawCount { get; private set; }
-        public void Redraw() { if (RedrawEnabled) RedrawCount++; }
+        public void Redraw() { }
     }
 }

@@ -63,11 +63,10 @@ namespace Rhino.FileIO
     {
         private readonly BinaryReader m_r;
         internal BinaryArchiveReader(Stream stream) { m_r = new BinaryReader(stream, Encoding.UTF8, true); }
-        public bool ReadErrorOccured { get; set; }
         private T Read<T>(Func<T> f)
         {
             try { return f(); }
-            catch (EndOfStreamException) { ReadErrorOccured = true; throw new BinaryArchiveException("Read past the end of the archive chunk"); }
+            catch (EndOfStreamException) { throw new BinaryArchiveException("Read past the end of the archive chunk"); }
         }
         public void Read3dmChunkVersion(out int major, out int minor)
         {
@@ -81,7 +80,7 @@ namespace Rhino.FileIO
     {
         internal File3dmSettings() { }
         public UnitSystem ModelUnitSystem { get; set; } = UnitSystem.Millimeters;
-        public double ModelAbsoluteTolerance { get; set; } = 0.001;
+        public double ModelAbsoluteTolerance { get; } = 0.001;
     }
 
     public class File3dmObjectTable

@@ -13,16 +13,9 @@ namespace Rhino.Geometry
 {
     public enum LoftType { Normal = 0 }
     public enum BrepSolidOrientation { Unknown = 0, Outward = 1, Inward = -1, None = 2 }
-    public enum ComponentIndexType { InvalidType = 0, BrepFace = 3 }
-
+    /// <summary>Which part of a geometry a closest point lies on (the project does not read it).</summary>
     [Serializable]
-    public struct ComponentIndex
-    {
-        public ComponentIndex(ComponentIndexType type, int index) { ComponentIndexType = type; Index = index; }
-        public ComponentIndexType ComponentIndexType { get; }
-        public int Index { get; }
-        public static ComponentIndex Unset => new ComponentIndex(ComponentIndexType.InvalidType, -1);
-    }
+    public struct ComponentIndex { }
 
     [Serializable]
     public class Brep : GeometryBase
@@ -343,10 +336,10 @@ namespace Rhino.Geometry
             for (int k = r.Count - 1; k > 0; k--) if (Same(r[k], r[k - 1], 1e-12)) r.RemoveAt(k);
             return r;
         }
-        /// <summary>Closest point on the faces, with the face index, plane parameters and face normal there.</summary>
+        /// <summary>Closest point on the faces, with the plane parameters and face normal there.</summary>
         public bool ClosestPoint(Point3d testPoint, out Point3d closestPoint, out ComponentIndex ci, out double s, out double t, double maximumDistance, out Vector3d normal)
         {
-            closestPoint = Point3d.Unset; ci = ComponentIndex.Unset; s = t = G.Unset; normal = Vector3d.Unset;
+            closestPoint = Point3d.Unset; ci = default(ComponentIndex); s = t = G.Unset; normal = Vector3d.Unset;
             double best = double.MaxValue;
             for (int fi = 0; fi < m_faces.Count; fi++)
             {
@@ -372,7 +365,7 @@ namespace Rhino.Geometry
                 double dist = q.DistanceTo(testPoint);
                 if (dist < best)
                 {
-                    best = dist; closestPoint = q; ci = new ComponentIndex(ComponentIndexType.BrepFace, fi); normal = n;
+                    best = dist; closestPoint = q; normal = n;
                     pl.ClosestParameter(q, out s, out t);
                 }
             }
@@ -527,18 +520,17 @@ namespace Rhino.Geometry
         public Curve To3dCurve() { var p = new List<Point3d>(m_brep.m_faces[m_face][m_loop]); p.Add(p[0]); return new PolylineCurve(p); }
     }
 
-    /// <summary>Area and area centroid of a brep (sum over its faces, holes taken out).</summary>
+    /// <summary>Area centroid of a brep (sum over its faces, holes taken out).</summary>
     public class AreaMassProperties
     {
-        private AreaMassProperties(double area, Point3d centroid) { Area = area; Centroid = centroid; }
-        public double Area { get; }
+        private AreaMassProperties(Point3d centroid) { Centroid = centroid; }
         public Point3d Centroid { get; }
         public static AreaMassProperties Compute(Brep brep)
         {
             if (brep == null || brep.m_faces.Count == 0) return null;
             double a = 0; Vector3d s = Vector3d.Zero;
             foreach (Face f in brep.m_faces) { Brep.FaceAreaCentroid(f, out double fa, out Point3d c); a += fa; s += fa * (Vector3d)c; }
-            return a > 0 ? new AreaMassProperties(a, (Point3d)(s / a)) : null;
+            return a > 0 ? new AreaMassProperties((Point3d)(s / a)) : null;
         }
     }
 

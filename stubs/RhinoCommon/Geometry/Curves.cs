@@ -32,14 +32,10 @@ namespace Rhino.Geometry
         public BoundingBox GetBoundingBox(Transform xform) => new BoundingBox(BoxPoints().Select(p => xform * p));
     }
 
-    /// <summary>
-    /// Curve over a domain that may be re-parameterized; each kind evaluates on its own native
-    /// interval and the public domain maps linearly onto it.
-    /// </summary>
+    /// <summary>Curve over the native interval each kind evaluates on.</summary>
     [Serializable]
     public abstract class Curve : GeometryBase
     {
-        private Interval? m_domain;
         internal abstract Interval NativeDomain { get; }
         internal abstract Point3d EvalNative(double s);
         internal virtual Vector3d DerivNative(double s)
@@ -53,30 +49,13 @@ namespace Rhino.Geometry
         /// <summary>Parameters where the curve may have kinks, in native parameters, ends included.</summary>
         internal virtual double[] NativeBreaks => new[] { NativeDomain.T0, NativeDomain.T1 };
         internal virtual int SamplesPerSpan => 48;
-        private double ToNative(double t)
-        {
-            if (m_domain == null) return t;
-            Interval u = m_domain.Value, n = NativeDomain;
-            return n.ParameterAt(u.NormalizedParameterAt(t));
-        }
-        private double FromNative(double s)
-        {
-            if (m_domain == null) return s;
-            Interval u = m_domain.Value, n = NativeDomain;
-            return u.ParameterAt(n.NormalizedParameterAt(s));
-        }
-        public Interval Domain
-        {
-            get => m_domain ?? NativeDomain;
-            set { if (value.IsValid && value.T0 < value.T1) m_domain = value; }
-        }
-        internal void CopyDomainTo(Curve c) { c.m_domain = m_domain; }
-        public Point3d PointAt(double t) => EvalNative(ToNative(t));
+        public Interval Domain => NativeDomain;
+        public Point3d PointAt(double t) => EvalNative(t);
         public Point3d PointAtStart => EvalNative(NativeDomain.T0);
         public Point3d PointAtEnd => EvalNative(NativeDomain.T1);
         public Vector3d TangentAt(double t)
         {
-            Vector3d v = DerivNative(ToNative(t));
+            Vector3d v = DerivNative(t);
             v.Unitize();
             return v;
         }
@@ -136,7 +115,7 @@ namespace Rhino.Geometry
                 if (EvalNative(next).DistanceToSquared(testPoint) > EvalNative(sn).DistanceToSquared(testPoint)) break;
                 sn = next;
             }
-            t = FromNative(sn);
+            t = sn;
             if (maximumDistance > 0 && EvalNative(sn).DistanceTo(testPoint) > maximumDistance) return false;
             return true;
         }
@@ -163,7 +142,7 @@ namespace Rhino.Geometry
                     if (j >= s.Count) sn = s[s.Count - 1];
                     else { double f = (target - cum[j - 1]) / (cum[j] - cum[j - 1]); sn = s[j - 1] + f * (s[j] - s[j - 1]); }
                 }
-                r.Add(FromNative(sn));
+                r.Add(sn);
             }
             return r.ToArray();
         }
@@ -204,10 +183,8 @@ namespace Rhino.Geometry
     public class LineCurve : Curve
     {
         private Line m_line;
-        public LineCurve() { }
         public LineCurve(Line line) { m_line = line; }
         public LineCurve(Point3d from, Point3d to) { m_line = new Line(from, to); }
-        public LineCurve(Line line, double t0, double t1) { m_line = line; Domain = new Interval(t0, t1); }
         internal override Interval NativeDomain => new Interval(0, m_line.Length > 0 ? m_line.Length : 1);
         internal override Point3d EvalNative(double s) => m_line.PointAt(s / NativeDomain.T1);
         internal override Vector3d DerivNative(double s) => m_line.Direction / NativeDomain.T1;
@@ -217,7 +194,7 @@ namespace Rhino.Geometry
         public override bool IsClosed => false;
         public override bool Transform(Transform xform) => m_line.Transform(xform);
         public override bool TryGetPolyline(out Polyline polyline) { polyline = new Polyline(new[] { m_line.From, m_line.To }); return true; }
-        internal override GeometryBase DuplicateShallowCore() { var c = new LineCurve(m_line); CopyDomainTo(c); return c; }
+        internal override GeometryBase DuplicateShallowCore() => new LineCurve(m_line);
     }
 
     [Serializable]
@@ -249,7 +226,7 @@ namespace Rhino.Geometry
         public override bool IsValid => m_pts.Count >= 2 && m_pts.All(p => p.IsValid);
         public override bool Transform(Transform xform) { for (int i = 0; i < m_pts.Count; i++) m_pts[i] = xform * m_pts[i]; return true; }
         public override bool TryGetPolyline(out Polyline polyline) { polyline = new Polyline(m_pts); return true; }
-        internal override GeometryBase DuplicateShallowCore() { var c = new PolylineCurve(m_pts); CopyDomainTo(c); return c; }
+        internal override GeometryBase DuplicateShallowCore() => new PolylineCurve(m_pts);
     }
 
     /// <summary>Non-rational B-spline with clamped knots.</summary>
@@ -318,7 +295,7 @@ namespace Rhino.Geometry
             polyline = m_degree == 1 ? new Polyline(m_cv) : null;
             return polyline != null;
         }
-        internal override GeometryBase DuplicateShallowCore() { var c = new NurbsCurve(new List<Point3d>(m_cv), m_degree, (double[])m_knots.Clone()); CopyDomainTo(c); return c; }
+        internal override GeometryBase DuplicateShallowCore() => new NurbsCurve(new List<Point3d>(m_cv), m_degree, (double[])m_knots.Clone());
     }
 
     /// <summary>Curves joined end to end; segment i covers its own native interval, laid one after another.</summary>
@@ -349,7 +326,7 @@ namespace Rhino.Geometry
         }
         public override bool IsValid => m_seg.Count > 0 && m_seg.All(c => c.IsValid);
         public override bool Transform(Transform xform) { foreach (Curve c in m_seg) c.Transform(xform); return true; }
-        internal override GeometryBase DuplicateShallowCore() { var c = new PolyCurve(); foreach (Curve s in m_seg) c.Append(s); CopyDomainTo(c); return c; }
+        internal override GeometryBase DuplicateShallowCore() { var c = new PolyCurve(); foreach (Curve s in m_seg) c.Append(s); return c; }
     }
 
     [Serializable]

@@ -156,7 +156,7 @@ namespace Rhino.Geometry.Collections
         private readonly Mesh m_owner;
         internal MeshVertexNormalList(Mesh owner) { m_owner = owner; }
         public int Count => m_list.Count;
-        public Vector3f this[int index] { get => m_list[index]; set => m_list[index] = value; }
+        public Vector3f this[int index] => m_list[index];
         public int Add(Vector3f normal) { m_list.Add(normal); return m_list.Count - 1; }
         public int Add(Vector3d normal) => Add(new Vector3f((float)normal.X, (float)normal.Y, (float)normal.Z));
         public void Clear() => m_list.Clear();
@@ -182,7 +182,7 @@ namespace Rhino.Geometry.Collections
         private readonly List<Color> m_list = new List<Color>();
         internal MeshVertexColorList(Mesh owner) { }
         public int Count => m_list.Count;
-        public Color this[int index] { get => m_list[index]; set => m_list[index] = value; }
+        public Color this[int index] => m_list[index];
         public int Add(Color color) { m_list.Add(color); return m_list.Count - 1; }
     }
 }

@@ -18,9 +18,9 @@ namespace Rhino.Geometry
         }
         public Plane(Point3d origin, Point3d xPoint, Point3d yPoint) : this(origin, xPoint - origin, yPoint - origin) { }
         public Point3d Origin { get => m_origin; set => m_origin = value; }
-        public Vector3d XAxis { get => m_x; set => m_x = value; }
-        public Vector3d YAxis { get => m_y; set => m_y = value; }
-        public Vector3d ZAxis { get => m_z; set => m_z = value; }
+        public Vector3d XAxis => m_x;
+        public Vector3d YAxis => m_y;
+        public Vector3d ZAxis => m_z;
         public Vector3d Normal => m_z;
         public double OriginX => m_origin.X;
         public double OriginY => m_origin.Y;
@@ -50,10 +50,6 @@ namespace Rhino.Geometry
         public Point3d ClosestPoint(Point3d testPoint) { ClosestParameter(testPoint, out double s, out double t); return PointAt(s, t); }
         public double DistanceTo(Point3d testPoint) => (testPoint - m_origin) * m_z;
         public bool Flip() { Vector3d t = m_x; m_x = m_y; m_y = t; m_z = -m_z; return true; }
-        public static bool operator ==(Plane a, Plane b) => a.m_origin == b.m_origin && a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z;
-        public static bool operator !=(Plane a, Plane b) => !(a == b);
-        public override bool Equals(object obj) => obj is Plane p && this == p;
-        public override int GetHashCode() => m_origin.GetHashCode() ^ m_z.GetHashCode();
         public override string ToString() => "Origin=" + m_origin + " XAxis=" + m_x + ", YAxis=" + m_y + ", ZAxis=" + m_z;
     }
 
@@ -64,16 +60,16 @@ namespace Rhino.Geometry
         private double[] m;
         private double[] A => m ?? (m = new double[16]);
         public Transform(double diagonalValue) { m = new double[16]; m[0] = m[5] = m[10] = diagonalValue; m[15] = 1; }
-        public double this[int row, int column] { get => m == null ? 0 : m[row * 4 + column]; set { var a = (double[])A.Clone(); a[row * 4 + column] = value; m = a; } }
-        public double M00 { get => this[0, 0]; set => this[0, 0] = value; }
-        public double M01 { get => this[0, 1]; set => this[0, 1] = value; }
-        public double M02 { get => this[0, 2]; set => this[0, 2] = value; }
-        public double M10 { get => this[1, 0]; set => this[1, 0] = value; }
-        public double M11 { get => this[1, 1]; set => this[1, 1] = value; }
-        public double M12 { get => this[1, 2]; set => this[1, 2] = value; }
-        public double M20 { get => this[2, 0]; set => this[2, 0] = value; }
-        public double M21 { get => this[2, 1]; set => this[2, 1] = value; }
-        public double M22 { get => this[2, 2]; set => this[2, 2] = value; }
+        public double this[int row, int column] => m == null ? 0 : m[row * 4 + column];
+        public double M00 => this[0, 0];
+        public double M01 => this[0, 1];
+        public double M02 => this[0, 2];
+        public double M10 => this[1, 0];
+        public double M11 => this[1, 1];
+        public double M12 => this[1, 2];
+        public double M20 => this[2, 0];
+        public double M21 => this[2, 1];
+        public double M22 => this[2, 2];
         public static Transform Identity => new Transform(1.0);
         public static Transform Unset { get { var t = new Transform { m = new double[16] }; for (int i = 0; i < 16; i++) t.m[i] = G.Unset; return t; } }
         /// <summary>Valid when every entry is a set number and the bottom row is not all zero.</summary>
@@ -199,9 +195,8 @@ namespace Rhino.Geometry
         public Point3d To { get => m_to; set => m_to = value; }
         public static Line Unset => new Line(Point3d.Unset, Point3d.Unset);
         public bool IsValid => m_from.IsValid && m_to.IsValid && m_from != m_to;
-        public double Length { get => m_from.DistanceTo(m_to); set { Vector3d d = UnitTangent; m_to = m_from + d * value; } }
+        public double Length => m_from.DistanceTo(m_to);
         public Vector3d Direction => m_to - m_from;
-        public Vector3d UnitTangent { get { Vector3d d = Direction; d.Unitize(); return d; } }
         public Point3d PointAt(double t) => m_from + t * (m_to - m_from);
         public double ClosestParameter(Point3d testPoint)
         {
@@ -217,10 +212,6 @@ namespace Rhino.Geometry
         }
         public double DistanceTo(Point3d testPoint, bool limitToFiniteSegment) => ClosestPoint(testPoint, limitToFiniteSegment).DistanceTo(testPoint);
         public bool Transform(Transform xform) { m_from = xform * m_from; m_to = xform * m_to; return true; }
-        public static bool operator ==(Line a, Line b) => a.m_from == b.m_from && a.m_to == b.m_to;
-        public static bool operator !=(Line a, Line b) => !(a == b);
-        public override bool Equals(object obj) => obj is Line l && this == l;
-        public override int GetHashCode() => m_from.GetHashCode() ^ (m_to.GetHashCode() * 397);
         public override string ToString() => m_from + "," + m_to;
     }
 }

@@ -19,9 +19,9 @@ namespace Rhino.Geometry
         private double m_x, m_y, m_z;
         public Point3d(double x, double y, double z) { m_x = x; m_y = y; m_z = z; }
         public Point3d(Vector3d v) { m_x = v.X; m_y = v.Y; m_z = v.Z; }
-        public double X { get => m_x; set => m_x = value; }
-        public double Y { get => m_y; set => m_y = value; }
-        public double Z { get => m_z; set => m_z = value; }
+        public double X => m_x;
+        public double Y => m_y;
+        public double Z => m_z;
         public static Point3d Origin => new Point3d(0, 0, 0);
         public static Point3d Unset => new Point3d(G.Unset, G.Unset, G.Unset);
         public bool IsValid => G.Valid(m_x) && G.Valid(m_y) && G.Valid(m_z);
@@ -49,14 +49,10 @@ namespace Rhino.Geometry
     {
         private float m_x, m_y, m_z;
         public Point3f(float x, float y, float z) { m_x = x; m_y = y; m_z = z; }
-        public float X { get => m_x; set => m_x = value; }
-        public float Y { get => m_y; set => m_y = value; }
-        public float Z { get => m_z; set => m_z = value; }
+        public float X => m_x;
+        public float Y => m_y;
+        public float Z => m_z;
         public void Transform(Transform xform) { Point3d p = xform * (Point3d)this; m_x = (float)p.X; m_y = (float)p.Y; m_z = (float)p.Z; }
-        public static bool operator ==(Point3f a, Point3f b) => a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z;
-        public static bool operator !=(Point3f a, Point3f b) => !(a == b);
-        public override bool Equals(object obj) => obj is Point3f p && this == p;
-        public override int GetHashCode() => m_x.GetHashCode() ^ (m_y.GetHashCode() * 397) ^ (m_z.GetHashCode() * 7919);
         public override string ToString() => ((Point3d)this).ToString();
     }
 
@@ -65,12 +61,8 @@ namespace Rhino.Geometry
     {
         private double m_x, m_y;
         public Point2d(double x, double y) { m_x = x; m_y = y; }
-        public double X { get => m_x; set => m_x = value; }
-        public double Y { get => m_y; set => m_y = value; }
-        public static bool operator ==(Point2d a, Point2d b) => a.m_x == b.m_x && a.m_y == b.m_y;
-        public static bool operator !=(Point2d a, Point2d b) => !(a == b);
-        public override bool Equals(object obj) => obj is Point2d p && this == p;
-        public override int GetHashCode() => m_x.GetHashCode() ^ (m_y.GetHashCode() * 397);
+        public double X => m_x;
+        public double Y => m_y;
         public override string ToString() => G.F(m_x) + "," + G.F(m_y);
     }
 
@@ -148,21 +140,18 @@ namespace Rhino.Geometry
         public static Vector3d operator /(Vector3d a, double t) => new Vector3d(a.m_x / t, a.m_y / t, a.m_z / t);
         public static bool operator ==(Vector3d a, Vector3d b) => a.m_x == b.m_x && a.m_y == b.m_y && a.m_z == b.m_z;
         public static bool operator !=(Vector3d a, Vector3d b) => !(a == b);
-        public static implicit operator Vector3d(Vector3f v) => new Vector3d(v.X, v.Y, v.Z);
         public override bool Equals(object obj) => obj is Vector3d v && this == v;
         public override int GetHashCode() => m_x.GetHashCode() ^ (m_y.GetHashCode() * 397) ^ (m_z.GetHashCode() * 7919);
         public override string ToString() => G.F(m_x) + "," + G.F(m_y) + "," + G.F(m_z);
     }
 
+    /// <summary>A single precision vector, as mesh normals are stored.</summary>
     [Serializable]
     public struct Vector3f
     {
         private float m_x, m_y, m_z;
         public Vector3f(float x, float y, float z) { m_x = x; m_y = y; m_z = z; }
-        public float X { get => m_x; set => m_x = value; }
-        public float Y { get => m_y; set => m_y = value; }
-        public float Z { get => m_z; set => m_z = value; }
-        public override string ToString() => ((Vector3d)this).ToString();
+        public override string ToString() => G.F(m_x) + "," + G.F(m_y) + "," + G.F(m_z);
     }
 
     [Serializable]
@@ -170,19 +159,13 @@ namespace Rhino.Geometry
     {
         private double m_t0, m_t1;
         public Interval(double t0, double t1) { m_t0 = t0; m_t1 = t1; }
-        public double T0 { get => m_t0; set => m_t0 = value; }
-        public double T1 { get => m_t1; set => m_t1 = value; }
+        public double T0 => m_t0;
+        public double T1 => m_t1;
         public double Min => Math.Min(m_t0, m_t1);
         public double Max => Math.Max(m_t0, m_t1);
         public double Mid => 0.5 * (m_t0 + m_t1);
         public double Length => m_t1 - m_t0;
-        public bool IsValid => G.Valid(m_t0) && G.Valid(m_t1);
         public double ParameterAt(double normalizedParameter) => m_t0 + normalizedParameter * (m_t1 - m_t0);
-        public double NormalizedParameterAt(double t) => m_t1 == m_t0 ? 0.0 : (t - m_t0) / (m_t1 - m_t0);
-        public static bool operator ==(Interval a, Interval b) => a.m_t0 == b.m_t0 && a.m_t1 == b.m_t1;
-        public static bool operator !=(Interval a, Interval b) => !(a == b);
-        public override bool Equals(object obj) => obj is Interval i && this == i;
-        public override int GetHashCode() => m_t0.GetHashCode() ^ (m_t1.GetHashCode() * 397);
         public override string ToString() => G.F(m_t0) + "," + G.F(m_t1);
     }
 
@@ -193,8 +176,8 @@ namespace Rhino.Geometry
         public BoundingBox(Point3d min, Point3d max) { m_min = min; m_max = max; }
         public BoundingBox(IEnumerable<Point3d> points) : this(new Point3d(1, 0, 0), new Point3d(-1, 0, 0)) { foreach (Point3d p in points) Union(p); }
         public static BoundingBox Empty => new BoundingBox(new Point3d(1, 0, 0), new Point3d(-1, 0, 0));
-        public Point3d Min { get => m_min; set => m_min = value; }
-        public Point3d Max { get => m_max; set => m_max = value; }
+        public Point3d Min => m_min;
+        public Point3d Max => m_max;
         public bool IsValid => m_min.IsValid && m_max.IsValid && m_min.X <= m_max.X && m_min.Y <= m_max.Y && m_min.Z <= m_max.Z;
         public void Union(Point3d p)
         {

@@ -48,9 +48,9 @@ namespace Rhino
         public ObjectTable Objects { get; }
         public LayerTable Layers { get; }
         public ViewTable Views { get; }
-        public UnitSystem ModelUnitSystem { get; set; } = UnitSystem.Millimeters;
-        public double ModelAbsoluteTolerance { get; set; } = 0.001;
-        public double ModelAngleToleranceRadians { get; set; } = Math.PI / 180.0;
+        public UnitSystem ModelUnitSystem { get; } = UnitSystem.Millimeters;
+        public double ModelAbsoluteTolerance { get; } = 0.001;
+        public double ModelAngleToleranceRadians { get; } = Math.PI / 180.0;
         /// <summary>Attributes for a new object: the current layer, colour by layer.</summary>
         public ObjectAttributes CreateDefaultAttributes() => new ObjectAttributes { LayerIndex = Layers.CurrentLayerIndex };
 

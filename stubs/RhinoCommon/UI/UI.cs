@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using Rhino.Commands;
 using Rhino.Geometry;
 
@@ -101,14 +100,11 @@ namespace Rhino.UI
         public string Filter { get; set; }
         public string FileName { get; set; }
         public string Title { get; set; }
-        public bool MultiSelect { get; set; }
-        public string[] FileNames { get; private set; } = new string[0];
         public bool ShowOpenDialog()
         {
             string a = Input.HostInput.Next((Title ?? "Open file") + (string.IsNullOrEmpty(Filter) ? "" : " [" + Filter + "]"));
             if (string.IsNullOrEmpty(a)) return false;
-            FileNames = MultiSelect ? a.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToArray() : new[] { a };
-            FileName = FileNames[0];
+            FileName = a;
             return true;
         }
     }
@@ -116,12 +112,11 @@ namespace Rhino.UI
 
 namespace Rhino.Display
 {
-    /// <summary>Draws preview geometry into a viewport; a console host has no viewport, so it only counts the calls.</summary>
+    /// <summary>Draws preview geometry into a viewport; a console host has no viewport, so nothing is drawn.</summary>
     public class DisplayPipeline
     {
-        internal int DrawCalls { get; private set; }
-        public void DrawMeshFalseColors(Mesh mesh) { if (mesh != null) DrawCalls++; }
-        public void DrawMeshWires(Mesh mesh, Color color, int thickness) { if (mesh != null) DrawCalls++; }
+        public void DrawMeshFalseColors(Mesh mesh) { }
+        public void DrawMeshWires(Mesh mesh, Color color, int thickness) { }
     }
 }
 

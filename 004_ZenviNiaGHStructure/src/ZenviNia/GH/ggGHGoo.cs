@@ -16,7 +16,8 @@ namespace ZenviNia.GH.Structure
     /// <summary>
     /// Casting rules shared by the structural goo. From: a value of the wrapped type, a goo holding
     /// one, a whole number (an id, where the wrapper can look one up) or text (where it can parse or
-    /// find one). To: the wrapped value, and its id as int or GH_Integer where it has one.
+    /// find one). To: the wrapped value, its id as int or GH_Integer where it has one, and text
+    /// (string or GH_String) where the goo gives one.
     /// </summary>
     internal static class ggGooCast
     {
@@ -37,15 +38,23 @@ namespace ZenviNia.GH.Structure
                 return fromText((string)plain) ?? (int.TryParse((string)plain, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out id) ? fromID(id) : null);
             return null;
         }
-        internal static bool To<T, Q>(T value, int id, out Q target)
+        /// <summary>The id of a model object; -1 for a value that has none.</summary>
+        internal static int ID(object value) { IStructObj o = value as IStructObj; return o == null ? -1 : o.ID; }
+        internal static string Text(object value, string typeName) { return value == null ? "Null " + typeName : typeName + (ID(value) >= 0 ? " " + ID(value).ToString() : ""); }
+        internal static bool To<T, Q>(T value, string text, out Q target)
         {
             object o = null;
+            int id = ID(value);
             if (value is Q)
                 o = value;
             else if (id >= 0 && typeof(Q) == typeof(int))
                 o = id;
             else if (id >= 0 && typeof(Q) == typeof(GH_Integer))
                 o = new GH_Integer(id);
+            else if (text != null && typeof(Q) == typeof(string))
+                o = text;
+            else if (text != null && typeof(Q) == typeof(GH_String))
+                o = new GH_String(text);
             if (o == null)
             {
                 target = default(Q);
@@ -87,23 +96,24 @@ namespace ZenviNia.GH.Structure
     {
         protected GH_StructGoo() { }
         protected GH_StructGoo(T value) : base(value) { }
-        internal virtual int ValueID { get { return -1; } }
+        internal int ValueID { get { return ggGooCast.ID(Value); } }
         protected virtual T FromID(int id) { return null; }
         protected virtual T FromText(string text) { return null; }
+        /// <summary>Text the goo casts to string; none unless a goo gives one.</summary>
+        protected virtual string CastText { get { return null; } }
         public override bool IsValid { get { return Value != null; } }
         public override string TypeName { get { return GetType().Name.Substring(3); } }
         public override string TypeDescription { get { return "Structural " + TypeName; } }
-        public override string ToString() { return Value == null ? "Null " + TypeName : TypeName + (ValueID >= 0 ? " " + ValueID.ToString() : ""); }
+        public override string ToString() { return ggGooCast.Text(Value, TypeName); }
         public override IGH_Goo Duplicate() { return (IGH_Goo)MemberwiseClone(); }
         public override bool CastFrom(object source)
         {
             T value = ggGooCast.From<T>(source, FromID, FromText);
-            if (value == null)
-                return false;
-            Value = value;
-            return true;
+            if (value != null)
+                Value = value;
+            return value != null;
         }
-        public override bool CastTo<Q>(out Q target) { return ggGooCast.To(Value, ValueID, out target); }
+        public override bool CastTo<Q>(out Q target) { return ggGooCast.To(Value, Value == null ? null : CastText, out target); }
     }
     /// <summary>
     /// Goo over a model element. It passes through geometry parameters, but carries no geometry of
@@ -113,12 +123,11 @@ namespace ZenviNia.GH.Structure
     {
         protected GH_StructGeometricGoo() { }
         protected GH_StructGeometricGoo(T value) : base(value) { }
-        internal virtual int ValueID { get { return -1; } }
         protected virtual T FromID(int id) { return null; }
         public override bool IsValid { get { return Value != null; } }
         public override string TypeName { get { return GetType().Name.Substring(3); } }
         public override string TypeDescription { get { return "Structural " + TypeName; } }
-        public override string ToString() { return Value == null ? "Null " + TypeName : TypeName + (ValueID >= 0 ? " " + ValueID.ToString() : ""); }
+        public override string ToString() { return ggGooCast.Text(Value, TypeName); }
         public override BoundingBox Boundingbox { get { return BoundingBox.Empty; } }
         public override BoundingBox GetBoundingBox(Transform xform) { return BoundingBox.Empty; }
         public override IGH_GeometricGoo DuplicateGeometry() { return (IGH_GeometricGoo)MemberwiseClone(); }
@@ -128,32 +137,28 @@ namespace ZenviNia.GH.Structure
         public override bool CastFrom(object source)
         {
             T value = ggGooCast.From<T>(source, FromID, s => null);
-            if (value == null)
-                return false;
-            Value = value;
-            return true;
+            if (value != null)
+                Value = value;
+            return value != null;
         }
-        public override bool CastTo<Q>(out Q target) { return ggGooCast.To(Value, ValueID, out target); }
+        public override bool CastTo<Q>(out Q target) { return ggGooCast.To(Value, null, out target); }
     }
 
     public class GH_Node : GH_StructGeometricGoo<StructNode>
     {
         public GH_Node() { }
         public GH_Node(StructNode node) : base(node) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         protected override StructNode FromID(int id) { return ggGHUtil.RetrieveNode(id); }
     }
     public class GH_Beam : GH_StructGeometricGoo<IStructBeam>
     {
         public GH_Beam() { }
         public GH_Beam(IStructBeam beam) : base(beam) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     public class GH_FiniteElem : GH_StructGeometricGoo<IStructFiniteElement>
     {
         public GH_FiniteElem() { }
         public GH_FiniteElem(IStructFiniteElement elem) : base(elem) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         protected override IStructFiniteElement FromID(int id) { return ggGHUtil.FE(id); }
     }
     /// <summary>
@@ -215,7 +220,6 @@ namespace ZenviNia.GH.Structure
     {
         public GH_StructObj() { }
         public GH_StructObj(StructObj obj) : base(obj) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     /// <summary>
     /// Text casts to the model's material of that name; the material casts to its name.
@@ -224,18 +228,9 @@ namespace ZenviNia.GH.Structure
     {
         public GH_StructMaterial() { }
         public GH_StructMaterial(StructMaterial material) : base(material) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         public string Name { get { return Value == null ? "" : Value.Name; } }
         protected override StructMaterial FromText(string text) { return ggGHUtil.findMaterial(text); }
-        public override bool CastTo<Q>(out Q target)
-        {
-            if (Value != null && (typeof(Q) == typeof(string) || typeof(Q) == typeof(GH_String)))
-            {
-                target = (Q)(typeof(Q) == typeof(string) ? (object)Name : new GH_String(Name));
-                return true;
-            }
-            return base.CastTo(out target);
-        }
+        protected override string CastText { get { return Name; } }
     }
     /// <summary>
     /// Text casts to the model's section of that name; the section casts to its id, so it can feed
@@ -245,14 +240,12 @@ namespace ZenviNia.GH.Structure
     {
         public GH_StructPropSec() { }
         public GH_StructPropSec(StructPropSec prop) : base(prop) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         protected override StructPropSec FromText(string text) { return ggGHUtil.findSection(text); }
     }
     public class GH_Struct2dProp : GH_StructGoo<Struct2DProp>
     {
         public GH_Struct2dProp() { }
         public GH_Struct2dProp(Struct2DProp prop) : base(prop) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     /// <summary>
     /// A section profile; its text is the profile's text, which section inputs parse.
@@ -263,33 +256,21 @@ namespace ZenviNia.GH.Structure
         public GH_StructProfileShape(StructBaseProperties profile) : base(profile) { }
         protected override StructBaseProperties FromText(string text) { return StructBaseProperties.Parse(text); }
         public override string ToString() { return Value == null ? base.ToString() : Value.ToString(); }
-        public override bool CastTo<Q>(out Q target)
-        {
-            if (Value != null && (typeof(Q) == typeof(string) || typeof(Q) == typeof(GH_String)))
-            {
-                target = (Q)(typeof(Q) == typeof(string) ? (object)ToString() : new GH_String(ToString()));
-                return true;
-            }
-            return base.CastTo(out target);
-        }
+        protected override string CastText { get { return ToString(); } }
     }
     public class GH_StructAxis : GH_StructGoo<IStructAxis>
     {
         public GH_StructAxis() { }
-        public GH_StructAxis(IStructAxis axis) : base(axis) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     public class GH_StructStage : GH_StructGoo<StructStage>
     {
         public GH_StructStage() { }
         public GH_StructStage(StructStage stage) : base(stage) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     public class GH_Group : GH_StructGoo<StructGroup>
     {
         public GH_Group() { }
         public GH_Group(StructGroup group) : base(group) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     /// <summary>
     /// A model list of one type; setList allocates it in the current model.
@@ -300,7 +281,6 @@ namespace ZenviNia.GH.Structure
         public GH_List() { }
         public GH_List(StructListType type) { mType = type; }
         public GH_List(StructList list) : base(list) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         public void setList(string name, int lowID, List<string> ids, System.Drawing.Color colour)
         {
             Value = ggGHUtil.allocateList(mType, lowID, name, ids, colour);
@@ -313,7 +293,6 @@ namespace ZenviNia.GH.Structure
     {
         public GH_LoadCase() { }
         public GH_LoadCase(StructLoadCase loadCase) : base(loadCase) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
         public int ID { get { return ValueID; } }
         public IResultCase ResultCase { get { return Value; } }
         protected override StructLoadCase FromID(int id) { return id > 0 ? new StructLoadCase(id, "", StructLoadCase.INERTIATYPE.NONE) : null; }
@@ -323,7 +302,6 @@ namespace ZenviNia.GH.Structure
         public GH_StructLoad() { }
         public GH_StructLoad(StructLoad load) : base(load) { }
         public GH_StructLoad(GH_StructLoad load) : base(load.Value) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     public class GH_StructPrestressLoad : GH_StructLoad
     {
@@ -334,7 +312,6 @@ namespace ZenviNia.GH.Structure
     {
         public GH_FreedomCase() { }
         public GH_FreedomCase(FreedomCase freedomCase) : base(freedomCase) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     public class GH_FreedomCaseActiveLinearStatic : GH_StructGoo<ZenviNia.STRAND7.FreedomStateLinearStatic>
     {
@@ -345,7 +322,6 @@ namespace ZenviNia.GH.Structure
     {
         public GH_FunctionTable() { }
         public GH_FunctionTable(STRAND7Table table) : base(table) { }
-        internal override int ValueID { get { return Value == null ? -1 : Value.ID; } }
     }
     /// <summary>
     /// A result query; convert turns the rows of results into a tree with one branch a query.
@@ -392,6 +368,5 @@ namespace ZenviNia.GH.Types
     public class GH_ConvertFromIfcOptions : ZenviNia.GH.Structure.GH_StructGoo<ZenviNia.Ifc.IfcStructuralAnalysisModel.ConvertFromIfcOptions>
     {
         public GH_ConvertFromIfcOptions() { }
-        public GH_ConvertFromIfcOptions(ZenviNia.Ifc.IfcStructuralAnalysisModel.ConvertFromIfcOptions options) : base(options) { }
     }
 }

@@ -46,10 +46,7 @@ namespace ZenviNia.Ifc
       public override string ToString() { return StringSTEP(mDatabase == null ? ReleaseVersion.IFC4 : mDatabase.mRelease); }
 
       #region JSON
-      public class SetJsonOptions
-      {
-         public SetJsonOptions() { }
-      }
+      public class SetJsonOptions { }
       public JObject getJson(BaseClassIfc host, SetJsonOptions options)
       {
          JObject obj = new JObject();
@@ -149,7 +146,6 @@ namespace ZenviNia.Ifc
    {
       internal string mGlobalId = ParserIfc.EncodeGuid(Guid.NewGuid());
       internal string mDescription = "";
-      public string GlobalId { get { return mGlobalId; } set { mGlobalId = value; } }
       /// <summary>An empty Guid keeps the unique id already held.</summary>
       public Guid Guid { get { return ParserIfc.DecodeGlobalID(mGlobalId); } set { if (value != Guid.Empty) mGlobalId = ParserIfc.EncodeGuid(value); } }
       public string Description { get { return mDescription; } set { mDescription = value ?? ""; } }
@@ -191,7 +187,6 @@ namespace ZenviNia.Ifc
       internal SET<IfcRelAggregates> mIsDecomposedBy = new SET<IfcRelAggregates>();
       internal IfcRelAggregates mDecomposes = null;
       internal SET<IfcRelAssociates> mHasAssociations = new SET<IfcRelAssociates>();
-      public SET<IfcRelAssigns> HasAssignments { get { return mHasAssignments; } }
       /// <summary>Objects this one is made of (IfcRelAggregates).</summary>
       public IEnumerable<IfcObjectDefinition> Parts { get { return mIsDecomposedBy.SelectMany(x => x.RelatedObjects); } }
 
@@ -371,7 +366,6 @@ namespace ZenviNia.Ifc
       internal IfcUnitAssignment mUnitsInContext = null;
       internal SET<IfcRelDeclares> mDeclares = new SET<IfcRelDeclares>();
       public string LongName { get { return mLongName; } set { mLongName = value ?? ""; } }
-      public string Phase { get { return mPhase; } set { mPhase = value ?? ""; } }
       public SET<IfcRepresentationContext> RepresentationContexts { get { return mRepresentationContexts; } }
       public IfcUnitAssignment UnitsInContext { get { return mUnitsInContext; } set { mUnitsInContext = value; } }
 
@@ -385,11 +379,8 @@ namespace ZenviNia.Ifc
             return;
          if (mDeclares.Count == 0)
             new IfcRelDeclares(this, type);
-         else if (!mDeclares[0].mRelatedDefinitions.Contains(type))
-         {
-            mDeclares[0].mRelatedDefinitions.Add(type);
+         else if (mDeclares[0].mRelatedDefinitions.AddNew(type))
             type.mHasContext = mDeclares[0];
-         }
       }
 
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + S(mObjectType) + "," + S(mLongName) + "," + S(mPhase) + "," + LL(mRepresentationContexts) + "," + L(mUnitsInContext); }

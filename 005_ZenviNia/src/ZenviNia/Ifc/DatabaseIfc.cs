@@ -41,8 +41,6 @@ namespace ZenviNia.Ifc
       internal List<string> mLog = new List<string>();
 
       public FactoryIfc Factory { get { return mFactory; } }
-      public ReleaseVersion Release { get { return mRelease; } }
-      public ModelView ModelView { get { return mModelView; } }
       /// <summary>Geometric tolerance in file length units.</summary>
       public double Tolerance { get; set; } = 0.0001;
       public IfcContext Context { get { return mContext; } }

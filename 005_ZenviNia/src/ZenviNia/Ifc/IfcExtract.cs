@@ -22,7 +22,6 @@ namespace ZenviNia.Ifc
          public bool AnalysisMembersOnly { get; set; } = true;
          /// <summary>Write the model read through the Strand7 API instead of as a text file.</summary>
          public bool SaveUsingAPI { get; set; } = false;
-         public ConvertFromIfcOptions() { }
          public ConvertFromIfcOptions(double scaleSI) { ScaleSI = scaleSI; }
       }
    }

@@ -49,13 +49,16 @@ namespace ZenviNia.Ifc
       public IfcCartesianPoint(DatabaseIfc db, Point3d p) : this(db, p.X, p.Y, p.Z) { }
       /// <summary>A 2D point, as a profile outline uses.</summary>
       internal IfcCartesianPoint(DatabaseIfc db, double x, double y) : base(db) { mX = x; mY = y; }
-      protected override string BuildStringSTEP(ReleaseVersion release) { return "(" + ParserSTEP.DoubleToString(mX) + "," + ParserSTEP.DoubleToString(mY) + (double.IsNaN(mZ) ? "" : "," + ParserSTEP.DoubleToString(mZ)) + ")"; }
-      internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
+      protected override string BuildStringSTEP(ReleaseVersion release) { return coordinatesSTEP(mX, mY, mZ); }
+      internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary) { parseCoordinates(value, ref pos, job, out mX, out mY, out mZ); }
+      /// <summary>The coordinate list of a point or direction: (x,y) when z is NaN, else (x,y,z).</summary>
+      internal static string coordinatesSTEP(double x, double y, double z) { return "(" + ParserSTEP.DoubleToString(x) + "," + ParserSTEP.DoubleToString(y) + (double.IsNaN(z) ? "" : "," + ParserSTEP.DoubleToString(z)) + ")"; }
+      internal static void parseCoordinates(string value, ref int pos, int job, out double x, out double y, out double z)
       {
          List<double> c = ParserSTEP.StripListDouble(value, ref pos, job);
-         mX = c.Count > 0 ? c[0] : 0;
-         mY = c.Count > 1 ? c[1] : 0;
-         mZ = c.Count > 2 ? c[2] : double.NaN;
+         x = c.Count > 0 ? c[0] : 0;
+         y = c.Count > 1 ? c[1] : 0;
+         z = c.Count > 2 ? c[2] : double.NaN;
       }
    }
    [Serializable]
@@ -65,21 +68,13 @@ namespace ZenviNia.Ifc
       public Vector3d Vector { get { return new Vector3d(mX, mY, double.IsNaN(mZ) ? 0 : mZ); } }
       internal IfcDirection() : base() { }
       public IfcDirection(DatabaseIfc db, Vector3d v) : base(db) { mX = v.X; mY = v.Y; mZ = v.Z; }
-      internal IfcDirection(DatabaseIfc db, double x, double y) : base(db) { mX = x; mY = y; }
-      protected override string BuildStringSTEP(ReleaseVersion release) { return "(" + ParserSTEP.DoubleToString(mX) + "," + ParserSTEP.DoubleToString(mY) + (double.IsNaN(mZ) ? "" : "," + ParserSTEP.DoubleToString(mZ)) + ")"; }
-      internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
-      {
-         List<double> c = ParserSTEP.StripListDouble(value, ref pos, job);
-         mX = c.Count > 0 ? c[0] : 0;
-         mY = c.Count > 1 ? c[1] : 0;
-         mZ = c.Count > 2 ? c[2] : double.NaN;
-      }
+      protected override string BuildStringSTEP(ReleaseVersion release) { return IfcCartesianPoint.coordinatesSTEP(mX, mY, mZ); }
+      internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary) { IfcCartesianPoint.parseCoordinates(value, ref pos, job, out mX, out mY, out mZ); }
    }
    [Serializable]
    public abstract class IfcPlacement : IfcGeometricRepresentationItem
    {
       internal IfcCartesianPoint mLocation = null;
-      public IfcCartesianPoint Location { get { return mLocation; } }
       protected IfcPlacement() : base() { }
       protected IfcPlacement(IfcCartesianPoint location) : base(location.Database) { mLocation = location; }
    }
@@ -109,7 +104,6 @@ namespace ZenviNia.Ifc
          mRefDirection = db.Factory.Duplicate(p.mRefDirection, options);
       }
       public IfcAxis2Placement3D(IfcCartesianPoint location) : base(location) { }
-      public IfcAxis2Placement3D(IfcCartesianPoint location, IfcDirection axis, IfcDirection refDirection) : base(location) { mAxis = axis; mRefDirection = refDirection; }
       /// <summary>The placement of a plane: Z along its normal, X along its X axis.</summary>
       public IfcAxis2Placement3D(DatabaseIfc db, Plane plane) : base(new IfcCartesianPoint(db, plane.Origin))
       {
@@ -208,7 +202,6 @@ namespace ZenviNia.Ifc
       internal IfcAxis2Placement3D mPosition = null;
       internal IfcDirection mExtrudedDirection = null;
       internal double mDepth = 0;
-      public double Depth { get { return mDepth; } }
       internal IfcExtrudedAreaSolid() : base() { }
       public IfcExtrudedAreaSolid(IfcProfileDef profile, IfcAxis2Placement3D position, IfcDirection direction, double depth) : base(profile.Database)
       {

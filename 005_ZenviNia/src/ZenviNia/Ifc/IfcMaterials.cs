@@ -76,16 +76,7 @@ namespace ZenviNia.Ifc
          content.Add(common.StepId);
       }
       /// <summary>A numeric material property by name from any of its property sets; NaN when not given.</summary>
-      internal double Property(string name)
-      {
-         foreach (IfcMaterialProperties mp in mHasProperties)
-         {
-            IfcPropertySingleValue psv = mp.mProperties.OfType<IfcPropertySingleValue>().FirstOrDefault(x => string.Compare(x.Name, name, true) == 0);
-            if (psv != null && psv.NominalValue is IfcMeasureValue mv)
-               return mv.Measure;
-         }
-         return double.NaN;
-      }
+      internal double Property(string name) { return IfcExtendedProperties.Property(mHasProperties, name); }
 
       protected override string BuildStringSTEP(ReleaseVersion release) { return ParserSTEP.StringToSTEP(mName) + (release < ReleaseVersion.IFC4 ? "" : "," + S(mDescription) + "," + S(mCategory)); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
@@ -97,33 +88,55 @@ namespace ZenviNia.Ifc
          mCategory = str(value, ref pos);
       }
    }
-   /// <summary>A property set of a material (IFC4).</summary>
+   /// <summary>A named set of properties of a material or a profile (IFC4).</summary>
    [Serializable]
-   public class IfcMaterialProperties : BaseClassIfc
+   public abstract class IfcExtendedProperties : BaseClassIfc
    {
       internal string mDescription = "";
       internal SET<IfcProperty> mProperties = new SET<IfcProperty>();
-      internal IfcMaterialDefinition mMaterial = null;
-      internal IfcMaterialProperties() : base() { }
-      internal override bool ExistsIn(ReleaseVersion release) { return release >= ReleaseVersion.IFC4; }
-      public IfcMaterialProperties(string name, List<IfcProperty> properties, IfcMaterialDefinition material) : base(material.Database)
+      protected IfcExtendedProperties() : base() { }
+      protected IfcExtendedProperties(DatabaseIfc db, string name, List<IfcProperty> properties) : base(db)
       {
          mName = name;
          mProperties.AddRange(properties);
-         setMaterial(material);
       }
+      internal override bool ExistsIn(ReleaseVersion release) { return release >= ReleaseVersion.IFC4; }
+      /// <summary>A numeric property by name from any of the sets; NaN when not given.</summary>
+      internal static double Property(IEnumerable<IfcExtendedProperties> sets, string name)
+      {
+         foreach (IfcExtendedProperties set in sets)
+         {
+            IfcPropertySingleValue psv = set.mProperties.OfType<IfcPropertySingleValue>().FirstOrDefault(x => string.Compare(x.Name, name, true) == 0);
+            if (psv != null && psv.NominalValue is IfcMeasureValue mv)
+               return mv.Measure;
+         }
+         return double.NaN;
+      }
+      protected override string BuildStringSTEP(ReleaseVersion release) { return S(mName) + "," + S(mDescription) + "," + LL(mProperties); }
+      internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
+      {
+         mName = str(value, ref pos);
+         mDescription = str(value, ref pos);
+         mProperties.AddRange(links<IfcProperty>(value, ref pos, dictionary));
+      }
+   }
+   /// <summary>A property set of a material (IFC4).</summary>
+   [Serializable]
+   public class IfcMaterialProperties : IfcExtendedProperties
+   {
+      internal IfcMaterialDefinition mMaterial = null;
+      internal IfcMaterialProperties() : base() { }
+      public IfcMaterialProperties(string name, List<IfcProperty> properties, IfcMaterialDefinition material) : base(material.Database, name, properties) { setMaterial(material); }
       private void setMaterial(IfcMaterialDefinition material)
       {
          mMaterial = material;
          if (material is IfcMaterial m)
             m.mHasProperties.Add(this);
       }
-      protected override string BuildStringSTEP(ReleaseVersion release) { return S(mName) + "," + S(mDescription) + "," + LL(mProperties) + "," + L(mMaterial); }
+      protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + L(mMaterial); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
       {
-         mName = str(value, ref pos);
-         mDescription = str(value, ref pos);
-         mProperties.AddRange(links<IfcProperty>(value, ref pos, dictionary));
+         base.ParseStepFields(value, ref pos, schema, job, dictionary);
          setMaterial(link<IfcMaterialDefinition>(value, ref pos, dictionary));
       }
    }
@@ -210,7 +223,6 @@ namespace ZenviNia.Ifc
       internal List<IfcMaterialProfile> mMaterialProfiles = new List<IfcMaterialProfile>();
       /// <summary>Profile set at the end of a tapered member; null for a uniform one. Not an attribute of the set.</summary>
       internal IfcMaterialProfileSet mTaperEnd = null;
-      public List<IfcMaterialProfile> MaterialProfiles { get { return mMaterialProfiles; } }
       internal IfcMaterialProfileSet() : base() { }
       internal override bool ExistsIn(ReleaseVersion release) { return release >= ReleaseVersion.IFC4; }
       public IfcMaterialProfileSet(string name, IfcMaterialProfile profile) : base(profile.Database) { mName = name; mMaterialProfiles.Add(profile); }
@@ -271,7 +283,6 @@ namespace ZenviNia.Ifc
       internal IfcMaterialProfileSet mForProfileSet = null;
       internal IfcCardinalPointReference mCardinalPoint = IfcCardinalPointReference.DEFAULT;
       public IfcMaterialProfileSet ForProfileSet { get { return mForProfileSet; } }
-      public IfcCardinalPointReference CardinalPoint { get { return mCardinalPoint; } }
       internal IfcMaterialProfileSetUsage() : base() { }
       internal override bool ExistsIn(ReleaseVersion release) { return release >= ReleaseVersion.IFC4; }
       public IfcMaterialProfileSetUsage(IfcMaterialProfileSet profileSet, IfcCardinalPointReference cardinalPoint) : base(profileSet.Database) { mForProfileSet = profileSet; mCardinalPoint = cardinalPoint; }

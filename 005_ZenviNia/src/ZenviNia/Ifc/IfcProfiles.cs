@@ -26,16 +26,7 @@ namespace ZenviNia.Ifc
       internal virtual double Width { get { return 0; } }
       internal virtual double Depth { get { return 0; } }
       /// <summary>A section constant from the profile's property sets; NaN when not given.</summary>
-      internal double Property(string name)
-      {
-         foreach (IfcProfileProperties pp in mHasProperties)
-         {
-            IfcPropertySingleValue psv = pp.mProperties.OfType<IfcPropertySingleValue>().FirstOrDefault(x => string.Compare(x.Name, name, true) == 0);
-            if (psv != null && psv.NominalValue is IfcMeasureValue mv)
-               return mv.Measure;
-         }
-         return double.NaN;
-      }
+      internal double Property(string name) { return IfcExtendedProperties.Property(mHasProperties, name); }
       protected override string BuildStringSTEP(ReleaseVersion release) { return E(mProfileType) + "," + S(mName); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
       {
@@ -45,31 +36,21 @@ namespace ZenviNia.Ifc
    }
    /// <summary>Section constants of a profile (IFC4 Pset_ProfileMechanical).</summary>
    [Serializable]
-   public class IfcProfileProperties : BaseClassIfc
+   public class IfcProfileProperties : IfcExtendedProperties
    {
-      internal string mDescription = "";
-      internal SET<IfcProperty> mProperties = new SET<IfcProperty>();
       internal IfcProfileDef mProfileDefinition = null;
       internal IfcProfileProperties() : base() { }
-      internal override bool ExistsIn(ReleaseVersion release) { return release >= ReleaseVersion.IFC4; }
-      public IfcProfileProperties(string name, List<IfcProperty> properties, IfcProfileDef profile) : base(profile.Database)
-      {
-         mName = name;
-         mProperties.AddRange(properties);
-         setProfile(profile);
-      }
+      public IfcProfileProperties(string name, List<IfcProperty> properties, IfcProfileDef profile) : base(profile.Database, name, properties) { setProfile(profile); }
       private void setProfile(IfcProfileDef profile)
       {
          mProfileDefinition = profile;
          if (profile != null)
             profile.mHasProperties.Add(this);
       }
-      protected override string BuildStringSTEP(ReleaseVersion release) { return S(mName) + "," + S(mDescription) + "," + LL(mProperties) + "," + L(mProfileDefinition); }
+      protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + L(mProfileDefinition); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
       {
-         mName = str(value, ref pos);
-         mDescription = str(value, ref pos);
-         mProperties.AddRange(links<IfcProperty>(value, ref pos, dictionary));
+         base.ParseStepFields(value, ref pos, schema, job, dictionary);
          setProfile(link<IfcProfileDef>(value, ref pos, dictionary));
       }
    }

@@ -15,8 +15,7 @@ namespace ZenviNia.Ifc
       {
          Name = name;
          mUnitsInContext = new IfcUnitAssignment(db);
-         if (db.Factory.GeometricContext != null && !mRepresentationContexts.Contains(db.Factory.GeometricContext))
-            mRepresentationContexts.Add(db.Factory.GeometricContext);
+         mRepresentationContexts.AddNew(db.Factory.GeometricContext);
       }
       /// <summary>The first spatial element (site or building) the project is made of.</summary>
       public IfcSpatialElement RootElement() { return Parts.OfType<IfcSpatialElement>().FirstOrDefault(); }
@@ -30,7 +29,6 @@ namespace ZenviNia.Ifc
    public class IfcUnitAssignment : BaseClassIfc
    {
       internal SET<IfcNamedUnit> mUnits = new SET<IfcNamedUnit>();
-      public SET<IfcNamedUnit> Units { get { return mUnits; } }
       internal IfcUnitAssignment() : base() { }
       /// <summary>The SI units of a structural model.</summary>
       public IfcUnitAssignment(DatabaseIfc db) : base(db)
@@ -249,7 +247,6 @@ namespace ZenviNia.Ifc
       internal IfcElementCompositionEnum mCompositionType = IfcElementCompositionEnum.ELEMENT;
       internal SET<IfcRelContainedInSpatialStructure> mContainsElements = new SET<IfcRelContainedInSpatialStructure>();
       internal SET<IfcRelServicesBuildings> mServicedBySystems = new SET<IfcRelServicesBuildings>();
-      public string LongName { get { return mLongName; } set { mLongName = value ?? ""; } }
 
       protected IfcSpatialElement() : base() { }
       /// <summary>A spatial element within host (a spatial element or the project), placed relative to it.</summary>

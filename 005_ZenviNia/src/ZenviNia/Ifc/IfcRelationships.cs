@@ -30,10 +30,8 @@ namespace ZenviNia.Ifc
       }
       public void AddRelated(IfcObjectDefinition o)
       {
-         if (o == null || mRelatedObjects.Contains(o))
-            return;
-         mRelatedObjects.Add(o);
-         o.mHasAssignments.Add(this);
+         if (mRelatedObjects.AddNew(o))
+            o.mHasAssignments.Add(this);
       }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + LL(mRelatedObjects) + ",$"; }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
@@ -130,10 +128,8 @@ namespace ZenviNia.Ifc
       }
       public void AddRelated(IfcObjectDefinition o)
       {
-         if (o == null || mRelatedObjects.Contains(o))
-            return;
-         mRelatedObjects.Add(o);
-         o.mDecomposes = this;
+         if (mRelatedObjects.AddNew(o))
+            o.mDecomposes = this;
       }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + L(mRelatingObject) + "," + LL(mRelatedObjects); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
@@ -149,7 +145,6 @@ namespace ZenviNia.Ifc
    {
       internal SET<IfcProduct> mRelatedElements = new SET<IfcProduct>();
       internal IfcSpatialElement mRelatingStructure = null;
-      public SET<IfcProduct> RelatedElements { get { return mRelatedElements; } }
       internal IfcRelContainedInSpatialStructure() : base() { }
       public IfcRelContainedInSpatialStructure(IfcSpatialElement structure, IfcProduct element) : base(structure.Database)
       {
@@ -159,10 +154,8 @@ namespace ZenviNia.Ifc
       }
       public void AddRelated(IfcProduct product)
       {
-         if (product == null || mRelatedElements.Contains(product))
-            return;
-         mRelatedElements.Add(product);
-         product.mContainedInStructure = this;
+         if (mRelatedElements.AddNew(product))
+            product.mContainedInStructure = this;
       }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + LL(mRelatedElements) + "," + L(mRelatingStructure); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
@@ -244,10 +237,8 @@ namespace ZenviNia.Ifc
       }
       public void AddRelated(IfcObject o)
       {
-         if (o == null || mRelatedObjects.Contains(o))
-            return;
-         mRelatedObjects.Add(o);
-         o.mIsTypedBy = this;
+         if (mRelatedObjects.AddNew(o))
+            o.mIsTypedBy = this;
       }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + LL(mRelatedObjects) + "," + L(mRelatingType); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
@@ -289,15 +280,12 @@ namespace ZenviNia.Ifc
    public abstract class IfcRelAssociates : IfcRelationship
    {
       internal SET<IfcObjectDefinition> mRelatedObjects = new SET<IfcObjectDefinition>();
-      public SET<IfcObjectDefinition> RelatedObjects { get { return mRelatedObjects; } }
       protected IfcRelAssociates() : base() { }
       protected IfcRelAssociates(DatabaseIfc db) : base(db) { }
       public void AddRelated(IfcObjectDefinition o)
       {
-         if (o == null || mRelatedObjects.Contains(o))
-            return;
-         mRelatedObjects.Add(o);
-         o.mHasAssociations.Add(this);
+         if (mRelatedObjects.AddNew(o))
+            o.mHasAssociations.Add(this);
       }
       internal void RemoveRelated(IfcObjectDefinition o)
       {
@@ -372,7 +360,6 @@ namespace ZenviNia.Ifc
          }
       }
       public IfcBoundaryCondition AppliedCondition { get { return mAppliedCondition; } set { mAppliedCondition = value; } }
-      public IfcAxis2Placement3D ConditionCoordinateSystem { get { return mConditionCoordinateSystem; } set { mConditionCoordinateSystem = value; } }
 
       internal IfcRelConnectsStructuralMember() : base() { }
       internal IfcRelConnectsStructuralMember(DatabaseIfc db, IfcRelConnectsStructuralMember r, DuplicateOptions options) : base(db, r, options)

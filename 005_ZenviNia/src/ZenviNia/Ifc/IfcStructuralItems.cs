@@ -30,7 +30,6 @@ namespace ZenviNia.Ifc
       internal PointOctree mOcTree = new PointOctree();
 
       internal DatabaseIfc db { get { return mDatabase; } }
-      public IfcAnalysisModelTypeEnum PredefinedType { get { return mPredefinedType; } set { mPredefinedType = value; } }
       public SET<IfcStructuralLoadGroup> LoadedBy { get { return mLoadedBy; } }
 
       internal IfcStructuralAnalysisModel() : base() { }
@@ -44,11 +43,8 @@ namespace ZenviNia.Ifc
       }
       internal void AddLoadGroup(IfcStructuralLoadGroup group)
       {
-         if (!mLoadedBy.Contains(group))
-         {
-            mLoadedBy.Add(group);
+         if (mLoadedBy.AddNew(group))
             group.mLoadGroupFor.Add(this);
-         }
       }
 
       protected override string BuildStringSTEP(ReleaseVersion release)
@@ -225,7 +221,6 @@ namespace ZenviNia.Ifc
       internal double mThickness = double.NaN;
       /// <summary>Ids of the plates a face of more than four corners was split into when read; empty otherwise.</summary>
       internal List<int> Triangles = new List<int>();
-      public IfcStructuralSurfaceMemberTypeEnum PredefinedType { get { return mPredefinedType; } set { mPredefinedType = value; } }
       public double Thickness { get { return double.IsNaN(mThickness) ? 0 : mThickness; } set { mThickness = value; } }
 
       internal IfcStructuralSurfaceMember() : base() { }
@@ -265,12 +260,8 @@ namespace ZenviNia.Ifc
    public partial class IfcBoundaryNodeCondition : IfcBoundaryCondition
    {
       internal double[] mStiffness = new double[] { double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN };
-      public double TranslationalStiffnessX { get { return mStiffness[0]; } set { mStiffness[0] = value; } }
-      public double TranslationalStiffnessY { get { return mStiffness[1]; } set { mStiffness[1] = value; } }
       public double TranslationalStiffnessZ { get { return mStiffness[2]; } set { mStiffness[2] = value; } }
       public double RotationalStiffnessX { get { return mStiffness[3]; } set { mStiffness[3] = value; } }
-      public double RotationalStiffnessY { get { return mStiffness[4]; } set { mStiffness[4] = value; } }
-      public double RotationalStiffnessZ { get { return mStiffness[5]; } set { mStiffness[5] = value; } }
 
       internal IfcBoundaryNodeCondition() : base() { }
       public IfcBoundaryNodeCondition(DatabaseIfc db, string name, double tx, double ty, double tz, double rx, double ry, double rz) : base(db)

@@ -9,7 +9,6 @@ namespace ZenviNia.Structure.StructLoads
     [Serializable]
     public abstract class SolverData : StructObj
     {
-        protected SolverData() { }
     }
 }
 namespace ZenviNia.STRAND7

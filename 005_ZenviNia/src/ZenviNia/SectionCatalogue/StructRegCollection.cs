@@ -2,12 +2,9 @@ using System.Collections.Generic;
 
 namespace ZenviNia.SectionCatalogue
 {
-    /// <summary>One region of the section catalogue, shown by its title.</summary>
+    /// <summary>One region of the section catalogue.</summary>
     internal class StructRegCollection
     {
-        internal readonly string Title;
-        internal StructRegCollection(string title) { Title = title; }
-        public override string ToString() { return Title; }
     }
 
     public partial class StructCatalogueCollection

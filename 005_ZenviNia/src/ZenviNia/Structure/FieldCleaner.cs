@@ -97,13 +97,9 @@ namespace ZenviNia.Structure
         /// <summary>The id a result row starts with, "" when the row does not start with a whole number.</summary>
         internal static string GetFirstDataID(string line)
         {
-            if (line == null)
-                return "";
-            string[] parts = line.Trim().Split(new char[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            List<string> parts = GetDataParts(line?.Trim());
             int id;
-            if (parts.Length == 0 || !int.TryParse(parts[0], out id))
-                return "";
-            return parts[0];
+            return parts.Count > 0 && int.TryParse(parts[0], out id) ? parts[0] : "";
         }
         /// <summary>The values of a result row, split at white space, tabs and commas.</summary>
         internal static List<string> GetDataParts(string line)

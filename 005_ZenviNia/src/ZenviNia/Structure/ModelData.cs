@@ -148,9 +148,31 @@ namespace ZenviNia.Structure
             return point != null && Points.Remove(point.ID, deleteObj);
         }
 
-        /// <summary>The nearest of the objects no further than tol from the point, null when none is.</summary>
-        private static T findNearest<T>(StructureArray<T> items, Point3d pt, double tol) where T : StructNode
+        /// <summary>
+        /// The node within tol of the point (the nearest), else a new node there with the lowest
+        /// free id at or above id. A negative tol takes the model tolerance. id answers the node's id.
+        /// </summary>
+        internal StrandNode NodeSearch(Point3d pt, ref int id, double tol, out bool bNew)
         {
+            return search(Nodes, pt, ref id, tol, out bNew, i => new StrandNode(i, pt), AddNode);
+        }
+        /// <summary>As NodeSearch with the model tolerance; bFound tells whether the node was there.</summary>
+        internal StrandNode NodeLookup(Point3d pt, ref int lowNodeID, out bool bFound)
+        {
+            bool bNew;
+            StrandNode node = NodeSearch(pt, ref lowNodeID, Tolerance, out bNew);
+            bFound = !bNew;
+            return node;
+        }
+        /// <summary>As NodeSearch, over the construction points.</summary>
+        internal StructNode PointSearch(Point3d pt, ref int id, double tol, out bool bNew)
+        {
+            return search(Points, pt, ref id, tol, out bNew, i => new StructNode(i, pt), AddPoint);
+        }
+        private T search<T>(StructureArray<T> items, Point3d pt, ref int id, double tol, out bool bNew, Func<int, T> create, Action<T> add) where T : StructNode
+        {
+            if (tol < 0)
+                tol = Tolerance;
             T best = null;
             double bestDistance = double.MaxValue;
             foreach (T n in items)
@@ -164,44 +186,14 @@ namespace ZenviNia.Structure
                     bestDistance = d;
                 }
             }
+            bNew = best == null;
+            if (bNew)
+            {
+                best = create(items.reserveID(id));
+                add(best);
+            }
+            id = best.ID;
             return best;
-        }
-        /// <summary>
-        /// The node within tol of the point, else a new node there with the lowest free id at or
-        /// above id. A negative tol takes the model tolerance. id answers the node's id.
-        /// </summary>
-        internal StrandNode NodeSearch(Point3d pt, ref int id, double tol, out bool bNew)
-        {
-            StrandNode node = findNearest(Nodes, pt, tol < 0 ? Tolerance : tol);
-            bNew = node == null;
-            if (bNew)
-            {
-                node = new StrandNode(Nodes.reserveID(id), pt);
-                AddNode(node);
-            }
-            id = node.ID;
-            return node;
-        }
-        /// <summary>As NodeSearch with the model tolerance; bFound tells whether the node was there.</summary>
-        internal StrandNode NodeLookup(Point3d pt, ref int lowNodeID, out bool bFound)
-        {
-            bool bNew;
-            StrandNode node = NodeSearch(pt, ref lowNodeID, Tolerance, out bNew);
-            bFound = !bNew;
-            return node;
-        }
-        /// <summary>As NodeSearch, over the construction points.</summary>
-        internal StructNode PointSearch(Point3d pt, ref int id, double tol, out bool bNew)
-        {
-            StructNode point = findNearest(Points, pt, tol < 0 ? Tolerance : tol);
-            bNew = point == null;
-            if (bNew)
-            {
-                point = new StructNode(Points.reserveID(id), pt);
-                AddPoint(point);
-            }
-            id = point.ID;
-            return point;
         }
         #endregion
 

@@ -6,7 +6,5 @@ namespace ZenviNia.Structure
     [Serializable]
     public abstract class StructConstraint : StructObj
     {
-        protected StructConstraint() { }
-        protected StructConstraint(int id) : base(id) { }
     }
 }

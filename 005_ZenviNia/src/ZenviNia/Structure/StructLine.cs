@@ -1,7 +1,5 @@
 using System;
-using System.Drawing;
 using Rhino;
-using Rhino.DocObjects;
 using Rhino.Geometry;
 
 namespace ZenviNia.Structure
@@ -20,7 +18,6 @@ namespace ZenviNia.Structure
     {
         internal int[] m_nodeIDs = new int[2];
 
-        public StructLine() { }
         internal StructLine(int id) : base(id) { }
         internal StructLine(StructLine line) : base(line)
         {
@@ -31,21 +28,10 @@ namespace ZenviNia.Structure
         {
             if (line == null)
                 return;
+            takeAtts(line);
             StructLine sl = line as StructLine;
-            if (sl != null)
-            {
-                mID = sl.mID;
-                mName = sl.mName;
-                mColor = sl.mColor;
-                mGroupID = sl.mGroupID;
-                if (sl.m_nodeIDs != null)
-                    m_nodeIDs = (int[])sl.m_nodeIDs.Clone();
-            }
-            else
-            {
-                mID = line.ID;
-                mName = line.Name;
-            }
+            if (sl?.m_nodeIDs != null)
+                m_nodeIDs = (int[])sl.m_nodeIDs.Clone();
         }
 
         /// <summary>Draws the line between its nodes on the line layer, replacing the line drawn before.</summary>
@@ -58,18 +44,9 @@ namespace ZenviNia.Structure
                 return Guid.Empty;
             if (mGuid != Guid.Empty)
                 doc.Objects.Delete(mGuid, true);
-            ObjectAttributes oa = doc.CreateDefaultAttributes();
-            if (StructureModel.Layers.cqc != null)
-                oa.LayerIndex = StructureModel.Layers.cqc.LayerIndex;
-            csk(oa);
-            if (mColor != Color.Empty)
-            {
-                oa.ObjectColor = mColor;
-                oa.ColorSource = ObjectColorSource.ColorFromObject;
-            }
             LineCurve lc = new LineCurve(new Line(a.Point, b.Point));
             lc.Transform(GGRhino.GGRhino.mXformToCAD);
-            mGuid = doc.Objects.AddCurve(lc, oa);
+            mGuid = doc.Objects.AddCurve(lc, DrawAttributes(doc, StructureModel.Layers.cqc));
             return mGuid;
         }
         public override string ToString(double version) { return ""; }

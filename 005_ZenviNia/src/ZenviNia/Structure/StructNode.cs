@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Rhino;
-using Rhino.DocObjects;
 using Rhino.Geometry;
 
 namespace ZenviNia.Structure
@@ -92,36 +91,24 @@ namespace ZenviNia.Structure
         internal StructNode(int id) : base(id) { }
         internal StructNode(int id, Point3d p) : base(id) { mPoint = p; }
         /// <summary>Copy of position, restraint, springs and attributes; the attachments are not copied.</summary>
-        internal StructNode(StructNode node) : base(node)
+        internal StructNode(StructNode node) : base(node) { copyNode(node); }
+        internal StructNode(IStructNode node)
+        {
+            if (node == null)
+                return;
+            takeAtts(node);
+            StructNode sn = node as StructNode;
+            if (sn != null)
+                copyNode(sn);
+            mPoint = node.Point;
+        }
+        private void copyNode(StructNode node)
         {
             mPoint = node.mPoint;
             m_restraint = node.m_restraint?.Duplicate();
             cip = node.cip?.Duplicate();
             cir = node.cir;
             m_module = node.m_module;
-        }
-        internal StructNode(IStructNode node)
-        {
-            if (node == null)
-                return;
-            StructNode sn = node as StructNode;
-            if (sn != null)
-            {
-                mID = sn.mID;
-                mName = sn.mName;
-                mColor = sn.mColor;
-                mGroupID = sn.mGroupID;
-                m_restraint = sn.m_restraint?.Duplicate();
-                cip = sn.cip?.Duplicate();
-                cir = sn.cir;
-                m_module = sn.m_module;
-            }
-            else
-            {
-                mID = node.ID;
-                mName = node.Name;
-            }
-            mPoint = node.Point;
         }
 
         /// <summary>Applies the attributes that are given; colour only when not empty, name only when not empty.</summary>
@@ -162,18 +149,9 @@ namespace ZenviNia.Structure
                 return Guid.Empty;
             if (mGuid != Guid.Empty)
                 doc.Objects.Delete(mGuid, true);
-            ObjectAttributes oa = doc.CreateDefaultAttributes();
-            if (StructureModel.Layers.NodeLayer != null)
-                oa.LayerIndex = StructureModel.Layers.NodeLayer.LayerIndex;
-            csk(oa);
-            if (mColor != Color.Empty)
-            {
-                oa.ObjectColor = mColor;
-                oa.ColorSource = ObjectColorSource.ColorFromObject;
-            }
             Point3d p = mPoint;
             p.Transform(GGRhino.GGRhino.mXformToCAD);
-            mGuid = doc.Objects.AddPoint(p, oa);
+            mGuid = doc.Objects.AddPoint(p, DrawAttributes(doc, StructureModel.Layers.NodeLayer));
             m_BAKED = mGuid != Guid.Empty;
             return mGuid;
         }

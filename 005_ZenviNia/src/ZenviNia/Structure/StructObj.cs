@@ -66,6 +66,18 @@ namespace ZenviNia.Structure
             Status = other.Status;
         }
 
+        /// <summary>Takes id and name of another object, and its colour and group when it is a StructObj.</summary>
+        protected void takeAtts(IStructObj other)
+        {
+            mID = other.ID;
+            mName = other.Name;
+            StructObj so = other as StructObj;
+            if (so == null)
+                return;
+            mColor = so.mColor;
+            mGroupID = so.mGroupID;
+        }
+
         /// <summary>
         /// Strand7 text of this object for the given text file version: its ToString(), or ""
         /// for an object that has no text of its own.
@@ -90,6 +102,21 @@ namespace ZenviNia.Structure
                 return;
             oa.Name = genName();
             oa.SetUserString(RhinoKeys.ElementKey, mID.ToString());
+        }
+
+        /// <summary>Attributes to draw this object with: on the layer when there is one, named by csk, in its colour when it has one.</summary>
+        internal ObjectAttributes DrawAttributes(RhinoDoc doc, ModelLayer layer)
+        {
+            ObjectAttributes oa = doc.CreateDefaultAttributes();
+            if (layer != null)
+                oa.LayerIndex = layer.LayerIndex;
+            csk(oa);
+            if (mColor != Color.Empty)
+            {
+                oa.ObjectColor = mColor;
+                oa.ColorSource = ObjectColorSource.ColorFromObject;
+            }
+            return oa;
         }
 
         /// <summary>Deletes the CAD object this object is drawn as.</summary>

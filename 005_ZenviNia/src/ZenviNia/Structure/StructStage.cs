@@ -13,7 +13,6 @@ namespace ZenviNia.Structure
         public bool MorphIntoPosition;
         public bool MorphFixedNodes;
         public string ActiveGroups = "";
-        public StructStage() { }
         public StructStage(int id, string name, bool morphIntoPosition, bool morphFixedNodes, string activeGroups) : base(id, name ?? "")
         {
             MorphIntoPosition = morphIntoPosition;

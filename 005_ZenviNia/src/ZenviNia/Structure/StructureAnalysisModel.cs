@@ -62,7 +62,7 @@ namespace ZenviNia.Structure
             }
         }
 
-        public Information ModelInfo { get; private set; } = new Information();
+        public Information ModelInfo { get; } = new Information();
         /// <summary>Set when the model changed since it was last written.</summary>
         public bool IsDirty { get; set; }
         /// <summary>Direction gravity acts in; Y for models drawn Y up.</summary>

@@ -14,7 +14,6 @@ namespace ZenviNia.Structure
         private readonly List<T> mSlots = new List<T>() { null };
         private readonly StructureAnalysisModel mModel;
 
-        public StructureArray() { }
         internal StructureArray(StructureAnalysisModel model) { mModel = model; }
 
         /// <summary>Object with this id, null for a free or out of range id.</summary>
@@ -67,11 +66,6 @@ namespace ZenviNia.Structure
         }
         /// <summary>Removes by position: index 0 is id 1.</summary>
         public void RemoveAt(int index) { Remove(index + 1, false); }
-        internal void Clear()
-        {
-            mSlots.Clear();
-            mSlots.Add(null);
-        }
         private void trim()
         {
             int last = mSlots.Count - 1;

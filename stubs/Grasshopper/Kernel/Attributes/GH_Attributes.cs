@@ -9,8 +9,7 @@ namespace Grasshopper.Kernel
 {
     public interface IGH_Attributes
     {
-        IGH_DocumentObject DocObject { get; }
-        RectangleF Bounds { get; set; }
+        RectangleF Bounds { get; }
         PointF Pivot { get; set; }
         void ExpireLayout();
         void PerformLayout();
@@ -25,7 +24,6 @@ namespace Grasshopper.Kernel
         protected GH_Attributes(T owner) { Owner = owner; }
 
         public T Owner { get; }
-        public IGH_DocumentObject DocObject => Owner;
         public virtual RectangleF Bounds { get; set; }
         public virtual PointF Pivot { get; set; }
 

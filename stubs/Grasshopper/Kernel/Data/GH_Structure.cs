@@ -11,9 +11,7 @@ namespace Grasshopper.Kernel.Data
     public class GH_Path : IComparable<GH_Path>, IEquatable<GH_Path>
     {
         private readonly int[] mIndices;
-        public GH_Path() : this(0) { }
         public GH_Path(params int[] indices) { mIndices = indices == null || indices.Length == 0 ? new[] { 0 } : (int[])indices.Clone(); }
-        public GH_Path(GH_Path other) : this(other.mIndices) { }
         public int Length => mIndices.Length;
         public GH_Path AppendElement(int index) => new GH_Path(mIndices.Concat(new[] { index }).ToArray());
 
@@ -84,7 +82,5 @@ namespace Grasshopper.Kernel.Data
         IEnumerable<IGH_Goo> IGH_Structure.AllData(bool skipNulls) => AllData(skipNulls).Cast<IGH_Goo>();
         public IEnumerator<T> GetEnumerator() => AllData(false).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public override string ToString() => $"Tree (P:{PathCount} D:{DataCount})";
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Grasshopper: the goo base types every value on a wire is wrapped in.
 using System;
-using GH_IO.Serialization;
 using Rhino.Geometry;
 
 namespace Grasshopper.Kernel.Types
@@ -8,15 +7,12 @@ namespace Grasshopper.Kernel.Types
     public interface IGH_Goo
     {
         bool IsValid { get; }
-        string IsValidWhyNot { get; }
         string TypeName { get; }
         string TypeDescription { get; }
         IGH_Goo Duplicate();
         object ScriptVariable();
         bool CastFrom(object source);
         bool CastTo<Q>(out Q target);
-        bool Write(GH_IWriter writer);
-        bool Read(GH_IReader reader);
     }
 
     public abstract class GH_Goo<T> : IGH_Goo
@@ -27,7 +23,6 @@ namespace Grasshopper.Kernel.Types
 
         public virtual T Value { get { return m_value; } set { m_value = value; } }
         public abstract bool IsValid { get; }
-        public virtual string IsValidWhyNot => IsValid ? string.Empty : "Invalid " + TypeName;
         public abstract string TypeName { get; }
         public abstract string TypeDescription { get; }
         public abstract IGH_Goo Duplicate();
@@ -48,9 +43,6 @@ namespace Grasshopper.Kernel.Types
             target = default(Q);
             return false;
         }
-
-        public virtual bool Write(GH_IWriter writer) => true;
-        public virtual bool Read(GH_IReader reader) => true;
     }
 
     public interface IGH_GeometricGoo : IGH_Goo

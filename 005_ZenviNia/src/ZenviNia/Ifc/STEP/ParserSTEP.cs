@@ -9,8 +9,14 @@ namespace ZenviNia.STEP
    [Serializable]
    public class SET<T> : List<T>
    {
-      public SET() : base() { }
-      public SET(IEnumerable<T> items) : base(items) { }
+      /// <summary>Adds the item unless it is null or already held; true when added.</summary>
+      internal bool AddNew(T item)
+      {
+         if (item == null || Contains(item))
+            return false;
+         Add(item);
+         return true;
+      }
    }
 
    /// <summary>
@@ -34,7 +40,6 @@ namespace ZenviNia.STEP
       /// <summary>An unset (NaN) value is written as $.</summary>
       public static string DoubleOptionalToString(double d) { return double.IsNaN(d) ? "$" : DoubleToString(d); }
       public static string LinkToString(ZenviNia.Ifc.BaseClassIfc link) { return link == null ? "$" : "#" + link.StepId; }
-      public static string LinkToString(int id) { return id > 0 ? "#" + id : "$"; }
       public static string BoolToString(bool b) { return b ? ".T." : ".F."; }
       public static string EnumToString<T>(T value) where T : struct { return "." + value.ToString() + "."; }
       public static string ListLinksToString(IEnumerable<int> ids)
@@ -92,6 +97,21 @@ namespace ZenviNia.STEP
          while (pos < s.Length && char.IsWhiteSpace(s[pos]))
             pos++;
       }
+      /// <summary>Index of the apostrophe closing the string opened at open (doubled ones belong to the string), or the length.</summary>
+      private static int closingQuote(string s, int open)
+      {
+         int j = open + 1;
+         while (j < s.Length)
+         {
+            if (s[j] != '\'')
+               j++;
+            else if (j + 1 < s.Length && s[j + 1] == '\'')
+               j += 2;
+            else
+               break;
+         }
+         return j;
+      }
       /// <summary>
       /// Returns the raw text of the next field (a token, a quoted string, a typed value or a
       /// bracketed list) and moves pos past it and its trailing comma.
@@ -104,21 +124,7 @@ namespace ZenviNia.STEP
          {
             char c = s[pos];
             if (c == '\'')
-            {
-               pos++;
-               while (pos < s.Length)
-               {
-                  if (s[pos] == '\'')
-                  {
-                     if (pos + 1 < s.Length && s[pos + 1] == '\'')
-                        pos += 2;
-                     else
-                        break;
-                  }
-                  else
-                     pos++;
-               }
-            }
+               pos = closingQuote(s, pos);
             else if (c == '(')
                depth++;
             else if (c == ')')
@@ -320,19 +326,7 @@ namespace ZenviNia.STEP
             }
             if (c == '\'')
             {
-               int j = i + 1;
-               while (j < text.Length)
-               {
-                  if (text[j] == '\'')
-                  {
-                     if (j + 1 < text.Length && text[j + 1] == '\'')
-                        j += 2;
-                     else
-                        break;
-                  }
-                  else
-                     j++;
-               }
+               int j = closingQuote(text, i);
                sb.Append(text, i, Math.Min(j + 1, text.Length) - i);
                i = j + 1;
                continue;

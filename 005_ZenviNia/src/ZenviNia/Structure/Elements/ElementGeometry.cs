@@ -92,10 +92,7 @@ namespace ZenviNia.Structure.Elements
             Curve bottom = outline.DuplicateCurve(), top = outline.DuplicateCurve();
             bottom.Transform(Transform.Translation(-half));
             top.Transform(Transform.Translation(half));
-            Brep[] bs = Brep.CreateFromLoft(new List<Curve>() { bottom, top }, Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
-            if (bs == null || bs.Length == 0)
-                return null;
-            return bs[0].CapPlanarHoles(tol) ?? bs[0];
+            return GGRhino.GGRhino.alu(new List<Curve>() { bottom, top }, tol);
         }
     }
 }

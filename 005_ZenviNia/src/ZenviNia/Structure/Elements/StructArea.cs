@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using Rhino;
-using Rhino.DocObjects;
 using Rhino.Geometry;
 
 namespace ZenviNia.Structure
@@ -19,8 +17,6 @@ namespace ZenviNia.Structure
         internal List<int> cgf = new List<int>();
         internal int cgg;
         internal List<List<int>> cge = new List<List<int>>();
-
-        public StructArea() { }
 
         /// <summary>Whether any node of the area is among the ids.</summary>
         internal bool cgs(List<int> ids)
@@ -44,19 +40,6 @@ namespace ZenviNia.Structure
             pl.Add(pl[0]);
             return pl;
         }
-        private ObjectAttributes Attributes(RhinoDoc doc, ModelLayer layer)
-        {
-            ObjectAttributes oa = doc.CreateDefaultAttributes();
-            if (layer != null)
-                oa.LayerIndex = layer.LayerIndex;
-            csk(oa);
-            if (mColor != Color.Empty)
-            {
-                oa.ObjectColor = mColor;
-                oa.ColorSource = ObjectColorSource.ColorFromObject;
-            }
-            return oa;
-        }
         /// <summary>Draws the boundary of the area on the area layer, replacing the outline drawn before.</summary>
         internal Guid cgo(RhinoDoc doc)
         {
@@ -67,7 +50,7 @@ namespace ZenviNia.Structure
                 doc.Objects.Delete(mGuid, true);
             PolylineCurve c = new PolylineCurve(pl);
             c.Transform(GGRhino.GGRhino.mXformToCAD);
-            mGuid = doc.Objects.AddCurve(c, Attributes(doc, StructureModel.Layers.cqd));
+            mGuid = doc.Objects.AddCurve(c, DrawAttributes(doc, StructureModel.Layers.cqd));
             return mGuid;
         }
         /// <summary>Draws the area as a surface, thickened by its plate property's thickness; answers the area's id.</summary>
@@ -85,7 +68,7 @@ namespace ZenviNia.Structure
             if (prop != null && prop.mThickness > 0)
                 b = Elements.aw.apd(b, prop.mThickness, tol) ?? b;
             b.Transform(GGRhino.GGRhino.mXformToCAD);
-            doc.Objects.AddBrep(b, Attributes(doc, StructureModel.Layers.cpy));
+            doc.Objects.AddBrep(b, DrawAttributes(doc, StructureModel.Layers.cpy));
             return mID;
         }
         public override string ToString(double version) { return ""; }

@@ -22,23 +22,11 @@ namespace ZenviNia.Structure.Props
         public Struct2DProp() { }
         internal Struct2DProp(int id) : base(id) { }
         internal Struct2DProp(int id, string name) : base(id, name) { }
-        internal Struct2DProp(Struct2DProp other) : base(other)
-        {
-            if (other == null)
-                return;
-            mThickness = other.mThickness;
-            dhm = other.dhm;
-            dhn = other.dhn;
-            dhq = other.dhq;
-            dhk = other.dhk;
-        }
     }
 
     /// <summary>Plate property of load panels: they spread load onto the frame and are no structural member.</summary>
     [Serializable]
     public class Struct2dPropLoad : Struct2DProp
     {
-        public Struct2dPropLoad() { dhk = PROP2DTYPE.LOAD; }
-        internal Struct2dPropLoad(int id, string name) : base(id, name) { dhk = PROP2DTYPE.LOAD; }
     }
 }

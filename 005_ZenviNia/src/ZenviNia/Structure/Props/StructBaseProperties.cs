@@ -19,17 +19,11 @@ namespace ZenviNia.Structure.Props
         public bool mIsExplicit;
         internal string mTitle = "";
         /// <summary>Name of the profile, for a library name the part after the last backslash.</summary>
-        public string Title { get { return mTitle; } set { mTitle = value; } }
+        public string Title { get { return mTitle; } }
 
         public StructBaseProperties() { }
         public StructBaseProperties(string name) { mTitle = name ?? ""; }
-        internal StructBaseProperties(StructBaseProperties p)
-        {
-            A = p.A; Iyy = p.Iyy; Izz = p.Izz; It = p.It; Asy = p.Asy; Asz = p.Asz;
-            ShearLength_y = p.ShearLength_y; ShearLength_z = p.ShearLength_z;
-            mIsExplicit = p.mIsExplicit; mTitle = p.mTitle;
-        }
-        internal virtual StructBaseProperties Duplicate() { return new StructBaseProperties(this); }
+        internal virtual StructBaseProperties Duplicate() { return (StructBaseProperties)MemberwiseClone(); }
 
         /// <summary>Overall depth (along local z); 0 without a shape.</summary>
         public virtual double getDepth() { return 0; }
@@ -43,8 +37,19 @@ namespace ZenviNia.Structure.Props
         internal virtual List<List<Point2d>> GetLoops() { return null; }
         /// <summary>Keyword and dimensions of the shape as written after the section constants.</summary>
         internal virtual string ShapeText() { return ""; }
-        /// <summary>Copy with every dimension multiplied by the ratio (taper ends).</summary>
-        internal virtual StructBaseProperties Scaled(double ratio) { return Duplicate(); }
+        /// <summary>
+        /// Copy with every dimension (the double fields the shape's class declares) multiplied by
+        /// the ratio and the constants worked out again (taper ends).
+        /// </summary>
+        internal virtual StructBaseProperties Scaled(double ratio)
+        {
+            StructBaseProperties ret = Duplicate();
+            foreach (System.Reflection.FieldInfo fi in GetType().GetFields())
+                if (fi.FieldType == typeof(double) && fi.DeclaringType != typeof(StructBaseProperties))
+                    fi.SetValue(ret, (double)fi.GetValue(this) * ratio);
+            ret.CalcProperties();
+            return ret;
+        }
 
         /// <summary>Works the constants out from the dimensions; none without a shape.</summary>
         internal virtual void CalcProperties() { }
@@ -98,20 +103,31 @@ namespace ZenviNia.Structure.Props
             return (0, 0);
         }
 
-        /// <summary>
-        /// Outer outline as a closed polyline in the world YZ plane (x = 0, y across, z up) with the
-        /// insertion point at the origin, in model units. Null without a shape.
-        /// </summary>
-        public Curve getOuterProfileCurveSI(InsertPoint ip, bool closed)
+        /// <summary>Profile loops moved so the insertion point is at the origin; null without a shape.</summary>
+        internal List<List<Point2d>> PlacedLoops(InsertPoint ip)
         {
             List<List<Point2d>> loops = GetLoops();
             if (loops == null || loops.Count == 0)
                 return null;
             var off = InsertOffset(ip);
-            List<Point3d> pts = loops[0].Select(p => new Point3d(0, p.X + off.Y, p.Y + off.Z)).ToList();
+            return loops.Select(l => l.Select(q => new Point2d(q.X + off.Y, q.Y + off.Z)).ToList()).ToList();
+        }
+        /// <summary>A profile loop mapped into space as a polyline, closed when asked.</summary>
+        internal static PolylineCurve LoopCurve(List<Point2d> loop, Func<Point2d, Point3d> map, bool closed)
+        {
+            List<Point3d> pts = loop.Select(map).ToList();
             if (closed)
                 pts.Add(pts[0]);
             return new PolylineCurve(pts);
+        }
+        /// <summary>
+        /// Outer outline as a polyline in the world YZ plane (x = 0, y across, z up) with the
+        /// insertion point at the origin, in model units. Null without a shape.
+        /// </summary>
+        public Curve getOuterProfileCurveSI(InsertPoint ip, bool closed)
+        {
+            List<List<Point2d>> loops = PlacedLoops(ip);
+            return loops == null ? null : LoopCurve(loops[0], q => new Point3d(0, q.X, q.Y), closed);
         }
 
         /// <summary>
@@ -195,7 +211,14 @@ namespace ZenviNia.Structure.Props
             return ret;
         }
 
-        protected static string Num(double v) { return v.ToString(ggBasic.niDOT); }
+        /// <summary>Shape text: the shape keyword of this kind, then each dimension after its label.</summary>
+        protected static string Shape(int kind, int[] labels, params double[] dims)
+        {
+            string s = EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(kind);
+            for (int i = 0; i < dims.Length; i++)
+                s += " " + EmbeddedStringTable.LookupString(labels[i]) + " " + dims[i].ToString(ggBasic.niDOT);
+            return s + EmbeddedStringTable.LookupString(14728);
+        }
 
         /// <summary>Points of a circle of this radius, counter-clockwise.</summary>
         protected static List<Point2d> Circle(double r)

@@ -15,7 +15,7 @@ namespace ZenviNia.Structure.Props
         internal int mMatIndex;
         internal string mStrMaterial = "";
         /// <summary>Name of the material of this property.</summary>
-        public string Material { get { return mStrMaterial; } set { mStrMaterial = value ?? ""; } }
+        public string Material { get { return mStrMaterial; } }
 
         public StructProp() { }
         internal StructProp(int id) : base(id) { }

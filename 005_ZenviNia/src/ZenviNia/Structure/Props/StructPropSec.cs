@@ -63,7 +63,6 @@ namespace ZenviNia.Structure.Props
         public class Section_Analysis
         {
             internal double dhb = 1, dhc = 1, dhd = 1, dhe = 1, dhf = 1, dhg = 1, dhh = 1;
-            public Section_Analysis() { }
         }
 
         /// <summary>Section constants and profile shape.</summary>
@@ -247,23 +246,6 @@ namespace ZenviNia.Structure.Props
                 return ip;
             return IP;
         }
-        /// <summary>Profile loops moved so the insertion point is at the origin.</summary>
-        private static List<List<Point2d>> PlacedLoops(StructBaseProperties p, InsertPoint ip)
-        {
-            if (p == null)
-                return null;
-            List<List<Point2d>> loops = p.GetLoops();
-            if (loops == null || loops.Count == 0)
-                return null;
-            var off = p.InsertOffset(ip);
-            return loops.Select(l => l.Select(q => new Point2d(q.X + off.Y, q.Y + off.Z)).ToList()).ToList();
-        }
-        private static PolylineCurve LoopCurve(List<Point2d> loop, Func<Point2d, Point3d> map)
-        {
-            List<Point3d> pts = loop.Select(map).ToList();
-            pts.Add(pts[0]);
-            return new PolylineCurve(pts);
-        }
 
         /// <summary>Outer profile in the plane across the member (world YZ), null without a shape.</summary>
         internal Curve dgc()
@@ -276,16 +258,16 @@ namespace ZenviNia.Structure.Props
         /// <summary>Profile outlines drawn in world XY (x across, y up): the outer one first, then the holes.</summary>
         internal List<Curve> dgg(IfcCardinalPointReference cpr)
         {
-            List<List<Point2d>> loops = PlacedLoops(StructProperty, ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
             if (loops == null)
                 return null;
-            return loops.Select(l => (Curve)LoopCurve(l, q => new Point3d(q.X, q.Y, 0))).ToList();
+            return loops.Select(l => (Curve)StructBaseProperties.LoopCurve(l, q => new Point3d(q.X, q.Y, 0), true)).ToList();
         }
 
         /// <summary>Mesh of the member surface over a unit length along x: side faces of every outline.</summary>
         internal Mesh dgd(IfcCardinalPointReference cpr)
         {
-            List<List<Point2d>> loops = PlacedLoops(StructProperty, ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
             if (loops == null)
                 return null;
             Mesh m = new Mesh();
@@ -310,11 +292,11 @@ namespace ZenviNia.Structure.Props
         /// <summary>Solid of the member over a unit length along x, closed at its ends.</summary>
         internal Brep dge(IfcCardinalPointReference cpr)
         {
-            List<List<Point2d>> loops = PlacedLoops(StructProperty, ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
             if (loops == null)
                 return null;
-            Curve c0 = LoopCurve(loops[0], q => new Point3d(0, q.X, q.Y));
-            Curve c1 = LoopCurve(loops[0], q => new Point3d(1, q.X, q.Y));
+            Curve c0 = StructBaseProperties.LoopCurve(loops[0], q => new Point3d(0, q.X, q.Y), true);
+            Curve c1 = StructBaseProperties.LoopCurve(loops[0], q => new Point3d(1, q.X, q.Y), true);
             return Loft(new List<Curve>() { c0, c1 }, Cap, 0.0001);
         }
 
@@ -348,14 +330,11 @@ namespace ZenviNia.Structure.Props
             InsertPoint ip;
             if (!Enum.TryParse(cpr.ToString(), true, out ip) || !Enum.IsDefined(typeof(InsertPoint), ip))
                 ip = InsertPoint.MID;
-            List<List<Point2d>> loops = PlacedLoops(p, ip);
+            List<List<Point2d>> loops = p.PlacedLoops(ip);
             if (loops == null)
                 return null;
             Plane f = SectionFrame(c, t, orient, angle);
-            List<Point3d> pts = loops[0].Select(q => f.Origin + q.X * f.YAxis + q.Y * f.ZAxis).ToList();
-            if (closed)
-                pts.Add(pts[0]);
-            return new PolylineCurve(pts);
+            return StructBaseProperties.LoopCurve(loops[0], q => f.Origin + q.X * f.YAxis + q.Y * f.ZAxis, closed);
         }
         /// <summary>Outer profile at the start of the curve.</summary>
         internal Curve dgp(Curve c, Point3d orient, double angle)
@@ -377,7 +356,7 @@ namespace ZenviNia.Structure.Props
         {
             if (c == null)
                 return null;
-            List<List<Point2d>> loops = PlacedLoops(StructProperty, ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
             if (loops == null)
                 return null;
             int n = c.IsLinear(tol) ? 1 : 16;
@@ -386,23 +365,16 @@ namespace ZenviNia.Structure.Props
             {
                 double t = c.Domain.ParameterAt((double)i / n);
                 Plane f = SectionFrame(c, t, orient, angle);
-                sections.Add(LoopCurve(loops[0], q => f.Origin + q.X * f.YAxis + q.Y * f.ZAxis));
+                sections.Add(StructBaseProperties.LoopCurve(loops[0], q => f.Origin + q.X * f.YAxis + q.Y * f.ZAxis, true));
             }
             return Loft(sections, Cap, tol);
         }
         private static Brep Loft(List<Curve> sections, bool cap, double tol)
         {
-            Brep[] bs = Brep.CreateFromLoft(sections, Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
-            if (bs == null || bs.Length == 0)
-                return null;
-            Brep b = bs[0];
             if (cap)
-            {
-                Brep capped = b.CapPlanarHoles(tol);
-                if (capped != null)
-                    b = capped;
-            }
-            return b;
+                return GGRhino.GGRhino.alu(sections, tol);
+            Brep[] bs = Brep.CreateFromLoft(sections, Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
+            return bs == null || bs.Length == 0 ? null : bs[0];
         }
         #endregion
     }
@@ -423,8 +395,12 @@ namespace ZenviNia.Structure.Props
             mDepth = z1 - z0;
             CalcProperties();
         }
-        internal StructPolygonProperties(StructPolygonProperties p) : base(p) { Loops = p.Loops.Select(l => l.ToList()).ToList(); mWidth = p.mWidth; mDepth = p.mDepth; }
-        internal override StructBaseProperties Duplicate() { return new StructPolygonProperties(this); }
+        internal override StructBaseProperties Duplicate()
+        {
+            StructPolygonProperties p = (StructPolygonProperties)base.Duplicate();
+            p.Loops = Loops.Select(l => l.ToList()).ToList();
+            return p;
+        }
         internal override StructBaseProperties Scaled(double r) { return new StructPolygonProperties(Title, Loops.Select(l => l.Select(p => new Point2d(p.X * r, p.Y * r)).ToList()).ToList()); }
         public override double getDepth() { return mDepth; }
         public override double getWidth() { return mWidth; }

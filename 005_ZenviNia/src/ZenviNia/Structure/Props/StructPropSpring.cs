@@ -9,13 +9,6 @@ namespace ZenviNia.Structure.Props
     public class StructSpringMatrix
     {
         internal double[,] Values = new double[6, 6];
-        public StructSpringMatrix() { }
-        public StructSpringMatrix(double[,] values)
-        {
-            for (int i = 0; i < 6 && values != null && i < values.GetLength(0); i++)
-                for (int j = 0; j < 6 && j < values.GetLength(1); j++)
-                    Values[i, j] = values[i, j];
-        }
     }
 
     /// <summary>
@@ -40,7 +33,6 @@ namespace ZenviNia.Structure.Props
         internal double Damping;
         internal StructSpringMatrix Matrix;
 
-        public StructPropSpring() { }
         private StructPropSpring(int id, string name, Color col, int axis, TYPE type, double damping) : base(id, name)
         {
             mColor = col;

@@ -21,7 +21,6 @@ namespace ZenviNia.Structure.STRAND7
         public double MaxTension;
         public TakeupType TakeupType = TakeupType.Tension;
 
-        public STRAND7PointContactProp() : base() { }
         internal STRAND7PointContactProp(int id, string name) : base(id, name) { }
 
         public override string ToString()

@@ -17,11 +17,10 @@ namespace ZenviNia.Structure.StructLists
         /// <summary>Ids written directly in the definition, without the referenced lists (unpackList).</summary>
         internal List<int> mIds = new List<int>();
 
-        public StructListType Type { get { return mType; } set { mType = value; } }
+        public StructListType Type { get { return mType; } }
         /// <summary>Definition text of the list.</summary>
-        public string Def { get { return mDef; } set { mDef = value ?? ""; } }
+        public string Def { get { return mDef; } }
 
-        public StructList() { }
         public StructList(int id, string name, StructListType type, string def) : base(id, name ?? "")
         {
             mType = type;

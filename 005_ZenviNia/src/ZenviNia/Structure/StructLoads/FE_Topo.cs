@@ -8,15 +8,12 @@ namespace ZenviNia.Structure.StructLoads
 {
     /// <summary>
     /// An area load spread onto the frame by tributary areas: a pressure (force per area, before
-    /// the caller's unit scale) on the faces the members enclose, on all of them or, with a
-    /// boundary (a closed planar curve in CAD units), on those whose centre lies inside it.
+    /// the caller's unit scale) on all the faces the members enclose.
     /// </summary>
     public class TribLoadDefinition
     {
         public double Pressure;
-        public Curve Boundary;
         public TribLoadDefinition(double pressure) { Pressure = pressure; }
-        public TribLoadDefinition(double pressure, Curve boundary) { Pressure = pressure; Boundary = boundary; }
     }
 
     /// <summary>
@@ -145,7 +142,8 @@ namespace ZenviNia.Structure.StructLoads
                 return false;
             if (!noChords)
                 return true;
-            Plane pl = planeOf(c, n);
+            Vector3d x = Vector3d.CrossProduct(n, Math.Abs(n.Z) < 0.9 ? Vector3d.ZAxis : Vector3d.XAxis);
+            Plane pl = new Plane(c, x, Vector3d.CrossProduct(n, x));
             List<Point3d> flat = p.Select(q => pl.ClosestPoint(q)).ToList();
             // A member joining two nodes of the loop that are not next to each other crosses it.
             for (int i = 0; i < loop.Count; i++)
@@ -182,18 +180,12 @@ namespace ZenviNia.Structure.StructLoads
             }
             return Math.Abs(angle) > Math.PI;
         }
-        /// <summary>Plane through the point with this normal.</summary>
-        private static Plane planeOf(Point3d o, Vector3d n)
-        {
-            Vector3d x = Vector3d.CrossProduct(n, Math.Abs(n.Z) < 0.9 ? Vector3d.ZAxis : Vector3d.XAxis);
-            return new Plane(o, x, Vector3d.CrossProduct(n, x));
-        }
         /// <summary>Area of a flat or nearly flat polygon.</summary>
         private static double area(List<Point3d> p) { return newell(p).Length / 2; }
 
         /// <summary>
         /// Node loads of the tributary areas: for each loading (with the case at the same position
-        /// in cases, or the last case) each face it covers gives each corner node the force
+        /// in cases, or the last case) each face gives each corner node the force
         /// pressure x scale x tributary area along the load direction (optLoadDir when valid, else
         /// the face normal by the right hand rule of its loop). projected: the area counted is
         /// the one seen along the load direction. Loads of the same node and case are summed. The
@@ -226,8 +218,6 @@ namespace ZenviNia.Structure.StructLoads
                 {
                     List<Point3d> p = points(face);
                     Point3d c = centre(p);
-                    if (def.Boundary != null && !insideBoundary(def.Boundary, c, tol))
-                        continue;
                     Vector3d n = newell(p);
                     n.Unitize();
                     Vector3d d = useDir ? dir : n;
@@ -245,31 +235,6 @@ namespace ZenviNia.Structure.StructLoads
                     ret.Add(new StructLoadNode(kv.Key, lc.ID, 0, kv.Value, Vector3d.Zero));
             }
             return ret;
-        }
-        /// <summary>Whether the point (model units) seen across the boundary's plane lies inside it.</summary>
-        private static bool insideBoundary(Curve boundary, Point3d pt, double tol)
-        {
-            Plane pl;
-            if (!boundary.IsClosed || !boundary.TryGetPlane(out pl, Math.Max(tol, 1e-6)))
-                return false;
-            Polyline poly;
-            List<Point3d> pts;
-            if (boundary.TryGetPolyline(out poly))
-                pts = poly.ToList();
-            else
-                pts = (boundary.DivideByCount(64, true) ?? new double[0]).Select(t => boundary.PointAt(t)).ToList();
-            Transform toModel = GGRhino.GGRhino.mXformFromCAD;
-            List<Point3d> flat = new List<Point3d>();
-            foreach (Point3d q in pts)
-            {
-                Point3d m = q;
-                m.Transform(toModel);
-                flat.Add(m);
-            }
-            Point3d o = pl.Origin;
-            o.Transform(toModel);
-            Plane mp = planeOf(o, pl.Normal);
-            return inside(flat.Select(q => mp.ClosestPoint(q)).ToList(), mp.ClosestPoint(pt), mp.Normal);
         }
     }
 }

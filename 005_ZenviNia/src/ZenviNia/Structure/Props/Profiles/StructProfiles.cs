@@ -10,9 +10,6 @@ namespace ZenviNia.Structure.Props
     {
         public double h, b;
         public StructRectProperties(string name, double depth, double width) : base(name) { h = depth; b = width; CalcProperties(); }
-        internal StructRectProperties(StructRectProperties p) : base(p) { h = p.h; b = p.b; }
-        internal override StructBaseProperties Duplicate() { return new StructRectProperties(this); }
-        internal override StructBaseProperties Scaled(double r) { return new StructRectProperties(Title, h * r, b * r); }
         public override double getDepth() { return h; }
         public override double getWidth() { return b; }
         internal override List<List<Point2d>> GetLoops() { return h > 0 && b > 0 ? new List<List<Point2d>>() { Box(b, h) } : null; }
@@ -24,10 +21,7 @@ namespace ZenviNia.Structure.Props
             It = RectJ(b, h);
             Asy = Asz = A * 5 / 6;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11834) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11777) + " " + Num(b) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11834, new[] { 11897, 11777 }, h, b); }
     }
 
     /// <summary>Solid circle of diameter d.</summary>
@@ -36,9 +30,6 @@ namespace ZenviNia.Structure.Props
     {
         public double d;
         public StructCircProperties(string name, double diameter) : base(name) { d = diameter; CalcProperties(); }
-        internal StructCircProperties(StructCircProperties p) : base(p) { d = p.d; }
-        internal override StructBaseProperties Duplicate() { return new StructCircProperties(this); }
-        internal override StructBaseProperties Scaled(double r) { return new StructCircProperties(Title, d * r); }
         public override double getDepth() { return d; }
         public override double getWidth() { return d; }
         internal override List<List<Point2d>> GetLoops() { return d > 0 ? new List<List<Point2d>>() { Circle(d / 2) } : null; }
@@ -49,10 +40,7 @@ namespace ZenviNia.Structure.Props
             It = 2 * Iyy;
             Asy = Asz = A * 0.9;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11830) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(d) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11830, new[] { 11897 }, d); }
     }
 
     /// <summary>Circular hollow section: outside diameter d, wall t.</summary>
@@ -61,9 +49,6 @@ namespace ZenviNia.Structure.Props
     {
         public double t;
         public StructCHSProperties(string name, double diameter, double thickness) : base(name, diameter) { t = thickness; CalcProperties(); }
-        internal StructCHSProperties(StructCHSProperties p) : base(p) { t = p.t; }
-        internal override StructBaseProperties Duplicate() { return new StructCHSProperties(this); }
-        internal override StructBaseProperties Scaled(double r) { return new StructCHSProperties(Title, d * r, t * r); }
         internal override List<List<Point2d>> GetLoops()
         {
             if (d <= 0)
@@ -81,10 +66,7 @@ namespace ZenviNia.Structure.Props
             It = 2 * Iyy;
             Asy = Asz = A / 2;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11801) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(d) + " " + EmbeddedStringTable.LookupString(11797) + " " + Num(t) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11801, new[] { 11897, 11797 }, d, t); }
     }
 
     /// <summary>Rectangular hollow section: depth h, width b, web (side) wall tw, flange wall tf.</summary>
@@ -94,9 +76,6 @@ namespace ZenviNia.Structure.Props
         public double h, b, tw, tf;
         public StructRHSProperties(string name, double depth, double width, double webThickness, double flangeThickness) : base(name)
         { h = depth; b = width; tw = webThickness; tf = flangeThickness; CalcProperties(); }
-        internal StructRHSProperties(StructRHSProperties p) : base(p) { h = p.h; b = p.b; tw = p.tw; tf = p.tf; }
-        internal override StructBaseProperties Duplicate() { return new StructRHSProperties(this); }
-        internal override StructBaseProperties Scaled(double r) { return new StructRHSProperties(Title, h * r, b * r, tw * r, tf * r); }
         public override double getDepth() { return h; }
         public override double getWidth() { return b; }
         internal override List<List<Point2d>> GetLoops()
@@ -121,10 +100,7 @@ namespace ZenviNia.Structure.Props
             Asz = 2 * h * tw;
             Asy = 2 * b * tf;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11819) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11777) + " " + Num(b) + " " + EmbeddedStringTable.LookupString(11888) + " " + Num(tw) + " " + EmbeddedStringTable.LookupString(11903) + " " + Num(tf) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11819, new[] { 11897, 11777, 11888, 11903 }, h, b, tw, tf); }
     }
 
     /// <summary>Doubly symmetric I section: depth h, flange width b, flange tf, web tw, root radius r.</summary>
@@ -134,9 +110,6 @@ namespace ZenviNia.Structure.Props
         public double h, b, tf, tw, r;
         public StructIProperties(string name, double depth, double width, double flangeThickness, double webThickness, double rootRadius) : base(name)
         { h = depth; b = width; tf = flangeThickness; tw = webThickness; r = rootRadius; CalcProperties(); }
-        internal StructIProperties(StructIProperties p) : base(p) { h = p.h; b = p.b; tf = p.tf; tw = p.tw; r = p.r; }
-        internal override StructBaseProperties Duplicate() { return new StructIProperties(this); }
-        internal override StructBaseProperties Scaled(double k) { return new StructIProperties(Title, h * k, b * k, tf * k, tw * k, r * k); }
         public override double getDepth() { return h; }
         public override double getWidth() { return b; }
         internal override List<List<Point2d>> GetLoops() { return h > 0 && b > 0 ? new List<List<Point2d>>() { IOutline(h, b, b, tf, tf, tw) } : null; }
@@ -150,10 +123,7 @@ namespace ZenviNia.Structure.Props
             Asz = h * tw;
             Asy = 2 * b * tf * 5 / 6;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11885) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11879) + " " + Num(b) + " " + EmbeddedStringTable.LookupString(11898) + " " + Num(b) + " " + EmbeddedStringTable.LookupString(11895) + " " + Num(tf) + " " + EmbeddedStringTable.LookupString(11903) + " " + Num(tw) + " " + EmbeddedStringTable.LookupString(11888) + " " + Num(tw) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11885, new[] { 11897, 11879, 11898, 11895, 11903, 11888 }, h, b, b, tf, tw, tw); }
         /// <summary>Outline of an I with top flange b1 x t1 and bottom flange b2 x t2.</summary>
         internal static List<Point2d> IOutline(double h, double b1, double b2, double t1, double t2, double tw)
         {
@@ -177,9 +147,6 @@ namespace ZenviNia.Structure.Props
         public double h, b1, b2, tf1, tf2, tw1, tw2;
         public StructTapIProperties(string name, double depth, double topWidth, double bottomWidth, double topFlange, double bottomFlange, double topWeb, double bottomWeb) : base(name)
         { h = depth; b1 = topWidth; b2 = bottomWidth; tf1 = topFlange; tf2 = bottomFlange; tw1 = topWeb; tw2 = bottomWeb; CalcProperties(); }
-        internal StructTapIProperties(StructTapIProperties p) : base(p) { h = p.h; b1 = p.b1; b2 = p.b2; tf1 = p.tf1; tf2 = p.tf2; tw1 = p.tw1; tw2 = p.tw2; }
-        internal override StructBaseProperties Duplicate() { return new StructTapIProperties(this); }
-        internal override StructBaseProperties Scaled(double k) { return new StructTapIProperties(Title, h * k, b1 * k, b2 * k, tf1 * k, tf2 * k, tw1 * k, tw2 * k); }
         public override double getDepth() { return h; }
         public override double getWidth() { return Math.Max(b1, b2); }
         internal override List<List<Point2d>> GetLoops() { return h > 0 ? new List<List<Point2d>>() { StructIProperties.IOutline(h, b1, b2, tf1, tf2, (tw1 + tw2) / 2) } : null; }
@@ -198,10 +165,7 @@ namespace ZenviNia.Structure.Props
             Asz = h * tw;
             Asy = (a1 + a2) * 5 / 6;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11885) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11879) + " " + Num(b1) + " " + EmbeddedStringTable.LookupString(11898) + " " + Num(b2) + " " + EmbeddedStringTable.LookupString(11895) + " " + Num(tw1) + " " + EmbeddedStringTable.LookupString(11903) + " " + Num(tf1) + " " + EmbeddedStringTable.LookupString(11888) + " " + Num(tf2) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11885, new[] { 11897, 11879, 11898, 11895, 11903, 11888 }, h, b1, b2, tw1, tf1, tf2); }
     }
 
     /// <summary>Channel: depth h, flange width b, web tw (on the left side), flanges tf.</summary>
@@ -211,9 +175,6 @@ namespace ZenviNia.Structure.Props
         public double h, b, tw, tf;
         public StructChannelProperties(string name, double depth, double width, double webThickness, double flangeThickness) : base(name)
         { h = depth; b = width; tw = webThickness; tf = flangeThickness; CalcProperties(); }
-        internal StructChannelProperties(StructChannelProperties p) : base(p) { h = p.h; b = p.b; tw = p.tw; tf = p.tf; }
-        internal override StructBaseProperties Duplicate() { return new StructChannelProperties(this); }
-        internal override StructBaseProperties Scaled(double k) { return new StructChannelProperties(Title, h * k, b * k, tw * k, tf * k); }
         public override double getDepth() { return h; }
         public override double getWidth() { return b; }
         internal override List<List<Point2d>> GetLoops()
@@ -239,10 +200,7 @@ namespace ZenviNia.Structure.Props
             Asz = h * tw;
             Asy = 2 * b * tf * 5 / 6;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11786) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11777) + " " + Num(b) + " " + EmbeddedStringTable.LookupString(11888) + " " + Num(tw) + " " + EmbeddedStringTable.LookupString(11903) + " " + Num(tf) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11786, new[] { 11897, 11777, 11888, 11903 }, h, b, tw, tf); }
     }
 
     /// <summary>Angle: leg h along z with thickness tw, leg b along y with thickness tf, heel at bottom left.</summary>
@@ -252,9 +210,6 @@ namespace ZenviNia.Structure.Props
         public double h, b, tw, tf;
         public StructAngleProperties(string name, double depth, double width, double webThickness, double flangeThickness) : base(name)
         { h = depth; b = width; tw = webThickness; tf = flangeThickness; CalcProperties(); }
-        internal StructAngleProperties(StructAngleProperties p) : base(p) { h = p.h; b = p.b; tw = p.tw; tf = p.tf; }
-        internal override StructBaseProperties Duplicate() { return new StructAngleProperties(this); }
-        internal override StructBaseProperties Scaled(double k) { return new StructAngleProperties(Title, h * k, b * k, tw * k, tf * k); }
         public override double getDepth() { return h; }
         public override double getWidth() { return b; }
         internal override List<List<Point2d>> GetLoops()
@@ -280,10 +235,7 @@ namespace ZenviNia.Structure.Props
             Asz = h * tw;
             Asy = b * tf;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(11783) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11777) + " " + Num(b) + " " + EmbeddedStringTable.LookupString(11888) + " " + Num(tw) + " " + EmbeddedStringTable.LookupString(11903) + " " + Num(tf) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(11783, new[] { 11897, 11777, 11888, 11903 }, h, b, tw, tf); }
     }
 
     /// <summary>Tee with its flange b x tf at the top and a web tw1 under the flange running to tw2 at the toe.</summary>
@@ -293,9 +245,6 @@ namespace ZenviNia.Structure.Props
         public double h, b, tw1, tw2, tf;
         public StructTapTeeProperties(string name, double depth, double width, double topWeb, double bottomWeb, double flangeThickness) : base(name)
         { h = depth; b = width; tw1 = topWeb; tw2 = bottomWeb; tf = flangeThickness; CalcProperties(); }
-        internal StructTapTeeProperties(StructTapTeeProperties p) : base(p) { h = p.h; b = p.b; tw1 = p.tw1; tw2 = p.tw2; tf = p.tf; }
-        internal override StructBaseProperties Duplicate() { return new StructTapTeeProperties(this); }
-        internal override StructBaseProperties Scaled(double k) { return new StructTapTeeProperties(Title, h * k, b * k, tw1 * k, tw2 * k, tf * k); }
         public override double getDepth() { return h; }
         public override double getWidth() { return b; }
         internal override List<List<Point2d>> GetLoops()
@@ -321,10 +270,7 @@ namespace ZenviNia.Structure.Props
             Asz = h * tw;
             Asy = af * 5 / 6;
         }
-        internal override string ShapeText()
-        {
-            return EmbeddedStringTable.LookupString(11857) + " " + EmbeddedStringTable.LookupString(12252) + " " + EmbeddedStringTable.LookupString(11897) + " " + Num(h) + " " + EmbeddedStringTable.LookupString(11777) + " " + Num(b) + " " + EmbeddedStringTable.LookupString(11888) + " " + Num(tw1) + " " + EmbeddedStringTable.LookupString(11903) + " " + Num(tf) + EmbeddedStringTable.LookupString(14728);
-        }
+        internal override string ShapeText() { return Shape(12252, new[] { 11897, 11777, 11888, 11903 }, h, b, tw1, tf); }
     }
 
     /// <summary>Interpolation between two profiles along a taper.</summary>
