@@ -53,9 +53,12 @@ namespace St7API
         {
             if (!texts.TryGetValue(code, out string s))
                 return ERR7_UnknownError;
-            text.Clear().Append(s.Length < maxLen ? s : s.Substring(0, Math.Max(0, maxLen - 1)));
+            Put(text, s, maxLen);
             return ERR7_NoError;
         }
+        /// <summary>Hands text back in the caller's buffer of maxLen characters (one kept for the terminator).</summary>
+        static void Put(StringBuilder buffer, string s, int maxLen) { buffer.Clear().Append(s.Length < maxLen ? s : s.Substring(0, Math.Max(0, maxLen - 1))); }
+        static bool FileError(Exception e) { return e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException; }
         static double[] Copy(double[] v, int n) { double[] r = new double[n]; Array.Copy(v, r, Math.Min(n, v.Length)); return r; }
 
         public static int St7Init() { return ERR7_APINotLicensed; }
@@ -81,7 +84,7 @@ namespace St7API
         static int WriteTo(St7Model m, string path)
         {
             try { m.Write(path); return ERR7_NoError; }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException) { return ERR7_CantWriteFile; }
+            catch (Exception e) when (FileError(e)) { return ERR7_CantWriteFile; }
         }
         public static int St7SaveFile(int uID) { return On(uID, m => WriteTo(m, m.Path)); }
         public static int St7ExportST7(int uID, string FileName, int Version, int Mode) { return On(uID, m => WriteTo(m, FileName)); }
@@ -90,7 +93,7 @@ namespace St7API
             return On(uID, m =>
             {
                 try { m.Read(FileName); return ERR7_NoError; }
-                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException) { return ERR7_CantOpenFile; }
+                catch (Exception e) when (FileError(e)) { return ERR7_CantOpenFile; }
             });
         }
         public static int St7ImportRhino(int uID, string FileName, int[] Integers, double[] Doubles, int Mode)
@@ -282,8 +285,7 @@ namespace St7API
             {
                 if (CaseNum < 1 || CaseNum > m.Cases.Count)
                     return ERR7_InvalidEntityNumber;
-                string s = m.Cases[CaseNum - 1];
-                CaseName.Clear().Append(s.Length < MaxStringLen ? s : s.Substring(0, Math.Max(0, MaxStringLen - 1)));
+                Put(CaseName, m.Cases[CaseNum - 1], MaxStringLen);
                 return ERR7_NoError;
             });
         }

@@ -79,6 +79,8 @@ namespace St7API
         static string N(double d) { return d.ToString("R", ci); }
         static string Ns(IEnumerable<double> v) { return string.Join(" ", v.Select(N)); }
         static string Q(string s) { return "\"" + (s ?? "").Replace("\"", "").Replace('\r', ' ').Replace('\n', ' ') + "\""; }
+        /// <summary>The six freedoms in the order of a restraint's status.</summary>
+        static readonly string[] dofs = { "X", "Y", "Z", "XX", "YY", "ZZ" };
 
         internal void Write(string path)
         {
@@ -87,7 +89,6 @@ namespace St7API
                 sb.AppendLine("LOADCASE " + (i + 1) + " " + Q(Cases[i]));
             foreach (var n in Nodes)
                 sb.AppendLine("NODE " + n.Key + " 0 " + Ns(n.Value));
-            string[] dofs = { "X", "Y", "Z", "XX", "YY", "ZZ" };
             foreach (var r in Restraints)
                 sb.AppendLine("RESTRAINT " + r.Key.node + " LC " + r.Key.fc + string.Concat(Enumerable.Range(0, 6).Where(i => r.Value.Status[i] != 0).Select(i => " FIX " + dofs[i])));
             foreach (var s in SpringsT)
@@ -189,7 +190,6 @@ namespace St7API
                 {
                     int fc = I(f[2] == "LC" ? f[3] : f[2]);
                     int[] status = new int[6];
-                    string[] dofs = { "X", "Y", "Z", "XX", "YY", "ZZ" };
                     foreach (Match m in Regex.Matches(line, @"FIX\s*(XX|YY|ZZ|X|Y|Z)", RegexOptions.IgnoreCase))
                         status[Array.IndexOf(dofs, m.Groups[1].Value.ToUpperInvariant())] = 1;
                     Restraints[(I(f[1]), fc)] = new St7Restraint { Ucs = 1, Status = status, Values = new double[6] };

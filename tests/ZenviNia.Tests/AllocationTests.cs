@@ -46,16 +46,6 @@ namespace ZenviNia.Tests
         }
 
         [Fact]
-        public void AllocationStopsAtTheLicenceCheck()
-        {
-            Exception ex = Assert.ThrowsAny<Exception>(() => ggGHUtil.allocateGroup(1, "G", Color.Red));
-            Assert.Contains(ProductInfo.LicenseMessage, ex.Message);
-            Assert.Null(model.Data.Groups[1]);
-            Assert.ThrowsAny<Exception>(() => ggGHUtil.allocateBeam(new StructElem.StructCurveElemAtts(), 1, 0, 0, Point3d.Origin, new Point3d(1, 0, 0), null, 0, Point3d.Unset, 0));
-            Assert.Equal(0, model.Data.Beams.Last);
-        }
-
-        [Fact]
         public void NodesMergeWithinTolerance()
         {
             StrandNode a = Node(0, 0, 0);

@@ -208,6 +208,7 @@ namespace ZenviNia.Tests
         public void GroupsListsAndStages_StopAtTheLicence()
         {
             AssertLicence(Run<ggSTR7CreateGroup>("G"));
+            Assert.Null(model.Data.Groups[1]);
             AssertLicence(Run<ggCreateList>(new GH_Node(Node(0, 0, 0)), "L"));
             AssertLicence(Run<ggSTR7CreateStage>("S", 1, new GH_List(new StructList(1, "L", StructListType.ELEMENT, "1"))));
         }
@@ -276,7 +277,7 @@ namespace ZenviNia.Tests
         }
 
         [Fact]
-        public void BakeWritesTheCurrentModelWhenPressed()
+        public void BakeWritesTheCurrentModelOnceEachTimeButtonOrMenuIsPressed()
         {
             string dir = Path.Combine(Path.GetTempPath(), "h9bake" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -290,6 +291,13 @@ namespace ZenviNia.Tests
                 Assert.False(File.Exists(txt));
                 Press(bake);
                 Assert.Equal(2, File.ReadAllLines(txt).Count(l => l.StartsWith("NODE ")));
+                File.Delete(txt);
+                bake.ExpireSolution(true);
+                Assert.False(File.Exists(txt));
+                ToolStripDropDown menu = new ToolStripDropDown();
+                bake.AppendAdditionalMenuItems(menu);
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Bake").PerformClick();
+                Assert.True(File.Exists(txt));
             }
             finally { Directory.Delete(dir, true); }
         }
@@ -344,30 +352,6 @@ namespace ZenviNia.Tests
             error = "";
             Assert.False(Strand7API.Strand7Init(ref error));
             Assert.Contains("not licensed", error);
-        }
-
-        [Fact]
-        public void ButtonAndMenuSolveOnceEach()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "h9button" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            try
-            {
-                ggBakeModel bake = new ggBakeModel();
-                GH_Document doc = new GH_Document() { FilePath = Path.Combine(dir, "m.ghdef") };
-                doc.AddObject(bake, true);
-                string txt = Path.Combine(dir, "m.txt");
-                Press(bake);
-                Assert.True(File.Exists(txt));
-                File.Delete(txt);
-                bake.ExpireSolution(true);
-                Assert.False(File.Exists(txt));
-                ToolStripDropDown menu = new ToolStripDropDown();
-                bake.AppendAdditionalMenuItems(menu);
-                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Bake").PerformClick();
-                Assert.True(File.Exists(txt));
-            }
-            finally { Directory.Delete(dir, true); }
         }
 
         [Fact]

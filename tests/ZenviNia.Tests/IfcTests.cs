@@ -206,22 +206,17 @@ ENDSEC;
 END-ISO-10303-21;
 ";
 
-      private static StructureAnalysisModel readMillimetreFile(out DatabaseIfc db)
+      [Fact]
+      public void MillimetreFileIsReadInSIWithMemberEndsMatchedAndItsLinearLoadWrittenBack()
       {
          string ifc = tempFile(".ifc");
          File.WriteAllText(ifc, millimetreFile);
-         db = new DatabaseIfc(ifc);
+         DatabaseIfc db = new DatabaseIfc(ifc);
          StructureAnalysisModel model = new StructureAnalysisModel();
          model.Data.Tolerance = 0.001;
          db.Project.extractStructureAnalysis(model, new IfcStructuralAnalysisModel.ConvertFromIfcOptions(db.ScaleSI));
-         return model;
-      }
 
-      [Fact]
-      public void LengthsAndForcesAreScaledToSI()
-      {
-         DatabaseIfc db;
-         StructureAnalysisModel model = readMillimetreFile(out db);
+         // Lengths and forces are scaled to SI.
          Assert.Equal(0.001, db.ScaleSI, 12);
          Assert.Equal(new Point3d(4, 0, 0), model.Data.Nodes[2].Point);
          Assert.Equal(new Vector3d(0, 0, -5000), model.Data.Loads.OfType<StructLoadNode>().Single().force);
@@ -229,15 +224,10 @@ END-ISO-10303-21;
          StructLoadDistributed trapezoid = model.Data.Loads.OfType<StructLoadDistributed>().Single();
          Assert.Equal(-2000, trapezoid.LoadAtStart, 6);
          Assert.Equal(-4000, trapezoid.LoadAtSecondPoint, 6);
-      }
 
-      [Fact]
-      public void MemberEndsMatchConnectionsByVertexOrLocation()
-      {
-         DatabaseIfc db;
-         StructureAnalysisModel model = readMillimetreFile(out db);
-         // Beam: start shares the vertex of connection 1, end lies on connection 2 with a vertex
-         // of its own. Post: starts at that vertex, its other end has no connection.
+         // Member ends match connections by vertex or location. Beam: start shares the vertex of
+         // connection 1, end lies on connection 2 with a vertex of its own. Post: starts at that
+         // vertex, its other end has no connection.
          Assert.Equal(3, model.Data.Nodes.Count(n => n != null));
          StructElem beam = model.Data.Beams.Single(b => b != null && b.Name == "Beam");
          StructElem post = model.Data.Beams.Single(b => b != null && b.Name == "Post");
@@ -245,21 +235,15 @@ END-ISO-10303-21;
          Assert.Equal(2, post.NodeIds[0]);
          Assert.Equal(new Point3d(4, 0, 3), model.Data.Nodes[post.NodeIds[1]].Point);
          Assert.True(model.Data.Nodes[1].m_restraint.Z && !model.Data.Nodes[1].m_restraint.XX);
-      }
 
-      [Fact]
-      public void LinearLoadBetweenTwoLocationsBecomesTrapezoidAndBackAgain()
-      {
-         DatabaseIfc db;
-         StructureAnalysisModel model = readMillimetreFile(out db);
-         StructLoadDistributed trapezoid = model.Data.Loads.OfType<StructLoadDistributed>().Single();
+         // The linear load between two locations becomes a trapezoid...
          Assert.Equal(DIRECTION.Z, trapezoid.LoadDirection);
          Assert.Equal(2, trapezoid.ConfigurationType);
          Assert.Equal(0.25, trapezoid.UniformIntensity, 9);
          Assert.Equal(0.25, trapezoid.EndOffsetRatio, 9);
          Assert.Equal(AxisReference.LOCAL, trapezoid.mAxisRef);
 
-         // Written again, the load is a linear load configuration at 1 m and 3 m of the 4 m beam.
+         // ...and written again, a linear load configuration at 1 m and 3 m of the 4 m beam.
          DatabaseIfc again = model.ConvertToIfc(ModelView.Ifc4DesignTransfer, new StructureAnalysisModel.ConvertToIfcOptions());
          IfcStructuralCurveAction action = again.Project.RootElement().FindStructAnalysisModel(false).LoadedBy.SelectMany(g => g.Related).OfType<IfcStructuralCurveAction>().Single();
          IfcStructuralLoadConfiguration configuration = Assert.IsType<IfcStructuralLoadConfiguration>(action.AppliedLoad);

@@ -33,7 +33,7 @@ namespace ZenviNia.Tests
         {
             StructureAnalysisModel model = new StructureAnalysisModel();
             model.Data.AddNode(new StrandNode(1, new Point3d(0, 0, 0)) { m_restraint = new StructNodeRestraint(true, true, true, false, false, true) });
-            model.Data.AddNode(new StrandNode(2, new Point3d(2.5, 0, -1.25)) { cip = new StructNodeSupport(1000, 0, 2500, 0, 0, 40) });
+            model.Data.AddNode(new StrandNode(2, new Point3d(2.5, 0, -1.25)) { cip = new StructNodeSupport(1000, 1500, 2500, 20, 30, 40) });
             model.Data.AddNode(new StrandNode(4, new Point3d(2.5, 3, 0)));
             model.Data.Props2d.Add(new STRAND7Prop2d(1, "Slab 200", "", 0.2, 0.15, Color.FromArgb(10, 20, 30)));
             model.Data.Loads.Add(new StructLoadNode(4, 1, 0, new Vector3d(0, 0, -5), new Vector3d(1, 0, 0)));
@@ -47,8 +47,8 @@ namespace ZenviNia.Tests
 
                 StrandNode n2 = read.Data.Nodes[2];
                 Assert.Equal(new Point3d(2.5, 0, -1.25), n2.Point);
-                Assert.Equal(2500, n2.cip.Z);
-                Assert.Equal(40, n2.cip.ZZ);
+                // The rotational spring line keeps what the translational one set.
+                Assert.Equal(new double[] { 1000, 1500, 2500, 20, 30, 40 }, new double[] { n2.cip.X, n2.cip.Y, n2.cip.Z, n2.cip.XX, n2.cip.YY, n2.cip.ZZ });
                 StructNodeRestraint r = read.Data.Nodes[1].m_restraint;
                 Assert.True(r.X && r.Y && r.Z && r.ZZ && !r.XX && !r.YY);
                 Assert.Null(read.Data.Nodes[3]);
@@ -79,15 +79,6 @@ namespace ZenviNia.Tests
             StructNodeRestraint a = model.Data.Nodes[7].m_restraint, b = model.Data.Nodes[8].m_restraint;
             Assert.True(a.X && a.YY && !a.Y && !a.XX);
             Assert.True(b.Z && b.XX && b.ZZ && !b.X && !b.YY);
-        }
-
-        [Fact]
-        public void RotationalSpringKeepsTheTranslationalOne()
-        {
-            StructureAnalysisModel model = Read("NODE 1 0 0 0 0",
-                "SPRING TRANSLATION 1 LC 1 10 20 30", "SPRING ROTATION 1 LC 1 4 5 6");
-            StructNodeSupport s = model.Data.Nodes[1].cip;
-            Assert.Equal(new double[] { 10, 20, 30, 4, 5, 6 }, new double[] { s.X, s.Y, s.Z, s.XX, s.YY, s.ZZ });
         }
 
         [Fact]

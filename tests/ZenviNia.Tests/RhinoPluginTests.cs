@@ -76,7 +76,7 @@ namespace ZenviNia.Tests
         }
         /// <summary>
         /// The frame read and drawn as the import does once past its licence check, with two
-        /// members added (their text records use hidden keywords, which no line can match).
+        /// members and a plate added (their text records use hidden keywords, which no line can match).
         /// </summary>
         private StructureAnalysisModel DrawFrame()
         {
@@ -85,13 +85,17 @@ namespace ZenviNia.Tests
             Assert.True(model.ParseLines(FieldCleaner.Clean(File.ReadAllLines(Frame)), StructObj.STATUS.INITIALIZE, false, ref errors), string.Join("\n", errors));
             model.Data.AddCurve(new StructElem(1) { NodeIds = new[] { 2, 3 }, PropertyNumber = 1 });
             model.Data.AddCurve(new StructElem(2) { NodeIds = new[] { 3, 5 }, PropertyNumber = 1 });
+            model.Data.AddArea(new Strand7AreaElement(1, 1, new int[] { 2, 3, 5 }));
             GGRhinoUtil.Instance.DrawModel(doc, model);
             return model;
         }
 
         [Fact]
-        public void ImportStopsAtTheLicenceAndAMissingFileIsReported()
+        public void ImportRegistersTheTextFileTypeStopsAtTheLicenceAndReportsAMissingFile()
         {
+            FileTypeList types = (FileTypeList)Hook(plugIn, typeof(FileImportPlugIn), "AddFileTypes", new FileReadOptions());
+            List<string> extensions = (List<string>)typeof(FileTypeList).GetField("Extensions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(types);
+            Assert.Equal(new[] { "txt" }, extensions);
             Assert.Equal(Result.Failure, Run(new GGInterpret(), Frame));
             Assert.False((bool)Hook(plugIn, typeof(FileImportPlugIn), "ReadFile", Frame, 0, doc, new FileReadOptions()));
             Assert.Contains("licence", output.ToString());
@@ -107,7 +111,7 @@ namespace ZenviNia.Tests
         {
             StructureAnalysisModel model = DrawFrame();
             Assert.Same(model, ggGHUtil.CurrentModel);
-            Assert.Equal(8, doc.Objects.Count());
+            Assert.Equal(9, doc.Objects.Count());
             Assert.All(model.Data.Nodes.Where(n => n != null), n => Assert.Equal(StructureModel.Layers.NodeLayer.LayerIndex, doc.Objects.Find(n.Guid).Attributes.LayerIndex));
             Point p = (Point)doc.Objects.Find(model.Data.Nodes[5].Guid).Geometry;
             Point3d expected = new Point3d(8, 0, 3);
@@ -118,10 +122,11 @@ namespace ZenviNia.Tests
             Assert.Equal(expected, member.PointAtEnd);
             Assert.True(doc.Views.RedrawEnabled);
 
-            // Drawing again replaces the objects; the model keeps every member and node.
+            // Drawing again replaces the objects; the model keeps every member, plate and node.
             GGRhinoUtil.Instance.DrawModel(doc, model);
-            Assert.Equal(8, doc.Objects.Count());
+            Assert.Equal(9, doc.Objects.Count());
             Assert.NotNull(model.Data.Beams[1]);
+            Assert.NotNull(doc.Objects.Find(model.Data.Plates[1].Guid));
             Assert.NotNull(doc.Objects.Find(model.Data.Beams[1].Guid));
         }
 
@@ -167,7 +172,7 @@ namespace ZenviNia.Tests
             doc.Objects.AddPoint(new Point3d(1, 1, 1), null);
             doc.Objects.Select(doc.Objects.Select(o => o.Id).ToList());
             Assert.Equal(Result.Success, Run(new getSelectionSumm()));
-            Assert.Contains("Selected 9 objects: 6 nodes, 2 beams, 0 plates, 1 other", output.ToString());
+            Assert.Contains("Selected 10 objects: 6 nodes, 2 beams, 1 plates, 1 other", output.ToString());
         }
 
         [Fact]
@@ -309,14 +314,6 @@ namespace ZenviNia.Tests
             id = model.Data.Nodes[5].Guid;
             doc.Objects.Delete(id, true);
             Assert.Equal(id, model.Data.Nodes[5].Guid);
-        }
-
-        [Fact]
-        public void ImportRegistersTheTextFileType()
-        {
-            FileTypeList types = (FileTypeList)Hook(plugIn, typeof(FileImportPlugIn), "AddFileTypes", new FileReadOptions());
-            List<string> extensions = (List<string>)typeof(FileTypeList).GetField("Extensions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(types);
-            Assert.Equal(new[] { "txt" }, extensions);
         }
     }
 }

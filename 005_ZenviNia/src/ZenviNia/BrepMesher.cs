@@ -180,18 +180,8 @@ namespace ZenviNia
             {
                 int[] f = faces[k];
                 List<Point3d> poly = f.Select(i => verts[i]).ToList();
-                Vector3d n = Vector3d.Zero;
-                for (int i = 0; i < poly.Count; i++)
-                    n += Vector3d.CrossProduct(poly[i] - poly[0], poly[(i + 1) % poly.Count] - poly[0]);
-                if (!n.Unitize() || Math.Abs((p - poly[0]) * n) > Math.Max(tol, 1e-6))
-                    continue;
-                double s = 0;
-                for (int i = 0; i < poly.Count; i++)
-                {
-                    Vector3d a = poly[i] - p, b = poly[(i + 1) % poly.Count] - p;
-                    s += Structure.Elements.BasicOpenNurbs.calcAngleBetweenVectors(n, a, b);
-                }
-                if (Math.Abs(s) < Math.PI)
+                Vector3d n = Structure.Elements.BasicOpenNurbs.newell(poly);
+                if (!n.Unitize() || Math.Abs((p - poly[0]) * n) > Math.Max(tol, 1e-6) || !Structure.Elements.BasicOpenNurbs.inside(poly, p, n))
                     continue;
                 verts.Add(p);
                 int c = verts.Count - 1;

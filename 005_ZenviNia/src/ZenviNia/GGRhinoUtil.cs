@@ -148,8 +148,6 @@ namespace ZenviNia
             ggGHUtil.CurrentModel = model;
             bool redraw = akd.aoa;
             akd.aof();
-            bool suspended = EventWatcher.IsAddEventSuspended();
-            EventWatcher.SuspendAddEvents();
             foreach (StrandNode node in model.Data.Nodes)
                 if (node != null)
                     ggGHUtil.bakeNode(doc, node);
@@ -159,7 +157,6 @@ namespace ZenviNia
             foreach (Strand7AreaElement plate in model.Data.Plates)
                 if (plate != null)
                     ggGHUtil.bakeFE(doc, plate);
-            EventWatcher.SetAddEventSuspended(suspended);
             if (redraw)
                 akd.aoe(true);
         }
@@ -292,7 +289,7 @@ namespace ZenviNia
             List<string> errors = new List<string>();
             try
             {
-                StructureAnalysisModel model = ExtractModel(text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None).ToList(), ref errors);
+                StructureAnalysisModel model = ExtractModel(FieldCleaner.SplitLines(text), ref errors);
                 ggGHUtil.Databases.Add(model);
                 ggGHUtil.CurrentModel = model;
             }
@@ -340,7 +337,7 @@ namespace ZenviNia
         {
             Directory.CreateDirectory(SettingsDirectory);
             List<string> lines = new List<string>();
-            foreach (FieldInfo f in SettingFields())
+            foreach (FieldInfo f in typeof(StructDocOptions).GetFields())
                 lines.Add(f.Name + "=" + Convert.ToString(f.GetValue(StructureModel.DocOptions), CultureInfo.InvariantCulture));
             File.WriteAllLines(SettingsFile, lines);
             RhinoApp.WriteLine("Settings saved to " + SettingsFile);
@@ -349,7 +346,7 @@ namespace ZenviNia
         {
             if (!File.Exists(SettingsFile))
                 return;
-            Dictionary<string, FieldInfo> fields = SettingFields().ToDictionary(f => f.Name);
+            Dictionary<string, FieldInfo> fields = typeof(StructDocOptions).GetFields().ToDictionary(f => f.Name);
             foreach (string line in File.ReadAllLines(SettingsFile))
             {
                 int i = line.IndexOf('=');
@@ -357,13 +354,9 @@ namespace ZenviNia
                 if (i > 0 && fields.TryGetValue(line.Substring(0, i), out f))
                 {
                     string value = line.Substring(i + 1);
-                    f.SetValue(StructureModel.DocOptions, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
+                    f.SetValue(StructureModel.DocOptions, Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
                 }
             }
-        }
-        static IEnumerable<FieldInfo> SettingFields()
-        {
-            return typeof(StructDocOptions).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string));
         }
         #endregion
 

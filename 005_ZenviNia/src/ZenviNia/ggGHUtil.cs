@@ -906,6 +906,7 @@ namespace ZenviNia
         public static Guid bakeFE(RhinoDoc rhinoDoc, IStructFiniteElement elem)
         {
             bool orig = GGRhinoUtil.Instance.EventWatcher.IsAddEventSuspended();
+            GGRhinoUtil.Instance.EventWatcher.SuspendAddEvents();
             Strand7AreaElement e = CurrentModel.Data.Plates[elem.ID];
             if (e == null)
             {

@@ -124,15 +124,19 @@ namespace Grasshopper.Kernel
             else if (t == typeof(Vector3d)) { Vector3d v = Vector3d.Zero; if (ToVector3d(value, ref v, GH_Conversion.Both)) r = v; }
             else if (typeof(Curve).IsAssignableFrom(t)) { Curve c = null; if (ToCurve(value, ref c, GH_Conversion.Both)) r = c; }
             else if (typeof(Brep).IsAssignableFrom(t)) { Brep b = null; if (ToBrep(value, ref b, GH_Conversion.Both)) r = b; }
-            else if (typeof(IGH_Goo).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t.GetConstructor(Type.EmptyTypes) != null)
+            else if (typeof(IGH_Goo).IsAssignableFrom(t))
             {
-                IGH_Goo goo = (IGH_Goo)Activator.CreateInstance(t);
-                if (goo.CastFrom(value)) r = goo;
+                IGH_Goo goo = NewGoo(t);
+                if (goo == null) r = ToGoo(value);
+                else if (goo.CastFrom(value)) r = goo;
             }
-            else if (typeof(IGH_Goo).IsAssignableFrom(t)) r = ToGoo(value);
             if (r is Q result) { target = result; return true; }
             return false;
         }
+
+        /// <summary>An empty goo of the type, or null when it is no goo type that can be made (abstract, an interface, no parameterless constructor).</summary>
+        internal static IGH_Goo NewGoo(Type t) =>
+            typeof(IGH_Goo).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t.GetConstructor(Type.EmptyTypes) != null ? (IGH_Goo)Activator.CreateInstance(t) : null;
 
         private static bool None<X>(object value, out X result) { result = default(X); return false; }
 

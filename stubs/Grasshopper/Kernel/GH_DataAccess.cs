@@ -119,12 +119,8 @@ namespace Grasshopper.Kernel
             if (item is T direct) { result = direct; return true; }
             if (!(item is IGH_Goo goo)) return false;
             if (goo.CastTo(out result)) return true;
-            Type t = typeof(T);
-            if (typeof(IGH_Goo).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && t.GetConstructor(Type.EmptyTypes) != null)
-            {
-                IGH_Goo target = (IGH_Goo)Activator.CreateInstance(t);
-                if (target.CastFrom(goo) || target.CastFrom(goo.ScriptVariable())) { result = (T)target; return true; }
-            }
+            IGH_Goo target = GH_Convert.NewGoo(typeof(T));
+            if (target != null && (target.CastFrom(goo) || target.CastFrom(goo.ScriptVariable()))) { result = (T)target; return true; }
             if (goo.ScriptVariable() is T value) { result = value; return true; }
             return false;
         }

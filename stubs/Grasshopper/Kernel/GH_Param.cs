@@ -80,12 +80,7 @@ namespace Grasshopper.Kernel
         }
 
         /// <summary>Makes an empty goo of this parameter's type, or null for interface types.</summary>
-        protected virtual T InstantiateT()
-        {
-            Type t = typeof(T);
-            if (t.IsAbstract || t.IsInterface || t.GetConstructor(Type.EmptyTypes) == null) return null;
-            return (T)Activator.CreateInstance(t);
-        }
+        protected virtual T InstantiateT() => (T)GH_Convert.NewGoo(typeof(T));
 
         /// <summary>Converts a goo or plain value into this parameter's goo type, the way a wire does.</summary>
         protected bool ConvertData(object data, out T result)

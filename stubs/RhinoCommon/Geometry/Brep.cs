@@ -43,6 +43,8 @@ namespace Rhino.Geometry
 
         internal static double Tol(double tol) => Math.Max(tol, 1e-9);
         private static bool Same(Point3d a, Point3d b, double tol) => a.DistanceTo(b) <= tol;
+        /// <summary>The edge runs between a and b, in either direction.</summary>
+        private static bool SameSegment(EdgeRec e, Point3d a, Point3d b, double tol) => (Same(e.A, a, tol) && Same(e.B, b, tol)) || (Same(e.A, b, tol) && Same(e.B, a, tol));
         /// <summary>Edges: loop segments merged where two faces run along the same two end points.</summary>
         internal List<EdgeRec> Edge(double tol = 1e-6)
         {
@@ -56,7 +58,7 @@ namespace Rhino.Geometry
                     {
                         Point3d a = l[i], b = l[(i + 1) % l.Count];
                         if (Same(a, b, tol)) continue;
-                        EdgeRec e = r.FirstOrDefault(x => (Same(x.A, a, tol) && Same(x.B, b, tol)) || (Same(x.A, b, tol) && Same(x.B, a, tol)));
+                        EdgeRec e = r.FirstOrDefault(x => SameSegment(x, a, b, tol));
                         if (e == null) { e = new EdgeRec { A = a, B = b }; r.Add(e); }
                         e.Uses.Add((fi, li));
                     }
@@ -212,7 +214,7 @@ namespace Rhino.Geometry
             var segs = parts.Select(b => b.Edge(tol)).ToList();
             for (int i = 0; i < parts.Count; i++)
                 for (int j = i + 1; j < parts.Count; j++)
-                    if (Root(i) != Root(j) && segs[i].Any(a => segs[j].Any(b => (Same(a.A, b.A, tol) && Same(a.B, b.B, tol)) || (Same(a.A, b.B, tol) && Same(a.B, b.A, tol)))))
+                    if (Root(i) != Root(j) && segs[i].Any(a => segs[j].Any(b => SameSegment(a, b.A, b.B, tol))))
                         group[Root(j)] = Root(i);
             var r = new List<Brep>();
             foreach (var g in Enumerable.Range(0, parts.Count).GroupBy(Root))
@@ -345,7 +347,6 @@ namespace Rhino.Geometry
             {
                 Face f = m_faces[fi];
                 Vector3d n = FaceNormal(f);
-                FaceAreaCentroid(f, out double _, out Point3d c);
                 Vector3d x = f[0][1] - f[0][0]; x = x - (x * n) * n; if (!x.Unitize()) x.PerpendicularTo(n);
                 Plane pl = new Plane(f[0][0], x, Vector3d.CrossProduct(n, x));
                 Point3d q = pl.ClosestPoint(testPoint);

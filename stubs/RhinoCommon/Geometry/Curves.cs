@@ -357,24 +357,22 @@ namespace Rhino.Geometry
             var p = pts.Where(q => q.IsValid).ToList();
             if (p.Count < 2) return false;
             Point3d c = new Point3d(p.Average(q => q.X), p.Average(q => q.Y), p.Average(q => q.Z));
+            // the widest direction from the first point
+            Vector3d x = Vector3d.Zero;
+            foreach (Point3d q in p) if ((q - p[0]).Length > x.Length) x = q - p[0];
             Vector3d n = Newell(p);
             if (n.Length <= 1e-14)
             {
-                // straight or degenerate: take the widest direction and any normal to it
-                Vector3d dir = Vector3d.Zero;
-                foreach (Point3d q in p) if ((q - p[0]).Length > dir.Length) dir = q - p[0];
-                if (dir.Length <= 1e-14) return false;
-                Vector3d nn = Vector3d.Zero; nn.PerpendicularTo(dir);
-                plane = new Plane(p[0], dir, Vector3d.CrossProduct(nn, dir));
+                // straight or degenerate: any normal to the widest direction
+                if (x.Length <= 1e-14) return false;
+                Vector3d nn = Vector3d.Zero; nn.PerpendicularTo(x);
+                plane = new Plane(p[0], x, Vector3d.CrossProduct(nn, x));
                 return true;
             }
-            Point3d start = p[0];
-            Vector3d x = Vector3d.Zero;
-            foreach (Point3d q in p) if ((q - start).Length > x.Length) x = q - start;
             n.Unitize();
             x = x - (x * n) * n;
             if (!x.Unitize()) x.PerpendicularTo(n);
-            plane = new Plane(start, x, Vector3d.CrossProduct(n, x));
+            plane = new Plane(p[0], x, Vector3d.CrossProduct(n, x));
             foreach (Point3d q in p) if (Math.Abs(plane.DistanceTo(q)) > Math.Max(tolerance, 1e-12)) { plane = Plane.Unset; return false; }
             plane.Origin = c;
             return true;

@@ -114,15 +114,14 @@ namespace Rhino.Geometry
         /// </summary>
         public static Transform ChangeBasis(Plane plane0, Plane plane1)
         {
-            Transform from0 = FromRows(plane0.XAxis.X, plane0.YAxis.X, plane0.ZAxis.X, plane0.Origin.X,
-                                       plane0.XAxis.Y, plane0.YAxis.Y, plane0.ZAxis.Y, plane0.Origin.Y,
-                                       plane0.XAxis.Z, plane0.YAxis.Z, plane0.ZAxis.Z, plane0.Origin.Z);
-            Transform from1 = FromRows(plane1.XAxis.X, plane1.YAxis.X, plane1.ZAxis.X, plane1.Origin.X,
-                                       plane1.XAxis.Y, plane1.YAxis.Y, plane1.ZAxis.Y, plane1.Origin.Y,
-                                       plane1.XAxis.Z, plane1.YAxis.Z, plane1.ZAxis.Z, plane1.Origin.Z);
-            if (!from1.TryGetInverse(out Transform to1)) return Unset;
-            return to1 * from0;
+            if (!FromPlane(plane1).TryGetInverse(out Transform to1)) return Unset;
+            return to1 * FromPlane(plane0);
         }
+        /// <summary>Takes plane coordinates (a,b,c) to the world point they name.</summary>
+        private static Transform FromPlane(Plane p)
+            => FromRows(p.XAxis.X, p.YAxis.X, p.ZAxis.X, p.Origin.X,
+                        p.XAxis.Y, p.YAxis.Y, p.ZAxis.Y, p.Origin.Y,
+                        p.XAxis.Z, p.YAxis.Z, p.ZAxis.Z, p.Origin.Z);
         /// <summary>Moves and turns geometry so plane0 lands on plane1.</summary>
         public static Transform PlaneToPlane(Plane plane0, Plane plane1) => ChangeBasis(plane1, Plane.WorldXY) * ChangeBasis(Plane.WorldXY, plane0);
         /// <summary>Gauss-Jordan inverse; false when singular.</summary>

@@ -58,8 +58,6 @@ namespace ZenviNia.GH.Structure
             string text = null;
             if (shape != null)
                 prop = ggGHUtil.allocateSection(shape.Value, name, material, prms);
-            else if (profile is GH_String)
-                prop = ggGHUtil.allocateSection(((GH_String)profile).Value, name, material, prms);
             else if ((geometry = GH_Convert.ToGeometryBase(profile)) != null)
                 prop = ggGHUtil.allocateSection(geometry, name, material, prms);
             else if (GH_Convert.ToString(profile, out text, GH_Conversion.Both))

@@ -285,8 +285,12 @@ namespace ZenviNia.Ifc
       internal IfcObjectPlacement mObjectPlacement = null;
       internal IfcProductDefinitionShape mRepresentation = null;
       internal IfcRelContainedInSpatialStructure mContainedInStructure = null;
+      /// <summary>The assignment of the members that analyse this product (IfcRelAssignsToProduct).</summary>
+      internal IfcRelAssignsToProduct mReferencedBy = null;
       public IfcObjectPlacement ObjectPlacement { get { return mObjectPlacement; } set { mObjectPlacement = value; } }
       public IfcProductDefinitionShape Representation { get { return mRepresentation; } set { mRepresentation = value; } }
+      /// <summary>From the product's placement to world coordinates.</summary>
+      internal Rhino.Geometry.Transform PlacementTransform { get { return mObjectPlacement == null ? Rhino.Geometry.Transform.Identity : mObjectPlacement.Transform; } }
 
       protected IfcProduct() : base() { }
       protected IfcProduct(DatabaseIfc db) : base(db) { }

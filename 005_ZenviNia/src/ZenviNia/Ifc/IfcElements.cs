@@ -155,11 +155,10 @@ namespace ZenviNia.Ifc
             new IfcRelConnectsStructuralElement(this, member);
             return;
          }
-         IfcRelAssignsToProduct rap = mDatabase.Objects.OfType<IfcRelAssignsToProduct>().FirstOrDefault(x => x.RelatingProduct == this);
-         if (rap == null)
+         if (mReferencedBy == null)
             new IfcRelAssignsToProduct(this, member);
          else
-            rap.AddRelated(member);
+            mReferencedBy.AddRelated(member);
       }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + S(mTag); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)

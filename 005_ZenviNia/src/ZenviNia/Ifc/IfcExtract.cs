@@ -208,7 +208,6 @@ namespace ZenviNia.Ifc
          IfcUnitAssignment units = db.Context == null ? null : db.Context.UnitsInContext;
          mFactors = new IfcStructuralAction.LoadScaleFactors(mScale, units == null ? 1 : units.ScaleSI(IfcUnitEnum.FORCEUNIT));
       }
-      private double pressureFactor { get { return mFactors.PlanarForceFactor; } }
 
       internal void Read(IfcStructuralAnalysisModel sam)
       {
@@ -309,8 +308,7 @@ namespace ZenviNia.Ifc
 
       private void readSurfaceMember(IfcStructuralSurfaceMember ssm)
       {
-         IfcMaterialSelect ms = ssm.MaterialSelect;
-         int prop = plateProperty(ssm.Thickness * mScale, ms == null ? null : ms.PrimaryMaterial());
+         int prop = plateProperty(ssm.Thickness * mScale, ssm.Material);
          Transform xf = Transform.Scale(Point3d.Origin, mScale) * ssm.PlacementTransform;
          List<int> plates = new List<int>();
          foreach (IfcFace face in ssm.Extract<IfcFace>())
@@ -356,7 +354,7 @@ namespace ZenviNia.Ifc
          if (mMaterials.TryGetValue(material, out id))
             return id;
          Func<string, double, double> value = (name, factor) => { double v = material.Property(name); return double.IsNaN(v) ? 0 : v * factor; };
-         double stress = pressureFactor, density = mFactors.ForceFactor / mScale / mScale / mScale;
+         double stress = mFactors.PlanarForceFactor;
          StructMaterialElasticIso mat = new StructMaterialElasticIso(mModel.Data.Materials.reserveID(1), material.Name, value("YoungModulus", stress), value("PoissonRatio", 1), value("ShearModulus", stress), value("MassDensity", 1), value("ThermalExpansionCoefficient", 1), 0);
          mModel.Data.Materials.Add(mat);
          mMaterials[material] = mat.ID;
@@ -505,7 +503,7 @@ namespace ZenviNia.Ifc
             IfcPolyline axis = element.Representation == null ? null : element.Representation.Representations.Where(r => r.RepresentationIdentifier == "Axis").SelectMany(r => r.Items).OfType<IfcPolyline>().FirstOrDefault();
             if (axis == null || axis.Points.Count < 2)
                continue;
-            Transform xf = Transform.Scale(Point3d.Origin, mScale) * (element.ObjectPlacement == null ? Transform.Identity : element.ObjectPlacement.Transform);
+            Transform xf = Transform.Scale(Point3d.Origin, mScale) * element.PlacementTransform;
             Point3d p1 = xf * axis.Points[0].Location, p2 = xf * axis.Points[axis.Points.Count - 1].Location;
             if (p1.DistanceTo(p2) <= mTolerance)
                continue;

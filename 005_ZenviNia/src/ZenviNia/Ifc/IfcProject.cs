@@ -249,12 +249,12 @@ namespace ZenviNia.Ifc
       internal SET<IfcRelServicesBuildings> mServicedBySystems = new SET<IfcRelServicesBuildings>();
 
       protected IfcSpatialElement() : base() { }
-      /// <summary>A spatial element within host (a spatial element or the project), placed relative to it.</summary>
-      protected IfcSpatialElement(IfcObjectDefinition host, string name) : base(host.Database)
+      /// <summary>A spatial element within host (a spatial element or the project), placed relative to it at placement (the host's origin when null).</summary>
+      protected IfcSpatialElement(IfcObjectDefinition host, string name, IfcAxis2Placement3D placement = null) : base(host.Database)
       {
          Name = name;
          IfcProduct hostProduct = host as IfcProduct;
-         mObjectPlacement = new IfcLocalPlacement(hostProduct == null ? null : hostProduct.ObjectPlacement, mDatabase.Factory.XYPlanePlacement);
+         mObjectPlacement = new IfcLocalPlacement(hostProduct == null ? null : hostProduct.ObjectPlacement, placement ?? mDatabase.Factory.XYPlanePlacement);
          host.AddAggregated(this);
       }
       public void AddElement(IfcProduct product)
@@ -299,11 +299,7 @@ namespace ZenviNia.Ifc
       internal double mElevation = double.NaN;
       public double Elevation { get { return double.IsNaN(mElevation) ? 0 : mElevation; } set { mElevation = value; } }
       internal IfcBuildingStorey() : base() { }
-      public IfcBuildingStorey(IfcBuilding host, string name, double elevation) : base(host, name)
-      {
-         mElevation = elevation;
-         mObjectPlacement = new IfcLocalPlacement(host.ObjectPlacement, new IfcAxis2Placement3D(new IfcCartesianPoint(mDatabase, 0, 0, elevation)));
-      }
+      public IfcBuildingStorey(IfcBuilding host, string name, double elevation) : base(host, name, new IfcAxis2Placement3D(new IfcCartesianPoint(host.Database, 0, 0, elevation))) { mElevation = elevation; }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + D(mElevation); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
       {

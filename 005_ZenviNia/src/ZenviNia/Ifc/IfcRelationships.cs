@@ -97,12 +97,18 @@ namespace ZenviNia.Ifc
       internal IfcProduct mRelatingProduct = null;
       public IfcProduct RelatingProduct { get { return mRelatingProduct; } }
       internal IfcRelAssignsToProduct() : base() { }
-      public IfcRelAssignsToProduct(IfcProduct relating, IfcObjectDefinition related) : base(relating.Database, new List<IfcObjectDefinition>() { related }) { mRelatingProduct = relating; }
+      public IfcRelAssignsToProduct(IfcProduct relating, IfcObjectDefinition related) : base(relating.Database, new List<IfcObjectDefinition>() { related }) { setRelating(relating); }
+      private void setRelating(IfcProduct relating)
+      {
+         mRelatingProduct = relating;
+         if (relating != null && relating.mReferencedBy == null)
+            relating.mReferencedBy = this;
+      }
       protected override string BuildStringSTEP(ReleaseVersion release) { return base.BuildStringSTEP(release) + "," + L(mRelatingProduct); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
       {
          base.ParseStepFields(value, ref pos, schema, job, dictionary);
-         mRelatingProduct = link<IfcProduct>(value, ref pos, dictionary);
+         setRelating(link<IfcProduct>(value, ref pos, dictionary));
       }
    }
    #endregion

@@ -90,8 +90,6 @@ namespace ZenviNia.Ifc
          }
          return null;
       }
-      /// <summary>From the item's placement to world coordinates.</summary>
-      internal Transform PlacementTransform { get { return mObjectPlacement == null ? Transform.Identity : mObjectPlacement.Transform; } }
       protected override bool DisposeWorker(bool children)
       {
          foreach (IfcRelConnectsStructuralActivity rcsa in mAssignedStructuralActivity.ToList())

@@ -208,10 +208,11 @@ namespace ZenviNia.Structure
                   cache.SlabTypes[prop.ID] = type;
                }
                IfcSlab slab = new IfcSlab(storey.ixn, type, pair.Value);
+               HashSet<IfcFace> faces = new HashSet<IfcFace>(pair.Value.CfsFaces);
                foreach (Strand7AreaElement plate in Data.Plates)
                {
                   IfcStructuralSurfaceMember ssm = plate == null ? null : plate.IfcStructMember as IfcStructuralSurfaceMember;
-                  if (ssm != null && ssm.Extract<IfcFace>().Any(f => pair.Value.CfsFaces.Contains(f)))
+                  if (ssm != null && ssm.Extract<IfcFace>().Any(faces.Contains))
                      slab.AddMember(ssm);
                }
             }

@@ -42,8 +42,7 @@ namespace ZenviNia.Structure
             StructNode a = Model.Data.Nodes[m_nodeIDs[0]], b = Model.Data.Nodes[m_nodeIDs[1]];
             if (a == null || b == null)
                 return Guid.Empty;
-            if (mGuid != Guid.Empty)
-                doc.Objects.Delete(mGuid, true);
+            deleteObj(doc);
             LineCurve lc = new LineCurve(new Line(a.Point, b.Point));
             lc.Transform(GGRhino.GGRhino.mXformToCAD);
             mGuid = doc.Objects.AddCurve(lc, DrawAttributes(doc, StructureModel.Layers.cqc));

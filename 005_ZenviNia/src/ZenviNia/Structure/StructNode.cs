@@ -147,8 +147,7 @@ namespace ZenviNia.Structure
         {
             if (doc == null || !mPoint.IsValid)
                 return Guid.Empty;
-            if (mGuid != Guid.Empty)
-                doc.Objects.Delete(mGuid, true);
+            deleteObj(doc);
             Point3d p = mPoint;
             p.Transform(GGRhino.GGRhino.mXformToCAD);
             mGuid = doc.Objects.AddPoint(p, DrawAttributes(doc, StructureModel.Layers.NodeLayer));

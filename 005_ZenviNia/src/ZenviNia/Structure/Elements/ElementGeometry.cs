@@ -5,7 +5,7 @@ using Rhino.Geometry;
 
 namespace ZenviNia.Structure.Elements
 {
-    /// <summary>Vector helpers of the element geometry.</summary>
+    /// <summary>Vector and polygon helpers of the element geometry.</summary>
     internal static class BasicOpenNurbs
     {
         /// <summary>Angle between two vectors in radians, 0 to pi; 0 when either is zero.</summary>
@@ -33,6 +33,30 @@ namespace ZenviNia.Structure.Elements
             return Vector3d.CrossProduct(pa, pb) * n < 0 ? -angle : angle;
         }
         internal static Point3d calcMidPoint(Point3d a, Point3d b) { return new Point3d((a.X + b.X) / 2, (a.Y + b.Y) / 2, (a.Z + b.Z) / 2); }
+        /// <summary>Normal of a polygon by Newell's method, length = twice its area.</summary>
+        internal static Vector3d newell(List<Point3d> p)
+        {
+            Vector3d n = Vector3d.Zero;
+            for (int i = 0, c = p.Count; i < c; i++)
+            {
+                Point3d a = p[i], b = p[(i + 1) % c];
+                n += new Vector3d((a.Y - b.Y) * (a.Z + b.Z), (a.Z - b.Z) * (a.X + b.X), (a.X - b.X) * (a.Y + b.Y));
+            }
+            return n;
+        }
+        /// <summary>Point in polygon by the winding of the edges around the normal n; false on a corner.</summary>
+        internal static bool inside(List<Point3d> poly, Point3d q, Vector3d n)
+        {
+            double angle = 0;
+            for (int i = 0, c = poly.Count; i < c; i++)
+            {
+                Vector3d a = poly[i] - q, b = poly[(i + 1) % c] - q;
+                if (a.IsTiny(1e-12) || b.IsTiny(1e-12))
+                    return false;
+                angle += calcAngleBetweenVectors(n, a, b);
+            }
+            return Math.Abs(angle) > Math.PI;
+        }
     }
 
     /// <summary>Member frame built from its end points.</summary>

@@ -46,8 +46,7 @@ namespace ZenviNia.Structure
             Polyline pl = Outline();
             if (doc == null || pl == null)
                 return Guid.Empty;
-            if (mGuid != Guid.Empty)
-                doc.Objects.Delete(mGuid, true);
+            deleteObj(doc);
             PolylineCurve c = new PolylineCurve(pl);
             c.Transform(GGRhino.GGRhino.mXformToCAD);
             mGuid = doc.Objects.AddCurve(c, DrawAttributes(doc, StructureModel.Layers.cqd));

@@ -80,9 +80,7 @@ namespace ZenviNia.Structure.Props
         {
             if (double.IsNaN(ratio) || ratio <= 0)
                 ratio = 1;
-            StructBaseProperties ret = Scaled(ratio);
-            ret.CalcProperties();
-            return ret;
+            return Scaled(ratio);
         }
 
         /// <summary>Offset that brings the insertion point of the profile to the origin.</summary>

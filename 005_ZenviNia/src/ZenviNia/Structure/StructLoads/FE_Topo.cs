@@ -112,17 +112,6 @@ namespace ZenviNia.Structure.StructLoads
         }
 
         private List<Point3d> points(List<int> loop) { return loop.Select(i => mPoints[i]).ToList(); }
-        /// <summary>Normal of a loop by Newell's method, length = twice its area.</summary>
-        private static Vector3d newell(List<Point3d> p)
-        {
-            Vector3d n = Vector3d.Zero;
-            for (int i = 0, c = p.Count; i < c; i++)
-            {
-                Point3d a = p[i], b = p[(i + 1) % c];
-                n += new Vector3d((a.Y - b.Y) * (a.Z + b.Z), (a.Z - b.Z) * (a.X + b.X), (a.X - b.X) * (a.Y + b.Y));
-            }
-            return n;
-        }
         private static Point3d centre(List<Point3d> p)
         {
             double x = 0, y = 0, z = 0;
@@ -132,7 +121,7 @@ namespace ZenviNia.Structure.StructLoads
         private bool isFace(List<int> loop, bool planarOnly, bool noChords)
         {
             List<Point3d> p = points(loop);
-            Vector3d n = newell(p);
+            Vector3d n = BasicOpenNurbs.newell(p);
             if (n.Length < 1e-12)
                 return false;
             n.Unitize();
@@ -162,26 +151,13 @@ namespace ZenviNia.Structure.StructLoads
                     continue;
                 if (Math.Abs((kv.Value - c) * n) > 0.001 * size)
                     continue;
-                if (inside(flat, pl.ClosestPoint(kv.Value), n))
+                if (BasicOpenNurbs.inside(flat, pl.ClosestPoint(kv.Value), n))
                     return false;
             }
             return true;
         }
-        /// <summary>Point in polygon by the winding of the edges around the normal.</summary>
-        private static bool inside(List<Point3d> poly, Point3d q, Vector3d n)
-        {
-            double angle = 0;
-            for (int i = 0, c = poly.Count; i < c; i++)
-            {
-                Vector3d a = poly[i] - q, b = poly[(i + 1) % c] - q;
-                if (a.IsTiny(1e-12) || b.IsTiny(1e-12))
-                    return false;
-                angle += BasicOpenNurbs.calcAngleBetweenVectors(n, a, b);
-            }
-            return Math.Abs(angle) > Math.PI;
-        }
         /// <summary>Area of a flat or nearly flat polygon.</summary>
-        private static double area(List<Point3d> p) { return newell(p).Length / 2; }
+        private static double area(List<Point3d> p) { return BasicOpenNurbs.newell(p).Length / 2; }
 
         /// <summary>
         /// Node loads of the tributary areas: for each loading (with the case at the same position
@@ -218,7 +194,7 @@ namespace ZenviNia.Structure.StructLoads
                 {
                     List<Point3d> p = points(face);
                     Point3d c = centre(p);
-                    Vector3d n = newell(p);
+                    Vector3d n = BasicOpenNurbs.newell(p);
                     n.Unitize();
                     Vector3d d = useDir ? dir : n;
                     double factor = projected ? Math.Abs(n * d) : 1;
