@@ -70,9 +70,8 @@ namespace ZenviNia.GH.Structure
                 {
                 }
             }
-            // The vector is rescaled only when the unit is not Pa. Because factor is the
-            // reciprocal of the unit factor, dividing by it multiplies the vector by that unit
-            // factor.
+            // The vector is rescaled to Pa only when the unit is not Pa: factor is pascals in one
+            // unit, the reciprocal of the unit factor.
             Vector3d v = d.Value;
             double factor = 1;
             if (unitInput != Units.Stress.Pa)
@@ -80,7 +79,7 @@ namespace ZenviNia.GH.Structure
                 // The 1.0f literal is single precision, so the reciprocal is rounded to float
                 // accuracy before it is widened to double.
                 factor = 1.0f / Units.GetPressureUnitFactor(unitInput);
-                v = new Vector3d(v.X / factor, v.Y / factor, v.Z / factor);
+                v = new Vector3d(v.X * factor, v.Y * factor, v.Z * factor);
             }
             // Both default to 0, the centre of the range -1..1. Values outside that range are
             // passed on unchecked.

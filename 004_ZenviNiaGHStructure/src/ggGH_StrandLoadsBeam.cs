@@ -225,8 +225,8 @@ namespace ZenviNia.GH.Structure
       bool local = false;
       bool projected = false;
       Units.ForcePerLength unit = Units.ForcePerLength.KPERM;
-      DA.GetData(4, ref projected);
-      DA.GetData(5, ref local);
+      DA.GetData(4, ref local);
+      DA.GetData(5, ref projected);
       // Both flags are reported together. The load is still allocated with the values read.
       if (local & projected)
         AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Warning, "Projected load not applicable when local axis nominated");
@@ -248,9 +248,9 @@ namespace ZenviNia.GH.Structure
             AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "List must comprise of elements");
             return;
           }
-          // A projected load uses the GLOBAL axis reference, and every other case uses LOCAL. The
+          // Local Axis selects the LOCAL axis reference, otherwise GLOBAL. The
           // intensity is converted once, here, for every element in the list.
-          List<ZenviNia.Structure.StructLoads.StructLoad> loads = ggGHUtil.allocateLoadBeamUDL(list, gLoadCase.Value, projected ? ZenviNia.Structure.StructLoads.AxisReference.GLOBAL : ZenviNia.Structure.StructLoads.AxisReference.LOCAL, dir, factor * val, local);
+          List<ZenviNia.Structure.StructLoads.StructLoad> loads = ggGHUtil.allocateLoadBeamUDL(list, gLoadCase.Value, local ? ZenviNia.Structure.StructLoads.AxisReference.LOCAL : ZenviNia.Structure.StructLoads.AxisReference.GLOBAL, dir, factor * val, projected);
           List<GH_StructLoad> gLoads = new List<GH_StructLoad>(loads.Count);
           for (int i = 0; i < loads.Count; i++)
           {
@@ -266,7 +266,7 @@ namespace ZenviNia.GH.Structure
       {
         // The single-beam overload takes an extra string argument. Here it is passed as an empty
         // string.
-        ZenviNia.Structure.StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamUDL(gbeam.Value, gLoadCase.Value, projected ? ZenviNia.Structure.StructLoads.AxisReference.GLOBAL : ZenviNia.Structure.StructLoads.AxisReference.LOCAL, dir, factor * val, local, "");
+        ZenviNia.Structure.StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamUDL(gbeam.Value, gLoadCase.Value, local ? ZenviNia.Structure.StructLoads.AxisReference.LOCAL : ZenviNia.Structure.StructLoads.AxisReference.GLOBAL, dir, factor * val, projected, "");
         mExistData.Add(load.ID);
         DA.SetDataList(0, new List<GH_StructLoad> { new GH_StructLoad(load) });
         return;
@@ -351,9 +351,9 @@ namespace ZenviNia.GH.Structure
       }
       bool local = false;
       bool projected = false;
-      // index is 1 only when the flag input was read and true. A missing value gives 0, which
-      // selects the LOCAL axis reference below.
-      int index = DA.GetData(4, ref projected) ? (projected ? 1 : 0) : 0;
+      // index is 1 only when the Local Axis input was read and true. A missing value gives 0, which
+      // selects the GLOBAL axis reference below.
+      int index = DA.GetData(4, ref local) ? (local ? 1 : 0) : 0;
       Units.ForcePerLength unit = Units.ForcePerLength.KPERM;
       DA.GetData(5, ref iDir);
       try 
@@ -375,7 +375,7 @@ namespace ZenviNia.GH.Structure
             AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "List must comprise of elements");
             return;
           }
-          List<ZenviNia.Structure.StructLoads.StructLoad> loads = ggGHUtil.allocateLoadBeamUDL(list, gLoadCase.Value,index==0?ZenviNia.Structure.StructLoads.AxisReference.LOCAL:ZenviNia.Structure.StructLoads.AxisReference.GLOBAL, dir, factor * val, local);
+          List<ZenviNia.Structure.StructLoads.StructLoad> loads = ggGHUtil.allocateLoadBeamUDL(list, gLoadCase.Value,index==0?ZenviNia.Structure.StructLoads.AxisReference.GLOBAL:ZenviNia.Structure.StructLoads.AxisReference.LOCAL, dir, factor * val, projected);
           List<GH_StructLoad> gLoads = new List<GH_StructLoad>(loads.Count);
           for (int i = 0; i < loads.Count; i++)
           {
@@ -389,7 +389,7 @@ namespace ZenviNia.GH.Structure
       GH_Beam gbeam = elemGoo as GH_Beam;
       if (gbeam != null && gbeam.IsValid)
       {
-        ZenviNia.Structure.StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamUDL(gbeam.Value, gLoadCase.Value,index==0?ZenviNia.Structure.StructLoads.AxisReference.LOCAL:ZenviNia.Structure.StructLoads.AxisReference.GLOBAL, dir, factor * val, local, "");
+        ZenviNia.Structure.StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamUDL(gbeam.Value, gLoadCase.Value,index==0?ZenviNia.Structure.StructLoads.AxisReference.GLOBAL:ZenviNia.Structure.StructLoads.AxisReference.LOCAL, dir, factor * val, projected, "");
         mExistData.Add(load.ID);
         DA.SetDataList(0, new List<GH_StructLoad> { new GH_StructLoad(load) });
         return;

@@ -335,7 +335,7 @@ namespace ZenviNia.Structure.StructLoads
         }
         public override string ToString()
         {
-            string resString = "LFSC" + Name + ",0," + mTableIds.ToString();
+            string resString = "LFSC" + Name + ",0," + mCaseIds.Count.ToString();
             for(int i=0; i < mCaseIds.Count; i++)
             {
                 resString += "," + mCaseIds[i].ToString() + "," + mTableIds[i].ToString();
