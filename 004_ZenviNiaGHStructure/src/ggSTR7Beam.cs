@@ -127,13 +127,13 @@ namespace ZenviNia.GH.Structure
                 {
                     IStructNode s = ggGHUtil.Node(start_id);
                     if (s != null)
-                        st = s.Point;
+                        st = s.Point * GGRhino.GGRhino.mScaleToCAD;
                 }
                 if (!fn.IsValid && finish_id > 0)
                 {
                     IStructNode f = ggGHUtil.Node(finish_id);
                     if (f != null)
-                        fn = f.Point;
+                        fn = f.Point * GGRhino.GGRhino.mScaleToCAD;
                 }
                 // The reference for orientation is the midpoint of the two ends. For example, ends
                 // (0,0,0) and (4,2,0) give (2,1,0). If either end cannot be resolved, it stays at

@@ -245,13 +245,13 @@ namespace ZenviNia.GH.Structure
                             {
                                 IStructNode iN = ggGHUtil.Node(iNode);
                                 if (iN != null)
-                                    ptI = iN.Point;
+                                    ptI = iN.Point * GGRhino.GGRhino.mScaleToCAD;
                             }
                             if (!ptJ.IsValid && jNode > 0)
                             {
                                 IStructNode iN = ggGHUtil.Node(jNode);
                                 if (iN != null)
-                                    ptJ = iN.Point;
+                                    ptJ = iN.Point * GGRhino.GGRhino.mScaleToCAD;
                             }
 
                             // The reference point is the midpoint of the two ends; if either end
@@ -427,13 +427,13 @@ namespace ZenviNia.GH.Structure
                             {
                                 IStructNode iN = ggGHUtil.Node(iNode);
                                 if (iN != null)
-                                    ptI = iN.Point;
+                                    ptI = iN.Point * GGRhino.GGRhino.mScaleToCAD;
                             }
                             if (!ptJ.IsValid && jNode > 0)
                             {
                                 IStructNode iN = ggGHUtil.Node(jNode);
                                 if (iN != null)
-                                    ptJ = iN.Point;
+                                    ptJ = iN.Point * GGRhino.GGRhino.mScaleToCAD;
                             }
 
                             if (ptI.IsValid && ptJ.IsValid)

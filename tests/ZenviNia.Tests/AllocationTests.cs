@@ -65,7 +65,9 @@ namespace ZenviNia.Tests
             ggGHUtil.releaseNode(b.ID);
             Assert.Null(model.Data.Nodes[2]);
             Assert.Equal(2, model.Data.Nodes.reserveID(1));
-            // A user property id is kept as given.
+            // A user property id is the lowest free one at or above the id given.
+            model.Data.Sections.Add(new STRAND7PointContactProp(1, "P"));
+            Assert.Equal(2, model.Data.Sections.reserveProID(1));
             Assert.Equal(9, model.Data.Sections.reserveProID(9));
         }
 
@@ -91,6 +93,9 @@ namespace ZenviNia.Tests
             Plane p = e.OrientationPlane();
             Assert.Equal(1, p.XAxis.X, 6);
             Assert.Equal(1, p.ZAxis.Y, 6);
+            // An end A offset is written in the member's local axes (0.2 across it).
+            e.AxisVectors[0] = new Vector3d(0.1, 0.2, 0);
+            Assert.Contains("0.2", e.ToString(7.3));
         }
 
         [Fact]

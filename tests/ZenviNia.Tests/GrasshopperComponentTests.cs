@@ -134,10 +134,19 @@ namespace ZenviNia.Tests
             steel.ID = 1;
             model.Data.Materials.Add(steel);
             STRAND7Sect sect = new STRAND7Sect(4, "Sect", steel, new StructPropSec.Parameters());
+            sect.StructProperty = StructBaseProperties.Parse("RHS 0.2 0.1 0.005 0.008");
+            sect.StructProperty.Asy = 0.0012;
             ggDecomposeFrameProp d = Run<ggDecomposeFrameProp>(new GH_StructPropSec(sect));
             Assert.Equal("Sect", Out(d, 0).Single().ToString());
             Assert.Equal("4", Out(d, 1).Single().ToString());
             Assert.Same(steel, ((GH_StructMaterial)Out(d, 3).Single()).Value);
+            // The explicit section reads the wired profile through its text: shape and constants come back.
+            StructBaseProperties back = StructBaseProperties.Parse(Out(d, 2).Single().ToString());
+            Assert.IsType<StructRHSProperties>(back);
+            Assert.Equal(0.2, back.getDepth());
+            Assert.Equal(new[] { sect.StructProperty.A, sect.StructProperty.Iyy, sect.StructProperty.It, 0.0012 }, new[] { back.A, back.Iyy, back.It, back.Asy });
+            // Constants without a shape come back too.
+            Assert.Equal(0.01, StructBaseProperties.Parse(new StructBaseProperties() { A = 0.01 }.ToString()).A);
         }
 
         [Fact]
@@ -173,10 +182,12 @@ namespace ZenviNia.Tests
             ggCreateCableProperty cable = Run<ggCreateCableProperty>("Cable", 20.0, Steel());
             STRAND7Sect c = (STRAND7Sect)((GH_StructPropSec)Out(cable, 0).Single()).Value;
             Assert.Equal(STRAND7Sect.PropType.CableProp, c.mPropType);
-            Assert.Same(c, model.Data.Sections[c.ID]);
             Assert.Single(Out(Run<ggCreateSpringDamperProperty>("Spring", 1.0, 2.0, 3.0), 0));
             Assert.Single(Out(Run<ggSTR7CreateConnectionProperty>("Conn", Steel()), 0));
             Assert.IsType<STRAND7PointContactProp>(((GH_StructPropSec)Out(Run<ggSTR7CreatePointContactProperty>("Contact"), 0).Single()).Value);
+            // Each left at the default Low Prop ID takes the next free id, so the first is still there.
+            Assert.Same(c, model.Data.Sections[c.ID]);
+            Assert.Equal(4, model.Data.Sections.Count(x => x != null));
             // The component's own check: text that names no material is refused before anything is made.
             Assert.Contains("Invalid Material", Errors(Run<ggCreateCableProperty>("Cable", 20.0, "")));
             cable.ClearData();
@@ -274,6 +285,8 @@ namespace ZenviNia.Tests
             GH_FunctionTable table = new GH_FunctionTable(new STRAND7Table(1, "T", STRAND7Table.STRAND7TABLETYPE.PeriodTbl, new List<Tuple<double, double>>() { Tuple.Create(0.1, 1.0) }));
             AssertLicence(Run<ggSTR7SpectralDirVector>("V", new GH_Vector(new Vector3d(1, 0, 0)), table));
             AssertLicence(Run<ggSTR7SpectralLoadFactor>("F", Case(1), table));
+            // Behind the check: the record counts its case/table pairs before listing them.
+            Assert.Equal("LFSCF,0,2,1,1,2,1", new STRAND7SpectralLoadFactor("F", new List<int> { 1, 2 }, new List<STRAND7Table> { table.Value, table.Value }).ToString());
         }
 
         [Fact]

@@ -295,10 +295,16 @@ namespace ZenviNia.Tests
         public void DeletedObjectsLeaveTheModelUntilEitherDisableCommandRuns()
         {
             StructureAnalysisModel model = DrawFrame();
+            ZenviNia.Structure.StructLoads.StructLoadBeamUDL udl = new ZenviNia.Structure.StructLoads.StructLoadBeamUDL(1, model.Data.LoadCases[1], false, false, DIRECTION.Z, -1500);
+            model.Data.Loads.Add(udl);
             doc.Objects.Delete(model.Data.Nodes[2].Guid, true);
             Assert.Equal(Guid.Empty, model.Data.Nodes[2].Guid);
             doc.Objects.Delete(model.Data.Beams[1].Guid, true);
             Assert.Null(model.Data.Beams[1]);
+            // Its load goes with it and the node load stays, so the conversion behind the licence check completes.
+            Assert.Null(model.Data.Loads[udl.ID]);
+            Assert.NotNull(model.Data.Loads[1]);
+            Assert.NotNull(model.ConvertToIfc(ModelView.Ifc4DesignTransfer, new StructureAnalysisModel.ConvertToIfcOptions()));
 
             Assert.Equal(Result.Success, Run(new disableEventWatcher()));
             Guid id = model.Data.Nodes[3].Guid;

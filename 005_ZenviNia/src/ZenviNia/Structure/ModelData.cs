@@ -279,9 +279,12 @@ namespace ZenviNia.Structure
         }
         #endregion
 
+        /// <summary>Load kinds whose applied-to id is a member id.</summary>
+        private static readonly Type[] MemberLoadTypes = { typeof(StructLoadBeamUDL), typeof(StructLoadBeamPoint), typeof(StructLoadDistributed), typeof(StructLoadBeamPrestress), typeof(StructLoadBeamStrain), typeof(StructLoadBeamTemp), typeof(STRAND7BeamNonStrMass) };
         /// <summary>
         /// Drops the model object drawn as this CAD object (the CAD object is already gone):
-        /// a member, plate, solid or line is removed, a node or point is only marked undrawn.
+        /// a member (with its loads), plate, solid or line is removed, a node or point is only
+        /// marked undrawn.
         /// </summary>
         internal bool RemoveRhinoUUID(RhinoDoc doc, Guid uuid)
         {
@@ -305,8 +308,16 @@ namespace ZenviNia.Structure
                 }
             }
             foreach (StructElem e in Beams)
+            {
                 if (e != null && e.Guid == uuid)
+                {
+                    // The loads on the member go with it.
+                    foreach (StructLoad l in Loads)
+                        if (l != null && l.mAppliedTo == e.ID && Array.IndexOf(MemberLoadTypes, l.GetType()) >= 0)
+                            Loads.Remove(l.ID, false);
                     return DeleteCurve(e, false);
+                }
+            }
             foreach (Strand7AreaElement e in Plates)
                 if (e != null && e.Guid == uuid)
                     return DeletePlate(e, false);

@@ -36,8 +36,8 @@ namespace ZenviNia.Structure
         }
         /// <summary>Lowest free id above the given one.</summary>
         public int NextId(int after) { return reserveID(after + 1); }
-        /// <summary>A property id the user gave is kept as it is (an object there is replaced); 0 or less takes the lowest free id.</summary>
-        public int reserveProID(int userID) { return userID > 0 ? userID : reserveID(1); }
+        /// <summary>Lowest free property id at or above the one the user gave; 0 or less takes the lowest free id.</summary>
+        public int reserveProID(int userID) { return reserveID(userID); }
 
         /// <summary>Puts the object in the slot of its id, replacing what was there.</summary>
         public void Add(T item)

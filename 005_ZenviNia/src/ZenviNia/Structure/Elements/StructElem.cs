@@ -213,7 +213,7 @@ namespace ZenviNia.Structure.Elements
                         Vector3d vect = new Vector3d(v.X, v.Y, v.Z);
                         Point3d n1 = Model.Data.Nodes[NodeIds[0]].Point;
                         Point3d n2 = Model.Data.Nodes[NodeIds[1]].Point;
-                        StructElem se = new StructElem(-1, 0, NodeIds[0], NodeIds[1]);
+                        StructElem se = new StructElem(-1, 0, NodeIds[0], NodeIds[1]) { Model = Model };
                         Plane p = se.OrientationPlane();
                         // The origin is zeroed so the change of basis only rotates the vector and
                         // does not translate it.

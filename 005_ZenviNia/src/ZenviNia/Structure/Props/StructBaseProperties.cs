@@ -129,12 +129,39 @@ namespace ZenviNia.Structure.Props
         }
 
         /// <summary>
+        /// Text that Parse reads back: the shape keyword and dimensions (the title without a
+        /// shape), then after '|' the constants A Iyy Izz It Asy Asz ShearLength_y ShearLength_z.
+        /// </summary>
+        public override string ToString()
+        {
+            return ParseText() + " | " + string.Join(" ", new[] { A, Iyy, Izz, It, Asy, Asz, ShearLength_y, ShearLength_z }.Select(v => v.ToString("R", ggBasic.niDOT)));
+        }
+        /// <summary>Shape keyword and dimensions in the order Parse reads them; the title without a shape.</summary>
+        protected virtual string ParseText() { return mTitle; }
+        protected static string ParseText(string key, params double[] dims) { return key + " " + string.Join(" ", dims.Select(v => v.ToString("R", ggBasic.niDOT))); }
+
+        /// <summary>
         /// Reads a profile: a library name ("cp\...", "global\...") gives a profile titled with
         /// its last part; otherwise a shape keyword and its dimensions separated by spaces, e.g.
         /// "I 0.3 0.15 0.0107 0.0071", "CHS 0.1143 0.006", "RECT 0.3 0.2". A bare title gives
-        /// constants only. Null for empty or unreadable text.
+        /// constants only. Constants after '|' (as ToString writes them) replace the derived ones.
+        /// Null for empty or unreadable text.
         /// </summary>
         public static StructBaseProperties Parse(string str)
+        {
+            int bar = str == null ? -1 : str.IndexOf('|');
+            if (bar < 0)
+                return ParseProfile(str);
+            StructBaseProperties ret = ParseProfile(str.Substring(0, bar)) ?? new StructBaseProperties();
+            double[] c = str.Substring(bar + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(v => double.Parse(v, ggBasic.niDOT)).ToArray();
+            if (c.Length == 8)
+            {
+                ret.A = c[0]; ret.Iyy = c[1]; ret.Izz = c[2]; ret.It = c[3];
+                ret.Asy = c[4]; ret.Asz = c[5]; ret.ShearLength_y = c[6]; ret.ShearLength_z = c[7];
+            }
+            return ret;
+        }
+        private static StructBaseProperties ParseProfile(string str)
         {
             if (string.IsNullOrWhiteSpace(str))
                 return null;

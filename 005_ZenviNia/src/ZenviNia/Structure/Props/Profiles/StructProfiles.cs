@@ -22,6 +22,7 @@ namespace ZenviNia.Structure.Props
             Asy = Asz = A * 5 / 6;
         }
         internal override string ShapeText() { return Shape(11834, new[] { 11897, 11777 }, h, b); }
+        protected override string ParseText() { return ParseText("RECT", h, b); }
     }
 
     /// <summary>Solid circle of diameter d.</summary>
@@ -41,6 +42,7 @@ namespace ZenviNia.Structure.Props
             Asy = Asz = A * 0.9;
         }
         internal override string ShapeText() { return Shape(11830, new[] { 11897 }, d); }
+        protected override string ParseText() { return ParseText("CIRC", d); }
     }
 
     /// <summary>Circular hollow section: outside diameter d, wall t.</summary>
@@ -67,6 +69,7 @@ namespace ZenviNia.Structure.Props
             Asy = Asz = A / 2;
         }
         internal override string ShapeText() { return Shape(11801, new[] { 11897, 11797 }, d, t); }
+        protected override string ParseText() { return ParseText("CHS", d, t); }
     }
 
     /// <summary>Rectangular hollow section: depth h, width b, web (side) wall tw, flange wall tf.</summary>
@@ -101,6 +104,7 @@ namespace ZenviNia.Structure.Props
             Asy = 2 * b * tf;
         }
         internal override string ShapeText() { return Shape(11819, new[] { 11897, 11777, 11888, 11903 }, h, b, tw, tf); }
+        protected override string ParseText() { return ParseText("RHS", h, b, tw, tf); }
     }
 
     /// <summary>Doubly symmetric I section: depth h, flange width b, flange tf, web tw, root radius r.</summary>
@@ -124,6 +128,7 @@ namespace ZenviNia.Structure.Props
             Asy = 2 * b * tf * 5 / 6;
         }
         internal override string ShapeText() { return Shape(11885, new[] { 11897, 11879, 11898, 11895, 11903, 11888 }, h, b, b, tf, tw, tw); }
+        protected override string ParseText() { return ParseText("I", h, b, tf, tw, r); }
         /// <summary>Outline of an I with top flange b1 x t1 and bottom flange b2 x t2.</summary>
         internal static List<Point2d> IOutline(double h, double b1, double b2, double t1, double t2, double tw)
         {
@@ -166,6 +171,7 @@ namespace ZenviNia.Structure.Props
             Asy = (a1 + a2) * 5 / 6;
         }
         internal override string ShapeText() { return Shape(11885, new[] { 11897, 11879, 11898, 11895, 11903, 11888 }, h, b1, b2, tw1, tf1, tf2); }
+        protected override string ParseText() { return ParseText("TAPI", h, b1, b2, tf1, tf2, tw1, tw2); }
     }
 
     /// <summary>Channel: depth h, flange width b, web tw (on the left side), flanges tf.</summary>
@@ -201,6 +207,7 @@ namespace ZenviNia.Structure.Props
             Asy = 2 * b * tf * 5 / 6;
         }
         internal override string ShapeText() { return Shape(11786, new[] { 11897, 11777, 11888, 11903 }, h, b, tw, tf); }
+        protected override string ParseText() { return ParseText("C", h, b, tw, tf); }
     }
 
     /// <summary>Angle: leg h along z with thickness tw, leg b along y with thickness tf, heel at bottom left.</summary>
@@ -236,6 +243,7 @@ namespace ZenviNia.Structure.Props
             Asy = b * tf;
         }
         internal override string ShapeText() { return Shape(11783, new[] { 11897, 11777, 11888, 11903 }, h, b, tw, tf); }
+        protected override string ParseText() { return ParseText("L", h, b, tw, tf); }
     }
 
     /// <summary>Tee with its flange b x tf at the top and a web tw1 under the flange running to tw2 at the toe.</summary>
@@ -271,6 +279,7 @@ namespace ZenviNia.Structure.Props
             Asy = af * 5 / 6;
         }
         internal override string ShapeText() { return Shape(12252, new[] { 11897, 11777, 11888, 11903 }, h, b, tw1, tf); }
+        protected override string ParseText() { return ParseText("T", h, b, tw1, tw2, tf); }
     }
 
     /// <summary>Interpolation between two profiles along a taper.</summary>
