@@ -134,10 +134,11 @@ namespace ZenviNia.Structure.Props
         /// </summary>
         public override string ToString()
         {
-            return ParseText() + " | " + string.Join(" ", new[] { A, Iyy, Izz, It, Asy, Asz, ShearLength_y, ShearLength_z }.Select(v => v.ToString("R", ggBasic.niDOT)));
+            return ParseText(ParseText() + " |", A, Iyy, Izz, It, Asy, Asz, ShearLength_y, ShearLength_z);
         }
         /// <summary>Shape keyword and dimensions in the order Parse reads them; the title without a shape.</summary>
         protected virtual string ParseText() { return mTitle; }
+        /// <summary>The key, then each value in full precision, separated by spaces.</summary>
         protected static string ParseText(string key, params double[] dims) { return key + " " + string.Join(" ", dims.Select(v => v.ToString("R", ggBasic.niDOT))); }
 
         /// <summary>
