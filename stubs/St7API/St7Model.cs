@@ -213,7 +213,7 @@ namespace St7API
                 }
                 case "BEAM":
                 {
-                    // Global uniform beam load: BEAM case beam [Ref:]axis v v v v [Proj]; a "Value:" field marks a temperature load.
+                    // Uniform beam load in the beam's principal axes: BEAM case beam [Ref:]axis v v v v; a "Value:" field marks a temperature load.
                     if (f.Any(s => s.StartsWith("Value:", StringComparison.OrdinalIgnoreCase)))
                         break;
                     lc = I(f[1]);
@@ -221,7 +221,7 @@ namespace St7API
                     int dir = I(f[3].StartsWith("Ref:", StringComparison.OrdinalIgnoreCase) ? f[3].Substring(4) : f[3]);
                     int id = BeamLoads.Where(l => l.Beam == beam && l.Case == lc).Select(l => l.Id).DefaultIfEmpty(0).Max() + 1;
                     EnsureCase(lc);
-                    SetBeamLoad(new St7BeamLoad { Kind = "DFG", Beam = beam, Case = lc, Dir = dir, Proj = f.Contains("Proj") ? 1 : 0, Id = id, Values = new double[] { D(f[4]), 0, 0, 0, 0, 0 } });
+                    SetBeamLoad(new St7BeamLoad { Kind = "DFP", Beam = beam, Case = lc, Dir = dir, Proj = 0, Id = id, Values = new double[] { D(f[4]), 0, 0, 0, 0, 0 } });
                     break;
                 }
                 case "BEAMLOAD":

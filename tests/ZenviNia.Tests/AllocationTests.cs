@@ -310,6 +310,9 @@ namespace ZenviNia.Tests
             model.Data.Springs.Add(new StructPropSpring(1, "K", Color.Empty, 0, StructPropSpring.TYPE.TENSION_ONLY, 100, 0));
             model.Data.Tables.Add(new STRAND7Table(1, "T", STRAND7Table.STRAND7TABLETYPE.AccTimeTbl, new List<Tuple<double, double>>() { Tuple.Create(0.0, 1.0) }));
             model.Data.SolverDataSets.Add(new ZenviNia.STRAND7.SolverDataLinearStatic(new List<ZenviNia.STRAND7.FreedomStateLinearStatic>() { new ZenviNia.STRAND7.FreedomStateLinearStatic(fc, true, new List<StructLoadCase>() { lc }) }, false));
+            // A local UDL takes the numeric axis form, a projected global one the direction name and Proj.
+            model.Data.Loads.Add(new StructLoadBeamUDL(1, lc, true, false, DIRECTION.Y, 2) { ID = 1 });
+            model.Data.Loads.Add(new StructLoadBeamUDL(1, lc, false, true, DIRECTION.Z, 3) { ID = 2 });
             List<string> lines = model.BakeLines(new StructureAnalysisModel.BakeOptions() { DocumentPath = "x.txt" });
             Assert.Contains("LIST 1 NODE \"L\" 1 2", lines);
             Assert.Contains("STAGE 1 \"S1\" TRUE FALSE 1", lines);
@@ -317,6 +320,8 @@ namespace ZenviNia.Tests
             Assert.Contains(lines, l => l.StartsWith("FREEDOM_CASE,1,"));
             Assert.Contains(lines, l => l.StartsWith("LOAD_CASE,1,0,\"Live\""));
             Assert.Contains("SOLVER_FREEDOM_STATE 1 1 TRUE 1", lines);
+            Assert.Contains("BEAM\t1\t1\tRef:2\t2\t2\t2\t2\t", lines);
+            Assert.Contains(lines, l => l.EndsWith("1\t1\tRef:Z\t3\t3\t3\t3\tProj"));
         }
     }
 }

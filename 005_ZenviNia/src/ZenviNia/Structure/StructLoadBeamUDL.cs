@@ -17,7 +17,7 @@ namespace ZenviNia.Structure
         {
             /// <summary>
             /// Axis the uniform load acts along; X and Y map to axis codes 1 and 2, and every other
-            /// value maps to 3 in global output.
+            /// value maps to 3 in local output.
             /// </summary>
             internal DIRECTION direction;
             internal double load;
@@ -49,12 +49,12 @@ namespace ZenviNia.Structure
             /// <returns>System.String.</returns>
             public override string ToString(double version)
             {
-                // Global loads are written with a numeric axis code; any other axis reference is
+                // Local loads are written with a numeric axis code; any other axis reference is
                 // written with the direction name and may carry the Proj flag.
-                if (mAxisRef == AxisReference.GLOBAL)
+                if (mAxisRef == AxisReference.LOCAL)
                 {
                     // Defaults to 3, so Z and the rotational directions such as XX all share code
-                    // 3 in global output.
+                    // 3 in local output.
                     int axisRef = 3;
                     switch (direction)
                     {
@@ -70,7 +70,7 @@ namespace ZenviNia.Structure
                     return ("BEAM\t" + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() +
                         "\t" + (version < 7.3 ? "" : "Ref:") + axisRef.ToString() + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t");
                 }
-                // Local loads write direction.ToString(), such as X or ZZ, in place of a number.
+                // Global loads write direction.ToString(), such as X or ZZ, in place of a number.
                 // The Ref: prefix is added only from version 7.3.
                 return (EmbeddedStringTable.LookupString(61787) + LoadCaseId.ToString() + "\t" + mAppliedTo.ToString() +
                     "\t" + (version < 7.3 ? "" : "Ref:") + direction.ToString() + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + load.ToString(ggBasic.niDOT) + "\t" + (mProjected ? "Proj" : ""));
