@@ -297,12 +297,17 @@ namespace ZenviNia.Tests
             StructureAnalysisModel model = DrawFrame();
             ZenviNia.Structure.StructLoads.StructLoadBeamUDL udl = new ZenviNia.Structure.StructLoads.StructLoadBeamUDL(1, model.Data.LoadCases[1], false, false, DIRECTION.Z, -1500);
             model.Data.Loads.Add(udl);
+            ZenviNia.Structure.StructLoads.StructLoad2DFace face = new ZenviNia.Structure.StructLoads.StructLoad2DFace(1, 1, -3000);
+            model.Data.Loads.Add(face);
             doc.Objects.Delete(model.Data.Nodes[2].Guid, true);
             Assert.Equal(Guid.Empty, model.Data.Nodes[2].Guid);
             doc.Objects.Delete(model.Data.Beams[1].Guid, true);
             Assert.Null(model.Data.Beams[1]);
-            // Its load goes with it and the node load stays, so the conversion behind the licence check completes.
+            doc.Objects.Delete(model.Data.Plates[1].Guid, true);
+            Assert.Null(model.Data.Plates[1]);
+            // Their loads go with them and the node load stays, so the conversion behind the licence check completes.
             Assert.Null(model.Data.Loads[udl.ID]);
+            Assert.Null(model.Data.Loads[face.ID]);
             Assert.NotNull(model.Data.Loads[1]);
             Assert.NotNull(model.ConvertToIfc(ModelView.Ifc4DesignTransfer, new StructureAnalysisModel.ConvertToIfcOptions()));
 

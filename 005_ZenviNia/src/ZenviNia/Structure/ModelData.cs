@@ -281,9 +281,18 @@ namespace ZenviNia.Structure
 
         /// <summary>Load kinds whose applied-to id is a member id.</summary>
         private static readonly Type[] MemberLoadTypes = { typeof(StructLoadBeamUDL), typeof(StructLoadBeamPoint), typeof(StructLoadDistributed), typeof(StructLoadBeamPrestress), typeof(StructLoadBeamStrain), typeof(StructLoadBeamTemp), typeof(STRAND7BeamNonStrMass) };
+        /// <summary>Load kinds whose applied-to id is a plate id.</summary>
+        private static readonly Type[] PlateLoadTypes = { typeof(StructLoad2DFace), typeof(StructLoadDistributionVector), typeof(StructLoad2DTemp), typeof(STRAND7PlatePatchType), typeof(STRAND7PlateNonStrMass) };
+        /// <summary>Removes the loads of these kinds applied to this element id.</summary>
+        private void removeLoads(int id, Type[] kinds)
+        {
+            foreach (StructLoad l in Loads)
+                if (l != null && l.mAppliedTo == id && Array.IndexOf(kinds, l.GetType()) >= 0)
+                    Loads.Remove(l.ID, false);
+        }
         /// <summary>
         /// Drops the model object drawn as this CAD object (the CAD object is already gone):
-        /// a member (with its loads), plate, solid or line is removed, a node or point is only
+        /// a member or plate (with its loads), solid or line is removed, a node or point is only
         /// marked undrawn.
         /// </summary>
         internal bool RemoveRhinoUUID(RhinoDoc doc, Guid uuid)
@@ -312,15 +321,16 @@ namespace ZenviNia.Structure
                 if (e != null && e.Guid == uuid)
                 {
                     // The loads on the member go with it.
-                    foreach (StructLoad l in Loads)
-                        if (l != null && l.mAppliedTo == e.ID && Array.IndexOf(MemberLoadTypes, l.GetType()) >= 0)
-                            Loads.Remove(l.ID, false);
+                    removeLoads(e.ID, MemberLoadTypes);
                     return DeleteCurve(e, false);
                 }
             }
             foreach (Strand7AreaElement e in Plates)
                 if (e != null && e.Guid == uuid)
+                {
+                    removeLoads(e.ID, PlateLoadTypes);
                     return DeletePlate(e, false);
+                }
             foreach (Strand7SolidElement e in Solids)
                 if (e != null && e.Guid == uuid)
                     return DeleteSolid(e, false);
