@@ -103,6 +103,12 @@ namespace ZenviNia.Tests
       {
          string ifc = tempFile(".ifc"), text = tempFile(".txt");
          Assert.True(frameModel().ConvertToIfc(ModelView.Ifc4DesignTransfer, new StructureAnalysisModel.ConvertToIfcOptions()).WriteFile(ifc));
+         // Records may come in any order: the edges are moved after the oriented edges of the slab's loop.
+         List<string> records = File.ReadAllLines(ifc).ToList(), edges = records.Where(l => l.Contains("=IFCEDGE(")).ToList();
+         records.RemoveAll(edges.Contains);
+         records.InsertRange(records.LastIndexOf("ENDSEC;"), edges);
+         File.WriteAllLines(ifc, records);
+         Assert.True(records.FindIndex(l => l.Contains("=IFCORIENTEDEDGE(")) < records.FindIndex(l => l.Contains("=IFCEDGE(")));
 
          // ggGHUtil.BakeFromIFC after its licence check:
          DatabaseIfc db = new DatabaseIfc(ifc);

@@ -38,8 +38,8 @@ namespace ZenviNia.Ifc
    public class IfcEdge : IfcTopologicalRepresentationItem
    {
       internal IfcVertex mEdgeStart = null, mEdgeEnd = null;
-      public IfcVertex EdgeStart { get { return mEdgeStart; } }
-      public IfcVertex EdgeEnd { get { return mEdgeEnd; } }
+      public virtual IfcVertex EdgeStart { get { return mEdgeStart; } }
+      public virtual IfcVertex EdgeEnd { get { return mEdgeEnd; } }
       internal IfcEdge() : base() { }
       protected IfcEdge(DatabaseIfc db) : base(db) { }
       public IfcEdge(IfcVertex start, IfcVertex end) : base(start.Database) { mEdgeStart = start; mEdgeEnd = end; }
@@ -62,9 +62,10 @@ namespace ZenviNia.Ifc
       {
          mEdgeElement = edge;
          mOrientation = orientation;
-         mEdgeStart = orientation ? edge.EdgeStart : edge.EdgeEnd;
-         mEdgeEnd = orientation ? edge.EdgeEnd : edge.EdgeStart;
       }
+      /// <summary>The ends of the edge element, read when asked so that the element's record may come later in a file.</summary>
+      public override IfcVertex EdgeStart { get { return mEdgeElement == null ? null : mOrientation ? mEdgeElement.EdgeStart : mEdgeElement.EdgeEnd; } }
+      public override IfcVertex EdgeEnd { get { return mEdgeElement == null ? null : mOrientation ? mEdgeElement.EdgeEnd : mEdgeElement.EdgeStart; } }
       internal override IEnumerable<IfcRepresentationItem> SubItems { get { return mEdgeElement == null ? Enumerable.Empty<IfcRepresentationItem>() : new IfcRepresentationItem[] { mEdgeElement }; } }
       protected override string BuildStringSTEP(ReleaseVersion release) { return "*,*," + L(mEdgeElement) + "," + ParserSTEP.BoolToString(mOrientation); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
@@ -73,11 +74,6 @@ namespace ZenviNia.Ifc
          skip(value, ref pos);
          mEdgeElement = link<IfcEdge>(value, ref pos, dictionary);
          mOrientation = ParserSTEP.StripBool(value, ref pos, job);
-         if (mEdgeElement != null)
-         {
-            mEdgeStart = mOrientation ? mEdgeElement.EdgeStart : mEdgeElement.EdgeEnd;
-            mEdgeEnd = mOrientation ? mEdgeElement.EdgeEnd : mEdgeElement.EdgeStart;
-         }
       }
    }
    /// <summary>A closed loop: the polygon of its vertices.</summary>
