@@ -83,18 +83,28 @@ namespace zenleTor
                     throw new Exception(error);
                 }
             }
-            // Status codes from these calls are stored in result but never checked; the mesh is
-            // read from the exported text file.
-            St7.St7NewFile(file, file7, folder);
-            int result = St7.St7ImportRhino(file, file3dm, int6, glue, 1);
+            // Each step runs only when the one before succeeded; the first failure closes the file
+            // and is thrown with the API's error text, so no missing export is read as a mesh.
+            int result = St7.St7NewFile(file, file7, folder);
+            if (result == 0)
+                result = St7.St7ImportRhino(file, file3dm, int6, glue, 1);
 
             int[] config = settings.configArray();
             double lengthScale = GGRhino.GGRhino.mScaleFromCAD;
             double[] ps = settings.settings(lengthScale);
-            result = St7.St7SurfaceMesh(file, config, ps, 1);
+            if (result == 0)
+                result = St7.St7SurfaceMesh(file, config, ps, 1);
             St7.St7SaveFile(file);
-            result = St7.St7ExportST7(file, fileST7, 1, 0);
-            result = St7.St7CloseFile(file);
+            if (result == 0)
+                result = St7.St7ExportST7(file, fileST7, 1, 0);
+            St7.St7CloseFile(file);
+            if (result != 0)
+            {
+                System.Text.StringBuilder errString = new System.Text.StringBuilder(255);
+                if (St7.St7GetAPIErrorString(result, errString, errString.Capacity) != 0)
+                    errString.Append(result);
+                throw new Exception("Strand7 Error: " + errString);
+            }
 
             // Temp files are deleted after reading; a failed delete is ignored so the mesh is
             // still returned.
