@@ -196,10 +196,11 @@ namespace ZenviNia.GH.Structure
                         else
                         {
                             // If the value is neither a point nor an integer, the solve stops
-                            // without producing a beam.
-                            if (!GH_Convert.ToPoint3d_Primary(orientation, ref pt) && !GH_Convert.ToPoint3d_Secondary(orientation, ref pt) && !GH_Convert.ToInt32(orientation, out orient_id, GH_Conversion.Secondary))
+                            // without producing a beam. An integer sets only the node id.
+                            if (GH_Convert.ToPoint3d_Primary(orientation, ref pt) || GH_Convert.ToPoint3d_Secondary(orientation, ref pt))
+                                orient_pt = pt;
+                            else if (!GH_Convert.ToInt32(orientation, out orient_id, GH_Conversion.Secondary))
                                 return;
-                            orient_pt = pt;
                         }
                     }
                 }
