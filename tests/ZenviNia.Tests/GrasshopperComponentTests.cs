@@ -333,8 +333,9 @@ namespace ZenviNia.Tests
         [Fact]
         public void MeshSettingsAndMeshBrep_StopAtTheApiCheck()
         {
-            GH_SurfaceMesherSettings s = (GH_SurfaceMesherSettings)Out(Run<Strand7MeshSurfaceSettings>(2.0, 10.0, 3.0, 0.1), 0).Single();
-            Assert.Equal(2, s.Value.TargetMeshSize);
+            // Number inputs left empty keep their defaults.
+            GH_SurfaceMesherSettings s = (GH_SurfaceMesherSettings)Out(Run<Strand7MeshSurfaceSettings>(2.0, null, 4.0), 0).Single();
+            Assert.Equal(new double[] { 2, 10, 4, 0.1 }, s.Value.settings(1));
             Brep brep = Brep.CreateFromCornerPoints(Point3d.Origin, new Point3d(1, 0, 0), new Point3d(1, 1, 0), new Point3d(0, 1, 0), 0.001);
             Strand7MeshBrep mesh = Run<Strand7MeshBrep>(s, new GH_Brep(brep));
             Assert.Contains("Strand7 API not licensed", Errors(mesh));

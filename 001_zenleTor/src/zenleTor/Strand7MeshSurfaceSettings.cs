@@ -27,6 +27,7 @@ namespace zenleTor
             pManager.AddNumberParameter("Ratio", "R", "Length Ratio", GH_ParamAccess.item);
             pManager.AddNumberParameter("Increase", "I", "Mesh Maximum Increase", GH_ParamAccess.item);
             pManager.AddNumberParameter("Edge", "E", "Minimum Length to Mesh Edges", GH_ParamAccess.item);
+            pManager[0].Optional = pManager[1].Optional = pManager[2].Optional = pManager[3].Optional = true;
             // Target and Circle defaults, 4 and 3, match the SurfaceMeshSettings field defaults.
             pManager.AddIntegerParameter("Target", "T", "Target Node Count", GH_ParamAccess.item,4);
             pManager.AddIntegerParameter("Circle", "C", "Minimum Edges on Circle", GH_ParamAccess.item, 3);
