@@ -54,10 +54,10 @@ namespace ZenviNia.GH.Structure
                 // Default tolerance is 0.001 here, unscaled, unlike the default registered on the
                 // tolerance input.
                 GH_Integer intNodeLowID = new GH_Integer(1); double dTol = 0.001;
-                // When a restraint is given, the ID read from the input is overwritten by the
+                // When a restraint is given, the ID read from the input is also kept as the
                 // attributes' mLowID.
                 if (DA.GetData(2, ref intNodeLowID) && gha != null)
-                    intNodeLowID.Value = gha.mLowID;
+                    gha.mLowID = intNodeLowID.Value;
                 DA.GetData(3, ref dTol);
                 GH_StructAxis gha3 = null;
                 if (DA.GetData(4, ref gha3))

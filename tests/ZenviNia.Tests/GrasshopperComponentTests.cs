@@ -110,6 +110,9 @@ namespace ZenviNia.Tests
             Assert.Equal(2000, n.cip.Y);
             node.ClearData();
             Assert.Null(model.Data.Nodes[n.ID]);
+            // The hidden earlier version keeps the Low Node ID given with a restraint.
+            ggCreateOrFindNode_OBSOLETE old = Run<ggCreateOrFindNode_OBSOLETE>(new GH_Point(new Point3d(1000, 0, 0)), "110000", 50);
+            Assert.True(((GH_Node)Out(old, 0).Single()).Value.ID >= 50);
         }
 
         [Fact]
