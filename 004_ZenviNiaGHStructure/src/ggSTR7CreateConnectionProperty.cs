@@ -73,6 +73,7 @@ namespace ZenviNia.GH.Structure
                         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid Material");
                         return;
                     }
+                    mat = ggGHUtil.findMaterial(sMat) ?? new StructMaterial(0, sMat);
                 }
                 DA.GetData(2, ref id);
                 double dS1 = 0, dS2 = 0, dA = 0, dM1 = 0, dM2 = 0, dT = 0;
