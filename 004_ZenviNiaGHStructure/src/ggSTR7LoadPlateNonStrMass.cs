@@ -154,6 +154,7 @@ namespace ZenviNia.GH.Structure
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
             pManager.AddTextParameter("Name", "N", "Optional Name of the LoadFactor. Default will be provided", GH_ParamAccess.item);
+            pManager[0].Optional = true;
             pManager.AddGenericParameter("Vector", "C", "Load Cases to be applied to the spectral load factor", GH_ParamAccess.item);
             pManager.AddGenericParameter("Table", "T", "Table List to be matched with Load Case List", GH_ParamAccess.item);
         }
@@ -207,6 +208,7 @@ namespace ZenviNia.GH.Structure
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
             pManager.AddTextParameter("Name", "N", "Optional Name of the LoadFactor. Default will be provided", GH_ParamAccess.item);
+            pManager[0].Optional = true;
             pManager.AddGenericParameter("Case List", "C", "Load Cases to be applied to the spectral load factor", GH_ParamAccess.list);
             pManager.AddGenericParameter("Table List", "T", "Table List to be matched with Load Case List", GH_ParamAccess.list);
         }
@@ -269,6 +271,7 @@ namespace ZenviNia.GH.Structure
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
             pManager.AddTextParameter("Name", "N", "Optional Name of the Table. Default will be provided", GH_ParamAccess.item);
+            pManager[0].Optional = true;
             pManager.AddIntegerParameter("Low ID", "ID", "Lowest acceptable ID for the table", GH_ParamAccess.item, 1);
             string[] names = Enum.GetNames(typeof(STRAND7Table.STRAND7TABLETYPE));
             pManager.AddIntegerParameter("Table Type", "T", "Table Type: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)STRAND7Table.STRAND7TABLETYPE.AccTimeTbl);

@@ -285,11 +285,12 @@ namespace ZenviNia.Tests
         [Fact]
         public void SpectralLoadsAndTables()
         {
-            AssertLicence(Run<ggSTR7FunctionTable>("T", 1, null, new object[] { 0.1, 0.2 }, new object[] { 1.0, 2.0 }));
+            // The names are optional: without them each component still reaches its licence check.
+            AssertLicence(Run<ggSTR7FunctionTable>(null, 1, null, new object[] { 0.1, 0.2 }, new object[] { 1.0, 2.0 }));
             Assert.Contains("equal length", Errors(Run<ggSTR7FunctionTable>("T", 1, null, new object[] { 0.1, 0.2 }, new object[] { 1.0 })));
             GH_FunctionTable table = new GH_FunctionTable(new STRAND7Table(1, "T", STRAND7Table.STRAND7TABLETYPE.PeriodTbl, new List<Tuple<double, double>>() { Tuple.Create(0.1, 1.0) }));
-            AssertLicence(Run<ggSTR7SpectralDirVector>("V", new GH_Vector(new Vector3d(1, 0, 0)), table));
-            AssertLicence(Run<ggSTR7SpectralLoadFactor>("F", Case(1), table));
+            AssertLicence(Run<ggSTR7SpectralDirVector>(null, new GH_Vector(new Vector3d(1, 0, 0)), table));
+            AssertLicence(Run<ggSTR7SpectralLoadFactor>(null, Case(1), table));
             // Behind the check: the record counts its case/table pairs before listing them.
             Assert.Equal("LFSCF,0,2,1,1,2,1", new STRAND7SpectralLoadFactor("F", new List<int> { 1, 2 }, new List<STRAND7Table> { table.Value, table.Value }).ToString());
         }
