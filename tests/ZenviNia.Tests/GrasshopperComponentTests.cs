@@ -121,6 +121,7 @@ namespace ZenviNia.Tests
             StructElem.StructCurveElemAtts a = ((GH_BeamAtts)Out(atts, 0).Single()).Value;
             Assert.True(a.ReleaseA.zz && a.ReleaseA.xx && !a.ReleaseA.yy);
             Assert.Equal(Strand7BeamSupport.SupportAxisDirection.Pos1, a.mSupport.Direction);
+            Assert.EndsWith("Pos1 500 0 COMP", a.mSupport.ToString(7.3, 1));
             ggSTR7CreateBeam beam = Run<ggSTR7CreateBeam>(1, new GH_Point(Point3d.Origin), new GH_Point(new Point3d(5, 0, 0)), null, null, null, null, Out(atts, 0)[0]);
             AssertLicence(beam);
             Assert.Empty(Out(beam, 0));
@@ -158,6 +159,7 @@ namespace ZenviNia.Tests
             Assert.Equal(5, o.mLowNode);
             ggFaceSupport fs = Run<ggFaceSupport>(10.0, 2.0, true);
             Assert.True(((GH_FaceSupport)Out(fs, 0).Single()).Value.CompressionOnly);
+            Assert.Equal("FSUPPORT\t1\t3\tPOSZ\t10\t2\t0\t0\t1\t0", ((GH_FaceSupport)Out(fs, 0).Single()).Value.ToString(7.3, 3));
             AssertLicence(Run<ggSTR7CreateFE>(1, new GH_Point(Point3d.Origin), new GH_Point(new Point3d(1, 0, 0)), new GH_Point(new Point3d(1, 1, 0))));
             Mesh mesh = new Mesh();
             mesh.Vertices.Add(Point3d.Origin); mesh.Vertices.Add(new Point3d(1, 0, 0)); mesh.Vertices.Add(new Point3d(1, 1, 0));

@@ -77,10 +77,10 @@ namespace ZenviNia.Structure
                     break;
                 }
                 // From version 7.3 every field is written, and each flag is 1 or 0. POSZ or NEGZ
-                // is put directly in front of the normal value.
+                // is its own field in front of the normal value.
                 while (version >= 7.3)
                 {
-                    ret += "\t" + (FaceSupportPosZ ? "POSZ" : "NEGZ") + FaceSupportNormal.ToString(ggBasic.niDOT) + "\t" + FaceSupportLateral.ToString(ggBasic.niDOT) + "\t" + Gap.ToString(ggBasic.niDOT) + 
+                    ret += (FaceSupportPosZ ? "POSZ" : "NEGZ") + "\t" + FaceSupportNormal.ToString(ggBasic.niDOT) + "\t" + FaceSupportLateral.ToString(ggBasic.niDOT) + "\t" + Gap.ToString(ggBasic.niDOT) + 
                         "\t" + MaxBearingCapacity.ToString(ggBasic.niDOT) + (CompressionOnly ? "\t1" : "\t0" ) + (BearingLimit ? "\t1" : "\t0");
                     break;
                 }

@@ -63,7 +63,7 @@ namespace ZenviNia.Structure.Elements
             // Versions at or above 7.3 write direction, stiffness, gap and a COMP or TENS flag;
             // older versions have no gap field.
             if (!(version < 7.3))
-                ans += EmbeddedStringTable.LookupString(13579) + Direction.ToString() + " " + Stiffness.ToString(ggBasic.niDOT) + " " + Gap.ToString(ggBasic.niDOT) + (CompressionOnly ? "COMP" : "TENS");
+                ans += EmbeddedStringTable.LookupString(13579) + Direction.ToString() + " " + Stiffness.ToString(ggBasic.niDOT) + " " + Gap.ToString(ggBasic.niDOT) + " " + (CompressionOnly ? "COMP" : "TENS");
             else
             {
                 // Before 7.3 the sign of the direction is not written, so Neg1 and Pos1 produce

@@ -75,7 +75,7 @@ namespace ZenviNia.Structure.STRAND7
                     str += "\t\"Yes\"";
             }
             else
-            str += "\tStart1 " + Direction.ToString() + "\t" + mStiffness.ToString(ggBasic.niDOT) + "\t" + Gap.ToString(ggBasic.niDOT) + (CompressionOnly ? "\t\"Yes\"" : "\"No\"");
+            str += "\tStart1 " + Direction.ToString() + "\t" + mStiffness.ToString(ggBasic.niDOT) + "\t" + Gap.ToString(ggBasic.niDOT) + (CompressionOnly ? "\t\"Yes\"" : "\t\"No\"");
             return str;
         }
 
