@@ -26,10 +26,14 @@ internal class Strand7SolidElement : StructElem
             solidShape = StructConstants.STRAND7_TOPOLOGY_TET4;
         else if (nodes.Length == 6)
             solidShape = (StructConstants.STRAND7_TOPOLOGY_WEDGE6);
+        else if (nodes.Length == 8)
+            solidShape = (StructConstants.STRAND7_TOPOLOGY_HEXA8);
         else if (nodes.Length == 10)
             solidShape = (StructConstants.STRAND7_TOPOLOGY_TET10);
         else if (nodes.Length == 15)
             solidShape = (StructConstants.STRAND7_TOPOLOGY_WEDGE15);
+        else if (nodes.Length == 20)
+            solidShape = (StructConstants.STRAND7_TOPOLOGY_HEXA20);
     }
 
     /// <summary>
@@ -44,5 +48,12 @@ internal class Strand7SolidElement : StructElem
         for (int iN = 0; iN < iNN; iN++)
             ret += NodeIds[iN].ToString() + " ";
         return ret;
+    }
+    /// <summary>
+    /// The solid's own record at any version, not the beam record of the base class.
+    /// </summary>
+    public override string ToString(double version)
+    {
+        return ToString();
     }
 }

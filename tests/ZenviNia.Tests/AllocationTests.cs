@@ -313,6 +313,7 @@ namespace ZenviNia.Tests
             // A local UDL takes the numeric axis form, a projected global one the direction name and Proj.
             model.Data.Loads.Add(new StructLoadBeamUDL(1, lc, true, false, DIRECTION.Y, 2) { ID = 1 });
             model.Data.Loads.Add(new StructLoadBeamUDL(1, lc, false, true, DIRECTION.Z, 3) { ID = 2 });
+            model.Data.AddSolid(new Strand7SolidElement(1, 1, new int[] { 1, 2, 3, 4, 5, 6, 7, 8 }));
             List<string> lines = model.BakeLines(new StructureAnalysisModel.BakeOptions() { DocumentPath = "x.txt" });
             Assert.Contains("LIST 1 NODE \"L\" 1 2", lines);
             Assert.Contains("STAGE 1 \"S1\" TRUE FALSE 1", lines);
@@ -322,6 +323,7 @@ namespace ZenviNia.Tests
             Assert.Contains("SOLVER_FREEDOM_STATE 1 1 TRUE 1", lines);
             Assert.Contains("BEAM\t1\t1\tRef:2\t2\t2\t2\t2\t", lines);
             Assert.Contains(lines, l => l.EndsWith("1\t1\tRef:Z\t3\t3\t3\t3\tProj"));
+            Assert.Contains(lines, l => l.StartsWith(" Hexa8 1"));
         }
     }
 }

@@ -10,5 +10,7 @@ namespace ZenviNia.Structure
         internal const string STRAND7_TOPOLOGY_WEDGE6 = "Wedge6";
         internal const string STRAND7_TOPOLOGY_TET10 = "Tetra10";
         internal const string STRAND7_TOPOLOGY_WEDGE15 = "Wedge15";
+        internal const string STRAND7_TOPOLOGY_HEXA8 = "Hexa8";
+        internal const string STRAND7_TOPOLOGY_HEXA20 = "Hexa20";
     }
 }
