@@ -82,6 +82,18 @@ namespace ZenviNia.Tests
         }
 
         [Fact]
+        public void PlateThicknessIsReadWithADotUnderADecimalCommaCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.Equal(0.2, Read("PLATEPROPERTY = 1 0 \"P\" THICK 0.2 STRAND7BENDTHICK 0.2").Data.Props2d[1].mThickness);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        }
+
+        [Fact]
         public void BadLinesAreReportedByNumberAndTheRestIsRead()
         {
             StructureAnalysisModel model = new StructureAnalysisModel();

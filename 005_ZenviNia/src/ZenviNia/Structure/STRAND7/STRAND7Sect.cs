@@ -103,9 +103,9 @@ namespace ZenviNia.Structure.STRAND7
                 return null;
             if (list.Count < 1)
                 return null;
-            // ForceScale converts the shape dimensions read below. The section constants (A, Iyy,
+            // LengthScale converts the shape dimensions read below. The section constants (A, Iyy,
             // Izz, It, Asy, Asz) are stored unscaled.
-            double uscale = m.Scales.ForceScale;
+            double uscale = m.Scales.LengthScale;
             string type = FieldCleaner.tidy(list[0]).ToString();
             PropType pt = PropType.BeamProp;
             // Both tests must pass. The lower-cased type must contain the keyword, and the raw
@@ -161,17 +161,17 @@ namespace ZenviNia.Structure.STRAND7
                                 continue;
                             string str = list[j];
                             if (string.Compare(str, EmbeddedStringTable.LookupString(11907), true) == 0)
-                                ag.A = double.Parse(list[++j]);
+                                ag.A = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11908), true) == 0)
-                                ag.Iyy = double.Parse(list[++j]);
+                                ag.Iyy = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11922), true) == 0)
-                                ag.Izz = double.Parse(list[++j]);
+                                ag.Izz = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11944), true) == 0)
-                                ag.It = double.Parse(list[++j]);
+                                ag.It = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11936), true) == 0)
-                                ag.Asz = double.Parse(list[++j]);
+                                ag.Asz = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11967), true) == 0)
-                                ag.Asy = double.Parse(list[++j]);
+                                ag.Asy = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11850), true) == 0)
                             {
                                 // The two CHS keywords can arrive in either order. The first one
@@ -179,17 +179,17 @@ namespace ZenviNia.Structure.STRAND7
                                 // fills in the missing value on the existing object.
                                 StructCHSProperties chs = sect.StructProperty as StructCHSProperties;
                                 if (chs == null)
-                                    sect.StructProperty = new StructCHSProperties(sect.Name, double.Parse(list[++j]) * uscale, 0);
+                                    sect.StructProperty = new StructCHSProperties(sect.Name, double.Parse(list[++j], ggBasic.ni) * uscale, 0);
                                 else
-                                    chs.d = double.Parse(list[++j]) * uscale;
+                                    chs.d = double.Parse(list[++j], ggBasic.ni) * uscale;
                             }
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11847), true) == 0)
                             {
                                 StructCHSProperties chs = sect.StructProperty as StructCHSProperties;
                                 if (chs == null)
-                                    sect.StructProperty = new StructCHSProperties(sect.Name, 0, double.Parse(list[++j]) * uscale);
+                                    sect.StructProperty = new StructCHSProperties(sect.Name, 0, double.Parse(list[++j], ggBasic.ni) * uscale);
                                 else
-                                    chs.t = double.Parse(list[++j]) * uscale;
+                                    chs.t = double.Parse(list[++j], ggBasic.ni) * uscale;
                             }
                             else if (rectangularOrSteel && string.Compare(str, EmbeddedStringTable.LookupString(11857), true) == 0)
                             {
@@ -374,22 +374,22 @@ namespace ZenviNia.Structure.STRAND7
             {
                 // Only the elastic modulus is scaled, and it uses MomentScale. Poisson's ratio,
                 // density and thermal expansion are stored exactly as read.
-                mat.ElasticModulusValue = double.Parse(list[++index]) * sf.MomentScale;
+                mat.ElasticModulusValue = double.Parse(list[++index], ggBasic.ni) * sf.MomentScale;
                 return true;
             }
             if (string.Compare(str, EmbeddedStringTable.LookupString(14791), true) == 0)
             {
-                mat.PoissonValue = double.Parse(list[++index]);
+                mat.PoissonValue = double.Parse(list[++index], ggBasic.ni);
                 return true;
             }
             if (string.Compare(str, EmbeddedStringTable.LookupString(14813), true) == 0)
             {
-                mat.DensityValue = double.Parse(list[++index]);
+                mat.DensityValue = double.Parse(list[++index], ggBasic.ni);
                 return true;
             }
             if (string.Compare(str, EmbeddedStringTable.LookupString(14805), true) == 0)
             {
-                mat.ThermalExpansionValue = double.Parse(list[++index]);
+                mat.ThermalExpansionValue = double.Parse(list[++index], ggBasic.ni);
                 return true;
             }
             return false;

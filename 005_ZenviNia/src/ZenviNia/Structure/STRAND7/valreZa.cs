@@ -272,9 +272,7 @@ namespace ZenviNia.Structure.STRAND7
                             // If no number follows THICK, i is stepped back so the following field
                             // is still examined.
                             string thick = arrText[++i];
-                            // This parse uses the current culture, unlike the bending thickness,
-                            // so a comma decimal separator is read differently.
-                            if (!string.IsNullOrEmpty(thick) && double.TryParse(thick, out prop.mThickness))
+                            if (!string.IsNullOrEmpty(thick) && double.TryParse(thick, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, ggBasic.ni, out prop.mThickness))
                                 prop.dhn = prop.mThickness;
                             else
                                 i--;
