@@ -231,7 +231,7 @@ namespace ZenviNia.Structure.STRAND7
             string str = "Beam";
 
             if (OrientNode != 0)
-                str += " RELEASES";
+                str += " RELEASES\t";
             else
                 str += "\t";
 
@@ -245,7 +245,7 @@ namespace ZenviNia.Structure.STRAND7
             // not written.
             if (Math.Abs(RotationAngle) > tol && Math.Abs(RotationAngle - 360) > tol)
             {
-                str += "\tOrient" + Group.ToString() + (version > 7.2 ? "\t" : "\t");
+                str += "\tOrient\t" + Group.ToString() + (version > 7.2 ? "\t" : "\t");
                 str += Math.Round(RotationAngle, 3).ToString(ggBasic.niDOT);
             }
             if (localYVector != null && localYVector[0] != Vector3d.Unset && localYVector[0].Length != 0)
@@ -263,7 +263,7 @@ namespace ZenviNia.Structure.STRAND7
                 Transform t = Transform.ChangeBasis(Plane.WorldXY, p1);
                 v2.Transform(t);
 
-                str += "\tOrient\t" + Group.ToString() +  "\t" + v2.Y.ToString() + "\t" + v2.Z.ToString();
+                str += "\tOrient\t" + Group.ToString() +  "\t" + v2.Y.ToString(ggBasic.niDOT) + "\t" + v2.Z.ToString(ggBasic.niDOT);
             }
 
             if (released != null)
