@@ -35,8 +35,7 @@ namespace ZenviNia.Structure.Elements
         /// <summary>Constructor for LineAttributes</summary>
         public LineAttributes(LineAttributes atts)
         {
-            // Only these fields are copied. The IDs, name, colour, size, ratio and axis keep their
-            // defaults.
+            // Only these fields are copied. The IDs, colour and axis keep their defaults.
             mRestraint = atts.mRestraint;
             // Restraint and support are shared by reference, so changing one through the copy also
             // changes the source.
@@ -46,6 +45,9 @@ namespace ZenviNia.Structure.Elements
             mElemLenEnd = atts.mElemLenEnd;
             mNumElements = atts.mNumElements;
             mTiedInterface = atts.mTiedInterface;
+            mSize = atts.mSize;
+            mRatio = atts.mRatio;
+            mName = atts.mName;
         }
     }
 }

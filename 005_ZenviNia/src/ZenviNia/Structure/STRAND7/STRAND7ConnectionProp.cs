@@ -22,7 +22,7 @@ namespace ZenviNia.Structure.STRAND7
         /// Default constructor
         /// </summary>
         public STRAND7ConnectionProp() : base() { }
-        internal STRAND7ConnectionProp(STRAND7ConnectionProp a) : base(a) { }
+        internal STRAND7ConnectionProp(STRAND7ConnectionProp a) : base(a) { IsRigid = a.IsRigid; FirstVectorX = a.FirstVectorX; FirstVectorY = a.FirstVectorY; FirstVectorZ = a.FirstVectorZ; SecondVectorX = a.SecondVectorX; SecondVectorY = a.SecondVectorY; SecondVectorZ = a.SecondVectorZ; }
         internal STRAND7ConnectionProp(int a) : base(a) { }
         internal STRAND7ConnectionProp(int a, string b) : base(a, b) { }
         /// <summary>
