@@ -296,12 +296,24 @@ namespace ZenviNia.Tests
             Assert.Equal("ULS 1", comboBack.Name);
             Assert.Equal(new List<int>() { 1, 2 }, comboBack.CaseIds);
             Assert.Equal(new List<double>() { 1.35, 1.5 }, comboBack.Factors);
+            // A comma decimal culture changes neither the written nor the read numbers.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(-9.81, StructLoadCase.Parse(lc.ToString()).gravityMagnitude, 9);
+                Assert.Equal(combo.Factors, StructLoadCaseCombination.Parse(combo.ToString(7.3)).Factors);
+                Assert.Contains(",3,-9.81,", new STRAND7LoadCaseSeismic(4, "EQ", AXIS.Z, -9.81, 1, 1, 0, 1, 1, 1, 1, new List<int>() { 1 }).ToString());
+                Assert.EndsWith(",0.5,1.5", new STRAND7Table(1, "T", STRAND7Table.STRAND7TABLETYPE.AccTimeTbl, new List<Tuple<double, double>>() { Tuple.Create(0.5, 1.5) }).ToString());
+                Assert.Equal(new Vector3d(0.5, 0, -5), StructLoadNode.ParseNodeForce(StructObj.getFields("LOAD_FORCE_FLOAT 1 3 PROG 0.5 0 -5"), 7.3, new StructureModel.ScaleFactors()).force);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
         public void BakeWritesStagesListsSpringsCasesAndSolverData()
         {
-            FreedomCase fc = new FreedomCase(1, "Fixed");
+            FreedomCase fc = new FreedomCase(1, "Fixed") { RestrainDX = true, RestrainRZ = true };
             model.Data.FreedomCases.Add(fc);
             StructLoadCase lc = new StructLoadCase(1, "Live", StructLoadCase.INERTIATYPE.NONE);
             model.Data.LoadCases.Add(lc);
@@ -317,7 +329,7 @@ namespace ZenviNia.Tests
             Assert.Contains("LIST 1 NODE \"L\" 1 2", lines);
             Assert.Contains("STAGE 1 \"S1\" TRUE FALSE 1", lines);
             Assert.Contains(lines, l => l.StartsWith("SPRING_PROPERTY 1 0 \"K\" TENSION_ONLY 0 100"));
-            Assert.Contains(lines, l => l.StartsWith("FREEDOM_CASE,1,"));
+            Assert.Contains(lines, l => l.StartsWith("FREEDOM_CASE,1,") && l.EndsWith(",0,100001"));
             Assert.Contains(lines, l => l.StartsWith("LOAD_CASE,1,0,\"Live\""));
             Assert.Contains("SOLVER_FREEDOM_STATE 1 1 TRUE 1", lines);
             Assert.Contains("BEAM\t1\t1\tRef:2\t2\t2\t2\t2\t", lines);

@@ -78,9 +78,9 @@ namespace ZenviNia.Structure
                     int dummy = version < 7.3 ? 0 : 1;
                     // Forces are multiplied by StressScale; for example, with a scale of 1000 an
                     // input of 2.5 gives 2500.
-                    double fX = double.Parse(fields[3 + dummy]) * scale.StressScale;
-                    double fY = double.Parse(fields[4 + dummy]) * scale.StressScale;
-                    double fZ = double.Parse(fields[5 + dummy]) * scale.StressScale;
+                    double fX = double.Parse(fields[3 + dummy], ggBasic.niDOT) * scale.StressScale;
+                    double fY = double.Parse(fields[4 + dummy], ggBasic.niDOT) * scale.StressScale;
+                    double fZ = double.Parse(fields[5 + dummy], ggBasic.niDOT) * scale.StressScale;
                     return new StructLoadNode(nID, cID, 0, new Vector3d(fX, fY, fZ), Vector3d.Zero);
                 }
                 catch { }
@@ -96,9 +96,9 @@ namespace ZenviNia.Structure
                     int cID = int.Parse(fields[1]);
                     int nID = int.Parse(fields[2]);
                     int dummy = version < 7.3 ? 0 : 1;
-                    double mX = double.Parse(fields[3 + dummy]);
-                    double mY = double.Parse(fields[4 + dummy]);
-                    double mZ = double.Parse(fields[5 + dummy]);
+                    double mX = double.Parse(fields[3 + dummy], ggBasic.niDOT);
+                    double mY = double.Parse(fields[4 + dummy], ggBasic.niDOT);
+                    double mZ = double.Parse(fields[5 + dummy], ggBasic.niDOT);
                     return new StructLoadNode(nID, cID, 0, Vector3d.Zero, new Vector3d(mX, mY, mZ)); ;
                 }
                 catch { }

@@ -81,9 +81,9 @@ namespace ZenviNia.Structure.StructLoads
         internal string cks { get { return "FREEDOM_CASE"; } }
         public override string ToString()
         {
-            // Each restraint flag adds "1" with no separator when set and nothing when clear, so
-            // the field's length varies with the flags. For example, DX and RZ set gives "11".
-            return "" + cks + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"") + (RestrainDY ? "1":"") + (RestrainDZ ? "1":"") + (RestrainRX ? "1":"") +(RestrainRY ? "1":"") + (RestrainRZ ? "1":"");
+            // Each restraint flag adds "1" when set and "0" when clear, with no separator, so the
+            // field holds six digits. For example, DX and RZ set gives "100001".
+            return "" + cks + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"0") + (RestrainDY ? "1":"0") + (RestrainDZ ? "1":"0") + (RestrainRX ? "1":"0") +(RestrainRY ? "1":"0") + (RestrainRZ ? "1":"0");
         }
     }
 
@@ -175,7 +175,7 @@ namespace ZenviNia.Structure.StructLoads
             // when reading it back.
             if (inertiaType == INERTIATYPE.GRAVITY)
                 if (System.Math.Abs(gravityMagnitude) > 0.1)
-                    rval += ",GRAV," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString();
+                    rval += ",GRAV," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString(ggBasic.niDOT);
             // The mass-inclusion flag is written as the LCInclude ordinal, from 0 for NONE to 3
             // for AllMass.
             rval += ",END_INC," + ((int)includeMass).ToString();
@@ -210,7 +210,7 @@ namespace ZenviNia.Structure.StructLoads
                             if (String.Compare(fields[i], "GRAV", true) == 0)
                             {
                                 int dir = int.Parse(fields[++i]);rval.gravityDirection = (AXIS)(dir - 1);
-                                rval.gravityMagnitude = double.Parse(fields[++i]);
+                                rval.gravityMagnitude = double.Parse(fields[++i], ggBasic.niDOT);
                             }
                             if (String.Compare(fields[i], "END_INC", true) == 0)
                             {
@@ -368,7 +368,7 @@ namespace ZenviNia.Structure.StructLoads
             rval += "" + mStructuralMassFactor.ToString(ggBasic.ni) + "," + mNonStructuralMassFactor.ToString(ggBasic.ni) + "," + mEvaluaionExp.ToString(ggBasic.ni) + "," + mBaseShearFactor.ToString(ggBasic.ni);
             // The gravity block is always written here, whatever the magnitude, and the direction
             // is again 1-based.
-            rval += ",1," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString();
+            rval += ",1," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString(ggBasic.ni);
             rval += "," + mSeismicBaseRef.ToString(ggBasic.ni);
             rval += "," + mSeismicV1.ToString(ggBasic.ni) + "," + mSeismicV2.ToString(ggBasic.ni);
             // The non-structural case list is written through its dmh text.

@@ -125,12 +125,12 @@ namespace ZenviNia.Structure.StructLoads
             {
                 int caseIndex = 1, appliedToIndex = 2;
                 int index = (analVersion < 7.3 ? 4 : 5);
-                double mass = double.Parse(a[index]) * scaleFactors.MassScale;
+                double mass = double.Parse(a[index], ggBasic.niDOT) * scaleFactors.MassScale;
                 int index2 = index + 6;
-                double dynamicFactor = double.Parse(a[index2++]);
-                double offsetX = double.Parse(a[index2++]);
-                double offsetY = double.Parse(a[index2++]);
-                double offsetZ = double.Parse(a[index2++]);
+                double dynamicFactor = double.Parse(a[index2++], ggBasic.niDOT);
+                double offsetX = double.Parse(a[index2++], ggBasic.niDOT);
+                double offsetY = double.Parse(a[index2++], ggBasic.niDOT);
+                double offsetZ = double.Parse(a[index2++], ggBasic.niDOT);
                 return new STRAND7NodeNonStrMass(int.Parse(a[appliedToIndex]), int.Parse(a[caseIndex]), mass, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
             }
             catch { }
@@ -194,16 +194,16 @@ namespace ZenviNia.Structure.StructLoads
             {
                 int caseIndex=1, appliedToIndex = 2, index = (analVersion < 7.3 ? 3 : 4);
                 NSMASSTYPE mType = (NSMASSTYPE)(int.Parse(f[index++]) - 1);
-                double massPA = double.Parse(f[index++]) * mScaleFactors.MassScale;
-                double massPB = double.Parse(f[index++]) * mScaleFactors.MassScale;
-                double massP1 = double.Parse(f[index++]) * mScaleFactors.MassScale;
-                double massP2 = double.Parse(f[index++]) * mScaleFactors.MassScale;
-                double a = double.Parse(f[index++]);
-                double B = double.Parse(f[index++]);
-                double dynamicFactor = double.Parse(f[index++]);
-                double offsetX = double.Parse(f[index++]);
-                double offsetY = double.Parse(f[index++]);
-                double offsetZ = double.Parse(f[index++]);
+                double massPA = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double massPB = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double massP1 = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double massP2 = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double a = double.Parse(f[index++], ggBasic.niDOT);
+                double B = double.Parse(f[index++], ggBasic.niDOT);
+                double dynamicFactor = double.Parse(f[index++], ggBasic.niDOT);
+                double offsetX = double.Parse(f[index++], ggBasic.niDOT);
+                double offsetY = double.Parse(f[index++], ggBasic.niDOT);
+                double offsetZ = double.Parse(f[index++], ggBasic.niDOT);
                 return new STRAND7BeamNonStrMass(int.Parse(f[appliedToIndex]), int.Parse(f[caseIndex]), mType, massP1, massPA, massPB, massP2, a, B, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
             }
             catch { }
@@ -275,12 +275,12 @@ namespace ZenviNia.Structure.StructLoads
                 int caseIndex = 1, appliedToIndex = 2;
                 // Unlike node mass, the dynamic factor comes straight after the mass.
                 int index = (analVersion < 7.3 ? 3 : 4);
-                double mass = double.Parse(a[index])*mFactor.MassScale;
+                double mass = double.Parse(a[index], ggBasic.niDOT)*mFactor.MassScale;
                 int index2 = index + 1;
-                double dynamicFactor =double.Parse(a[index2++]);
-                double offsetX = double.Parse(a[index2++]);
-                double offsetY = double.Parse(a[index2++]);
-                double offsetZ = double.Parse(a[index2++]);
+                double dynamicFactor =double.Parse(a[index2++], ggBasic.niDOT);
+                double offsetX = double.Parse(a[index2++], ggBasic.niDOT);
+                double offsetY = double.Parse(a[index2++], ggBasic.niDOT);
+                double offsetZ = double.Parse(a[index2++], ggBasic.niDOT);
                 return new STRAND7PlateNonStrMass(int.Parse(a[appliedToIndex]), int.Parse(a[caseIndex]), mass, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
             }
             catch { }
@@ -379,10 +379,9 @@ namespace ZenviNia.Structure.StructLoads
                 resString += "," + mFactorUnit.ToString();
             if (mType == STRAND7TABLETYPE.StrainTimeTbl || mType == STRAND7TABLETYPE.TimeTbl)
                 resString += "," + mTimeUnit.ToString();
-            // Values are written with the current culture's formatting, not ggBasic.ni like the
-            // other writers.
+            // Values are written with ggBasic.ni like the other writers.
             foreach (Tuple<double, double> item in mValues)
-                resString += "," + item.Item1.ToString() + "," + item.Item2.ToString();
+                resString += "," + item.Item1.ToString(ggBasic.ni) + "," + item.Item2.ToString(ggBasic.ni);
             return resString;
         }
     }

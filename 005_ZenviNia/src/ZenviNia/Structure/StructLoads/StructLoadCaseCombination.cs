@@ -54,7 +54,7 @@ namespace ZenviNia.Structure.StructLoads
             for (int i = 3; i < fields.Count; i += 3)
             {
                 loadCases.Add(int.Parse(fields[i]));
-                combS.Add(double.Parse(fields[i + 2]));
+                combS.Add(double.Parse(fields[i + 2], ggBasic.niDOT));
             }
             return new StructLoadCaseCombination(int.Parse(fields[1]), fields[2].Replace("\r\n", "").Trim('"'), loadCases, combS);
         }
