@@ -90,8 +90,8 @@ internal class StructLoadDistributed : StructLoadDist
             // An unreadable direction leaves dir as Z.
             Enum.TryParse(fields[i + 3], out dir);
             int type = int.Parse(fields[i + 4]);
-            double v1 = double.Parse(fields[i + 5]) * scale.StressScale, v2 = double.Parse(fields[i + 6]) * scale.StressScale, v1End = double.Parse(fields[i + 7]) * scale.StressScale, v2End = double.Parse(fields[i + 8]) * scale.StressScale;
-            double a = double.Parse(fields[i + 9]), b = double.Parse(fields[i + 10]);
+            double v1 = double.Parse(fields[i + 5], ggBasic.niDOT) * scale.StressScale, v2 = double.Parse(fields[i + 6], ggBasic.niDOT) * scale.StressScale, v1End = double.Parse(fields[i + 7], ggBasic.niDOT) * scale.StressScale, v2End = double.Parse(fields[i + 8], ggBasic.niDOT) * scale.StressScale;
+            double a = double.Parse(fields[i + 9], ggBasic.niDOT), b = double.Parse(fields[i + 10], ggBasic.niDOT);
             bool projected = fields.Count > i + 11 ? fields[i + 11].ToLower().Contains(EmbeddedStringTable.LookupString(10429)) : false;
             // Arguments are passed in a different order from the parsed names. The explicit type
             // from the file then overrides the configuration the constructor derived. Any parse or
@@ -120,7 +120,8 @@ internal class StructLoadDistributed : StructLoadDist
 
         Vector3d vStart = Vector3d.Zero, vSecond = Vector3d.Zero, vEnd = Vector3d.Zero, local2 = Vector3d.Zero;
         bool local = true;
-        // local is always true, so every export treats the direction as local.
+        // The ordinates are set along the direction in either frame; the action is then flagged
+        // local only for a LOCAL load.
         if (local)
         {
             if (LoadDirection == DIRECTION.X)
@@ -147,6 +148,7 @@ internal class StructLoadDistributed : StructLoadDist
                 local2 = new Vector3d(0, 0, LoadAtEnd);
             }
         }
+        local = mAxisRef == AxisReference.LOCAL;
 
         IfcStructuralLoadLinearForce force = new IfcStructuralLoadLinearForce(iad.mDatabase) { Name = mName };
         force.LinearForce = vSecond;

@@ -256,6 +256,14 @@ END-ISO-10303-21;
          Assert.Equal(new[] { 1.0, 3.0 }, configuration.Locations.Select(l => Math.Round(l[0], 9)));
          Assert.Equal(new[] { -2000.0, -4000.0 }, configuration.Values.Cast<IfcStructuralLoadLinearForce>().Select(f => Math.Round(f.LinearForce.Z, 3)));
          Assert.Equal(IfcGlobalOrLocalEnum.LOCAL_COORDS, action.GlobalOrLocal);
+
+         // In global axes the trapezoid and a point load on the beam are written as global actions.
+         trapezoid.mAxisRef = AxisReference.GLOBAL;
+         model.Data.Loads.Add(new StructLoadBeamPoint(beam.ID, trapezoid.LoadCaseId, false, 2, new Vector3d(0, 0, -1000)));
+         again = model.ConvertToIfc(ModelView.Ifc4DesignTransfer, new StructureAnalysisModel.ConvertToIfcOptions());
+         List<IfcStructuralCurveAction> actions = again.Project.RootElement().FindStructAnalysisModel(false).LoadedBy.SelectMany(g => g.Related).OfType<IfcStructuralCurveAction>().ToList();
+         Assert.Equal(2, actions.Count);
+         Assert.All(actions, a => Assert.Equal(IfcGlobalOrLocalEnum.GLOBAL_COORDS, a.GlobalOrLocal));
       }
    }
 }

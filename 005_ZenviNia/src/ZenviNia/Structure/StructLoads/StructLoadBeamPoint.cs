@@ -21,9 +21,9 @@ namespace ZenviNia.Structure.StructLoads
             try
             {
                 int caseID = int.Parse(fields[1]), beamID = int.Parse(fields[2]);
-                // The position is also multiplied by the stress factor. The record's axis value is
-                // ignored and the load is always built as global.
-                double load1 = double.Parse(fields[3]) * scale.StressScale, load2 = double.Parse(fields[4]) * scale.StressScale, load3 = double.Parse(fields[5]) * scale.StressScale, pos = double.Parse(fields[6]) * scale.StressScale;
+                // The forces are multiplied by the stress factor, the position is read as written.
+                // The record's axis value is ignored and the load is always built as global.
+                double load1 = double.Parse(fields[3], ggBasic.niDOT) * scale.StressScale, load2 = double.Parse(fields[4], ggBasic.niDOT) * scale.StressScale, load3 = double.Parse(fields[5], ggBasic.niDOT) * scale.StressScale, pos = double.Parse(fields[6], ggBasic.niDOT);
                 return new StructLoadBeamPoint(beamID, caseID, false, pos, new Vector3d(load1, load2, load3));
             }
             catch { }
@@ -40,7 +40,7 @@ namespace ZenviNia.Structure.StructLoads
         {
             List<int> myBeams = new List<int>();
             myBeams.Add(mAppliedTo);
-            bool isLocal = true;
+            bool isLocal = mAxisRef == AxisReference.LOCAL;
             Vector3d v = LoadVector;
             IfcStructuralLoadSingleForce lsf = new IfcStructuralLoadSingleForce(m.mDatabase) { Name = EmbeddedStringTable.LookupString(10522) + LoadCaseId.ToString() + EmbeddedStringTable.LookupString(10541) + mName, Force = v, Moment = Vector3d.Zero };
             double l = PositionRatio;

@@ -123,13 +123,14 @@ namespace ZenviNia.Structure.StructLoads
         }
         public StructLoadDist() : base() { }
         /// <summary>
-        /// The copy keeps LoadVector and mProjected but not mAxisRef or AxisIndex, so a copy starts
-        /// with the default axis reference.
+        /// The copy keeps LoadVector, mProjected, mAxisRef and AxisIndex.
         /// </summary>
         protected StructLoadDist(StructLoadDist ld) : base(ld)
         {
             LoadVector = ld.LoadVector;
             mProjected = ld.mProjected;
+            mAxisRef = ld.mAxisRef;
+            AxisIndex = ld.AxisIndex;
         }
         /// <summary>
         /// The scalar value is stored as 0; the magnitude lives only in LoadVector.
@@ -141,10 +142,10 @@ namespace ZenviNia.Structure.StructLoads
             mProjected = projected;
         }
         /// <summary>
-        /// Only LOCAL looks up the axis table by AxisIndex. Every other reference gets a new
+        /// Only AXIS looks up the axis table by AxisIndex. Every other reference gets a new
         /// world-XY Cartesian axis.
         /// </summary>
-        public StructAxis StructAxis() { return mAxisRef == AxisReference.LOCAL ? NameResolver.Data.Axes[AxisIndex] : new StructAxis(0, EmbeddedStringTable.LookupString(10256), STRUCTAXISTYPE.CART, Plane.WorldXY); }
+        public StructAxis StructAxis() { return mAxisRef == AxisReference.AXIS ? NameResolver.Data.Axes[AxisIndex] : new StructAxis(0, EmbeddedStringTable.LookupString(10256), STRUCTAXISTYPE.CART, Plane.WorldXY); }
     }
     public class StructLoad2DFace : StructLoadDist
     {
