@@ -35,9 +35,13 @@ internal class St7Exporter
         if (code != 0)
             errors = errors + GetErrorMessage(code);
         if (!ImportModelFile(filePath, fileId, ref errors))
+        {
+            St7API.St7.St7CloseFile(fileId);
             return false;
+        }
         St7API.St7.St7SaveFile(fileId);
         RunSolverAndExtract(fileId, modelPath, extracts, results, ref errors);
+        St7API.St7.St7CloseFile(fileId);
         return true;
     }
 
@@ -603,12 +607,12 @@ internal class St7Exporter
                 if (EntitySet.NodeIds.Count > 0)
                 {
                     foreach (int num16 in EntitySet.NodeIds)
-                        St7API.St7.St7SetEntitySelectState(at, 1, num16, 0, 1);
+                        St7API.St7.St7SetEntitySelectState(at, 0, num16, 0, 1);
                     try
                     {
                         St7API.St7.St7SetSourceAction(at, 0);
                         St7API.St7.St7SetKeepSelect(at, 0);
-                        if (St7API.St7.St7AddSelectedToEntitySet(at, 1, numberEntitySet) != 0)
+                        if (St7API.St7.St7AddSelectedToEntitySet(at, 0, numberEntitySet) != 0)
                             continue;
                     }
                     catch
@@ -619,12 +623,12 @@ internal class St7Exporter
                 if (EntitySet.BeamIds.Count > 0)
                 {
                     foreach (int num17 in EntitySet.BeamIds)
-                        St7API.St7.St7SetEntitySelectState(at, 7, num17, 0, 1);
+                        St7API.St7.St7SetEntitySelectState(at, 1, num17, 0, 1);
                     try
                     {
                         St7API.St7.St7SetSourceAction(at, 0);
                         St7API.St7.St7SetKeepSelect(at, 0);
-                        St7API.St7.St7AddSelectedToEntitySet(at, 7, numberEntitySet);
+                        St7API.St7.St7AddSelectedToEntitySet(at, 1, numberEntitySet);
                     }
                     catch
                     {

@@ -232,6 +232,7 @@ namespace ZenviNia.Tests
             Assert.Equal(new List<int>() { 1, 3 }, objs.Select(o => o.ID).ToList());
             Assert.Empty(ggGHUtil.GetListElements(9));
             Assert.Equal("\n1\n2\n3", ggGHUtil.ListDiff(null));
+            Assert.Equal("\n2", ggGHUtil.ListDiff(new List<string>() { "A", "C" }));
         }
 
         [Fact]

@@ -440,15 +440,30 @@ namespace ZenviNia.Tests
                 Node(0, 0, 0);
                 string warning = "";
                 List<List<object>> results = new List<List<object>>();
+                int fileId = StructureAnalysisModel.getFileId() + 1;
                 Assert.True(ggGHUtil.SolveAPI(new StructureAnalysisModel.BakeOptions() { DocumentPath = path }, new List<ZenviNia.Structure.Results.ResultsExtract>(), results, ref warning));
                 Assert.Contains("NODE ", File.ReadAllText(path));
                 Assert.False(string.IsNullOrEmpty(warning));
+                Assert.NotEqual(0, St7API.St7.St7CloseFile(fileId)); // the analysis closed its model file
+                // A bake that cannot be written stops the solve.
+                Assert.False(ggGHUtil.SolveAPI(new StructureAnalysisModel.BakeOptions() { DocumentPath = Path.Combine(path, "m.txt") }, new List<ZenviNia.Structure.Results.ResultsExtract>(), results, ref warning));
             }
             finally { File.Delete(path); }
 
             string log = "";
             Assert.False(ggGHUtil.BakeFromIFC(null, true, path, new ZenviNia.Ifc.IfcStructuralAnalysisModel.ConvertFromIfcOptions(1), ref log));
             Assert.Contains(ProductInfo.LicenseMessage, log);
+
+            // Its save through the API puts an entity set's nodes in as nodes and its beams as beams.
+            string st7 = path + ".st7";
+            try
+            {
+                Beam();
+                model.Data.cnf.Add(new EntitySet(1, "S") { NodeIds = { 2 }, BeamIds = { 1 } });
+                new St7Exporter().WriteModelToSt7(st7, model);
+                Assert.Contains("ENTITYSET 1 \"S\" 0 2 1 1", File.ReadAllText(st7));
+            }
+            finally { File.Delete(st7); }
         }
     }
 }

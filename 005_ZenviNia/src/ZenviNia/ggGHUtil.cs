@@ -270,7 +270,8 @@ namespace ZenviNia
         {
             validateLicense();
             StructureAnalysisModel model = new StructureAnalysisModel();
-            model.ImportFile(strand7Text);
+            if (!model.ImportFile(strand7Text))
+                return "";
             DatabaseIfc obj = model.ConvertToIfc(modelView, options);
             if (string.IsNullOrEmpty(outputPath))
                 outputPath = UtilityIFC.SeekSavePath();
@@ -311,7 +312,6 @@ namespace ZenviNia
             // Continues when either the free check or the fallback check passes.
             if (Licensing.Current.ValidateFree(ref log) != Licensing.VALIDATE.FREE && Licensing.Current.ValidateFallback() != Licensing.VALIDATE.FREE)
                 return false;
-            string errorMessage = "";
             // When not independent, a copy of the current model receives the IFC data, so
             // CurrentModel itself is not changed.
             StructureAnalysisModel model = independent ? new StructureAnalysisModel() : new StructureAnalysisModel(CurrentModel);
@@ -335,7 +335,7 @@ namespace ZenviNia
             else
             {
                 StructureAnalysisModel.BakeOptions bakeOptions = new StructureAnalysisModel.BakeOptions() { DocumentPath = filePath };
-                return model.SaveBakeFile(bakeOptions, ref errorMessage);
+                return model.SaveBakeFile(bakeOptions, ref log);
             }
         }
         public static bool bakeVirtual(StructureAnalysisModel.BakeOptions options, ref string errorMessage)
@@ -784,7 +784,7 @@ namespace ZenviNia
                 // drawn.
                 if (CurrentModel.Data.Sections[e.PropertyNumber] == null)
                 {
-                    STRAND7Sect s = new STRAND7Sect(CurrentModel.Data.Sections[e.PropertyNumber]);
+                    STRAND7Sect s = new STRAND7Sect(e.PropertyNumber);
                     CurrentModel.Data.Sections.Add(s);
                 }
                 e.DrawSolid(rhinoDoc);
@@ -943,9 +943,8 @@ namespace ZenviNia
             if (orientations != null)
                 localOrientations = orientations;
 
-            // The node search starts from the result of Math.Min, so a positive low node ID in the
-            // attributes becomes 1.
-            int lowNodeID = Math.Min(1, atts.mLowNodeID);
+            // The node search starts from the low node ID in the attributes, at least 1.
+            int lowNodeID = Math.Max(1, atts.mLowNodeID);
             int numVerts = mesh.Vertices.Count;
             int propID = propIDs[0];
             int[] ids = new int[numVerts];
@@ -2066,9 +2065,8 @@ namespace ZenviNia
             if (lists != null)
             {
                 foreach (StructList l in data)
-                    foreach (string s in lists)
-                        if (l != null && l.Name != null && l.Name != s)
-                            ret += "\n" + l.ID.ToString();
+                    if (l != null && l.Name != null && !lists.Contains(l.Name))
+                        ret += "\n" + l.ID.ToString();
             }
             else
             {
@@ -2450,11 +2448,11 @@ namespace ZenviNia
         public static bool SolveAPI(StructureAnalysisModel.BakeOptions options, List<ResultsExtract> extractResults, List<List<object>> results, ref string errorMessage)
         {
             // The model is written to the document path first and then analysed from that path.
-            // The result of the bake is not checked, and the method always returns true.
-            bakeVirtual(options, ref errorMessage);
+            // A failed bake stops here with false.
+            if (!bakeVirtual(options, ref errorMessage))
+                return false;
             St7Exporter solverModel = new St7Exporter();
-            solverModel.ExportAnalysis(options.DocumentPath, extractResults, results, ref errorMessage);
-            return true;
+            return solverModel.ExportAnalysis(options.DocumentPath, extractResults, results, ref errorMessage);
         }
 
         /// <summary>

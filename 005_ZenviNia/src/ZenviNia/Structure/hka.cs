@@ -222,9 +222,7 @@ namespace ZenviNia.Structure
          }
          if (DocOptions.optDrawArea || DocOptions.optExtrudeArea)
          {
-            // The upper bound for this loop is read from the line collection, not from the area
-            // collection that is indexed inside it.
-            count = Data.Lines.Last;
+            count = Data.cnc.Last;
             if (count > 0)
             {
                if (!Layers._bIsCapturingAddDelete)
