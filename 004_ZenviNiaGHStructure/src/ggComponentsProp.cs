@@ -179,7 +179,7 @@ namespace ZenviNia.GH.Structure
                 {
                     mat = x as GH_StructMaterial;
                     // A GH_StructMaterial supplies the material object itself. Any other value is
-                    // read only as text, and smat then stays null.
+                    // read as a material name.
                     if (mat != null)
                     {
                         smat = mat.Value;
@@ -195,6 +195,7 @@ namespace ZenviNia.GH.Structure
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid Material");
                             return;
                         }
+                        smat = ggGHUtil.findMaterial(sMat) ?? new StructMaterial(0, sMat);
                     }
                     DA.GetData(3, ref i);
                     Color co = Color.Empty;
@@ -280,8 +281,7 @@ namespace ZenviNia.GH.Structure
                 GH_StructMaterial mat = null;
                 String sMat = "";
                 StructMaterial smat = null;
-                // When the material is absent or given as text, smat stays null, and allocation
-                // still proceeds.
+                // When the material is absent, smat stays null, and allocation still proceeds.
                 if (DA.GetData(7, ref x))
                 {
                     mat = x as GH_StructMaterial;
@@ -295,6 +295,8 @@ namespace ZenviNia.GH.Structure
                         GH_Convert.ToString(x, out sMat, GH_Conversion.Both);
                         if (sMat == "")
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid Material");
+                        else
+                            smat = ggGHUtil.findMaterial(sMat) ?? new StructMaterial(0, sMat);
                     }
                 }
                 DA.GetData(8, ref i);

@@ -191,10 +191,12 @@ namespace ZenviNia.Tests
             Assert.Single(Out(Run<ggSTR7CreateConnectionProperty>("Conn", Steel()), 0));
             // A material given by name is the connection property's material.
             Assert.Equal("Steel", ((GH_StructPropSec)Out(Run<ggSTR7CreateConnectionProperty>("Conn", "Steel"), 0).Single()).Value.Material);
+            Assert.Equal("Steel", ((GH_StructPropSec)Out(Run<ggCreateCableProperty>("Cable", 20.0, "Steel"), 0).Single()).Value.Material);
+            Assert.Equal("Steel", ((GH_StructPropSec)Out(Run<ggCreateSpringDamperProperty>("Spring", 1.0, 2.0, 3.0, null, null, null, "Steel"), 0).Single()).Value.Material);
             Assert.IsType<STRAND7PointContactProp>(((GH_StructPropSec)Out(Run<ggSTR7CreatePointContactProperty>("Contact"), 0).Single()).Value);
             // Each left at the default Low Prop ID takes the next free id, so the first is still there.
             Assert.Same(c, model.Data.Sections[c.ID]);
-            Assert.Equal(5, model.Data.Sections.Count(x => x != null));
+            Assert.Equal(7, model.Data.Sections.Count(x => x != null));
             // The component's own check: text that names no material is refused before anything is made.
             Assert.Contains("Invalid Material", Errors(Run<ggCreateCableProperty>("Cable", 20.0, "")));
             cable.ClearData();
