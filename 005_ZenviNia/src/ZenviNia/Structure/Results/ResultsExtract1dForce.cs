@@ -331,10 +331,7 @@ namespace ZenviNia.Structure.Results
                 {
                     string line = lines[i];
                     if (string.IsNullOrEmpty(line))
-                    {
-                        i++;
                         continue;
-                    }
 
                     // A header section lists the load cases the file holds, either as a block of
                     // "id:name" lines ended by a terminator line, or as a single "label:id:name"
@@ -397,6 +394,8 @@ namespace ZenviNia.Structure.Results
                         double minMaxX6 = 0.0;
                         List<int> members = new List<int>();
                         string mem = "";
+                        // The member lines begin on the line after the header.
+                        i++;
                         while (i < lines.Count)
                         {
                             line = lines[i];
@@ -410,11 +409,11 @@ namespace ZenviNia.Structure.Results
                                     break;
                                 mem = numMem;
                                 // Members not among the selected Ids are skipped line by line.
-                                if (!Ids.Contains(Convert.ToInt16(mem)))
+                                if (!Ids.Contains(Convert.ToInt32(mem)))
                                     i++;
                                 else
                                 {
-                                    members.Add(Convert.ToInt16(mem));
+                                    members.Add(Convert.ToInt32(mem));
                                     List<double> newAxials = new List<double>();
                                     List<double> newMomx1 = new List<double>();
                                     List<double> newMomx2 = new List<double>();
@@ -430,17 +429,26 @@ namespace ZenviNia.Structure.Results
                                         line = lines[i];
                                         char[] ch = line.ToCharArray();
                                         // The header part runs up to the first tab. Without a tab,
-                                        // it runs up to the first pair of whitespace characters.
+                                        // it runs up to the first pair of whitespace characters, and
+                                        // without such a pair up to the whitespace that ends the
+                                        // field after the last ':'.
                                         int length = line.IndexOf('\t');
                                         if (length < 0)
                                         {
-                                            for (int j = 0; j < ch.Length; j++)
+                                            for (int j = 0; j < ch.Length - 1; j++)
                                             {
                                                 if (char.IsWhiteSpace(ch[j]) && char.IsWhiteSpace(ch[j + 1]))
                                                 {
                                                     length = j;
                                                     break;
                                                 }
+                                            }
+                                            if (length < 0)
+                                            {
+                                                int k = line.LastIndexOf(':') + 1;
+                                                while (k < ch.Length && char.IsWhiteSpace(ch[k]))
+                                                    k++;
+                                                length = Array.FindIndex(ch, k, char.IsWhiteSpace);
                                             }
                                         }
                                         string headers = line.Substring(0, length);
@@ -488,7 +496,7 @@ namespace ZenviNia.Structure.Results
                                             {
                                                 char[] characters = Endat.ToCharArray();
                                                 string endY = "";
-                                                for (int j = 0; j < characters.Length - 1; j++)
+                                                for (int j = 0; j < characters.Length; j++)
                                                 {
                                                     if (char.IsWhiteSpace(characters[j]))
                                                         break;
@@ -514,58 +522,49 @@ namespace ZenviNia.Structure.Results
                                 }
                             }
                         }
-                        // Members with no lines in the file get empty sample lists inserted at
-                        // their index in Ids, so every list stays aligned with Ids. Except keeps
-                        // Ids order, so insertions run in ascending index, and each insert lands
-                        // at its final position. Each missing id is also appended to the message
-                        // text.
+                        // The sample lists, read in file order, are put in Ids order, with empty
+                        // lists for members that have no lines in the file, so every list stays
+                        // aligned with Ids. Each missing id is also appended to the message text.
                         foreach (int missedResults in Ids.Except(members).ToList().Select(fx=>Ids.IndexOf(fx)))
-                        {
                             multiple += EmbeddedStringTable.LookupString(21579) + Ids[missedResults].ToString();
-                            sheary3.Insert(missedResults, new List<double>());
-                            axials.Insert(missedResults, new List<double>());
-                            momx1.Insert(missedResults, new List<double>());
-                            momx2.Insert(missedResults, new List<double>());
-                            momx3.Insert(missedResults, new List<double>());
-                            momx4.Insert(missedResults, new List<double>());
-                            shearx2.Insert(missedResults, new List<double>());
-                        }
-                        // Extremes are taken over the samples of all members together. Max and Min
-                        // need at least one sample across the selected members.
-                        largestMax = axials.SelectMany(fx => fx).ToList().Max();
-                        minMaxX = axials.SelectMany(fx => fx).ToList().Min();
-                        largestMax2 = momx1.SelectMany(fx => fx).ToList().Max();
-                        minMaxX2 = momx1.SelectMany(fx => fx).ToList().Min();
-                        largestMax3 = momx2.SelectMany(fx => fx).ToList().Max();
-                        minMaxX3 = momx2.SelectMany(fx => fx).ToList().Min();
-                        largestMax4 = momx3.SelectMany(fx => fx).ToList().Max();
-                        minMaxX4 = momx3.SelectMany(fx => fx).ToList().Min();
-                        largestMax5 = momx4.SelectMany(fx => fx).ToList().Max();
-                        minMaxX5 = momx4.SelectMany(fx => fx).ToList().Min();
-                        largestMax6 = shearx2.SelectMany(fx => fx).ToList().Max();
-                        minMaxX6 = shearx2.SelectMany(fx => fx).ToList().Min();
+                        Func<List<List<double>>, List<List<double>>> inIds = l => Ids.Select(n => members.Contains(n) ? l[members.IndexOf(n)] : new List<double>()).ToList();
+                        sheary3 = inIds(sheary3);
+                        axials = inIds(axials);
+                        momx1 = inIds(momx1);
+                        momx2 = inIds(momx2);
+                        momx3 = inIds(momx3);
+                        momx4 = inIds(momx4);
+                        shearx2 = inIds(shearx2);
+                        // Extremes are taken over the samples of all members together; they stay 0
+                        // when no selected member has a sample.
+                        largestMax = axials.SelectMany(fx => fx).DefaultIfEmpty().Max();
+                        minMaxX = axials.SelectMany(fx => fx).DefaultIfEmpty().Min();
+                        largestMax2 = momx1.SelectMany(fx => fx).DefaultIfEmpty().Max();
+                        minMaxX2 = momx1.SelectMany(fx => fx).DefaultIfEmpty().Min();
+                        largestMax3 = momx2.SelectMany(fx => fx).DefaultIfEmpty().Max();
+                        minMaxX3 = momx2.SelectMany(fx => fx).DefaultIfEmpty().Min();
+                        largestMax4 = momx3.SelectMany(fx => fx).DefaultIfEmpty().Max();
+                        minMaxX4 = momx3.SelectMany(fx => fx).DefaultIfEmpty().Min();
+                        largestMax5 = momx4.SelectMany(fx => fx).DefaultIfEmpty().Max();
+                        minMaxX5 = momx4.SelectMany(fx => fx).DefaultIfEmpty().Min();
+                        largestMax6 = shearx2.SelectMany(fx => fx).DefaultIfEmpty().Max();
+                        minMaxX6 = shearx2.SelectMany(fx => fx).DefaultIfEmpty().Min();
                         // With AbsoluteValues set, each range is folded into magnitudes from the
                         // signed extremes. The stored sample lists themselves stay signed.
                         if (Options.AbsoluteValues)
                         {
-                            largestMax = Math.Max(Math.Abs(largestMax), Math.Abs(minMaxX));
-                            minMaxX = Math.Min(Math.Abs(largestMax), Math.Abs(minMaxX));
-                            largestMax2 = Math.Max(Math.Abs(largestMax2), Math.Abs(minMaxX2));
-                            minMaxX2 = Math.Min(Math.Abs(largestMax2), Math.Abs(minMaxX2));
-                            largestMax3 = Math.Max(Math.Abs(largestMax3), Math.Abs(minMaxX3));
-                            minMaxX3 = Math.Min(Math.Abs(largestMax3), Math.Abs(minMaxX3));
-                            largestMax4 = Math.Max(Math.Abs(largestMax4), Math.Abs(minMaxX4));
-                            minMaxX4 = Math.Min(Math.Abs(largestMax4), Math.Abs(minMaxX4));
-                            largestMax5 = Math.Max(Math.Abs(largestMax5), Math.Abs(minMaxX5));
-                            minMaxX5 = Math.Min(Math.Abs(largestMax5), Math.Abs(minMaxX5));
-                            largestMax6 = Math.Max(Math.Abs(largestMax6), Math.Abs(minMaxX6));
-                            minMaxX6 = Math.Min(Math.Abs(largestMax6), Math.Abs(minMaxX6));
+                            (largestMax, minMaxX) = (Math.Max(Math.Abs(largestMax), Math.Abs(minMaxX)), Math.Min(Math.Abs(largestMax), Math.Abs(minMaxX)));
+                            (largestMax2, minMaxX2) = (Math.Max(Math.Abs(largestMax2), Math.Abs(minMaxX2)), Math.Min(Math.Abs(largestMax2), Math.Abs(minMaxX2)));
+                            (largestMax3, minMaxX3) = (Math.Max(Math.Abs(largestMax3), Math.Abs(minMaxX3)), Math.Min(Math.Abs(largestMax3), Math.Abs(minMaxX3)));
+                            (largestMax4, minMaxX4) = (Math.Max(Math.Abs(largestMax4), Math.Abs(minMaxX4)), Math.Min(Math.Abs(largestMax4), Math.Abs(minMaxX4)));
+                            (largestMax5, minMaxX5) = (Math.Max(Math.Abs(largestMax5), Math.Abs(minMaxX5)), Math.Min(Math.Abs(largestMax5), Math.Abs(minMaxX5)));
+                            (largestMax6, minMaxX6) = (Math.Max(Math.Abs(largestMax6), Math.Abs(minMaxX6)), Math.Min(Math.Abs(largestMax6), Math.Abs(minMaxX6)));
                         }
                         if (ExtractFx)
                             a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(21587), EmbeddedStringTable.LookupString(21986), sheary3, axials, largestMax, minMaxX));
                         if (ExtractMx)
                             a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(22000), EmbeddedStringTable.LookupString(21895), sheary3, momx1, largestMax2, minMaxX2));
-                        if (ExtractFx)
+                        if (ExtractFy)
                             a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(21907), EmbeddedStringTable.LookupString(21986), sheary3, momx2, largestMax3, minMaxX3));
                         if (ExtractMy)
                             a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8489), EmbeddedStringTable.LookupString(21895), sheary3, momx3, largestMax4, minMaxX4));
