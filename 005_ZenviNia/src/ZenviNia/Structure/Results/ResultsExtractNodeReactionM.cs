@@ -35,11 +35,11 @@ namespace ZenviNia.Structure.Results
                 // 3 to 5 of the six-value buffer, so slots 0 to 2 are not used here.
                 St7.St7GetNodeResult(uID, 5, id, caseNo, results);
                 v = new Vector3d(results[3], results[4], results[5]);
-                // Max and min compare vector lengths, not components. Min starts at the zero
-                // vector, so no length can fall below it and min stays zero.
+                // Max and min compare vector lengths, not components. Min starts at the first
+                // node's vector.
                 if (v.Length > max.Length)
                     max = v;
-                if (v.Length < min.Length)
+                if (nids.Count == 0 || v.Length < min.Length)
                     min = v;
                 nids.Add(id);
                 forces.Add(v);
@@ -64,12 +64,7 @@ namespace ZenviNia.Structure.Results
                 {
                     string line = s[i];
                     if(string.IsNullOrEmpty(line))
-                    {
-                        // Skips the blank line and also the line after it, because the loop adds
-                        // one more.
-                        i++;
                         continue;
-                    }
                     // Any other Options value stops parsing and returns an empty list, not null.
                     if (line.StartsWith("Options") && line.Split(':')[1].Trim() != "Include Loads in SRSS")
                         return new List<object>();
@@ -111,8 +106,9 @@ namespace ZenviNia.Structure.Results
                         List < Vector3d > forces = new List<Vector3d>();
                         Vector3d max = new Vector3d(), min = new Vector3d(), f;
                         string id = "";
-                        // Reads consecutive node rows until a row with no node id, a blank row or
-                        // the end of the file.
+                        // Reads consecutive node rows, from the line after the header, until a row
+                        // with no node id, a blank row or the end of the file.
+                        i++;
                         while (i < s.Count)
                         {
                             line = s[i];
@@ -125,21 +121,27 @@ namespace ZenviNia.Structure.Results
                             if (string.IsNullOrEmpty(s2))
                                 break;
                             id = s2;
-                            // Nodes that were not requested are skipped. Convert.ToInt16 limits
-                            // node ids to the short range.
-                            if (!Ids.Contains(Convert.ToInt16(id))) { i++; continue; }
+                            // Nodes that were not requested are skipped.
+                            if (!Ids.Contains(Convert.ToInt32(id))) { i++; continue; }
                             line = s[i];
                             char[] chars = line.ToCharArray();
                             int ind = 0;
                             // Finds the first run of two whitespace characters, which splits the
                             // "node:case" prefix from the value columns. If no such run exists,
-                            // ind stays 0 and left has no second element.
-                            for (int j = 0; j < chars.Length; j++)
+                            // the whitespace that ends the field after the last ':' splits them.
+                            for (int j = 0; j < chars.Length - 1; j++)
                                 if (char.IsWhiteSpace(chars[j]) && char.IsWhiteSpace(chars[j + 1]))
                                 {
                                     ind = j;
                                     break;
                                 }
+                            if (ind == 0)
+                            {
+                                int k = line.LastIndexOf(':') + 1;
+                                while (k < chars.Length && char.IsWhiteSpace(chars[k]))
+                                    k++;
+                                ind = Array.FindIndex(chars, k, char.IsWhiteSpace);
+                            }
                             string[] left = line.Substring(0, ind).Split(':');
                             string right = line.Substring(ind);
                             bool find = false;
@@ -148,7 +150,7 @@ namespace ZenviNia.Structure.Results
                                 find = true;
                             if (find)
                             {
-                                nids.Add(Convert.ToInt16(id));
+                                nids.Add(Convert.ToInt32(id));
                                 List<string> ss = FieldCleaner.GetDataParts(right);
                                 // Values 3 to 5 of the row are the moments, matching the solver
                                 // path.
@@ -158,14 +160,11 @@ namespace ZenviNia.Structure.Results
                             if (s.Count <= i || string.IsNullOrEmpty(s[i]))
                                 break;
                         }
-                        // Requested nodes with no row get a zero vector inserted at their position
-                        // in Ids, so forces lines up with Ids. nids does not get those ids, so it
-                        // can be shorter than forces.
+                        // forces is put in Ids order, with a zero vector for each requested node
+                        // that has no row, so it lines up with Ids as in the solver path.
                         foreach (int nid in Ids.Except(nids).Select(a => Ids.IndexOf(a)).ToList())
-                        {
                             key = key + "No Result Found For Node" + Ids[nid].ToString();
-                            forces.Insert(nid, new Vector3d());
-                        }
+                        forces = Ids.Select(n => nids.Contains(n) ? forces[nids.IndexOf(n)] : new Vector3d()).ToList();
                         // Needs at least one requested id, or forces[0] throws.
                         max = forces[0];
                         min = forces[0];
@@ -177,9 +176,7 @@ namespace ZenviNia.Structure.Results
                             if (f.Length < min.Length)
                                 min = f;
                         }
-                        // Always labelled with the load case reference, even when the report came
-                        // from a combination.
-                        ri = new ResultSetNode(nids, Model.Data.LoadCases[CaseId].Name, "Node Reactions", "N,Nm,gRot", forces, max, min);
+                        ri = new ResultSetNode(Ids, GetCaseName(), "Node Reactions", "N,Nm,gRot", forces, max, min);
                     }
                     if (s.Count < i)
                         break;
