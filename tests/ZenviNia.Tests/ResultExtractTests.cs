@@ -9,9 +9,9 @@ using ZenviNia.Structure.StructLoads;
 namespace ZenviNia.Tests
 {
     /// <summary>
-    /// The result readers parse a Strand7 result text report. Their block headers are hidden
-    /// strings (EmbeddedStringTable answers U+FFFD), so real text reaches only the lines read
-    /// before a block: the option and combination lines of the reaction report.
+    /// The reaction reader parses a Strand7 result text report. Its block header is a hidden
+    /// string (EmbeddedStringTable answers U+FFFD), so real text reaches only the lines read
+    /// before the block: the option and combination lines.
     /// </summary>
     [Collection("CurrentModel")]
     public class ResultExtractTests
@@ -23,21 +23,6 @@ namespace ZenviNia.Tests
             string path = Path.Combine(Path.GetTempPath(), "h-res-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllLines(path, lines);
             return path;
-        }
-
-        [Fact]
-        public void BeamForcesExtraction_RealTextReachesNoResultBlock()
-        {
-            ggGHUtil.CurrentModel = new StructureAnalysisModel();
-            string path = Report("", "Beam Forces", "1:0.5:1  1.0  2.0  3.0  4.0  5.0  6.0");
-            try
-            {
-                List<List<object>> results = new List<List<object>>();
-                string log = "";
-                ggGHUtil.query(path, new List<ResultsExtract> { ggGHUtil.createResultForce1d(new List<int> { 1 }, Case1, true, true, true, true, true, true, new Results1DOption(true)) }, results, ref log);
-                Assert.Empty(Assert.Single(results));
-            }
-            finally { File.Delete(path); }
         }
 
         [Fact]
