@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using Rhino.Geometry;
 using Xunit;
@@ -96,6 +97,20 @@ namespace ZenviNia.Tests
             // An end A offset is written in the member's local axes (0.2 across it).
             e.AxisVectors[0] = new Vector3d(0.1, 0.2, 0);
             Assert.Contains("0.2", e.ToString(7.3));
+            // ... with a point in any culture, and the analysis section's factors each on their own.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try { CultureInfo.CurrentCulture = new CultureInfo("de-DE"); Assert.Contains("0.2", e.ToString(7.3)); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            e.AnalysisSection = new StructPropSec.Section_Analysis { dhe = 0.25, dhh = 0.75 };
+            Assert.Matches(@"0\.25\D+0\.75", e.ToString(7.3));
+            // An axis set in CAD units reads back the same; an orientation node joined by an angle becomes one angle.
+            e.Curve = new LineCurve(new Point3d(0, 0, 0), new Point3d(1000, 0, 0));
+            Assert.Equal(1000, e.Curve.PointAtEnd.X, 6);
+            StructElem f = Beam(a, b, 1);
+            f.OrientNode = Node(0, 0, 5).ID;
+            f.RotationAngle = 30;
+            Assert.Equal(0, f.OrientNode);
+            Assert.Equal(30, f.RotationAngle, 6);
         }
 
         [Fact]

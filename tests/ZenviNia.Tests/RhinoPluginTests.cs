@@ -14,6 +14,8 @@ using Xunit;
 using ZenviNia.Ifc;
 using ZenviNia.Structure;
 using ZenviNia.Structure.Elements;
+using ZenviNia.Structure.Props;
+using ZenviNia.Structure.STRAND7;
 
 namespace ZenviNia.Tests
 {
@@ -128,6 +130,47 @@ namespace ZenviNia.Tests
             Assert.NotNull(model.Data.Beams[1]);
             Assert.NotNull(doc.Objects.Find(model.Data.Plates[1].Guid));
             Assert.NotNull(doc.Objects.Find(model.Data.Beams[1].Guid));
+        }
+
+        [Fact]
+        public void SolidsAreDrawnForWedgesScaledSectionsBarePlatesAndShapelessSections()
+        {
+            StructureAnalysisModel model = new StructureAnalysisModel();
+            ggGHUtil.CurrentModel = model;
+            Point3d[] pts = { new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(0, 1, 0), new Point3d(0, 0, 1) };
+            for (int i = 0; i < 4; i++)
+                model.Data.AddNode(new StrandNode(i + 1, pts[i]));
+            model.Data.Sections.Add(new STRAND7Sect(1, "I", StructMaterial.Default(), new StructPropSec.Parameters()) { StructProperty = StructBaseProperties.Parse("I 0.3 0.15 0.01 0.006") });
+            model.Data.Sections.Add(new STRAND7Sect(2, "E", StructMaterial.Default(), new StructPropSec.Parameters()) { StructProperty = new StructBaseProperties("E") });
+            model.Data.Props2d.Add(new STRAND7Prop2d(1, "Slab", "", 0.2, 0.2, System.Drawing.Color.Gray));
+            // A wedge (slot 3 empty), a member with a scaled section, one with a section without
+            // shape (drawn as meshes), and a plate thickened with plate centrelines off.
+            StructElem wedge = new StructElem(1, 1, new[] { 1, 2, 3, 0, 4, 0, 0, 0 }) { ElemKind = StructElem.ELEMTYPE.VOLUME };
+            StructElem scaled = new StructElem(2, 1, 1, 2) { IsSectionExplicit = true, ScaleZEnd = 2 };
+            StructElem shapeless = new StructElem(3, 2, 1, 3);
+            Strand7AreaElement plate = new Strand7AreaElement(1, 1, new[] { 1, 2, 3 });
+            StructDocOptions options = StructureModel.DocOptions;
+            bool[] saved = { options.optDraw3D, options.optExtrude2d, options.optDraw2DCL, options.optDrawMeshElements };
+            try
+            {
+                options.optDraw3D = options.optExtrude2d = options.optDrawMeshElements = true;
+                options.optDraw2DCL = false;
+                foreach (StructElem e in new[] { wedge, scaled, shapeless })
+                {
+                    model.Data.AddCurve(e);
+                    ggGHUtil.bakeElement(doc, e);
+                }
+                model.Data.AddArea(plate);
+                ggGHUtil.bakeFE(doc, plate);
+            }
+            finally
+            {
+                options.optDraw3D = saved[0]; options.optExtrude2d = saved[1]; options.optDraw2DCL = saved[2]; options.optDrawMeshElements = saved[3];
+            }
+            Assert.True(((Brep)doc.Objects.Find(wedge.Guid).Geometry).IsSolid);
+            Assert.IsType<Brep>(doc.Objects.Find(scaled.SolidGuid).Geometry);
+            Assert.Equal(Guid.Empty, shapeless.SolidGuid);
+            Assert.True(((Brep)doc.Objects.Find(plate.SolidGuid).Geometry).IsSolid);
         }
 
         [Fact]

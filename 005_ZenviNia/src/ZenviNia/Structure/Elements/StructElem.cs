@@ -106,8 +106,8 @@ namespace ZenviNia.Structure.Elements
             // se1 gives the default plane for the same two nodes and se2 the plane driven by the
             // orientation node. The angle between their Y axes, measured about se2's X axis, is
             // the rotation that turns one into the other.
-            StructElem se1 = new StructElem(0, 0, NodeIds[0], NodeIds[1]);
-            StructElem se2 = new StructElem(0, 0, NodeIds[0], NodeIds[1]); se2.OrientNodeIndex = OrientNodeIndex;
+            StructElem se1 = new StructElem(0, 0, NodeIds[0], NodeIds[1]) { Model = Model };
+            StructElem se2 = new StructElem(0, 0, NodeIds[0], NodeIds[1]) { Model = Model }; se2.OrientNodeIndex = OrientNodeIndex;
             Plane p1 = se1.OrientationPlane();
             Plane p2 = se2.OrientationPlane();
             double angle = BasicOpenNurbs.calcAngleBetweenVectors(p2.XAxis, p1.YAxis, p2.YAxis);
@@ -223,7 +223,7 @@ namespace ZenviNia.Structure.Elements
 
                         // Only the local Y and Z components are written. Any component along the
                         // member axis is dropped.
-                        str += EmbeddedStringTable.LookupString(13165) + ID + EmbeddedStringTable.LookupString(13145) + vect.Y + EmbeddedStringTable.LookupString(13145) + vect.Z;
+                        str += EmbeddedStringTable.LookupString(13165) + ID + EmbeddedStringTable.LookupString(13145) + vect.Y.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + vect.Z.ToString(ggBasic.niDOT);
                     }
                 }
             }
@@ -284,7 +284,7 @@ namespace ZenviNia.Structure.Elements
             // The analysis section factors are written only for formats newer than 7.2. Older
             // files get nothing.
             if (sa != null && version > 7.2)
-                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.dhf.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhg.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhb.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhc.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhe.ToString(ggBasic.niDOT) + sa.dhh.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
+                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.dhf.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhg.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhb.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhc.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhe.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhh.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
 
             return str;
         }
@@ -360,14 +360,14 @@ namespace ZenviNia.Structure.Elements
             }
             set
             {
-                // The stored axis is kept in the transformed space, and it is duplicated so the
-                // caller's curve is left untouched.
+                // The stored axis is kept in analysis units, as ComputedCurve returns it, and it is
+                // duplicated so the caller's curve is left untouched.
                 if (value == null)
                     mAxisCurve = null;
                 else
                 {
                     mAxisCurve = value.DuplicateCurve();
-                    mAxisCurve.Transform(GGRhino.GGRhino.mXformToCAD);
+                    mAxisCurve.Transform(GGRhino.GGRhino.mXformFromCAD);
                 }
             }
         }
@@ -1184,7 +1184,7 @@ namespace ZenviNia.Structure.Elements
                 gb.Transform(mSectTransform);
             Brep b = gb as Brep;
             // Inward-facing solids are flipped so the Brep reports outward normals.
-            if (b.SolidOrientation == BrepSolidOrientation.Inward)
+            if (b != null && b.SolidOrientation == BrepSolidOrientation.Inward)
                 b.Flip();
             return gb as Brep;
         }
@@ -1538,7 +1538,7 @@ namespace ZenviNia.Structure.Elements
                 bs[1] = CreateFaceBrep(list);
                 list = new List<int>() { NodeIds[1], NodeIds[2], NodeIds[4] };
                 bs[2] = CreateFaceBrep(list);
-                list = new List<int>() { NodeIds[2], NodeIds[3], NodeIds[4] };
+                list = new List<int>() { NodeIds[2], NodeIds[0], NodeIds[4] };
                 bs[3] = CreateFaceBrep(list);
                 Brep[] bsRet = Brep.JoinBreps(bs, tol);
                 if (bsRet != null)
@@ -1761,7 +1761,7 @@ namespace ZenviNia.Structure.Elements
                             b = bReps[0];
                         ObjectAttributes oa = CreateAttributes(doc, ID);
                         oa.LayerIndex = mat.get3DLayer(doc);
-                        doc.Objects.AddBrep(b, oa);
+                        SolidGuid = doc.Objects.AddBrep(b, oa);
                         RhinoObject ro = doc.Objects.Find(Guid);
                         if (ro != null)
                         {
@@ -1817,6 +1817,7 @@ namespace ZenviNia.Structure.Elements
                     Point3d node = Model.Data.Nodes[NodeIds[c]].Point;
                     p.Add(node);
                 }
+                p.Add(p[0]);//Close polyline
                 Brep b = Brep.CreatePlanarBreps(new PolylineCurve(p), tol)[0];
                 if (b != null)
                 {
@@ -1825,10 +1826,13 @@ namespace ZenviNia.Structure.Elements
                     b.Transform(GGRhino.GGRhino.mXformToCAD);
                     SolidGuid = doc.Objects.AddBrep(b, oa);
                     RhinoObject ro = doc.Objects.Find(Guid);
-                    ObjectAttributes oaNew = ro.Attributes;
-                    oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
-                    oaNew.LayerIndex = oaNew.LayerIndex;
-                    doc.Objects.ModifyAttributes(ro, oaNew, true);
+                    if (ro != null)
+                    {
+                        ObjectAttributes oaNew = ro.Attributes;
+                        oaNew.SetUserString(RhinoKeys.ElementKey, SolidGuid.ToString());
+                        oaNew.LayerIndex = oaNew.LayerIndex;
+                        doc.Objects.ModifyAttributes(ro, oaNew, true);
+                    }
                     return ID;
                 }
                 ggBasic.printMessage(EmbeddedStringTable.LookupString(15785) + ID + EmbeddedStringTable.LookupString(15702));
@@ -1898,7 +1902,7 @@ namespace ZenviNia.Structure.Elements
                             if (mat.dfr.djo)//dyTaperStart
                                 tmpOR1 = GetEndCut(true, tol);
                             if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)//dyTaperEnd
-                                tmpOR2 = GetEndCut(false, tol);
+                                tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
                             AddSweptCurve(doc, lastID, tmpOR1, tmpOR2);
                             singleMatch = true;
                         }
@@ -1983,6 +1987,8 @@ namespace ZenviNia.Structure.Elements
             if (StructureModel.DocOptions.optDrawMeshElements)
             {
                 Mesh m = CreateSectionMesh();
+                if (m == null)
+                    return false;
                 m.Transform(GGRhino.GGRhino.mXformToCAD);
                 SolidGuid = doc.Objects.AddMesh(m, oa);
                 if (doc.Objects.Find(SolidGuid) == null)
@@ -2066,7 +2072,7 @@ namespace ZenviNia.Structure.Elements
             Point3d midPoint = nextCurve.PointAt(nextCurve.Domain.Mid);
             double span = thisCurve.PointAt(thisCurve.Domain.Mid).DistanceTo(midPoint);
             Point3d pathStart = path.PointAtStart;
-            midPoint = Model.Data.Beams[ID + 1].ComputedCurve.PointAt(0.5);
+            midPoint = nextCurve.PointAt(nextCurve.Domain.Mid);
             double dist = pathStart.DistanceTo(midPoint);
             StructBaseProperties otherProps;
             StructBaseProperties props = sect.StructProperty;
@@ -2133,9 +2139,9 @@ namespace ZenviNia.Structure.Elements
             InternalRotationAngle = rotation;
             toSection = Transform.ChangeBasis(endPlane, Plane.WorldXY);
             Point3d pathEnd = path.PointAtEnd;
-            midPoint = lastElem.ComputedCurve.PointAt(0.5);
+            midPoint = lastElem.ComputedCurve.PointAt(lastElem.ComputedCurve.Domain.Mid);
             StructElem previousElem = Model.Data.Beams[lastID - 1];
-            Point3d previousMid = previousElem.ComputedCurve.PointAt(0.5);
+            Point3d previousMid = previousElem.ComputedCurve.PointAt(previousElem.ComputedCurve.Domain.Mid);
             span = midPoint.DistanceTo(previousMid);
             dist = pathEnd.DistanceTo(previousMid);
             props = sect.StructProperty;
