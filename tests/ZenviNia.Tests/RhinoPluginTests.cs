@@ -144,10 +144,12 @@ namespace ZenviNia.Tests
             model.Data.Sections.Add(new STRAND7Sect(2, "E", StructMaterial.Default(), new StructPropSec.Parameters()) { StructProperty = new StructBaseProperties("E") });
             model.Data.Props2d.Add(new STRAND7Prop2d(1, "Slab", "", 0.2, 0.2, System.Drawing.Color.Gray));
             // A wedge (slot 3 empty), a member with a scaled section, one with a section without
-            // shape (drawn as meshes), and a plate thickened with plate centrelines off.
+            // shape (drawn as meshes), a plain member (extruded with meshes off), and a plate
+            // thickened with plate centrelines off.
             StructElem wedge = new StructElem(1, 1, new[] { 1, 2, 3, 0, 4, 0, 0, 0 }) { ElemKind = StructElem.ELEMTYPE.VOLUME };
             StructElem scaled = new StructElem(2, 1, 1, 2) { IsSectionExplicit = true, ScaleZEnd = 2 };
             StructElem shapeless = new StructElem(3, 2, 1, 3);
+            StructElem straight = new StructElem(4, 1, 1, 4);
             Strand7AreaElement plate = new Strand7AreaElement(1, 1, new[] { 1, 2, 3 });
             StructDocOptions options = StructureModel.DocOptions;
             bool[] saved = { options.optDraw3D, options.optExtrude2d, options.optDraw2DCL, options.optDrawMeshElements };
@@ -155,8 +157,9 @@ namespace ZenviNia.Tests
             {
                 options.optDraw3D = options.optExtrude2d = options.optDrawMeshElements = true;
                 options.optDraw2DCL = false;
-                foreach (StructElem e in new[] { wedge, scaled, shapeless })
+                foreach (StructElem e in new[] { wedge, scaled, shapeless, straight })
                 {
+                    options.optDrawMeshElements = e != straight;
                     model.Data.AddCurve(e);
                     ggGHUtil.bakeElement(doc, e);
                 }
@@ -170,6 +173,7 @@ namespace ZenviNia.Tests
             Assert.True(((Brep)doc.Objects.Find(wedge.Guid).Geometry).IsSolid);
             Assert.IsType<Brep>(doc.Objects.Find(scaled.SolidGuid).Geometry);
             Assert.Equal(Guid.Empty, shapeless.SolidGuid);
+            Assert.NotNull(doc.Objects.Find(straight.SolidGuid));
             Assert.True(((Brep)doc.Objects.Find(plate.SolidGuid).Geometry).IsSolid);
         }
 

@@ -2255,8 +2255,8 @@ namespace ZenviNia.Structure.Elements
             Extrusion ext = new Extrusion();
             ext.SetPathAndUp(sP, eP, bilOr.ZAxis);
             Curve tmpC = cc1[0];
-            // Profiles are drawn in XY and are re-based onto the YZ plane, at right angles to the
-            // extrusion path.
+            // Profiles are drawn in the YZ plane, at right angles to the extrusion path, and are
+            // re-based onto XY, where the extrusion takes them.
             Transform trans = GGRhino.GGRhino.mXformToCAD * Transform.ChangeBasis(Plane.WorldXY, Plane.WorldYZ);
             if (mSectTransform.IsValid)
                 tmpC.Transform(mSectTransform);

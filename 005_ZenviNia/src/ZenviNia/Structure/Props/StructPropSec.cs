@@ -255,13 +255,13 @@ namespace ZenviNia.Structure.Props
             return StructProperty.getOuterProfileCurveSI(IP, true);
         }
 
-        /// <summary>Profile outlines drawn in world XY (x across, y up): the outer one first, then the holes.</summary>
+        /// <summary>Profile outlines in the plane across the member (world YZ): the outer one first, then the holes.</summary>
         internal List<Curve> dgg(IfcCardinalPointReference cpr)
         {
             List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
             if (loops == null)
                 return null;
-            return loops.Select(l => (Curve)StructBaseProperties.LoopCurve(l, q => new Point3d(q.X, q.Y, 0), true)).ToList();
+            return loops.Select(l => (Curve)StructBaseProperties.LoopCurve(l, q => new Point3d(0, q.X, q.Y), true)).ToList();
         }
 
         /// <summary>Mesh of the member surface over a unit length along x: side faces of every outline.</summary>

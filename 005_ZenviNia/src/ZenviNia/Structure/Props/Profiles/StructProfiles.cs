@@ -286,19 +286,19 @@ namespace ZenviNia.Structure.Props
     internal static class fo
     {
         /// <summary>
-        /// Profile a fraction t of the way from a to b: a shape of the same kind with every
-        /// dimension interpolated. Profiles of different kinds switch from a to b at the middle.
+        /// Profile with weight t of a and 1 - t of b (t = 1 gives a, t = 0 gives b): a shape of the
+        /// same kind with every dimension interpolated. Profiles of different kinds switch at the middle.
         /// </summary>
         internal static StructBaseProperties din(StructBaseProperties a, StructBaseProperties b, double t, bool keepConstants, double tol)
         {
             if (a == null)
                 return b;
-            if (b == null || t <= tol)
+            if (b == null || t >= 1 - tol)
                 return a;
-            if (t >= 1 - tol)
+            if (t <= tol)
                 return b;
             if (a.GetType() != b.GetType())
-                return t < 0.5 ? a : b;
+                return t > 0.5 ? a : b;
             StructBaseProperties ret = a.Duplicate();
             foreach (System.Reflection.FieldInfo fi in a.GetType().GetFields())
             {
@@ -307,7 +307,7 @@ namespace ZenviNia.Structure.Props
                 if (!keepConstants && fi.DeclaringType == typeof(StructBaseProperties))
                     continue;
                 double va = (double)fi.GetValue(a), vb = (double)fi.GetValue(b);
-                fi.SetValue(ret, va + (vb - va) * t);
+                fi.SetValue(ret, vb + (va - vb) * t);
             }
             if (!keepConstants)
                 ret.CalcProperties();
