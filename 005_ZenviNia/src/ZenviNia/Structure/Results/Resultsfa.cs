@@ -233,15 +233,15 @@ namespace ZenviNia.Structure.Results
             return null;
         }
         /// <summary>
-        /// Looks up load cases first, then combinations, with the same id. Returns an empty string
-        /// when neither holds a non-null entry for it.
+        /// Looks the id up among the combinations for a combination, else among the load cases.
+        /// Returns an empty string when that collection holds no entry for it.
         /// </summary>
         internal string GetCaseName()
         {
-            StructLoads.StructLoadCase lc = Model.Data.LoadCases[CaseId];
+            StructLoads.StructLoadCase lc = IsCombination ? null : Model.Data.LoadCases[CaseId];
             if (lc != null)
                 return lc.Name;
-            StructLoads.StructLoadCaseCombination co = Model.Data.Combinations[CaseId];
+            StructLoads.StructLoadCaseCombination co = IsCombination ? Model.Data.Combinations[CaseId] : null;
             if (co != null)
                 return co.Name;
             return "";

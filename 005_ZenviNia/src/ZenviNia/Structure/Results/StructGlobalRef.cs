@@ -23,14 +23,11 @@ namespace ZenviNia.Structure.Results {
             List<object> results = [];
             for (int i = 0; i < lstLines.Count; i++) {
                 string stringLine = lstLines[i];
-                // An empty line advances i twice, once here and once in the for step, so the line
-                // after a blank one is never examined.
                 if (string.IsNullOrEmpty(stringLine)) {
-                    i++;
                     continue;
                 }
                 if (stringLine.StartsWith("STAND")) {
-                    if (stringLine.StartsWith("INCLUDECASE")) {
+                    if (stringLine.Contains("INCLUDECASE")) {
                         i++;
                         for (; i < lstLines.Count; i++) {
                             stringLine = lstLines[i];
@@ -40,7 +37,7 @@ namespace ZenviNia.Structure.Results {
                             resultCaseName.Add(stringLine.Trim().Split(':')[0]);
                             caseType.Add(stringLine.Trim().Split(':')[1]);
                         }
-                    } else if (stringLine.StartsWith("INCLUDE")) {
+                    } else if (stringLine.Contains("INCLUDE")) {
                         string str = stringLine.Split(':')[1].Trim();
                         resultCaseName.Add(str);
                         caseType.Add(stringLine.Split(':')[2].Trim());
@@ -66,6 +63,8 @@ namespace ZenviNia.Structure.Results {
                     List<List<double>> pos = new List<List<double>>();
                     List<int> lstIDs = [];
                     string strID = "";
+                    // The rows start on the line after the block's header line.
+                    i++;
                     while (i < lstLines.Count) {
                         stringLine = lstLines[i];
                         if (string.IsNullOrEmpty(stringLine)) {
@@ -76,13 +75,11 @@ namespace ZenviNia.Structure.Results {
                         if (string.IsNullOrEmpty(strT))
                             break;
                         strID = strT;
-                        // Convert.ToInt16 limits element IDs to the range -32768..32767; a larger
-                        // ID throws OverflowException instead of being skipped.
-                        if (!Ids.Contains((int)Convert.ToInt16(strID))) {
+                        if (!Ids.Contains(Convert.ToInt32(strID))) {
                             i++;
                             continue; // we don't want this beam
                         }
-                        lstIDs.Add((int)Convert.ToInt16(strID));
+                        lstIDs.Add(Convert.ToInt32(strID));
 
                         List<double> dblAxialList = [];
                         List<double> dbls1List = [];
@@ -261,7 +258,6 @@ namespace ZenviNia.Structure.Results {
             for (int i = 0; i < lstLines.Count; i++) {
                 string stringLine = lstLines[i];
                 if (string.IsNullOrEmpty(stringLine)) {
-                    i++;
                     continue;
                 }
                 // A STAND header that names a different case than this extractor's file makes the
@@ -269,7 +265,7 @@ namespace ZenviNia.Structure.Results {
                 if (stringLine.StartsWith("STAND") && stringLine.Split(':')[1].Trim() != filename)
                     return new List<object>();
                 if (stringLine.StartsWith("NODER")) {
-                    if (stringLine.StartsWith("INCLUDECASE")) {
+                    if (stringLine.Contains("INCLUDECASE")) {
                         i++;
                         for (; i < lstLines.Count; i++) {
                             stringLine = lstLines[i];
@@ -279,7 +275,7 @@ namespace ZenviNia.Structure.Results {
                             resultCaseName.Add(stringLine.Trim().Split(':')[0]);
                             caseType.Add(stringLine.Trim().Split(':')[1]);
                         }
-                    } else if (stringLine.StartsWith("INCLUDE")) {
+                    } else if (stringLine.Contains("INCLUDE")) {
                         string str = stringLine.Split(':')[1].Trim();
                         resultCaseName.Add(str);
                         caseType.Add(stringLine.Split(':')[2].Trim());
@@ -298,6 +294,7 @@ namespace ZenviNia.Structure.Results {
                     Vector3d vecMax = new Vector3d();
                     Vector3d vecMin = new Vector3d();
 
+                    i++;
                     while (i < lstLines.Count) {
                         stringLine = lstLines[i];
                         if (string.IsNullOrEmpty(stringLine)) {
@@ -329,12 +326,11 @@ namespace ZenviNia.Structure.Results {
                         else {
                             string shortStr = stringLine.Substring(0, indexOfTab);
                             if (shortStr.ToLower().StartsWith("nd")) {
-                                // After the "nd" prefix, four characters are dropped before
-                                // parsing the ID. If parsing fails, id stays 0 and the row is
-                                // skipped unless 0 was requested.
-                                shortStr = shortStr.Substring(4).Trim();
-                                int.TryParse(shortStr, out id);
+                                // The "nd" prefix is dropped before parsing the ID. If parsing
+                                // fails, id stays 0 and the row is skipped unless 0 was requested.
+                                shortStr = shortStr.Substring(2).Trim();
                             }
+                            int.TryParse(shortStr, out id);
                         }
 
                         if (!Ids.Contains(id)) {
@@ -359,20 +355,18 @@ namespace ZenviNia.Structure.Results {
                         if (useResult) {
                             lstIDs.Add(id);
                             List<string> tst = FieldCleaner.GetDataParts(stringLine_SubString);
-                            // The values are parsed with the current culture, unlike the beam
-                            // parser, which passes an explicit format provider.
-                            jaggedTranslations.Add(new Vector3d(double.Parse(tst[0]), double.Parse(tst[1]), double.Parse(tst[2])));
+                            jaggedTranslations.Add(new Vector3d(double.Parse(tst[0], ggBasic.niDOT), double.Parse(tst[1], ggBasic.niDOT), double.Parse(tst[2], ggBasic.niDOT)));
                         }
                         i++;
                         if (lstLines.Count <= i || string.IsNullOrEmpty(lstLines[i]))
                             break;
                     }
-                    // The placeholder zero vectors keep jaggedTranslations aligned with Ids.
-                    // lstIDs, however, lists only the nodes that were found, so the two can differ
-                    // in length and order.
+                    // A requested node without a row gets a zero vector, and its ID goes into lstIDs
+                    // at the same place, so lstIDs and jaggedTranslations stay paired.
                     List<int> difference = [.. Ids.Except(lstIDs).Select(IndexOf)];
                     foreach (int toFIll in difference) {
                         warningsString += $"\nNo results are avalible for the node ID {Ids[toFIll]}";
+                        lstIDs.Insert(toFIll, Ids[toFIll]);
                         jaggedTranslations.Insert(toFIll, new Vector3d());
                     }
                     // With no "NODE." rows and Ids empty, this list is empty and indexing [0]
@@ -470,7 +464,6 @@ namespace ZenviNia.Structure.Results {
             for (int i = 0; i < lstLines.Count; i++) {
                 string stringLine = lstLines[i];
                 if (string.IsNullOrEmpty(stringLine)) {
-                    i++;
                     continue;
                 }
                 // A non-matching STAND case returns an empty List<object> through an object return
@@ -478,7 +471,7 @@ namespace ZenviNia.Structure.Results {
                 if (stringLine.StartsWith("STAND") && stringLine.Split(':')[1].Trim() != filename)
                     return new List<object>();
                 if (stringLine.StartsWith("NODER")) {
-                    if (stringLine.StartsWith("INCLUDECASE")) {
+                    if (stringLine.Contains("INCLUDECASE")) {
                         i++;
                         for (; i < lstLines.Count; i++) {
                             stringLine = lstLines[i];
@@ -487,7 +480,7 @@ namespace ZenviNia.Structure.Results {
                             resultCaseName.Add(stringLine.Trim().Split(':')[0]);
                             caseType.Add(stringLine.Trim().Split(':')[1]);
                         }
-                    } else if (stringLine.StartsWith("INCLUDE")) {
+                    } else if (stringLine.Contains("INCLUDE")) {
                         string stringLXine = stringLine.Split(':')[1].Trim();
                         resultCaseName.Add(stringLXine);
                         caseType.Add(stringLine.Split(':')[2].Trim());
@@ -506,6 +499,7 @@ namespace ZenviNia.Structure.Results {
                     Vector3d vecMax = new Vector3d();
                     Vector3d vecMin = new Vector3d();
 
+                    i++;
                     while (i < lstLines.Count) {
                         stringLine = lstLines[i];
                         if (string.IsNullOrEmpty(stringLine)) {
@@ -537,10 +531,7 @@ namespace ZenviNia.Structure.Results {
                         else {
                             string shortStr = stringLine.Substring(0, indexOfTab);
                             if (shortStr.ToLower().StartsWith("location")) {
-                                // Only the first five characters are removed after a "location"
-                                // prefix, so the remaining text must still parse as an integer, or
-                                // id becomes 0.
-                                shortStr = shortStr.Substring(5).Trim();
+                                shortStr = shortStr.Substring(8).Trim();
                             }
                             int.TryParse(shortStr, out id);
                         }
@@ -563,7 +554,7 @@ namespace ZenviNia.Structure.Results {
                         if (useResult) {
                             lstIDs.Add(id);
                             List<string> tst = FieldCleaner.GetDataParts(stringLine_SubString);
-                            lstPostive.Add(new Vector3d(double.Parse(tst[0]), double.Parse(tst[1]), double.Parse(tst[2])));
+                            lstPostive.Add(new Vector3d(double.Parse(tst[0], ggBasic.niDOT), double.Parse(tst[1], ggBasic.niDOT), double.Parse(tst[2], ggBasic.niDOT)));
                         }
                         i++;
                         if (lstLines.Count <= i || string.IsNullOrEmpty(lstLines[i]))
@@ -573,6 +564,7 @@ namespace ZenviNia.Structure.Results {
                     List<int> difference = [.. Ids.Except(lstIDs).Select(IndexOf)];
                     foreach (int toFIll in difference) {
                         warningsString += $"\nNo results are avalible for the node ID {Ids[toFIll]}";
+                        lstIDs.Insert(toFIll, Ids[toFIll]);
                         lstPostive.Insert(toFIll, new Vector3d());
                     }
                     vecMax = lstPostive[0];
@@ -585,9 +577,8 @@ namespace ZenviNia.Structure.Results {
                         if (pntResult.Length < vecMin.Length)
                             vecMin = pntResult;
                     }
-                    // The set is labelled with the load-case name even when CaseId refers to a
-                    // combination. Only the last NODE block read is returned.
-                    result = new ResultSetNode(lstIDs, Model.Data.LoadCases[CaseId].Name, ResultSetResults.ExternalForces, ResultSetResults.UnitForce, lstPostive, vecMax, vecMin);
+                    // Only the last NODE block read is returned.
+                    result = new ResultSetNode(lstIDs, filename, ResultSetResults.ExternalForces, ResultSetResults.UnitForce, lstPostive, vecMax, vecMin);
                 }
                 if (lstLines.Count < i)
                     break;
