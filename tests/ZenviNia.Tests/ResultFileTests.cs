@@ -66,7 +66,7 @@ namespace ZenviNia.Tests
             StructLoadCaseCombination uls = new StructLoadCaseCombination(1, "ULS", new List<int>() { 1 }, new List<double>() { 1.35 });
             ggGHUtil.CurrentModel.Data.Combinations.Add(uls);
             List<object> res = Query(ggGHUtil.createResultNodeReactionF(new List<int>() { 6, 5 }, uls),
-                "STAND: ULS", "NODER INCLUDE: 1: Combination", "NODE.\tFX\tFY\tFZ", "Location 5\t10\t0\t-20.5");
+                "STAND: ULS", "NODER INCLUDE: 1: Combination", "", "NODE. Reactions", "Location 5\t10\t0\t-20.5");
             ResultSetNode set = Assert.IsType<ResultSetNode>(Assert.Single(res));
             Assert.Equal("ULS", set.mCase);
             Assert.Equal(new Vector3d(10, 0, -20.5), At(set, 5));
