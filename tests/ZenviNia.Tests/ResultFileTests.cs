@@ -76,12 +76,14 @@ namespace ZenviNia.Tests
         [Fact]
         public void BeamForcesReadOnlyTheIncludedCase()
         {
-            string[] file = { "STAND INCLUDE: 1: Linear Static", "", "EFOR",
+            string[] file = { "STAND INCLUDE: 1: Linear Static", "", "EFOR", "12 :0.0000:1  7  0  0  0  0  0",
                 "40000 :0.2500:1  1.5  2  3  4  5  6", "40000 :0.2500:2  9  9  9  9  9  9" };
-            List<object> res = Assert.IsType<List<object>>(Assert.Single(Query(ggGHUtil.createResultForces1d(new List<int>() { 40000 }, dead, new Results1DOption()), file)));
+            List<object> res = Assert.IsType<List<object>>(Assert.Single(Query(ggGHUtil.createResultForces1d(new List<int>() { 40000, 12 }, dead, new Results1DOption()), file)));
             ResultSet1dElementForces set = Assert.IsType<ResultSet1dElementForces>(Assert.Single(res));
-            Assert.Equal(new List<double>() { 0.25 }, set.mPos[0]);
-            Assert.Equal(new List<double>() { 1.5 }, set.mResultFx[0]);
+            int at = set.mIDs.IndexOf(40000);
+            Assert.Equal(new List<double>() { 0.25 }, set.mPos[at]);
+            Assert.Equal(new List<double>() { 1.5 }, set.mResultFx[at]);
+            Assert.Equal(new List<double>() { 7 }, set.mResultFx[set.mIDs.IndexOf(12)]);
             // A case that the header does not include gives no result.
             StructLoadCase live = new StructLoadCase(2, "Live", StructLoadCase.INERTIATYPE.NONE);
             ggGHUtil.CurrentModel.Data.LoadCases.Add(live);

@@ -168,12 +168,14 @@ namespace ZenviNia.Structure.Results {
                             break;
                     }
                     // Every requested ID that produced no rows is turned back into its position in
-                    // Ids. Empty lists are inserted at that position so each series stays aligned
-                    // with Ids. For example, with Ids = [4, 7, 9] and 7 missing, index 1 gets an
-                    // empty entry. Inserting in ascending order keeps earlier indices valid.
+                    // Ids. The ID and empty lists are inserted at that position, so lstIDs stays
+                    // paired with each series. For example, with Ids = [4, 7, 9] and 7 missing,
+                    // index 1 gets an empty entry. Inserting in ascending order keeps earlier
+                    // indices valid.
                     List<int> difference = [.. Ids.Except(lstIDs).Select(IndexOf)];
                     foreach (int toFIll in difference) {
                         warningsString += $"\nNo results are avalible for the element ID {Ids[toFIll]}";
+                        lstIDs.Insert(toFIll, Ids[toFIll]);
                         pos.Insert(toFIll, []);
                         lstaxial.Insert(toFIll, []);
                         lsts1.Insert(toFIll, []);
@@ -185,7 +187,7 @@ namespace ZenviNia.Structure.Results {
                     // The arguments are not in declaration order: after positions come axial, then
                     // lst_s2, lsts1s, lsts1e, lst_s3, and lsts1 last. Reordering them silently
                     // swaps force components.
-                    results.Add(new ResultSet1dElementForces(Ids, filename, ResultSetResults.ForceAxial, ResultSetResults.UnitForce, pos, lstaxial, lst_s2, lsts1s, lsts1e, lst_s3, lsts1));
+                    results.Add(new ResultSet1dElementForces(lstIDs, filename, ResultSetResults.ForceAxial, ResultSetResults.UnitForce, pos, lstaxial, lst_s2, lsts1s, lsts1e, lst_s3, lsts1));
                 }
                 if (lstLines.Count < i)
                     break;
