@@ -76,8 +76,8 @@ namespace ZenviNia.Tests
         [Fact]
         public void BeamForcesReadOnlyTheIncludedCase()
         {
-            string[] file = { "STAND INCLUDE: 1: Linear Static", "", "EFOR", "12 :0.0000:1  7  0  0  0  0  0",
-                "40000 :0.2500:1  1.5  2  3  4  5  6", "40000 :0.2500:2  9  9  9  9  9  9" };
+            string[] file = { "STAND INCLUDE: 1: Linear Static", "", "EFOR", "12:0.0000:1  7  0  0  0  0  0",
+                "40000 :0.25:1  1.5  2  3  4  5  6", "40000 :0.2500:2  9  9  9  9  9  9" };
             List<object> res = Assert.IsType<List<object>>(Assert.Single(Query(ggGHUtil.createResultForces1d(new List<int>() { 40000, 12 }, dead, new Results1DOption()), file)));
             ResultSet1dElementForces set = Assert.IsType<ResultSet1dElementForces>(Assert.Single(res));
             int at = set.mIDs.IndexOf(40000);

@@ -94,12 +94,13 @@ namespace ZenviNia.Structure
             return new List<string>(text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n'));
         }
 
-        /// <summary>The id a result row starts with, "" when the row does not start with a whole number.</summary>
+        /// <summary>The id a result row starts with (before white space or the ':' of an "id:position:case" label), "" when the row does not start with a whole number.</summary>
         internal static string GetFirstDataID(string line)
         {
             List<string> parts = GetDataParts(line?.Trim());
+            string first = parts.Count > 0 ? parts[0].Split(':')[0] : "";
             int id;
-            return parts.Count > 0 && int.TryParse(parts[0], out id) ? parts[0] : "";
+            return int.TryParse(first, out id) ? first : "";
         }
         /// <summary>The values of a result row, split at white space, tabs and commas.</summary>
         internal static List<string> GetDataParts(string line)

@@ -95,7 +95,7 @@ namespace ZenviNia.Structure.Results {
                             stringLine = lstLines[i];
                             char[] charArr = stringLine.ToCharArray();
                             int firstIndexOfDoubleSpace = 0;
-                            for (int j = 0; j < charArr.Length; j++)
+                            for (int j = 0; j < charArr.Length - 1; j++)
                                 if (char.IsWhiteSpace(charArr[j]) && char.IsWhiteSpace(charArr[j + 1])) {
                                     firstIndexOfDoubleSpace = j;
                                     break;
@@ -143,10 +143,7 @@ namespace ZenviNia.Structure.Results {
                                 } else {
                                     char[] chardblPos = idOfRCnPos.ToCharArray();
                                     string stringdblPos = "";
-                                    // The loop stops one character short of the end, so a bare
-                                    // numeric position loses its final character; "0.5000" is read
-                                    // as "0.500".
-                                    for (int j = 0; j < chardblPos.Length - 1; j++) {
+                                    for (int j = 0; j < chardblPos.Length; j++) {
                                         if (char.IsWhiteSpace(chardblPos[j])) break;
                                         stringdblPos += chardblPos[j].ToString();
                                     }
@@ -317,7 +314,7 @@ namespace ZenviNia.Structure.Results {
                             }
 
                             char[] charArr = stringLine.ToCharArray();
-                            for (int j = 0; j < charArr.Length; j++)
+                            for (int j = 0; j < charArr.Length - 1; j++)
                                 if (char.IsWhiteSpace(charArr[j]) && char.IsWhiteSpace(charArr[j + 1])) {
                                     indexOfTab = j;
                                     break;
@@ -522,7 +519,7 @@ namespace ZenviNia.Structure.Results {
                             }
 
                             char[] charArr = stringLine.ToCharArray();
-                            for (int j = 0; j < charArr.Length; j++)
+                            for (int j = 0; j < charArr.Length - 1; j++)
                                 if (char.IsWhiteSpace(charArr[j]) && char.IsWhiteSpace(charArr[j + 1])) {
                                     indexOfTab = j;
                                     break;
