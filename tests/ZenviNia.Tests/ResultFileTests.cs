@@ -89,5 +89,15 @@ namespace ZenviNia.Tests
             ggGHUtil.CurrentModel.Data.LoadCases.Add(live);
             Assert.Null(Assert.Single(Query(ggGHUtil.createResultForces1d(new List<int>() { 40000 }, live, new Results1DOption()), file)));
         }
+
+        [Fact]
+        public void NodeReactionMoments_LineAfterABlankLineIsRead()
+        {
+            ResultsExtractNodeReactionM m = ggGHUtil.createResultNodeReactionM(new List<int>() { 1 }, dead);
+            string path = Path.GetTempFileName();
+            File.WriteAllLines(path, new[] { "", "Options: Exclude Loads from SRSS", "" });
+            try { Assert.Empty(Assert.IsType<List<object>>(m.GetResultObject(path, ""))); }
+            finally { File.Delete(path); }
+        }
     }
 }
