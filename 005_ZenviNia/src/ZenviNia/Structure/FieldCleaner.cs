@@ -102,6 +102,14 @@ namespace ZenviNia.Structure
             int id;
             return int.TryParse(first, out id) ? first : "";
         }
+        /// <summary>Where the white space that ends the field after a result row's last ':' begins (-1 when none follows it).</summary>
+        internal static int EndOfLastColonField(string line)
+        {
+            int k = line.LastIndexOf(':') + 1;
+            while (k < line.Length && char.IsWhiteSpace(line[k]))
+                k++;
+            return Array.FindIndex(line.ToCharArray(), k, char.IsWhiteSpace);
+        }
         /// <summary>The values of a result row, split at white space, tabs and commas.</summary>
         internal static List<string> GetDataParts(string line)
         {

@@ -444,12 +444,7 @@ namespace ZenviNia.Structure.Results
                                                 }
                                             }
                                             if (length < 0)
-                                            {
-                                                int k = line.LastIndexOf(':') + 1;
-                                                while (k < ch.Length && char.IsWhiteSpace(ch[k]))
-                                                    k++;
-                                                length = Array.FindIndex(ch, k, char.IsWhiteSpace);
-                                            }
+                                                length = FieldCleaner.EndOfLastColonField(line);
                                         }
                                         string headers = line.Substring(0, length);
                                         string content = line.Substring(length);

@@ -136,12 +136,7 @@ namespace ZenviNia.Structure.Results
                                     break;
                                 }
                             if (ind == 0)
-                            {
-                                int k = line.LastIndexOf(':') + 1;
-                                while (k < chars.Length && char.IsWhiteSpace(chars[k]))
-                                    k++;
-                                ind = Array.FindIndex(chars, k, char.IsWhiteSpace);
-                            }
+                                ind = FieldCleaner.EndOfLastColonField(line);
                             string[] left = line.Substring(0, ind).Split(':');
                             string right = line.Substring(ind);
                             bool find = false;
