@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using Rhino.Geometry;
 using Xunit;
@@ -98,9 +97,7 @@ namespace ZenviNia.Tests
             e.AxisVectors[0] = new Vector3d(0.1, 0.2, 0);
             Assert.Contains("0.2", e.ToString(7.3));
             // ... with a point in any culture, and the analysis section's factors each on their own.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            try { CultureInfo.CurrentCulture = new CultureInfo("de-DE"); Assert.Contains("0.2", e.ToString(7.3)); }
-            finally { CultureInfo.CurrentCulture = culture; }
+            ModelRoundTripTests.InCommaDecimalCulture(() => Assert.Contains("0.2", e.ToString(7.3)));
             e.AnalysisSection = new StructPropSec.Section_Analysis { dhe = 0.25, dhh = 0.75 };
             Assert.Matches(@"0\.25\D+0\.75", e.ToString(7.3));
             // An axis set in CAD units reads back the same; an orientation node joined by an angle becomes one angle.
@@ -313,17 +310,14 @@ namespace ZenviNia.Tests
             Assert.Equal(new List<int>() { 1, 2 }, comboBack.CaseIds);
             Assert.Equal(new List<double>() { 1.35, 1.5 }, comboBack.Factors);
             // A comma decimal culture changes neither the written nor the read numbers.
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-            try
+            ModelRoundTripTests.InCommaDecimalCulture(() =>
             {
                 Assert.Equal(-9.81, StructLoadCase.Parse(lc.ToString()).gravityMagnitude, 9);
                 Assert.Equal(combo.Factors, StructLoadCaseCombination.Parse(combo.ToString(7.3)).Factors);
                 Assert.Contains(",3,-9.81,", new STRAND7LoadCaseSeismic(4, "EQ", AXIS.Z, -9.81, 1, 1, 0, 1, 1, 1, 1, new List<int>() { 1 }).ToString());
                 Assert.EndsWith(",0.5,1.5", new STRAND7Table(1, "T", STRAND7Table.STRAND7TABLETYPE.AccTimeTbl, new List<Tuple<double, double>>() { Tuple.Create(0.5, 1.5) }).ToString());
                 Assert.Equal(new Vector3d(0.5, 0, -5), StructLoadNode.ParseNodeForce(StructObj.getFields("LOAD_FORCE_FLOAT 1 3 PROG 0.5 0 -5"), 7.3, new StructureModel.ScaleFactors()).force);
-            }
-            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+            });
         }
 
         [Fact]

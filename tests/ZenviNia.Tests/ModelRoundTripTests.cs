@@ -20,6 +20,18 @@ namespace ZenviNia.Tests
             return Path.Combine(Path.GetTempPath(), "h5-" + Guid.NewGuid().ToString("N") + ".txt");
         }
 
+        /// <summary>Runs a test under a culture that writes a comma decimal separator, then restores the culture.</summary>
+        internal static void InCommaDecimalCulture(Action test)
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                test();
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        }
+
         private static StructureAnalysisModel Read(params string[] lines)
         {
             StructureAnalysisModel model = new StructureAnalysisModel();
@@ -84,13 +96,7 @@ namespace ZenviNia.Tests
         [Fact]
         public void PlateThicknessIsReadWithADotUnderADecimalCommaCulture()
         {
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            try
-            {
-                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-                Assert.Equal(0.2, Read("PLATEPROPERTY = 1 0 \"P\" THICK 0.2 STRAND7BENDTHICK 0.2").Data.Props2d[1].mThickness);
-            }
-            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+            InCommaDecimalCulture(() => Assert.Equal(0.2, Read("PLATEPROPERTY = 1 0 \"P\" THICK 0.2 STRAND7BENDTHICK 0.2").Data.Props2d[1].mThickness));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using Rhino.Geometry;
 using Xunit;
@@ -28,21 +27,15 @@ namespace ZenviNia.Tests
         private static List<object> Query(ResultsExtract extract, params string[] lines)
         {
             string path = Path.GetTempFileName();
-            CultureInfo culture = CultureInfo.CurrentCulture;
+            List<List<object>> results = new List<List<object>>();
             try
             {
                 File.WriteAllLines(path, lines);
-                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-                List<List<object>> results = new List<List<object>>();
                 string log = "";
-                ggGHUtil.query(path, new List<ResultsExtract>() { extract }, results, ref log);
+                ModelRoundTripTests.InCommaDecimalCulture(() => ggGHUtil.query(path, new List<ResultsExtract>() { extract }, results, ref log));
                 return results[0];
             }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-                File.Delete(path);
-            }
+            finally { File.Delete(path); }
         }
         private static Vector3d At(ResultSetNode set, int id) { return set.mResults[set.mIDs.IndexOf(id)]; }
 
