@@ -60,19 +60,19 @@ namespace zenleTor
             string fileST7 = System.IO.Path.Combine(folder, fileName + ".txt");
 
             RhinoDoc doc = RhinoDoc.ActiveDoc;
-            File3dm file3 = new File3dm();
+            File3dm model3dm = new File3dm();
             // The 3dm keeps the document's units so the import unit code below matches the
             // geometry.
-            file3.Settings.ModelUnitSystem = doc.ModelUnitSystem;
+            model3dm.Settings.ModelUnitSystem = doc.ModelUnitSystem;
             foreach(Brep brep in breps)
-                file3.Objects.AddBrep(brep);
+                model3dm.Objects.AddBrep(brep);
             // Written as a version 6 file for St7ImportRhino to read.
-            file3.Write(file3dm, 6);
+            model3dm.Write(file3dm, 6);
             
 
             int unit = lengthUnit(doc);
             // The last entry is the Strand7 unit code from lengthUnit.
-            int[] int6 = new int[] { 1, 0, 0, 1, System.Drawing.Color.Red.ToArgb(), unit };
+            int[] importIntegers = new int[] { 1, 0, 0, 1, System.Drawing.Color.Red.ToArgb(), unit };
             // The document's absolute tolerance is the only import tolerance value.
             double[] glue = new double[] { doc.ModelAbsoluteTolerance };
             if (!Strand7API.mIsInitialized)
@@ -87,7 +87,7 @@ namespace zenleTor
             // and is thrown with the API's error text, so no missing export is read as a mesh.
             int result = St7.St7NewFile(file, file7, folder);
             if (result == 0)
-                result = St7.St7ImportRhino(file, file3dm, int6, glue, 1);
+                result = St7.St7ImportRhino(file, file3dm, importIntegers, glue, 1);
 
             int[] config = settings.configArray();
             double lengthScale = GGRhino.GGRhino.mScaleFromCAD;

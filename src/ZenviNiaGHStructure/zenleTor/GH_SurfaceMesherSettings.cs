@@ -17,7 +17,7 @@ namespace zenleTor
         /// <summary>
         /// A null Value is invalid and prints as an empty string.
         /// </summary>
-        public override bool IsValid { get { return (Value == null ? false : true); } }
+        public override bool IsValid { get { return Value != null; } }
         public override string TypeDescription { get { return "Strand7 Surface Meshing Settings"; } }
         public override string TypeName { get { return "SurfaceMeshingSettings"; } }
     }

@@ -51,7 +51,6 @@ namespace zenleTor
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"Strand7 R31\API Includes\Grasshopper\St7API_DotNet.dll");
             if (File.Exists(path))
             {
-                string currentDirectory = Path.GetDirectoryName(typeof(Strand7API).Assembly.Location);
                 return (System.Reflection.Assembly.LoadFrom(path) != null);
             }
             return false;

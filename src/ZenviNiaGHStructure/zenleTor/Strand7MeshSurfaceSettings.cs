@@ -50,7 +50,7 @@ namespace zenleTor
 
             double targetMeshSize = 0;
             double lengthRatio = 0;
-            double maximumincRease = 0;
+            double maximumIncrease = 0;
             double edgeLength = 0;
             int targetNodeCount = 4;
             int minEdgesCircle = 3;
@@ -63,8 +63,8 @@ namespace zenleTor
                 settings.TargetMeshSize = targetMeshSize;
             if (DA.GetData(1, ref lengthRatio))
                 settings.MeshLengthRatio = lengthRatio;
-            if (DA.GetData(2, ref maximumincRease))
-                settings.MeshMaximumIncrease = maximumincRease;
+            if (DA.GetData(2, ref maximumIncrease))
+                settings.MeshMaximumIncrease = maximumIncrease;
             if (DA.GetData(3, ref edgeLength))
                 settings.MeshOnEdgesLongerThan = edgeLength;
             if (DA.GetData(4, ref targetNodeCount))

@@ -55,15 +55,15 @@ namespace zenleTor
                         string warning = "";
                         // Copies the document's bake options and overrides only DocumentPath.
                         StructureAnalysisModel.BakeOptions bakeopts = new StructureAnalysisModel.BakeOptions(ZenviNia.GH.ggGHSettingsDocObject.EnsureSettings(this).BakeOptions) { DocumentPath = System.IO.Path.Combine(folder, fName+".txt") };
-                        List<GH_ResultsExtract> het = new List<GH_ResultsExtract>();
-                        DA.GetDataList(2, het);
-                        List<List<object>> dt = new List<List<object>>();
-                        // Results are filled into dt as rows of objects; a non-empty warning is
+                        List<GH_ResultsExtract> queries = new List<GH_ResultsExtract>();
+                        DA.GetDataList(2, queries);
+                        List<List<object>> results = new List<List<object>>();
+                        // Results are filled in as rows of objects; a non-empty warning is
                         // reported as an error but the tree is still output.
-                        ZenviNia.ggGHUtil.SolveAPI(bakeopts, het.ConvertAll(x => x.Value), dt, ref warning);
+                        ZenviNia.ggGHUtil.SolveAPI(bakeopts, queries.ConvertAll(x => x.Value), results, ref warning);
                         if (!string.IsNullOrEmpty(warning))
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, warning);
-                        DA.SetDataTree(0, GH_ResultsExtract.convert(dt));
+                        DA.SetDataTree(0, GH_ResultsExtract.convert(results));
                     }
                     catch (Exception ex)
                     {

@@ -68,7 +68,7 @@ namespace zenleTor
                             if (string.IsNullOrEmpty(fileStrand))
                             {
                                 SaveFileDialog dlg = new SaveFileDialog();
-                                dlg.Filter = "Strand7 (*.st7)|*.st7"; ;
+                                dlg.Filter = "Strand7 (*.st7)|*.st7";
                                 bool? res = dlg.ShowSaveDialog();
                                 if (res.HasValue && res.Value)
                                     fileStrand = dlg.FileName;
