@@ -136,7 +136,6 @@ namespace ZenviNia
         /// </summary>
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            GetOption gOpt = new GetOption();
             if (!GGRhinoUtil.Instance.openModel(doc, "", mode == RunMode.Interactive))
                 return Result.Failure;
             return Result.Success;
@@ -322,18 +321,16 @@ namespace ZenviNia
         #region File Import
 
         /// <summary>
-        /// GGRhinoUtil fills the filter text through the ref argument and returns the extension.
+        /// GGRhinoUtil gives the extension through the ref argument and returns the description.
         /// Both feed one file type entry.
         /// </summary>
         protected override Rhino.PlugIns.FileTypeList AddFileTypes(Rhino.FileIO.FileReadOptions options)
         {
             Rhino.PlugIns.FileTypeList ftypes = new Rhino.PlugIns.FileTypeList();
-            string strFilter = "";
-            string importExportExtension = "";
+            string extension = "";
+            string description = GGRhinoUtil.Instance.AddFileType(ref extension);
 
-            importExportExtension = GGRhinoUtil.Instance.AddFileType(ref strFilter);
-
-            ftypes.AddFileType(importExportExtension, strFilter);
+            ftypes.AddFileType(description, extension);
 
             return ftypes;
         }
@@ -365,14 +362,14 @@ namespace ZenviNia
         /// </summary>
         protected override void WriteDocument(RhinoDoc doc, Rhino.FileIO.BinaryArchiveWriter archive, Rhino.FileIO.FileWriteOptions options)
         {
-            string tempName = GGRhinoUtil.Instance.writeDoc();
-            if (string.IsNullOrEmpty(tempName) == false)
+            string modelText = GGRhinoUtil.Instance.writeDoc();
+            if (string.IsNullOrEmpty(modelText) == false)
             {
                 // The chunk version is written before the string, and ReadDocument reads them back
                 // in that same order. The order and the 1.0 version must change together on both
                 // sides.
                 archive.Write3dmChunkVersion(1, 0);
-                archive.WriteString(tempName);
+                archive.WriteString(modelText);
             }
         }
         
@@ -386,9 +383,9 @@ namespace ZenviNia
             try
             {
                 archive.Read3dmChunkVersion(out major, out minor);
-                string tempName = archive.ReadString();
-                if (string.IsNullOrEmpty(tempName) == false)
-                    GGRhinoUtil.Instance.ReadDocument(tempName);
+                string modelText = archive.ReadString();
+                if (string.IsNullOrEmpty(modelText) == false)
+                    GGRhinoUtil.Instance.ReadDocument(modelText);
             }
             catch (Exception)
             {
