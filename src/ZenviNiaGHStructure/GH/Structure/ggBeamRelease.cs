@@ -127,13 +127,13 @@ namespace ZenviNia.GH.Structure
         {
             ToolStripMenuItem top_item = new ToolStripMenuItem("Beam Release");
 
-            BeamReleaseUI lui = new BeamReleaseUI();
+            BeamReleaseUI releaseUI = new BeamReleaseUI();
             // The editor starts from the single stored release. With zero or several values it
             // starts from a default release.
             if (PersistentData.DataCount == 1)
-                lui.setArgs(PersistentData.get_FirstItem(true));
+                releaseUI.setArgs(PersistentData.get_FirstItem(true));
             else
-                lui.setArgs(new GH_ElemRelease());
+                releaseUI.setArgs(new GH_ElemRelease());
 
             m_old_options = new List<GH_ElemRelease>();
             // Stores duplicates, because editing in the UI must not change the snapshot used for
@@ -141,9 +141,9 @@ namespace ZenviNia.GH.Structure
             foreach (GH_ElemRelease item in PersistentData)
                 m_old_options.Add(item.DuplicateElemRelease());
 
-            Menu_AppendCustomItem(top_item.DropDown, lui, Menu_LoftOptionsKeyDown);
+            Menu_AppendCustomItem(top_item.DropDown, releaseUI, Menu_BeamReleaseKeyDown);
 
-            top_item.DropDownClosed += Menu_LoftOptionsClosed;
+            top_item.DropDownClosed += Menu_BeamReleaseClosed;
             return top_item;
         }
 
@@ -151,7 +151,7 @@ namespace ZenviNia.GH.Structure
         /// Closing the menu discards the snapshot, so a later Escape with no open menu appends
         /// nothing.
         /// </summary>
-        protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+        protected void Menu_BeamReleaseClosed(object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -173,7 +173,7 @@ namespace ZenviNia.GH.Structure
             return GH_GetterResult.success;
         }
 
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+        protected void Menu_BeamReleaseKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {

@@ -105,7 +105,7 @@ namespace ZenviNia.GH.Structure
                     else
                         suffixed = false;
                 }
-                List<GH_List> glrList = new List<GH_List>();
+                List<GH_List> ghLists = new List<GH_List>();
                 string name = ghName.Value;
                 // Each kind takes the next suffix in a fixed order: nodes, then beams, then
                 // plates, then bricks. For example, "Deck" with start 2 gives "Deck 2" for nodes
@@ -113,20 +113,20 @@ namespace ZenviNia.GH.Structure
                 if (Nodes.Count > 0)
                 {
                     str = str + "\r\n";
-                    GH_List glr = new GH_List(StructListType.NODE);
+                    GH_List ghList = new GH_List(StructListType.NODE);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
                         mSuffix++;
                     }
                     List<int> _theList = Nodes.OrderBy(x => x).ToList();
-                    glr.setList(name, iStart, _theList.ConvertAll<string>(x => x.ToString()), col.Value);
-                    glrList.Add(glr);
-                    mExistData.Add(glr.Value.ID);
+                    ghList.setList(name, iStart, _theList.ConvertAll<string>(x => x.ToString()), col.Value);
+                    ghLists.Add(ghList);
+                    mExistData.Add(ghList.Value.ID);
                 }
                 if (posBeams.Count > 0 || Beams.Count>0)
                 {
-                    GH_List glr = new GH_List(StructListType.ELEMENT);
+                    GH_List ghList = new GH_List(StructListType.ELEMENT);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
@@ -134,13 +134,13 @@ namespace ZenviNia.GH.Structure
                     }
                     List<int> _theList = Beams.OrderBy(x => x).ToList();
                     posBeams.AddRange(_theList.ConvertAll<string>(x => x.ToString()));
-                    glr.setList(name, iStart, posBeams, col.Value);
-                    mExistData.Add(glr.Value.ID);
-                    glrList.Add(glr);
+                    ghList.setList(name, iStart, posBeams, col.Value);
+                    mExistData.Add(ghList.Value.ID);
+                    ghLists.Add(ghList);
                 }
                     if (Areas.Count > 0)
                 {
-                    GH_List glr = new GH_List(StructListType.ELEMENT);
+                    GH_List ghList = new GH_List(StructListType.ELEMENT);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
@@ -148,24 +148,24 @@ namespace ZenviNia.GH.Structure
                     }
                     // Unlike nodes and beams, plate IDs are not sorted, so they keep the set's
                     // enumeration order.
-                    glr.setList(name, iStart, Areas.Select(x => x.ToString()).ToList(), col.Value);
-                    mExistData.Add(glr.Value.ID);
-                    glrList.Add(glr);
+                    ghList.setList(name, iStart, Areas.Select(x => x.ToString()).ToList(), col.Value);
+                    mExistData.Add(ghList.Value.ID);
+                    ghLists.Add(ghList);
                 }
                 if (Solids.Count > 0)
                 {
-                    GH_List glr = new GH_List(StructListType.ELEMENT);
+                    GH_List ghList = new GH_List(StructListType.ELEMENT);
                     if (suffixed)
                     {
                         name = ghName.Value + " " + mSuffix.ToString();
                         mSuffix++;
                     }
-                    glr.setList(name, iStart, Solids.Select(x => x.ToString()).ToList(), col.Value);
-                    mExistData.Add(glr.Value.ID);
-                    glrList.Add(glr);
+                    ghList.setList(name, iStart, Solids.Select(x => x.ToString()).ToList(), col.Value);
+                    mExistData.Add(ghList.Value.ID);
+                    ghLists.Add(ghList);
                 }
-                if (glrList.Count > 0)
-                    DA.SetDataList(0, glrList);
+                if (ghLists.Count > 0)
+                    DA.SetDataList(0, ghLists);
            }
             catch (Exception ex)
             {

@@ -220,16 +220,16 @@ namespace ZenviNia.GH.Structure
                iGroup = 1;
             if (DA.GetData(iNum++, ref mesh))
             {
-               List<Grasshopper.Kernel.Types.GH_Vector> gvx = new List<Grasshopper.Kernel.Types.GH_Vector>();
-               DA.GetDataList(iNum++, gvx);
-               List<Rhino.Geometry.Vector3d> vx = new List<Rhino.Geometry.Vector3d>(gvx.Count);
-               for (int i = 0; i < gvx.Count; i++)
-                  vx.Add(gvx[i].Value);
-               List<Grasshopper.Kernel.Types.GH_Number> gan = new List<Grasshopper.Kernel.Types.GH_Number>();
-               DA.GetDataList(iNum++, gan);
-               List<double> angles = new List<double>(gan.Count);
-               for (int i = 0; i < gan.Count; i++)
-                  angles.Add(gan[i].Value);
+               List<Grasshopper.Kernel.Types.GH_Vector> ghVectors = new List<Grasshopper.Kernel.Types.GH_Vector>();
+               DA.GetDataList(iNum++, ghVectors);
+               List<Rhino.Geometry.Vector3d> vx = new List<Rhino.Geometry.Vector3d>(ghVectors.Count);
+               for (int i = 0; i < ghVectors.Count; i++)
+                  vx.Add(ghVectors[i].Value);
+               List<Grasshopper.Kernel.Types.GH_Number> ghAngles = new List<Grasshopper.Kernel.Types.GH_Number>();
+               DA.GetDataList(iNum++, ghAngles);
+               List<double> angles = new List<double>(ghAngles.Count);
+               for (int i = 0; i < ghAngles.Count; i++)
+                  angles.Add(ghAngles[i].Value);
                FiniteElementOptions feOpts = new FiniteElementOptions();
                GH_FiniteElemOptions goo = new GH_FiniteElemOptions();
                if (DA.GetData(iNum++, ref goo))
@@ -331,16 +331,16 @@ namespace ZenviNia.GH.Structure
             int iGroup = 1;
             if (DA.GetData(iNum++, ref mesh))
             {
-               List<Grasshopper.Kernel.Types.GH_Vector> gvx = new List<Grasshopper.Kernel.Types.GH_Vector>();
-               DA.GetDataList(iNum++, gvx);
-               List<Rhino.Geometry.Vector3d> vx = new List<Rhino.Geometry.Vector3d>(gvx.Count);
-               for (int i = 0; i < gvx.Count; i++)
-                  vx.Add(gvx[i].Value);
-               List<Grasshopper.Kernel.Types.GH_Number> gan = new List<Grasshopper.Kernel.Types.GH_Number>();
-               DA.GetDataList(iNum++, gan);
-               List<double> angles = new List<double>(gan.Count);
-               for (int i = 0; i < gan.Count; i++)
-                  angles.Add(gan[i].Value);
+               List<Grasshopper.Kernel.Types.GH_Vector> ghVectors = new List<Grasshopper.Kernel.Types.GH_Vector>();
+               DA.GetDataList(iNum++, ghVectors);
+               List<Rhino.Geometry.Vector3d> vx = new List<Rhino.Geometry.Vector3d>(ghVectors.Count);
+               for (int i = 0; i < ghVectors.Count; i++)
+                  vx.Add(ghVectors[i].Value);
+               List<Grasshopper.Kernel.Types.GH_Number> ghAngles = new List<Grasshopper.Kernel.Types.GH_Number>();
+               DA.GetDataList(iNum++, ghAngles);
+               List<double> angles = new List<double>(ghAngles.Count);
+               for (int i = 0; i < ghAngles.Count; i++)
+                  angles.Add(ghAngles[i].Value);
                FiniteElementOptions feOpts = new FiniteElementOptions();
                GH_FiniteElemOptions goo = new GH_FiniteElemOptions();
                if (DA.GetData(iNum++, ref goo))
