@@ -162,10 +162,10 @@ namespace ZenviNia.GH.Structure
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            double area = 0;
-            int i = 1;
+            double diameter = 0;
+            int lowID = 1;
             // Without a Diameter value nothing is produced, and the output stays empty.
-            if (DA.GetData(1, ref area))
+            if (DA.GetData(1, ref diameter))
             {
                 String name = "";
                 DA.GetData(0, ref name);
@@ -197,16 +197,16 @@ namespace ZenviNia.GH.Structure
                         }
                         smat = ggGHUtil.findMaterial(sMat) ?? new StructMaterial(0, sMat);
                     }
-                    DA.GetData(3, ref i);
+                    DA.GetData(3, ref lowID);
                     Color co = Color.Empty;
                     GH_Colour gh = new GH_Colour();
                     if (DA.GetData(4, ref gh)) co = gh.Value;
                     bool keepMass = false;
                     DA.GetData(5, ref keepMass); 
-                    StructPropSec.Parameters param = new StructPropSec.Parameters(i, StructPropSec.TYPE.Generic, null, true, 0, 0, co, StructPropSec.PlateType.Membrane, false);
+                    StructPropSec.Parameters param = new StructPropSec.Parameters(lowID, StructPropSec.TYPE.Generic, null, true, 0, 0, co, StructPropSec.PlateType.Membrane, false);
                     // The diameter is multiplied by the CAD factor once, as a length.
                     double scale = GGRhino.GGRhino.mScaleFromCAD;
-                    StructPropSec prop = ggGHUtil.allocatePropCable(name, smat, area*scale, keepMass, param);
+                    StructPropSec prop = ggGHUtil.allocatePropCable(name, smat, diameter*scale, keepMass, param);
                     GH_StructPropSec gh_prop = new GH_StructPropSec(prop);
                     // The ID is recorded only after allocation succeeds, so ClearData releases
                     // exactly what this component created.
@@ -266,15 +266,15 @@ namespace ZenviNia.GH.Structure
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            double a = 0, b = 0, c = 0;
-            int i = 1;
+            double axialStiff = 0, lateralStiff = 0, torsionStiff = 0;
+            int lowID = 1;
             // All three stiffnesses must be present. If any is missing, nothing is allocated.
-            if (DA.GetData(1, ref a) && DA.GetData(2, ref b) && DA.GetData(3, ref c))
+            if (DA.GetData(1, ref axialStiff) && DA.GetData(2, ref lateralStiff) && DA.GetData(3, ref torsionStiff))
             {
                 // Damping values left unset reach the allocator as NaN rather than zero, which
                 // keeps "not given" distinct from a zero damping value.
-                double d = double.NaN, e = double.NaN, f = double.NaN;
-                DA.GetData(4, ref d); DA.GetData(5, ref e); DA.GetData(6, ref f);
+                double axialDamper = double.NaN, lateralDamper = double.NaN, torsionDamper = double.NaN;
+                DA.GetData(4, ref axialDamper); DA.GetData(5, ref lateralDamper); DA.GetData(6, ref torsionDamper);
                 String name = "";
                 DA.GetData(0, ref name);
                 IGH_Goo x = null;
@@ -299,15 +299,15 @@ namespace ZenviNia.GH.Structure
                             smat = ggGHUtil.findMaterial(sMat) ?? new StructMaterial(0, sMat);
                     }
                 }
-                DA.GetData(8, ref i);
+                DA.GetData(8, ref lowID);
                 Color co = Color.Empty;
                 GH_Colour gh = new GH_Colour();
                 if (DA.GetData(9, ref gh)) co = gh.Value;
-                StructPropSec.Parameters param = new StructPropSec.Parameters(i, StructPropSec.TYPE.Generic, null, true, 0, 0, co, StructPropSec.PlateType.Membrane, false);
+                StructPropSec.Parameters param = new StructPropSec.Parameters(lowID, StructPropSec.TYPE.Generic, null, true, 0, 0, co, StructPropSec.PlateType.Membrane, false);
                 double scale = GGRhino.GGRhino.mScaleFromCAD;
                 // The stiffness and damping values are passed through without unit scaling, as N/m
                 // and N-s/m style values.
-                StructPropSec prop = ggGHUtil.allocatePropSpring(name, smat, a, b, c, d, e, f, param);
+                StructPropSec prop = ggGHUtil.allocatePropSpring(name, smat, axialStiff, lateralStiff, torsionStiff, axialDamper, lateralDamper, torsionDamper, param);
                 GH_StructPropSec gh_prop = new GH_StructPropSec(prop);
                 mExistData.Add(prop.ID);
                 DA.SetData(0, gh_prop);
@@ -360,14 +360,14 @@ namespace ZenviNia.GH.Structure
             // The default unit follows the active document. Feet and inch models default to ft,
             // and all others, including the case with no open document, default to m.
             String[] names = Enum.GetNames(typeof(Units.Length));
-            Units.Length xx = Units.Length.m;
+            Units.Length defaultUnit = Units.Length.m;
             Rhino.UnitSystem unit = Rhino.UnitSystem.Meters;
             Rhino.RhinoDoc doc = Rhino.RhinoDoc.ActiveDoc;
             if (doc != null)
                 unit = doc.ModelUnitSystem;
             if (unit == Rhino.UnitSystem.Feet || unit == Rhino.UnitSystem.Inches)
-                xx = Units.Length.ft;
-            pManager.AddIntegerParameter("Units", "U", "Base Units " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)xx);
+                defaultUnit = Units.Length.ft;
+            pManager.AddIntegerParameter("Units", "U", "Base Units " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)defaultUnit);
             ggGHBasic.setIntParameterWithEnum(pManager[12] as Param_Integer, names);
             // Name, Material and Units are the only inputs that are not optional. Units always has
             // its default value.
@@ -379,7 +379,7 @@ namespace ZenviNia.GH.Structure
             StructPropSec.Parameters param = new StructPropSec.Parameters();
             
             string name = "";
-            double area = 0, i11 = 0, i22 = 0, jj = 0, a1 = 0, a2 = 0, dl1 = 0, dl2 = 0;
+            double area = 0, i11 = 0, i22 = 0, jj = 0, shearLength1 = 0, shearLength2 = 0, shearArea1 = 0, shearArea2 = 0;
 
             int u = 0;
             DA.GetData(12, ref u);
@@ -420,14 +420,14 @@ namespace ZenviNia.GH.Structure
                 bp.Izz = i22 * scale4;
             if (DA.GetData(7, ref jj))
                 bp.It = jj * scale4;
-            if (DA.GetData(8, ref a1))
-                bp.ShearLength_y = a1 * scale;
-            if (DA.GetData(9, ref a2))
-                bp.ShearLength_z = a2 * scale;
-            if (DA.GetData(10, ref dl1))
-                bp.Asy = dl1 * scale2;
-            if (DA.GetData(11, ref dl2))
-                bp.Asz = dl2 * scale2;
+            if (DA.GetData(8, ref shearLength1))
+                bp.ShearLength_y = shearLength1 * scale;
+            if (DA.GetData(9, ref shearLength2))
+                bp.ShearLength_z = shearLength2 * scale;
+            if (DA.GetData(10, ref shearArea1))
+                bp.Asy = shearArea1 * scale2;
+            if (DA.GetData(11, ref shearArea2))
+                bp.Asz = shearArea2 * scale2;
 
             // The section is flagged as explicit before allocation, and the property is flagged
             // again after allocation.

@@ -44,15 +44,15 @@ namespace ZenviNia.GH.Structure
             // downstream values stay null.
             if (DA.GetData(0, ref prop))
             {
-                ZenviNia.Structure.Props.StructPropSec temp = prop.Value as ZenviNia.Structure.Props.StructPropSec;
-                if (temp != null)
+                ZenviNia.Structure.Props.StructPropSec section = prop.Value as ZenviNia.Structure.Props.StructPropSec;
+                if (section != null)
                 {
-                    DA.SetData(0, temp.Name);
-                    DA.SetData(1, temp.ID);
-                    DA.SetData(2, new GH_StructProfileShape(temp.StructProperty));
+                    DA.SetData(0, section.Name);
+                    DA.SetData(1, section.ID);
+                    DA.SetData(2, new GH_StructProfileShape(section.StructProperty));
                     // Looks up the material by the value stored in the property, instead of
                     // keeping a material object on the property itself.
-                    DA.SetData(3, new GH_StructMaterial(ggGHUtil.findMaterial(temp.Material)));
+                    DA.SetData(3, new GH_StructMaterial(ggGHUtil.findMaterial(section.Material)));
                 }
             }
         }

@@ -35,17 +35,17 @@ namespace ZenviNia.GH.Structure
         {
             // If the inputs are empty, the fallbacks used here differ from the registered
             // defaults: quad becomes false and tolerance becomes 0.
-            double d = 0;
-            DA.GetData(0, ref d);
+            double tolerance = 0;
+            DA.GetData(0, ref tolerance);
             bool quad = false;
             DA.GetData(1, ref quad);
-            int ignoreNode = 1;
-            int ignoreElem = 1;
-            DA.GetData(2, ref ignoreNode);
-            DA.GetData(3, ref ignoreElem);
+            int lowNode = 1;
+            int lowElem = 1;
+            DA.GetData(2, ref lowNode);
+            DA.GetData(3, ref lowElem);
             // The tolerance is converted from CAD units with the plug-in scale. The node and
             // element IDs are passed through unscaled.
-            GH_FiniteElemOptions ge = new GH_FiniteElemOptions(new FiniteElementOptions(quad, d * GGRhino.GGRhino.mScaleFromCAD, ignoreNode, ignoreElem));
+            GH_FiniteElemOptions ge = new GH_FiniteElemOptions(new FiniteElementOptions(quad, tolerance * GGRhino.GGRhino.mScaleFromCAD, lowNode, lowElem));
             DA.SetData(0, ge);
         }
         public override Guid ComponentGuid

@@ -294,16 +294,16 @@ namespace ZenviNia.GH.Structure
                             kNode = (NodeN as GH_Node).Value.ID;
                         else
                         {
-                            Rhino.Geometry.Vector3d Pt2 = Vector3d.XAxis;
+                            Rhino.Geometry.Vector3d direction = Vector3d.XAxis;
                             // A vector input is unitized so the orientation point always sits
                             // mScaleToCAD from Pt whatever the vector's length; a zero or invalid
                             // vector leaves ori Unset.
-                            if (GH_Convert.ToVector3d(NodeN, ref Pt2, GH_Conversion.Both))
+                            if (GH_Convert.ToVector3d(NodeN, ref direction, GH_Conversion.Both))
                             {
-                                if (Pt2.IsValid)
+                                if (direction.IsValid)
                                 {
-                                    Pt2.Unitize();
-                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * Pt2);
+                                    direction.Unitize();
+                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * direction);
                                 }
                             }
                             else if (!GH_Convert.ToPoint3d_Primary(NodeN, ref rhPt) && !GH_Convert.ToPoint3d_Secondary(NodeN, ref rhPt) && !GH_Convert.ToInt32(NodeN, out kNode, GH_Conversion.Both))
@@ -318,23 +318,23 @@ namespace ZenviNia.GH.Structure
                     // Either the node ids or the points are meaningful for each end; allocateBeam
                     // receives both sets plus the curve and chooses from the sentinel and Unset
                     // values.
-                    ZenviNia.Structure.Elements.StructElem bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
-                    GH_Beam bE = new GH_Beam(bE8);
+                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
+                    GH_Beam ghBeam = new GH_Beam(beam);
                     int iD = 0;
                     // An explicit ID is applied after allocation, so it overrides whatever id
                     // allocateBeam assigned.
                     if (DA.GetData(6, ref iD))
-                        bE8.mStr7ID = iD;
+                        beam.mStr7ID = iD;
                     // Only a valid beam is output and recorded; group is applied only then.
-                    if (bE.IsValid)
+                    if (ghBeam.IsValid)
                     {
                         int grp = 0;
                         if (DA.GetData(5, ref grp))
-                            bE8.GroupID = grp;
-                        DA.SetData(0, bE);
+                            beam.GroupID = grp;
+                        DA.SetData(0, ghBeam);
                         // Each recorded id is released in ClearData, so every beam made in a solve
                         // is freed before the next one.
-                        mExistData.Add(((GH_Beam)bE).Value.ID);
+                        mExistData.Add(((GH_Beam)ghBeam).Value.ID);
                     }
                 }
             }
@@ -466,13 +466,13 @@ namespace ZenviNia.GH.Structure
                             kNode = (NodeN as GH_Node).Value.ID;
                         else
                         {
-                            Rhino.Geometry.Vector3d Pt2 = Vector3d.XAxis;
-                            if (GH_Convert.ToVector3d(NodeN, ref Pt2, GH_Conversion.Both))
+                            Rhino.Geometry.Vector3d direction = Vector3d.XAxis;
+                            if (GH_Convert.ToVector3d(NodeN, ref direction, GH_Conversion.Both))
                             {
-                                if (Pt2.IsValid)
+                                if (direction.IsValid)
                                 {
-                                    Pt2.Unitize();
-                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * Pt2);
+                                    direction.Unitize();
+                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * direction);
                                 }
                             }
                             else if (!GH_Convert.ToPoint3d_Primary(NodeN, ref rhPt) && !GH_Convert.ToPoint3d_Secondary(NodeN, ref rhPt) && !GH_Convert.ToInt32(NodeN, out kNode, GH_Conversion.Both))
@@ -485,16 +485,16 @@ namespace ZenviNia.GH.Structure
                     GH_BeamAtts beamAtts = new GH_BeamAtts();
                     // Beam Atts is index 6 here because this variant has no ID input.
                     DA.GetData(6, ref beamAtts);
-                    ZenviNia.Structure.Elements.StructElem bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
-                    GH_Beam bE = new GH_Beam(bE8);
+                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
+                    GH_Beam ghBeam = new GH_Beam(beam);
 
-                    if (bE.IsValid)
+                    if (ghBeam.IsValid)
                     {
                         int grp = 0;
                         if (DA.GetData(5, ref grp))
-                            bE8.GroupID = grp;
-                        DA.SetData(0, bE);
-                        mExistData.Add(((GH_Beam)bE).Value.ID);
+                            beam.GroupID = grp;
+                        DA.SetData(0, ghBeam);
+                        mExistData.Add(((GH_Beam)ghBeam).Value.ID);
                     }
                 }
             }
