@@ -59,12 +59,12 @@ namespace ZenviNia.GH.Structure
                 if (DA.GetData(2, ref intNodeLowID) && gha != null)
                     gha.mLowID = intNodeLowID.Value;
                 DA.GetData(3, ref dTol);
-                GH_StructAxis gha3 = null;
-                if (DA.GetData(4, ref gha3))
+                GH_StructAxis ghAxis = null;
+                if (DA.GetData(4, ref ghAxis))
                 {
                     if (gha == null)
                         gha = new StructNodeAttributes();
-                    gha.mAxis = gha3.Value.ID;
+                    gha.mAxis = ghAxis.Value.ID;
                 }
                 // A negative tolerance defers to the Rhino document's absolute tolerance, or 0.001
                 // without an active document.

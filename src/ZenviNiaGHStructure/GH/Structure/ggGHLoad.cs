@@ -204,13 +204,13 @@ namespace ZenviNia.GH.Structure
             }
             // For a single beam the output is one item, while a group produces a list, even though
             // the output is registered with list access.
-            GH_Beam pe = goo as GH_Beam;
-            if (pe != null && pe.IsValid)
+            GH_Beam ghBeam = goo as GH_Beam;
+            if (ghBeam != null && ghBeam.IsValid)
             {
-                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamPrestress(pe.Value, ghlc.Value, factor * ghn.Value);
-                GH_StructLoad faceload = new GH_StructLoad(load);
+                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamPrestress(ghBeam.Value, ghlc.Value, factor * ghn.Value);
+                GH_StructLoad ghLoad = new GH_StructLoad(load);
                 mExistData.Add(load.ID);
-                DA.SetData(0, faceload);
+                DA.SetData(0, ghLoad);
             }
             else
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input E  must be of type Element List or Element");
@@ -268,13 +268,13 @@ namespace ZenviNia.GH.Structure
                 DA.SetDataList(0, loads.ConvertAll(x => new GH_StructLoad(x)));
                 return;
             }
-            GH_Beam pe = goo as GH_Beam;
-            if (pe != null && pe.IsValid)
+            GH_Beam ghBeam = goo as GH_Beam;
+            if (ghBeam != null && ghBeam.IsValid)
             {
-                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamStrain(pe.Value, ghlc.Value, ghn.Value);
-                GH_StructLoad faceload = new GH_StructLoad(load);
+                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamStrain(ghBeam.Value, ghlc.Value, ghn.Value);
+                GH_StructLoad ghLoad = new GH_StructLoad(load);
                 mExistData.Add(load.ID);
-                DA.SetData(0, faceload);
+                DA.SetData(0, ghLoad);
             }
             else
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input E  must be of type Element List or Element");

@@ -54,15 +54,15 @@ namespace ZenviNia.GH.Structure
             string sMat = "";
             DA.GetData(0, ref sName);
             IGH_Goo matObj = null;
-            GH_StructMaterial gha1 = null;
+            GH_StructMaterial ghMaterial = null;
             StructMaterial mat = null;
             // Without a material input, nothing is created and the output stays empty.
             if(DA.GetData(1, ref matObj))
             {
-                gha1 = matObj as GH_StructMaterial;
-                if(gha1 != null)
+                ghMaterial = matObj as GH_StructMaterial;
+                if(ghMaterial != null)
                 {
-                    mat = gha1.Value;
+                    mat = ghMaterial.Value;
                     sMat = mat.Name;
                 }
                 else

@@ -90,12 +90,12 @@ namespace ZenviNia.GH.Structure
             profile.mIsExplicit = true;
 
             DA.GetData(0, ref sName);
-            IGH_Goo goo2 = null;
+            IGH_Goo materialGoo = null;
             GH_StructMaterial gooStructMaterial = null;
             StructMaterial material = null;
-            if (DA.GetData(1, ref goo2))
+            if (DA.GetData(1, ref materialGoo))
             {
-                gooStructMaterial = goo2 as GH_StructMaterial;
+                gooStructMaterial = materialGoo as GH_StructMaterial;
                 if (gooStructMaterial != null)
                 {
                     material = gooStructMaterial.Value;

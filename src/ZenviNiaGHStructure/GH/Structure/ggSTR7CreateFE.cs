@@ -132,23 +132,23 @@ namespace ZenviNia.GH.Structure
                                     return;
                             }
                             // When no angle is connected, it defaults to 0 degrees.
-                            GH_Number gr = null;
-                            if (!DA.GetData(index++, ref gr))
-                                gr = new GH_Number(0);
+                            GH_Number ghAngle = null;
+                            if (!DA.GetData(index++, ref ghAngle))
+                                ghAngle = new GH_Number(0);
                             // gd is never read from an input, so mDummy is always false here.
                             GH_Boolean gd = new GH_Boolean(false);
-                            int index2 = 0;
+                            int group = 0;
                             // The group stays 0 when no group is connected.
-                            DA.GetData(index++, ref index2);
+                            DA.GetData(index++, ref group);
 
-                            GH_Boolean gDb = new GH_Boolean(true);
-                            DA.GetData(index++, ref gDb);
+                            GH_Boolean ghQuad = new GH_Boolean(true);
+                            DA.GetData(index++, ref ghQuad);
                             
                             IStructFiniteElement fe2 = null;
-                            StructFiniteElemAtts featts = new StructFiniteElemAtts() { mGroup = index2, mDummy = gd.Value };
+                            StructFiniteElemAtts featts = new StructFiniteElemAtts() { mGroup = group, mDummy = gd.Value };
                             // fe2 receives a second element when allocateFE splits the input. The
                             // last argument is the Quad flag, which defaults to true.
-                            IStructFiniteElement fe = ggGHUtil.allocateFE(prop, n1, n2, n3, n4, p1, p2, p3, p4, null, Vector3d.Unset, gr.Value, ref fe2, featts, gDb.Value);
+                            IStructFiniteElement fe = ggGHUtil.allocateFE(prop, n1, n2, n3, n4, p1, p2, p3, p4, null, Vector3d.Unset, ghAngle.Value, ref fe2, featts, ghQuad.Value);
                             if (fe != null)
                             {
                                 List<GH_FiniteElem> ff = new List<GH_FiniteElem>()

@@ -122,20 +122,20 @@ namespace ZenviNia.GH.Structure
                                     return;
                             }
                             // The angle defaults to 0 degrees when not connected.
-                            GH_Number gr = null;
-                            if (!DA.GetData(index++, ref gr))
-                                gr = new GH_Number(0);
+                            GH_Number ghAngle = null;
+                            if (!DA.GetData(index++, ref ghAngle))
+                                ghAngle = new GH_Number(0);
                             GH_Boolean gd = new GH_Boolean(false);
 
-                            GH_Boolean gDb = new GH_Boolean(true);
+                            GH_Boolean ghQuad = new GH_Boolean(true);
                             // Index 6 here is the Quad flag, because this variant has no Group
                             // input.
-                            DA.GetData(index++, ref gDb);
+                            DA.GetData(index++, ref ghQuad);
                             
                             IStructFiniteElement fe2 = null;
                             // mGroup is not set, so the attributes keep their default group.
                             StructFiniteElemAtts featts = new StructFiniteElemAtts() { mDummy = gd.Value };
-                            IStructFiniteElement fe = ggGHUtil.allocateFE(prop, n1, n2, n3, n4, p1, p2, p3, p4, null, Vector3d.Unset, gr.Value, ref fe2, featts, gDb.Value);
+                            IStructFiniteElement fe = ggGHUtil.allocateFE(prop, n1, n2, n3, n4, p1, p2, p3, p4, null, Vector3d.Unset, ghAngle.Value, ref fe2, featts, ghQuad.Value);
                             if (fe != null)
                             {
                                 List<GH_FiniteElem> ff = new List<GH_FiniteElem>()

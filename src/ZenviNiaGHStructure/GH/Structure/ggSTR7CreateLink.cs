@@ -45,7 +45,7 @@ namespace ZenviNia.GH.Structure
         {
             IGH_Goo goo = null, goo2 = null;
             int nodeA = 0, iPlane = 0, nodeB = 0;
-            STRAND7LinkPlane iAxis = STRAND7LinkPlane.PIN;
+            STRAND7LinkPlane linkPlane = STRAND7LinkPlane.PIN;
             // A node input can be a GH_Node, whose ID is used, or any value convertible to an
             // integer ID; anything else aborts with an error.
             if (DA.GetData(0, ref goo))
@@ -68,17 +68,17 @@ namespace ZenviNia.GH.Structure
                     return;
                 }
             }
-            // A failed enum cast leaves iAxis at X, but an undefined integer is cast without an
+            // A failed enum cast leaves linkPlane at X, but an undefined integer is cast without an
             // exception.
             if (DA.GetData(2, ref iPlane))
             {
-                try { iAxis = (STRAND7LinkPlane)iPlane; }
+                try { linkPlane = (STRAND7LinkPlane)iPlane; }
                 catch (Exception)
                 { }
             }
             // When an input is missing, its node ID stays 0 and the constraint is still allocated
             // with it.
-            StructObj c = ggGHUtil.allocateRigidConstraint(nodeA, nodeB, iAxis, 0);
+            StructObj c = ggGHUtil.allocateRigidConstraint(nodeA, nodeB, linkPlane, 0);
             mExistData.Add(c.ID);
             DA.SetData(0, new GH_StructObj(c));
         }

@@ -82,12 +82,12 @@ namespace ZenviNia.GH.Structure
             StructBaseProperties profile = null;
             if(profile == null)
                 profile = new StructBaseProperties();
-            IGH_Goo goo1 = null;
+            IGH_Goo profileGoo = null;
             // A supplied profile is parsed from its text form; with no profile the values start
             // from a default StructBaseProperties.
-            if (DA.GetData(1, ref goo1))
+            if (DA.GetData(1, ref profileGoo))
             {
-                string profileString = goo1.ToString();
+                string profileString = profileGoo.ToString();
                 // An empty profile string keeps the default profile and only raises an error
                 // message, so solving continues.
                 if (!string.IsNullOrEmpty(profileString))
@@ -116,12 +116,12 @@ namespace ZenviNia.GH.Structure
             profile.mIsExplicit = true;
 
             DA.GetData(0, ref sName);
-            IGH_Goo goo2 = null;
+            IGH_Goo materialGoo = null;
             GH_StructMaterial gooStructMaterial = null;
             StructMaterial material = null;
-            if (DA.GetData(2, ref goo2))
+            if (DA.GetData(2, ref materialGoo))
             {
-                gooStructMaterial = goo2 as GH_StructMaterial;
+                gooStructMaterial = materialGoo as GH_StructMaterial;
                 if (gooStructMaterial != null)
                 {
                     material = gooStructMaterial.Value;

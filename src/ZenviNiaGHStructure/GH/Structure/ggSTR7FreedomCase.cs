@@ -82,21 +82,21 @@ namespace ZenviNia.GH.Structure
                     }
                     // One flag variable is reused for every restraint input; each property is set
                     // only when its input returns data.
-                    bool removeRigid = false;
-                    if (DA.GetData(3, ref removeRigid))
-                        fl.RemoveRigidBody = removeRigid;
-                    if (DA.GetData(4, ref removeRigid))
-                        fl.RestrainDX = removeRigid;
-                    if (DA.GetData(5, ref removeRigid))
-                        fl.RestrainDY = removeRigid;
-                    if (DA.GetData(6, ref removeRigid))
-                        fl.RestrainDZ = removeRigid;
-                    if (DA.GetData(7, ref removeRigid))
-                        fl.RestrainRX = removeRigid;
-                    if (DA.GetData(8, ref removeRigid))
-                        fl.RestrainRY = removeRigid;
-                    if (DA.GetData(9, ref removeRigid))
-                        fl.RestrainRZ = removeRigid;
+                    bool flag = false;
+                    if (DA.GetData(3, ref flag))
+                        fl.RemoveRigidBody = flag;
+                    if (DA.GetData(4, ref flag))
+                        fl.RestrainDX = flag;
+                    if (DA.GetData(5, ref flag))
+                        fl.RestrainDY = flag;
+                    if (DA.GetData(6, ref flag))
+                        fl.RestrainDZ = flag;
+                    if (DA.GetData(7, ref flag))
+                        fl.RestrainRX = flag;
+                    if (DA.GetData(8, ref flag))
+                        fl.RestrainRY = flag;
+                    if (DA.GetData(9, ref flag))
+                        fl.RestrainRZ = flag;
                     GH_FreedomCase ghfc = new GH_FreedomCase(fl);
                     DA.SetData(0, ghfc);
                     // The ID is recorded so that ClearData can release it on the next solve.

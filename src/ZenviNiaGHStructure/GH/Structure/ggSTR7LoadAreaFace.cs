@@ -25,9 +25,9 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Loaded Elements", "E", "Loaded Elements", GH_ParamAccess.item);
             pManager.AddVectorParameter("Load", "L", "Load Load", GH_ParamAccess.item);
             pManager.AddBooleanParameter("Projected", "P", "Projected", GH_ParamAccess.item, false);
-            string[] gList = Enum.GetNames(typeof(Units.Stress));
+            string[] names = Enum.GetNames(typeof(Units.Stress));
             // Default 1 selects the Stress member with value 1 when the input is left unconnected.
-            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(gList), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, gList);
+            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {

@@ -24,9 +24,9 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Load" + ggSTR7LoadCase.mName, ggSTR7LoadCase.mAbrev, "Load " + ggSTR7LoadCase.mName, GH_ParamAccess.item);
             pManager.AddGenericParameter("Loaded Elements", "E", "Loaded Elements", GH_ParamAccess.item);
             pManager.AddNumberParameter("Load Pressure", "P", "Load Pressure", GH_ParamAccess.item);
-            string[] gList = Enum.GetNames(typeof(Units.Stress));
+            string[] names = Enum.GetNames(typeof(Units.Stress));
             // Default 1 selects the Stress member with value 1 when the input is left unconnected.
-            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(gList), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, gList);
+            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {

@@ -59,21 +59,21 @@ namespace ZenviNia.GH.Structure
                 {
                     // Both defaults are AllMass, so the result is the same whether or not the Mass
                     // input is wired.
-                    int lc = (int)StructLoadCase.LCInclude.AllMass;
+                    int iInclude = (int)StructLoadCase.LCInclude.AllMass;
                     StructLoadCase.LCInclude include = StructLoadCase.LCInclude.AllMass;
-                    if (DA.GetData(2, ref lc))
+                    if (DA.GetData(2, ref iInclude))
                     {
                         // Enum casts from int never throw, so an undefined value passes through.
-                        try { include = (StructLoadCase.LCInclude)lc; }
+                        try { include = (StructLoadCase.LCInclude)iInclude; }
                         catch (Exception) { }
                     }
                     // The case is constructed before it is allocated, so allocation registers this
                     // exact instance under its ID.
-                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE, include);
-                    GH_LoadCase ghLC = new GH_LoadCase(lc2);
+                    StructLoadCase loadCase = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE, include);
+                    GH_LoadCase ghLC = new GH_LoadCase(loadCase);
                     DA.SetData(0, ghLC);
-                    ggGHUtil.allocateLoadCase(lc2);
-                    mExistData.Add(lc2.ID);
+                    ggGHUtil.allocateLoadCase(loadCase);
+                    mExistData.Add(loadCase.ID);
                 }
             }
         }
@@ -141,11 +141,11 @@ namespace ZenviNia.GH.Structure
                 int id = 0;
                 if (DA.GetData(1, ref id))
                 {
-                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE);
-                    GH_LoadCase ghLC = new GH_LoadCase(lc2);
+                    StructLoadCase loadCase = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE);
+                    GH_LoadCase ghLC = new GH_LoadCase(loadCase);
                     DA.SetData(0, ghLC);
-                    ggGHUtil.allocateLoadCase(lc2);
-                    mExistData.Add(lc2.ID);
+                    ggGHUtil.allocateLoadCase(loadCase);
+                    mExistData.Add(loadCase.ID);
                 }
             }
         }
@@ -232,17 +232,17 @@ namespace ZenviNia.GH.Structure
                     // If the Mass input has no data, include stays NONE, while the registered
                     // default for that input is AllMass.
                     StructLoadCase.LCInclude include = StructLoadCase.LCInclude.NONE;
-                    int lc = (int)StructLoadCase.LCInclude.AllMass;
-                    if (DA.GetData(3, ref lc))
+                    int iInclude = (int)StructLoadCase.LCInclude.AllMass;
+                    if (DA.GetData(3, ref iInclude))
                     {
-                        try { include = (StructLoadCase.LCInclude)lc; }
+                        try { include = (StructLoadCase.LCInclude)iInclude; }
                         catch (Exception) { }
                     }
-                    StructLoadCase lc2 = new StructLoadCase(id, name, iType, include, axis2, accel);
-                    GH_LoadCase ghLC = new GH_LoadCase(lc2);
+                    StructLoadCase loadCase = new StructLoadCase(id, name, iType, include, axis2, accel);
+                    GH_LoadCase ghLC = new GH_LoadCase(loadCase);
                     DA.SetData(0, ghLC);
-                    ggGHUtil.allocateLoadCase(lc2);
-                    mExistData.Add(lc2.ID);
+                    ggGHUtil.allocateLoadCase(loadCase);
+                    mExistData.Add(loadCase.ID);
                 }
             }
         }
@@ -317,11 +317,11 @@ namespace ZenviNia.GH.Structure
                     DA.GetData(3, ref accel);
                     StructLoadCase.INERTIATYPE iType = StructLoadCase.INERTIATYPE.GRAVITY;
                     StructLoadCase.LCInclude include = StructLoadCase.LCInclude.NONE;
-                    StructLoadCase lc2 = new StructLoadCase(id, name, iType, include, axis2, accel);
-                    GH_LoadCase ghLC = new GH_LoadCase(lc2);
+                    StructLoadCase loadCase = new StructLoadCase(id, name, iType, include, axis2, accel);
+                    GH_LoadCase ghLC = new GH_LoadCase(loadCase);
                     DA.SetData(0, ghLC);
-                    ggGHUtil.allocateLoadCase(lc2);
-                    mExistData.Add(lc2.ID);
+                    ggGHUtil.allocateLoadCase(loadCase);
+                    mExistData.Add(loadCase.ID);
                 }
             }
         }
@@ -398,32 +398,32 @@ namespace ZenviNia.GH.Structure
                 int id = 0;
                 if (DA.GetData(1, ref id))
                 {
-                    int lc = (int)StructLoadCase.LCInclude.AllMass;
+                    int iInclude = (int)StructLoadCase.LCInclude.AllMass;
                     StructLoadCase.LCInclude include = StructLoadCase.LCInclude.AllMass;
-                    if (DA.GetData(2, ref lc))
+                    if (DA.GetData(2, ref iInclude))
                     {
-                        try { include = (StructLoadCase.LCInclude)lc; }
+                        try { include = (StructLoadCase.LCInclude)iInclude; }
                         catch (Exception) { }
                     }
-                    StructLoadCase lc2 = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE, include);
+                    StructLoadCase loadCase = new StructLoadCase(id, name, StructLoadCase.INERTIATYPE.NONE, include);
                     // Inputs 4 and 5 are read into vv and va, not in the order the variables are
                     // declared here.
                     Vector3d a = Vector3d.Zero, va = Vector3d.Zero, vv = Vector3d.Zero;
                     if (DA.GetData(3, ref a))
-                        lc2.mAcceleration = new StructLoadCase.Acceleration(a.X, a.Y, a.Z);
+                        loadCase.mAcceleration = new StructLoadCase.Acceleration(a.X, a.Y, a.Z);
                     if (DA.GetData(4, ref vv))
-                        lc2.mAngularVelocity = new StructLoadCase.AngularVelocity(vv.X, vv.Y, vv.Z);
+                        loadCase.mAngularVelocity = new StructLoadCase.AngularVelocity(vv.X, vv.Y, vv.Z);
                     if (DA.GetData(5, ref va))
-                        lc2.mAngularAcceleration = new StructLoadCase.AngularAcceleration(va.X, va.Y, va.Z);
+                        loadCase.mAngularAcceleration = new StructLoadCase.AngularAcceleration(va.X, va.Y, va.Z);
                     Point3d o = Point3d.Origin;
                     // The origin is set only when supplied, so an unwired origin keeps the case's
                     // own value rather than Point3d.Origin.
                     if (DA.GetData(6, ref o))
-                        lc2.mAngularOrigin = new StructLoadCase.AngularOrigin(o.X, o.Y, o.Z);
-                    GH_LoadCase ghLC = new GH_LoadCase(lc2);
+                        loadCase.mAngularOrigin = new StructLoadCase.AngularOrigin(o.X, o.Y, o.Z);
+                    GH_LoadCase ghLC = new GH_LoadCase(loadCase);
                     DA.SetData(0, ghLC);
-                    ggGHUtil.allocateLoadCase(lc2);
-                    mExistData.Add(lc2.ID);
+                    ggGHUtil.allocateLoadCase(loadCase);
+                    mExistData.Add(loadCase.ID);
                 }
             }
         }

@@ -29,9 +29,9 @@ namespace ZenviNia.GH.Structure
             pManager.AddNumberParameter("Dyn Factor", "F", "Mass Dynamic Factor", GH_ParamAccess.item, 0.25);
             // Optional: when absent, the offset stays zero and no scaling happens.
             pManager.AddVectorParameter("Offset", "O", "Offset Vector Offset dimensions in the X, Y and Z axis directions respectively of the global Cartesian Coordinate system", GH_ParamAccess.item); pManager[4].Optional = true;
-            string[] gList = Enum.GetNames(typeof(Units.Mass));
+            string[] names = Enum.GetNames(typeof(Units.Mass));
             // Default 0 selects the first Mass member.
-            pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(gList), GH_ParamAccess.item, 0); ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, gList);
+            pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0); ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {
@@ -75,12 +75,12 @@ namespace ZenviNia.GH.Structure
                     }
                     else
                     {
-                        var gfe = element as GH_Node;
-                        if (gfe == null)
+                        var ghNode = element as GH_Node;
+                        if (ghNode == null)
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Element input must contain node or group of elements!");
                         else
                         {
-                            StructLoads.StructLoad nsl = ggGHUtil.allocateLoadNodeNonStrMass(gfe.Value, sglc.Value, dFactor * mass, dynFactor, offset);
+                            StructLoads.StructLoad nsl = ggGHUtil.allocateLoadNodeNonStrMass(ghNode.Value, sglc.Value, dFactor * mass, dynFactor, offset);
                             List<GH_StructLoad> l = new List<GH_StructLoad>(1); l.Add(new GH_StructLoad(nsl));
                             mExistData.Add(nsl.ID);
                             DA.SetDataList(0, l);

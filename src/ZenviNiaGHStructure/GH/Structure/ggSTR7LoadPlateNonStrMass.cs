@@ -45,10 +45,10 @@ namespace ZenviNia.GH.Structure
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             IGH_Goo elemObj = null;
-            GH_LoadCase load = null;
+            GH_LoadCase ghLoadCase = null;
             // The load case and the elements are both required. If either is missing the component
             // outputs nothing and adds no message.
-            if (DA.GetData(0, ref load) && DA.GetData(1, ref elemObj))
+            if (DA.GetData(0, ref ghLoadCase) && DA.GetData(1, ref elemObj))
             {
                 double val = 0, dynFactor = 1;
                 Vector3d offset = Vector3d.Zero;
@@ -64,12 +64,12 @@ namespace ZenviNia.GH.Structure
                     if (DA.GetData(4, ref offset))
                         offset = new Vector3d(offset.X * factor, offset.Y * factor, offset.Z * factor);
 
-                    int imass = 0;
-                    ZenviNia.Units.Mass mass = ZenviNia.Units.Mass.kN;
-                    DA.GetData(5, ref imass);
+                    int iMassUnit = 0;
+                    ZenviNia.Units.Mass massUnit = ZenviNia.Units.Mass.kN;
+                    DA.GetData(5, ref iMassUnit);
                     try
                     {
-                        mass = (ZenviNia.Units.Mass)imass;
+                        massUnit = (ZenviNia.Units.Mass)iMassUnit;
                     }
                     catch (Exception)
                     { }
@@ -77,14 +77,14 @@ namespace ZenviNia.GH.Structure
                     // mass is multiplied by the unit factor, so a factor of 1000 would turn an
                     // input of 2.5 into 2500.
                     double massFactor = 1;
-                    if (mass != ZenviNia.Units.Mass.kN)
-                        massFactor = ZenviNia.Units.getMassFactor(mass);
+                    if (massUnit != ZenviNia.Units.Mass.kN)
+                        massFactor = ZenviNia.Units.getMassFactor(massUnit);
                     // The element input can hold either a group (a GH_List wrapping a StructList)
                     // or a single finite element. Any other type produces an error and no output.
                     GH_List objs = elemObj as GH_List;
                     if (objs != null)
                     {
-                        List<StructLoad> loads = ggGHUtil.allocateLoad2dNonStrMass(objs.Value as StructList, load.Value, val * massFactor, dynFactor, offset);
+                        List<StructLoad> loads = ggGHUtil.allocateLoad2dNonStrMass(objs.Value as StructList, ghLoadCase.Value, val * massFactor, dynFactor, offset);
                         List<GH_StructLoad> goos = new List<GH_StructLoad>(loads.Count);
                         for (int i = 0; i < loads.Count; i++)
                         {
@@ -100,7 +100,7 @@ namespace ZenviNia.GH.Structure
                         GH_FiniteElem fe = elemObj as GH_FiniteElem;
                         if (fe != null)
                         {
-                            StructLoad load2d = ggGHUtil.allocateLoad2dNonStrMass(fe.Value, load.Value, val * massFactor, dynFactor, offset);
+                            StructLoad load2d = ggGHUtil.allocateLoad2dNonStrMass(fe.Value, ghLoadCase.Value, val * massFactor, dynFactor, offset);
                             List<GH_StructLoad> goos = new List<GH_StructLoad>(1);
                             goos.Add(new GH_StructLoad(load2d));
                             mExistData.Add(load2d.ID);
@@ -323,11 +323,11 @@ namespace ZenviNia.GH.Structure
                     STRAND7Table table = ggGHUtil.allocateTable(id, name, t, data);
                     // The same variable is reused for both unit inputs. Each unit is applied after
                     // allocation and overrides the value the table was created with.
-                    int prop = 0;
-                    if (DA.GetData(5, ref prop))
-                        try { table.mFactorUnit = (STRAND7Table.STRAND7FACTORUNIT)prop; } catch (Exception) { }
-                    if (DA.GetData(6, ref prop))
-                        try { table.mTimeUnit = (STRAND7Table.STRAND7TIMEUNIT)prop; } catch (Exception) { }
+                    int iUnit = 0;
+                    if (DA.GetData(5, ref iUnit))
+                        try { table.mFactorUnit = (STRAND7Table.STRAND7FACTORUNIT)iUnit; } catch (Exception) { }
+                    if (DA.GetData(6, ref iUnit))
+                        try { table.mTimeUnit = (STRAND7Table.STRAND7TIMEUNIT)iUnit; } catch (Exception) { }
                     mExistData.Add(table.ID);
                     DA.SetData(0, new GH_FunctionTable(table));
                 }
