@@ -28,7 +28,6 @@ namespace ZenviNia.GH.Structure
 
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
-            double factor = GGRhino.GGRhino.mScaleToCAD;
             string[] names = Enum.GetNames(typeof(Strand7Version));
             pManager.AddIntegerParameter("Version", "V", "Strand7 Text File Version " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Strand7Version.latest);
             ggGHBasic.setIntParameterWithEnum(pManager.Param(0) as Param_Integer, names);
@@ -38,11 +37,10 @@ namespace ZenviNia.GH.Structure
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            string model = "";
             // Options start from the document's bake settings. The version and user lines below
             // are set on this new options object.
             StructureAnalysisModel.BakeOptions options = new StructureAnalysisModel.BakeOptions(ggGHSettingsDocObject.EnsureSettings(this).BakeOptions);
-            options.TemplatePath = model;
+            options.TemplatePath = "";
             int version=(int)Strand7Version.latest;
             if (DA.GetData(0, ref version))
             {
@@ -109,7 +107,6 @@ namespace ZenviNia.GH.Structure
 
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
-            double factor = GGRhino.GGRhino.mScaleToCAD;
             string[] names = Enum.GetNames(typeof(Strand7Version));
             pManager.AddIntegerParameter("Version", "V", "Strand7 Text File Version " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Strand7Version.latest);
             ggGHBasic.setIntParameterWithEnum(pManager.Param(0) as Param_Integer, names);
@@ -117,9 +114,8 @@ namespace ZenviNia.GH.Structure
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            string model = "";
             StructureAnalysisModel.BakeOptions options = new StructureAnalysisModel.BakeOptions(ggGHSettingsDocObject.EnsureSettings(this).BakeOptions);
-            options.TemplatePath = model;
+            options.TemplatePath = "";
             int version=(int)Strand7Version.latest;
             if (DA.GetData(0, ref version))
             {
@@ -176,9 +172,8 @@ namespace ZenviNia.GH.Structure
         }
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            string model = "";
             StructureAnalysisModel.BakeOptions options = new StructureAnalysisModel.BakeOptions(ggGHSettingsDocObject.EnsureSettings(this).BakeOptions);
-            options.TemplatePath = model;
+            options.TemplatePath = "";
             try
             {
                 if (ButtonActivate() || MenuActivate())

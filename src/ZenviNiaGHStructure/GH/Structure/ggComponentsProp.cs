@@ -304,7 +304,6 @@ namespace ZenviNia.GH.Structure
                 GH_Colour gh = new GH_Colour();
                 if (DA.GetData(9, ref gh)) co = gh.Value;
                 StructPropSec.Parameters param = new StructPropSec.Parameters(lowID, StructPropSec.TYPE.Generic, null, true, 0, 0, co, StructPropSec.PlateType.Membrane, false);
-                double scale = GGRhino.GGRhino.mScaleFromCAD;
                 // The stiffness and damping values are passed through without unit scaling, as N/m
                 // and N-s/m style values.
                 StructPropSec prop = ggGHUtil.allocatePropSpring(name, smat, axialStiff, lateralStiff, torsionStiff, axialDamper, lateralDamper, torsionDamper, param);

@@ -72,7 +72,7 @@ namespace ZenviNia.GH.Structure
                         // with an error and no output.
                         GH_StructMaterial ghm = tmp as GH_StructMaterial;
                         if (ghm != null)
-                            mat = (ghm.Value as StructMaterial).Name;
+                            mat = ghm.Value.Name;
                         else if (!tmp.CastTo<string>(out mat))
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Unrecognized Material");
@@ -143,7 +143,7 @@ namespace ZenviNia.GH.Structure
                         string mat = "";
                         GH_StructMaterial ghm = tmp as GH_StructMaterial;
                         if(ghm != null)
-                            mat = (ghm.Value as StructMaterial).Name;
+                            mat = ghm.Value.Name;
                         else if (!tmp.CastTo<string>(out mat))
                         {
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Unrecognized Material");

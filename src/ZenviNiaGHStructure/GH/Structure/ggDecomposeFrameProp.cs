@@ -44,7 +44,7 @@ namespace ZenviNia.GH.Structure
             // downstream values stay null.
             if (DA.GetData(0, ref prop))
             {
-                ZenviNia.Structure.Props.StructPropSec section = prop.Value as ZenviNia.Structure.Props.StructPropSec;
+                ZenviNia.Structure.Props.StructPropSec section = prop.Value;
                 if (section != null)
                 {
                     DA.SetData(0, section.Name);

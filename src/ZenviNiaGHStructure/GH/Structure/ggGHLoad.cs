@@ -91,7 +91,7 @@ namespace ZenviNia.GH.Structure
             StructList list;
             // A group is tested before a single element. A GH_List whose Value is not a StructList
             // falls through to the element check and then reports the type error.
-            if (pl != null && (list = pl.Value as StructList) != null)
+            if (pl != null && (list = pl.Value) != null)
             {
                 // Only ELEMENT lists are accepted here, even though the loads go on area
                 // elements.
@@ -190,7 +190,7 @@ namespace ZenviNia.GH.Structure
             }
             GH_List pl = goo as GH_List;
             StructList list;
-            if (pl != null && (list = pl.Value as StructList) != null)
+            if (pl != null && (list = pl.Value) != null)
             {
                 if (list.Type != StructListType.ELEMENT)
                 {
@@ -256,7 +256,7 @@ namespace ZenviNia.GH.Structure
                 return;
             GH_List pl = goo as GH_List;
             StructList list;
-            if (pl != null && (list = pl.Value as StructList) != null)
+            if (pl != null && (list = pl.Value) != null)
             {
                 if (list.Type != StructListType.ELEMENT)
                 {

@@ -109,7 +109,7 @@ namespace ZenviNia.GH.Structure
       GH_List gList = elemGoo as GH_List;
       if (gList != null)
       {
-        ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
+        ZenviNia.Structure.StructLists.StructList list = gList.Value;
         if (list != null)
         {
           // Only element lists can carry beam loads. Node or other list types are rejected before
@@ -240,7 +240,7 @@ namespace ZenviNia.GH.Structure
       GH_List gList = elemGoo as GH_List;
       if (gList != null)
       {
-        ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
+        ZenviNia.Structure.StructLists.StructList list = gList.Value;
         if (list != null)
         {
           if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)
@@ -367,7 +367,7 @@ namespace ZenviNia.GH.Structure
       GH_List gList = elemGoo as GH_List;
       if (gList != null)
       {
-        ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
+        ZenviNia.Structure.StructLists.StructList list = gList.Value;
         if (list != null)
         {
           if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)
@@ -540,7 +540,7 @@ namespace ZenviNia.GH.Structure
       GH_List gList = elemGoo as GH_List;
       if (gList != null)
       {
-        ZenviNia.Structure.StructLists.StructList list = gList.Value as ZenviNia.Structure.StructLists.StructList;
+        ZenviNia.Structure.StructLists.StructList list = gList.Value;
         if (list != null)
         {
           if (list.Type != ZenviNia.Structure.StructLists.StructListType.ELEMENT)

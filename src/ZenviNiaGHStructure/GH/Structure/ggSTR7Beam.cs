@@ -145,8 +145,7 @@ namespace ZenviNia.GH.Structure
             {
                 // For a curve, the reference is the point at the middle of its parameter domain.
                 // This is not necessarily the middle of its length.
-                Point3d pm = cl.PointAt(cl.Domain.Mid);
-                orient = new Point3d(pm.X, pm.Y, pm.Z);
+                orient = cl.PointAt(cl.Domain.Mid);
             }
           
             if (DA.GetData(3, ref orientation))

@@ -265,10 +265,9 @@ namespace ZenviNia.GH.Structure
                     }
                     else
                     {
-                        Point3d pt = crv.PointAt(crv.Domain.Mid);
                         // The curve branch takes its reference point at the middle of the
                         // parameter domain, which is not necessarily the middle of the arc length.
-                        Pt = new Point3d(pt.X, pt.Y, pt.Z);
+                        Pt = crv.PointAt(crv.Domain.Mid);
                     }
                     if (DA.GetData(3, ref NodeN))		//Orientation Position
                     {
@@ -334,7 +333,7 @@ namespace ZenviNia.GH.Structure
                         DA.SetData(0, ghBeam);
                         // Each recorded id is released in ClearData, so every beam made in a solve
                         // is freed before the next one.
-                        mExistData.Add(((GH_Beam)ghBeam).Value.ID);
+                        mExistData.Add(ghBeam.Value.ID);
                     }
                 }
             }
@@ -444,8 +443,7 @@ namespace ZenviNia.GH.Structure
                     }
                     else
                     {
-                        Point3d pt = crv.PointAt(crv.Domain.Mid);
-                        Pt = new Point3d(pt.X, pt.Y, pt.Z);
+                        Pt = crv.PointAt(crv.Domain.Mid);
                     }
                     if (DA.GetData(3, ref NodeN))		//Orientation Position
                     {
@@ -494,7 +492,7 @@ namespace ZenviNia.GH.Structure
                         if (DA.GetData(5, ref grp))
                             beam.GroupID = grp;
                         DA.SetData(0, ghBeam);
-                        mExistData.Add(((GH_Beam)ghBeam).Value.ID);
+                        mExistData.Add(ghBeam.Value.ID);
                     }
                 }
             }

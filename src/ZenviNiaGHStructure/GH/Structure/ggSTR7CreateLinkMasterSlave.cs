@@ -88,7 +88,7 @@ namespace ZenviNia.GH.Structure
 			// with node 0. A GH_Node contributes its own ID, and anything else must convert to an
 			// integer, for example the text "12" gives node 12.
 			if (DA.GetData<IGH_Goo>(0, ref gA)) {
-				if (gA as GH_Node is GH_Node gn) id0 = gn.Value.ID;
+				if (gA is GH_Node gn) id0 = gn.Value.ID;
 				else if (!GH_Convert.ToInt32(gA, out id0, GH_Conversion.Both)) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Node A");
 					return;
@@ -97,7 +97,7 @@ namespace ZenviNia.GH.Structure
 			// The slave node follows the same rules as the master. An empty slave input leaves id1
 			// at 0.
 			if (DA.GetData<IGH_Goo>(1, ref gB)) {
-				if (gB as GH_Node is GH_Node gn) id1 = gn.Value.ID;
+				if (gB is GH_Node gn) id1 = gn.Value.ID;
 				else if (!GH_Convert.ToInt32(gB, out id1, GH_Conversion.Both)) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Node B");
 					return;
@@ -221,7 +221,7 @@ namespace ZenviNia.GH.Structure
 			List<IGH_Goo> gB = new List<IGH_Goo>();
 			int id0 = 0;
 			if (DA.GetData<IGH_Goo>(0, ref gA)) {
-				if (gA as GH_Node is GH_Node gn) id0 = gn.Value.ID;
+				if (gA is GH_Node gn) id0 = gn.Value.ID;
 				else if (!GH_Convert.ToInt32(gA, out id0, GH_Conversion.Both)) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Node A");
 					return;
@@ -236,7 +236,7 @@ namespace ZenviNia.GH.Structure
 				// link is created. Slave IDs keep their input order, and duplicates are passed on
 				// as given.
 				foreach (IGH_Goo g in gB) {
-					if (g as GH_Node is GH_Node gn) ids.Add(gn.Value.ID);
+					if (g is GH_Node gn) ids.Add(gn.Value.ID);
 					else if (GH_Convert.ToInt32(g, out id, GH_Conversion.Both)) ids.Add(id);
 					else {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Slave " + g.ToString());

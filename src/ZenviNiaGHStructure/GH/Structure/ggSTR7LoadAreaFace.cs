@@ -62,7 +62,7 @@ namespace ZenviNia.GH.Structure
                     GH_List llgh = element as GH_List;
                     if (llgh != null)
                     {
-                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value as StructLists.StructList, (sglc).Value, dFactor * load, projected);
+                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value, sglc.Value, dFactor * load, projected);
                         List<GH_StructLoad> l = new List<GH_StructLoad>(nsl.Count);
                         for (int i = 0; i < nsl.Count; i++)
                         { l.Add(new GH_StructLoad(nsl[i])); mExistData.Add(nsl[i].ID); }

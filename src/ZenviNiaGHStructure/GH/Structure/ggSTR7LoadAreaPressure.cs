@@ -59,7 +59,7 @@ namespace ZenviNia.GH.Structure
                     // Anything else must be a single GH_FiniteElem.
                     if (llgh != null)
                     {
-                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value as StructLists.StructList, (sglc).Value, dFactor * load);
+                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value, sglc.Value, dFactor * load);
                         List<GH_StructLoad> l = new List<GH_StructLoad>(nsl.Count);
                         for (int i = 0; i < nsl.Count; i++)
                         { l.Add(new GH_StructLoad(nsl[i])); mExistData.Add(nsl[i].ID); }

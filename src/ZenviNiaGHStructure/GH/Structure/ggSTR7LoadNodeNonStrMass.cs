@@ -67,7 +67,7 @@ namespace ZenviNia.GH.Structure
                     // GH_Node.
                     if (llgh != null)
                     {
-                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoadNodeNonStrMass(llgh.Value as StructLists.StructList, (sglc).Value, dFactor * mass, dynFactor, offset);
+                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoadNodeNonStrMass(llgh.Value, sglc.Value, dFactor * mass, dynFactor, offset);
                         List<GH_StructLoad> l = new List<GH_StructLoad>(nsl.Count);
                         for (int i = 0; i < nsl.Count; i++)
                         { l.Add(new GH_StructLoad(nsl[i])); mExistData.Add(nsl[i].ID); }

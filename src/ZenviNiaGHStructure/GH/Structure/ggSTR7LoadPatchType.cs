@@ -59,7 +59,7 @@ namespace ZenviNia.GH.Structure
                 // single GH_FiniteElem.
                 if (llgh != null)
                 {
-                    List<StructLoads.StructLoad> nsl = ggGHUtil.allocatePatchType(llgh.Value as StructLists.StructList, pt, es, ed.ToArray());
+                    List<StructLoads.StructLoad> nsl = ggGHUtil.allocatePatchType(llgh.Value, pt, es, ed.ToArray());
                     List<GH_StructLoad> l = new List<GH_StructLoad>(nsl.Count);
                     for (int i = 0; i < nsl.Count; i++)
                     { l.Add(new GH_StructLoad(nsl[i])); mExistData.Add(nsl[i].ID); }

@@ -84,7 +84,7 @@ namespace ZenviNia.GH.Structure
                     GH_List objs = elemObj as GH_List;
                     if (objs != null)
                     {
-                        List<StructLoad> loads = ggGHUtil.allocateLoad2dNonStrMass(objs.Value as StructList, ghLoadCase.Value, val * massFactor, dynFactor, offset);
+                        List<StructLoad> loads = ggGHUtil.allocateLoad2dNonStrMass(objs.Value, ghLoadCase.Value, val * massFactor, dynFactor, offset);
                         List<GH_StructLoad> goos = new List<GH_StructLoad>(loads.Count);
                         for (int i = 0; i < loads.Count; i++)
                         {
