@@ -79,7 +79,7 @@ namespace ZenviNia.GH.Structure
             String[] names = Enum.GetNames(typeof(ZenviNia.Structure.STRAND7.STRAND7Sect.CutOffType));
             // The Type input defaults to 0, and its description lists the enum names, so integers
             // map to CutOffType members by position.
-            pManager.AddIntegerParameter("Type", "T", "Cut Off type" + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Type", "T", "Cut Off type" + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)ZenviNia.Structure.STRAND7.STRAND7Sect.CutOffType.Brittle);
             ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, names);
             pManager.AddBooleanParameter("Mass", "M", "KeepMass", GH_ParamAccess.item, true);
             pManager.AddNumberParameter("MaxTension", "T", "Max Tension", GH_ParamAccess.item);

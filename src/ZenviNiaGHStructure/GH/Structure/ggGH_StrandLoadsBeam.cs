@@ -42,7 +42,7 @@ namespace ZenviNia.GH.Structure
       pManager.AddNumberParameter("Dyn Factor", "F", "Mass Dynamic Factor", Grasshopper.Kernel.GH_ParamAccess.item, 0.25);
       pManager.AddVectorParameter("Offset", "O", "Offset Vector Offset dimensions in the X, Y and Z axis directions respectively of the global Cartesian Coordinate system", Grasshopper.Kernel.GH_ParamAccess.item);
       names = Enum.GetNames(typeof(Units.Mass));
-      pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), Grasshopper.Kernel.GH_ParamAccess.item, 0);
+      pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), Grasshopper.Kernel.GH_ParamAccess.item, (int)Units.Mass.NONE);
       // Index 11 is the Unit input. It must match its position in the registration order above.
       ggGHBasic.setIntParameterWithEnum(pManager[11] as Grasshopper.Kernel.Parameters.Param_Integer, names);
       // Only the offset is optional. When it is left empty, SolveInstance keeps a zero offset.

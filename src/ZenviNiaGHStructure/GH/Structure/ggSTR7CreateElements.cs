@@ -36,7 +36,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddBooleanParameter("Results", "R", "Results Saved for elements", GH_ParamAccess.item, true);
 
             string[] enumStrings = Enum.GetNames(typeof(STRAND7.ContactType));
-            pManager.AddIntegerParameter("Type", "T", "Contact type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 1);
+            pManager.AddIntegerParameter("Type", "T", "Contact type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.ContactType.Normal);
             // setIntParameterWithEnum targets pManager[5], so this index must match the order the
             // Type input is registered in; the same holds for 11, 12 and 15 below.
             ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, enumStrings);
@@ -46,15 +46,15 @@ namespace ZenviNia.GH.Structure
             pManager.AddBooleanParameter("DynamicStiff", "D", "DynamicStiff", GH_ParamAccess.item, true);
             pManager.AddNumberParameter("ContactStrain", "S", "Contact Strain Tolerance", GH_ParamAccess.item, 1E-5);
             enumStrings = Enum.GetNames(typeof(STRAND7.YieldSurfaceType));
-            pManager.AddIntegerParameter("Yield", "Y", "Yield Surface type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Yield", "Y", "Yield Surface type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.YieldSurfaceType.Rectangular);
             ggGHBasic.setIntParameterWithEnum(pManager[11] as Param_Integer, enumStrings);
             enumStrings = Enum.GetNames(typeof(STRAND7.FrictionModelType));
-            pManager.AddIntegerParameter("Friction", "M", "Friction Model type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Friction", "M", "Friction Model type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.FrictionModelType.Elastic);
             ggGHBasic.setIntParameterWithEnum(pManager[12] as Param_Integer, enumStrings);
             pManager.AddBooleanParameter("Update", "U", "Update Direction", GH_ParamAccess.item, true);
             pManager.AddNumberParameter("MaxTension", "T", "Max Tension N", GH_ParamAccess.item, 0);
             enumStrings = Enum.GetNames(typeof(STRAND7.TakeupType));
-            pManager.AddIntegerParameter("TakeupType", "T", "Takeup Type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("TakeupType", "T", "Takeup Type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.TakeupType.Tension);
             ggGHBasic.setIntParameterWithEnum(pManager[15] as Param_Integer, enumStrings);
 
             // Only the colour is optional; the other inputs carry defaults, so a solve runs with

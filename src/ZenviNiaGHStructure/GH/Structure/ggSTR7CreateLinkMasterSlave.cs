@@ -42,17 +42,17 @@ namespace ZenviNia.GH.Structure
 			// input. Index 0 is the default for every axis, so an unconnected axis gets the enum
 			// member whose value is 0.
 			string[] fixnames = Enum.GetNames(typeof(STRAND7.STRAND7FixType));
-			pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[6] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[7] as Param_Integer, fixnames);
             pManager.AddGenericParameter("CoordSys", "C", "CoordSys", GH_ParamAccess.item);
             // Only the two nodes are required. All six fix types and the coordinate system may be
@@ -179,17 +179,17 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Master Node", "M", "Node A", GH_ParamAccess.item);
             pManager.AddGenericParameter("Slave Nodes", "S", "Node B", GH_ParamAccess.list);
             string[] fixnames = Enum.GetNames(typeof(STRAND7.STRAND7FixType));
-            pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[6] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[7] as Param_Integer, fixnames);
             pManager.AddGenericParameter("CoordSys", "C", "CoordSys", GH_ParamAccess.item);
             pManager[2].Optional = pManager[3].Optional = pManager[4].Optional = pManager[5].Optional = pManager[6].Optional = pManager[7].Optional = pManager[8].Optional = true;

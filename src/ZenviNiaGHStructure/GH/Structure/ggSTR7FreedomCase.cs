@@ -42,7 +42,7 @@ namespace ZenviNia.GH.Structure
             // The enum names set the menu for the Type input, so the integer entered is the enum's
             // underlying value.
             string[] names = System.Enum.GetNames(typeof(FreedomCase.FreedomCaseType));
-            pManager.AddIntegerParameter("Type", "T", "Freedom Type " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Type", "T", "Freedom Type " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)FreedomCase.FreedomCaseType.Normal);
             ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
             pManager.AddBooleanParameter("RigidBody", "R", "Remove Rigid Body", GH_ParamAccess.item, false);
             pManager.AddBooleanParameter("DX", "DX", "Restrain DX", GH_ParamAccess.item, false);

@@ -27,7 +27,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddBooleanParameter("Projected", "P", "Projected", GH_ParamAccess.item, false);
             string[] names = Enum.GetNames(typeof(Units.Stress));
             // Default 1 selects the Stress member with value 1 when the input is left unconnected.
-            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, names);
+            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Units.Stress.kPa); ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {

@@ -23,7 +23,7 @@ namespace ZenviNia.GH.Structure
             string[] names = Enum.GetNames(typeof(ZenviNia.AXIS));
             // The integer maps onto AXIS by its numeric value; default 2 is the member with value
             // 2.
-            pManager.AddIntegerParameter("Grav Direction", "D", "Gravity direction " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 2); ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
+            pManager.AddIntegerParameter("Grav Direction", "D", "Gravity direction " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)AXIS.Z); ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
             pManager.AddNumberParameter("Grav Accel", "A", "Gravity Acceleration", GH_ParamAccess.item, -9.806);
             pManager.AddNumberParameter("Seismic V1", "V1", "Seismic Vector V1. V1 direction is dependent on the direction specified for Gravity", GH_ParamAccess.item, 1);
             pManager.AddNumberParameter("Seismic V2", "V2", "Seismic Vector V2. V2 direction is dependent on the direction specified for Gravity", GH_ParamAccess.item, 1);

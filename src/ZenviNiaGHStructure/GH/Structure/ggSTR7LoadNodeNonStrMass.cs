@@ -31,7 +31,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddVectorParameter("Offset", "O", "Offset Vector Offset dimensions in the X, Y and Z axis directions respectively of the global Cartesian Coordinate system", GH_ParamAccess.item); pManager[4].Optional = true;
             string[] names = Enum.GetNames(typeof(Units.Mass));
             // Default 0 selects the first Mass member.
-            pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0); ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, names);
+            pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Units.Mass.NONE); ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {

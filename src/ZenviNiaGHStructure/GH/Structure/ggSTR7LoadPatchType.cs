@@ -23,9 +23,9 @@ namespace ZenviNia.GH.Structure
             string[] names = Enum.GetNames(typeof(StructLoads.STRAND7PlatePatchType.PATCHTYPE));
             // Patch type and edge select map onto their enums by numeric value; default 0 picks
             // the first member of each.
-            pManager.AddIntegerParameter("Patch Type", "L", "PatchType: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0); ggGHBasic.setIntParameterWithEnum(pManager[1] as Param_Integer, names);
+            pManager.AddIntegerParameter("Patch Type", "L", "PatchType: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoads.STRAND7PlatePatchType.PATCHTYPE.A); ggGHBasic.setIntParameterWithEnum(pManager[1] as Param_Integer, names);
             names = Enum.GetNames(typeof(StructLoads.STRAND7PlatePatchType.EDGESELECT));
-            pManager.AddIntegerParameter("Edge Select", "E", "Edge Select: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0); ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
+            pManager.AddIntegerParameter("Edge Select", "E", "Edge Select: " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)StructLoads.STRAND7PlatePatchType.EDGESELECT.ONE); ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
             // Optional: 3 factors are expected for triangular plates and 4 for quad plates. When
             // left empty, an empty array is passed on.
             pManager.AddNumberParameter("Edge Factors", "F", "Edge Factors. List of Edge Factors 3 for Tri elements and 4 for Quad Elements", GH_ParamAccess.list); pManager[3].Optional = true;

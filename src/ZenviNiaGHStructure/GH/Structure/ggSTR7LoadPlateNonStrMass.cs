@@ -33,7 +33,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddNumberParameter("Dyn Factor", "F", "Mass Dynamic Factor", GH_ParamAccess.item, 0.25);
             pManager.AddVectorParameter("Offset", "O", "Offset Vector " + StructLoad2dNonStrMass.mOffsetHelp, GH_ParamAccess.item);
             string[] names = Enum.GetNames(typeof(Units.Mass));
-            pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Unit", "U", "Mass Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Units.Mass.NONE);
             ggGHBasic.setIntParameterWithEnum(pManager.Param(5) as Param_Integer, names);
             pManager[4].Optional = true;
         }
