@@ -187,7 +187,7 @@ namespace ZenviNia.GH.Structure
 
             IGH_Goo Obj = null;
             IGH_Goo NodeN = null;
-            Point3d NodeO = Point3d.Unset;
+            Point3d nodePt2 = Point3d.Unset;
             Point3d nodePt = Point3d.Unset;        //provisional node
             Point3d ori = Point3d.Unset;            //orientation position
 
@@ -237,8 +237,8 @@ namespace ZenviNia.GH.Structure
                             else if (!GH_Convert.ToPoint3d(NodeN, ref rIPt, GH_Conversion.Both))
                                 return;
                             else
-                                NodeO = rIPt;
-                            Point3d ptI = nodePt, ptJ = NodeO;
+                                nodePt2 = rIPt;
+                            Point3d ptI = nodePt, ptJ = nodePt2;
                             // Only ids above zero are looked up; the sentinel defaults -1, -2 and
                             // -3 keep unset node slots distinct from each other and from real ids.
                             if (!ptI.IsValid && iNode > 0)
@@ -317,7 +317,7 @@ namespace ZenviNia.GH.Structure
                     // Either the node ids or the points are meaningful for each end; allocateBeam
                     // receives both sets plus the curve and chooses from the sentinel and Unset
                     // values.
-                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
+                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, nodePt2, crv, kNode, ori, dAngle);
                     GH_Beam ghBeam = new GH_Beam(beam);
                     int iD = 0;
                     // An explicit ID is applied after allocation, so it overrides whatever id
@@ -380,7 +380,7 @@ namespace ZenviNia.GH.Structure
 
             IGH_Goo Obj = null;
             IGH_Goo NodeN = null;
-            Point3d NodeO = Point3d.Unset;
+            Point3d nodePt2 = Point3d.Unset;
             Point3d nodePt = Point3d.Unset;        //provisional node
             Point3d ori = Point3d.Unset;            //orientation position
 
@@ -420,8 +420,8 @@ namespace ZenviNia.GH.Structure
                             else if (!GH_Convert.ToPoint3d(NodeN, ref rIPt, GH_Conversion.Both))
                                 return;
                             else
-                                NodeO = rIPt;
-                            Point3d ptI = nodePt, ptJ = NodeO;
+                                nodePt2 = rIPt;
+                            Point3d ptI = nodePt, ptJ = nodePt2;
                             if (!ptI.IsValid && iNode > 0)
                             {
                                 IStructNode iN = ggGHUtil.Node(iNode);
@@ -483,7 +483,7 @@ namespace ZenviNia.GH.Structure
                     GH_BeamAtts beamAtts = new GH_BeamAtts();
                     // Beam Atts is index 6 here because this variant has no ID input.
                     DA.GetData(6, ref beamAtts);
-                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
+                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, nodePt2, crv, kNode, ori, dAngle);
                     GH_Beam ghBeam = new GH_Beam(beam);
 
                     if (ghBeam.IsValid)
