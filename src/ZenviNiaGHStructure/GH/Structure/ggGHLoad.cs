@@ -91,7 +91,7 @@ namespace ZenviNia.GH.Structure
             StructList list;
             // A group is tested before a single element. A GH_List whose Value is not a StructList
             // falls through to the element check and then reports the type error.
-            if (pl != null && (list = pl.Value as StructList) != null)
+            if (pl != null && (list = pl.Value) != null)
             {
                 // Only ELEMENT lists are accepted here, even though the loads go on area
                 // elements.
@@ -190,7 +190,7 @@ namespace ZenviNia.GH.Structure
             }
             GH_List pl = goo as GH_List;
             StructList list;
-            if (pl != null && (list = pl.Value as StructList) != null)
+            if (pl != null && (list = pl.Value) != null)
             {
                 if (list.Type != StructListType.ELEMENT)
                 {
@@ -204,13 +204,13 @@ namespace ZenviNia.GH.Structure
             }
             // For a single beam the output is one item, while a group produces a list, even though
             // the output is registered with list access.
-            GH_Beam pe = goo as GH_Beam;
-            if (pe != null && pe.IsValid)
+            GH_Beam ghBeam = goo as GH_Beam;
+            if (ghBeam != null && ghBeam.IsValid)
             {
-                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamPrestress(pe.Value, ghlc.Value, factor * ghn.Value);
-                GH_StructLoad faceload = new GH_StructLoad(load);
+                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamPrestress(ghBeam.Value, ghlc.Value, factor * ghn.Value);
+                GH_StructLoad ghLoad = new GH_StructLoad(load);
                 mExistData.Add(load.ID);
-                DA.SetData(0, faceload);
+                DA.SetData(0, ghLoad);
             }
             else
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input E  must be of type Element List or Element");
@@ -256,7 +256,7 @@ namespace ZenviNia.GH.Structure
                 return;
             GH_List pl = goo as GH_List;
             StructList list;
-            if (pl != null && (list = pl.Value as StructList) != null)
+            if (pl != null && (list = pl.Value) != null)
             {
                 if (list.Type != StructListType.ELEMENT)
                 {
@@ -268,13 +268,13 @@ namespace ZenviNia.GH.Structure
                 DA.SetDataList(0, loads.ConvertAll(x => new GH_StructLoad(x)));
                 return;
             }
-            GH_Beam pe = goo as GH_Beam;
-            if (pe != null && pe.IsValid)
+            GH_Beam ghBeam = goo as GH_Beam;
+            if (ghBeam != null && ghBeam.IsValid)
             {
-                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamStrain(pe.Value, ghlc.Value, ghn.Value);
-                GH_StructLoad faceload = new GH_StructLoad(load);
+                StructLoads.StructLoad load = ggGHUtil.allocateLoadBeamStrain(ghBeam.Value, ghlc.Value, ghn.Value);
+                GH_StructLoad ghLoad = new GH_StructLoad(load);
                 mExistData.Add(load.ID);
-                DA.SetData(0, faceload);
+                DA.SetData(0, ghLoad);
             }
             else
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input E  must be of type Element List or Element");

@@ -36,7 +36,7 @@ namespace ZenviNia.GH.Structure
             pManager.AddBooleanParameter("Results", "R", "Results Saved for elements", GH_ParamAccess.item, true);
 
             string[] enumStrings = Enum.GetNames(typeof(STRAND7.ContactType));
-            pManager.AddIntegerParameter("Type", "T", "Contact type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 1);
+            pManager.AddIntegerParameter("Type", "T", "Contact type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.ContactType.Normal);
             // setIntParameterWithEnum targets pManager[5], so this index must match the order the
             // Type input is registered in; the same holds for 11, 12 and 15 below.
             ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, enumStrings);
@@ -46,15 +46,15 @@ namespace ZenviNia.GH.Structure
             pManager.AddBooleanParameter("DynamicStiff", "D", "DynamicStiff", GH_ParamAccess.item, true);
             pManager.AddNumberParameter("ContactStrain", "S", "Contact Strain Tolerance", GH_ParamAccess.item, 1E-5);
             enumStrings = Enum.GetNames(typeof(STRAND7.YieldSurfaceType));
-            pManager.AddIntegerParameter("Yield", "Y", "Yield Surface type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Yield", "Y", "Yield Surface type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.YieldSurfaceType.Rectangular);
             ggGHBasic.setIntParameterWithEnum(pManager[11] as Param_Integer, enumStrings);
             enumStrings = Enum.GetNames(typeof(STRAND7.FrictionModelType));
-            pManager.AddIntegerParameter("Friction", "M", "Friction Model type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Friction", "M", "Friction Model type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.FrictionModelType.Elastic);
             ggGHBasic.setIntParameterWithEnum(pManager[12] as Param_Integer, enumStrings);
             pManager.AddBooleanParameter("Update", "U", "Update Direction", GH_ParamAccess.item, true);
             pManager.AddNumberParameter("MaxTension", "T", "Max Tension N", GH_ParamAccess.item, 0);
             enumStrings = Enum.GetNames(typeof(STRAND7.TakeupType));
-            pManager.AddIntegerParameter("TakeupType", "T", "Takeup Type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("TakeupType", "T", "Takeup Type" + ggGHBasic.summarizeEnum(enumStrings), GH_ParamAccess.item, (int)STRAND7.TakeupType.Tension);
             ggGHBasic.setIntParameterWithEnum(pManager[15] as Param_Integer, enumStrings);
 
             // Only the colour is optional; the other inputs carry defaults, so a solve runs with
@@ -187,7 +187,7 @@ namespace ZenviNia.GH.Structure
 
             IGH_Goo Obj = null;
             IGH_Goo NodeN = null;
-            Point3d NodeO = Point3d.Unset;
+            Point3d nodePt2 = Point3d.Unset;
             Point3d nodePt = Point3d.Unset;        //provisional node
             Point3d ori = Point3d.Unset;            //orientation position
 
@@ -237,8 +237,8 @@ namespace ZenviNia.GH.Structure
                             else if (!GH_Convert.ToPoint3d(NodeN, ref rIPt, GH_Conversion.Both))
                                 return;
                             else
-                                NodeO = rIPt;
-                            Point3d ptI = nodePt, ptJ = NodeO;
+                                nodePt2 = rIPt;
+                            Point3d ptI = nodePt, ptJ = nodePt2;
                             // Only ids above zero are looked up; the sentinel defaults -1, -2 and
                             // -3 keep unset node slots distinct from each other and from real ids.
                             if (!ptI.IsValid && iNode > 0)
@@ -265,10 +265,9 @@ namespace ZenviNia.GH.Structure
                     }
                     else
                     {
-                        Point3d pt = crv.PointAt(crv.Domain.Mid);
                         // The curve branch takes its reference point at the middle of the
                         // parameter domain, which is not necessarily the middle of the arc length.
-                        Pt = new Point3d(pt.X, pt.Y, pt.Z);
+                        Pt = crv.PointAt(crv.Domain.Mid);
                     }
                     if (DA.GetData(3, ref NodeN))		//Orientation Position
                     {
@@ -294,16 +293,16 @@ namespace ZenviNia.GH.Structure
                             kNode = (NodeN as GH_Node).Value.ID;
                         else
                         {
-                            Rhino.Geometry.Vector3d Pt2 = Vector3d.XAxis;
+                            Rhino.Geometry.Vector3d direction = Vector3d.XAxis;
                             // A vector input is unitized so the orientation point always sits
                             // mScaleToCAD from Pt whatever the vector's length; a zero or invalid
                             // vector leaves ori Unset.
-                            if (GH_Convert.ToVector3d(NodeN, ref Pt2, GH_Conversion.Both))
+                            if (GH_Convert.ToVector3d(NodeN, ref direction, GH_Conversion.Both))
                             {
-                                if (Pt2.IsValid)
+                                if (direction.IsValid)
                                 {
-                                    Pt2.Unitize();
-                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * Pt2);
+                                    direction.Unitize();
+                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * direction);
                                 }
                             }
                             else if (!GH_Convert.ToPoint3d_Primary(NodeN, ref rhPt) && !GH_Convert.ToPoint3d_Secondary(NodeN, ref rhPt) && !GH_Convert.ToInt32(NodeN, out kNode, GH_Conversion.Both))
@@ -318,23 +317,23 @@ namespace ZenviNia.GH.Structure
                     // Either the node ids or the points are meaningful for each end; allocateBeam
                     // receives both sets plus the curve and chooses from the sentinel and Unset
                     // values.
-                    ZenviNia.Structure.Elements.StructElem bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
-                    GH_Beam bE = new GH_Beam(bE8);
+                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, nodePt2, crv, kNode, ori, dAngle);
+                    GH_Beam ghBeam = new GH_Beam(beam);
                     int iD = 0;
                     // An explicit ID is applied after allocation, so it overrides whatever id
                     // allocateBeam assigned.
                     if (DA.GetData(6, ref iD))
-                        bE8.mStr7ID = iD;
+                        beam.mStr7ID = iD;
                     // Only a valid beam is output and recorded; group is applied only then.
-                    if (bE.IsValid)
+                    if (ghBeam.IsValid)
                     {
                         int grp = 0;
                         if (DA.GetData(5, ref grp))
-                            bE8.GroupID = grp;
-                        DA.SetData(0, bE);
+                            beam.GroupID = grp;
+                        DA.SetData(0, ghBeam);
                         // Each recorded id is released in ClearData, so every beam made in a solve
                         // is freed before the next one.
-                        mExistData.Add(((GH_Beam)bE).Value.ID);
+                        mExistData.Add(ghBeam.Value.ID);
                     }
                 }
             }
@@ -381,7 +380,7 @@ namespace ZenviNia.GH.Structure
 
             IGH_Goo Obj = null;
             IGH_Goo NodeN = null;
-            Point3d NodeO = Point3d.Unset;
+            Point3d nodePt2 = Point3d.Unset;
             Point3d nodePt = Point3d.Unset;        //provisional node
             Point3d ori = Point3d.Unset;            //orientation position
 
@@ -421,8 +420,8 @@ namespace ZenviNia.GH.Structure
                             else if (!GH_Convert.ToPoint3d(NodeN, ref rIPt, GH_Conversion.Both))
                                 return;
                             else
-                                NodeO = rIPt;
-                            Point3d ptI = nodePt, ptJ = NodeO;
+                                nodePt2 = rIPt;
+                            Point3d ptI = nodePt, ptJ = nodePt2;
                             if (!ptI.IsValid && iNode > 0)
                             {
                                 IStructNode iN = ggGHUtil.Node(iNode);
@@ -444,8 +443,7 @@ namespace ZenviNia.GH.Structure
                     }
                     else
                     {
-                        Point3d pt = crv.PointAt(crv.Domain.Mid);
-                        Pt = new Point3d(pt.X, pt.Y, pt.Z);
+                        Pt = crv.PointAt(crv.Domain.Mid);
                     }
                     if (DA.GetData(3, ref NodeN))		//Orientation Position
                     {
@@ -466,13 +464,13 @@ namespace ZenviNia.GH.Structure
                             kNode = (NodeN as GH_Node).Value.ID;
                         else
                         {
-                            Rhino.Geometry.Vector3d Pt2 = Vector3d.XAxis;
-                            if (GH_Convert.ToVector3d(NodeN, ref Pt2, GH_Conversion.Both))
+                            Rhino.Geometry.Vector3d direction = Vector3d.XAxis;
+                            if (GH_Convert.ToVector3d(NodeN, ref direction, GH_Conversion.Both))
                             {
-                                if (Pt2.IsValid)
+                                if (direction.IsValid)
                                 {
-                                    Pt2.Unitize();
-                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * Pt2);
+                                    direction.Unitize();
+                                    ori = Pt + (GGRhino.GGRhino.mScaleToCAD * direction);
                                 }
                             }
                             else if (!GH_Convert.ToPoint3d_Primary(NodeN, ref rhPt) && !GH_Convert.ToPoint3d_Secondary(NodeN, ref rhPt) && !GH_Convert.ToInt32(NodeN, out kNode, GH_Conversion.Both))
@@ -485,16 +483,16 @@ namespace ZenviNia.GH.Structure
                     GH_BeamAtts beamAtts = new GH_BeamAtts();
                     // Beam Atts is index 6 here because this variant has no ID input.
                     DA.GetData(6, ref beamAtts);
-                    ZenviNia.Structure.Elements.StructElem bE8 = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, NodeO, crv, kNode, ori, dAngle);
-                    GH_Beam bE = new GH_Beam(bE8);
+                    ZenviNia.Structure.Elements.StructElem beam = ggGHUtil.allocateBeam(beamAtts.Value, num, iNode,jNode, nodePt, nodePt2, crv, kNode, ori, dAngle);
+                    GH_Beam ghBeam = new GH_Beam(beam);
 
-                    if (bE.IsValid)
+                    if (ghBeam.IsValid)
                     {
                         int grp = 0;
                         if (DA.GetData(5, ref grp))
-                            bE8.GroupID = grp;
-                        DA.SetData(0, bE);
-                        mExistData.Add(((GH_Beam)bE).Value.ID);
+                            beam.GroupID = grp;
+                        DA.SetData(0, ghBeam);
+                        mExistData.Add(ghBeam.Value.ID);
                     }
                 }
             }

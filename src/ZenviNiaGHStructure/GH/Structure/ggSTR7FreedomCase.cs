@@ -42,7 +42,7 @@ namespace ZenviNia.GH.Structure
             // The enum names set the menu for the Type input, so the integer entered is the enum's
             // underlying value.
             string[] names = System.Enum.GetNames(typeof(FreedomCase.FreedomCaseType));
-            pManager.AddIntegerParameter("Type", "T", "Freedom Type " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("Type", "T", "Freedom Type " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)FreedomCase.FreedomCaseType.Normal);
             ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, names);
             pManager.AddBooleanParameter("RigidBody", "R", "Remove Rigid Body", GH_ParamAccess.item, false);
             pManager.AddBooleanParameter("DX", "DX", "Restrain DX", GH_ParamAccess.item, false);
@@ -82,21 +82,21 @@ namespace ZenviNia.GH.Structure
                     }
                     // One flag variable is reused for every restraint input; each property is set
                     // only when its input returns data.
-                    bool removeRigid = false;
-                    if (DA.GetData(3, ref removeRigid))
-                        fl.RemoveRigidBody = removeRigid;
-                    if (DA.GetData(4, ref removeRigid))
-                        fl.RestrainDX = removeRigid;
-                    if (DA.GetData(5, ref removeRigid))
-                        fl.RestrainDY = removeRigid;
-                    if (DA.GetData(6, ref removeRigid))
-                        fl.RestrainDZ = removeRigid;
-                    if (DA.GetData(7, ref removeRigid))
-                        fl.RestrainRX = removeRigid;
-                    if (DA.GetData(8, ref removeRigid))
-                        fl.RestrainRY = removeRigid;
-                    if (DA.GetData(9, ref removeRigid))
-                        fl.RestrainRZ = removeRigid;
+                    bool flag = false;
+                    if (DA.GetData(3, ref flag))
+                        fl.RemoveRigidBody = flag;
+                    if (DA.GetData(4, ref flag))
+                        fl.RestrainDX = flag;
+                    if (DA.GetData(5, ref flag))
+                        fl.RestrainDY = flag;
+                    if (DA.GetData(6, ref flag))
+                        fl.RestrainDZ = flag;
+                    if (DA.GetData(7, ref flag))
+                        fl.RestrainRX = flag;
+                    if (DA.GetData(8, ref flag))
+                        fl.RestrainRY = flag;
+                    if (DA.GetData(9, ref flag))
+                        fl.RestrainRZ = flag;
                     GH_FreedomCase ghfc = new GH_FreedomCase(fl);
                     DA.SetData(0, ghfc);
                     // The ID is recorded so that ClearData can release it on the next solve.

@@ -25,9 +25,9 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Loaded Elements", "E", "Loaded Elements", GH_ParamAccess.item);
             pManager.AddVectorParameter("Load", "L", "Load Load", GH_ParamAccess.item);
             pManager.AddBooleanParameter("Projected", "P", "Projected", GH_ParamAccess.item, false);
-            string[] gList = Enum.GetNames(typeof(Units.Stress));
+            string[] names = Enum.GetNames(typeof(Units.Stress));
             // Default 1 selects the Stress member with value 1 when the input is left unconnected.
-            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(gList), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, gList);
+            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Units.Stress.kPa); ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {
@@ -62,7 +62,7 @@ namespace ZenviNia.GH.Structure
                     GH_List llgh = element as GH_List;
                     if (llgh != null)
                     {
-                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value as StructLists.StructList, (sglc).Value, dFactor * load, projected);
+                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value, sglc.Value, dFactor * load, projected);
                         List<GH_StructLoad> l = new List<GH_StructLoad>(nsl.Count);
                         for (int i = 0; i < nsl.Count; i++)
                         { l.Add(new GH_StructLoad(nsl[i])); mExistData.Add(nsl[i].ID); }

@@ -24,9 +24,9 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Load" + ggSTR7LoadCase.mName, ggSTR7LoadCase.mAbrev, "Load " + ggSTR7LoadCase.mName, GH_ParamAccess.item);
             pManager.AddGenericParameter("Loaded Elements", "E", "Loaded Elements", GH_ParamAccess.item);
             pManager.AddNumberParameter("Load Pressure", "P", "Load Pressure", GH_ParamAccess.item);
-            string[] gList = Enum.GetNames(typeof(Units.Stress));
+            string[] names = Enum.GetNames(typeof(Units.Stress));
             // Default 1 selects the Stress member with value 1 when the input is left unconnected.
-            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(gList), GH_ParamAccess.item, 1); ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, gList);
+            pManager.AddIntegerParameter("Unit", "U", "Pressure Unit " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, (int)Units.Stress.kPa); ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, names);
         }
         protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
         {
@@ -59,7 +59,7 @@ namespace ZenviNia.GH.Structure
                     // Anything else must be a single GH_FiniteElem.
                     if (llgh != null)
                     {
-                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value as StructLists.StructList, (sglc).Value, dFactor * load);
+                        List<StructLoads.StructLoad> nsl = ggGHUtil.allocateLoad2dFace(llgh.Value, sglc.Value, dFactor * load);
                         List<GH_StructLoad> l = new List<GH_StructLoad>(nsl.Count);
                         for (int i = 0; i < nsl.Count; i++)
                         { l.Add(new GH_StructLoad(nsl[i])); mExistData.Add(nsl[i].ID); }

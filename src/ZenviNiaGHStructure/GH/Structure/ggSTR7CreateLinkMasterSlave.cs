@@ -42,17 +42,17 @@ namespace ZenviNia.GH.Structure
 			// input. Index 0 is the default for every axis, so an unconnected axis gets the enum
 			// member whose value is 0.
 			string[] fixnames = Enum.GetNames(typeof(STRAND7.STRAND7FixType));
-			pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[6] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[7] as Param_Integer, fixnames);
             pManager.AddGenericParameter("CoordSys", "C", "CoordSys", GH_ParamAccess.item);
             // Only the two nodes are required. All six fix types and the coordinate system may be
@@ -88,7 +88,7 @@ namespace ZenviNia.GH.Structure
 			// with node 0. A GH_Node contributes its own ID, and anything else must convert to an
 			// integer, for example the text "12" gives node 12.
 			if (DA.GetData<IGH_Goo>(0, ref gA)) {
-				if (gA as GH_Node is GH_Node gn) id0 = gn.Value.ID;
+				if (gA is GH_Node gn) id0 = gn.Value.ID;
 				else if (!GH_Convert.ToInt32(gA, out id0, GH_Conversion.Both)) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Node A");
 					return;
@@ -97,7 +97,7 @@ namespace ZenviNia.GH.Structure
 			// The slave node follows the same rules as the master. An empty slave input leaves id1
 			// at 0.
 			if (DA.GetData<IGH_Goo>(1, ref gB)) {
-				if (gB as GH_Node is GH_Node gn) id1 = gn.Value.ID;
+				if (gB is GH_Node gn) id1 = gn.Value.ID;
 				else if (!GH_Convert.ToInt32(gB, out id1, GH_Conversion.Both)) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Node B");
 					return;
@@ -179,17 +179,17 @@ namespace ZenviNia.GH.Structure
             pManager.AddGenericParameter("Master Node", "M", "Node A", GH_ParamAccess.item);
             pManager.AddGenericParameter("Slave Nodes", "S", "Node B", GH_ParamAccess.list);
             string[] fixnames = Enum.GetNames(typeof(STRAND7.STRAND7FixType));
-            pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+            pManager.AddIntegerParameter("DX", "X", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[2] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DY", "Y", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("DZ", "Z", "Direction restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[4] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RX", "XX", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[5] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RY", "YY", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[6] as Param_Integer, fixnames);
-			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, 0);
+			pManager.AddIntegerParameter("RZ", "ZZ", "Rotation restraint type" + ggGHBasic.summarizeEnum(fixnames), GH_ParamAccess.item, (int)STRAND7.STRAND7FixType.Free);
 			ggGHBasic.setIntParameterWithEnum(pManager[7] as Param_Integer, fixnames);
             pManager.AddGenericParameter("CoordSys", "C", "CoordSys", GH_ParamAccess.item);
             pManager[2].Optional = pManager[3].Optional = pManager[4].Optional = pManager[5].Optional = pManager[6].Optional = pManager[7].Optional = pManager[8].Optional = true;
@@ -221,7 +221,7 @@ namespace ZenviNia.GH.Structure
 			List<IGH_Goo> gB = new List<IGH_Goo>();
 			int id0 = 0;
 			if (DA.GetData<IGH_Goo>(0, ref gA)) {
-				if (gA as GH_Node is GH_Node gn) id0 = gn.Value.ID;
+				if (gA is GH_Node gn) id0 = gn.Value.ID;
 				else if (!GH_Convert.ToInt32(gA, out id0, GH_Conversion.Both)) {
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Node A");
 					return;
@@ -236,7 +236,7 @@ namespace ZenviNia.GH.Structure
 				// link is created. Slave IDs keep their input order, and duplicates are passed on
 				// as given.
 				foreach (IGH_Goo g in gB) {
-					if (g as GH_Node is GH_Node gn) ids.Add(gn.Value.ID);
+					if (g is GH_Node gn) ids.Add(gn.Value.ID);
 					else if (GH_Convert.ToInt32(g, out id, GH_Conversion.Both)) ids.Add(id);
 					else {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "XXX Unrecognized Slave " + g.ToString());
