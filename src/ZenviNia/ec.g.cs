@@ -320,11 +320,11 @@ internal class St7Exporter
             }
         }
         Rhino.UI.StatusBar.HideProgressMeter();
-        Rhino.UI.StatusBar.ShowProgressMeter(0,model.Data.cnc.Count, EmbeddedStringTable.LookupString(18203), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0,model.Data.Areas.Count, EmbeddedStringTable.LookupString(18203), true,true);
         RhinoApp.Wait();
         count = 0;
         num10 = 0;
-        foreach (StructArea byc in model.Data.cnc)
+        foreach (StructArea byc in model.Data.Areas)
         {
             count++;
             num10++;
@@ -336,9 +336,9 @@ internal class St7Exporter
             }
             if (byc != null)
             {
-                int nodeCurrent = System.Linq.Enumerable.Last(byc.cgf);
+                int nodeCurrent = System.Linq.Enumerable.Last(byc.NodeIds);
                 List<int> edges = new List<int>();
-                foreach (int nodeNext in byc.cgf)
+                foreach (int nodeNext in byc.NodeIds)
                 {
                     string key = EdgeKey(nodeCurrent, nodeNext);
                     if (dictionary.TryGetValue(key, out numberNodes))
@@ -359,7 +359,7 @@ internal class St7Exporter
                 {
                     St7API.St7.St7SetSourceAction(at, 0);
                     St7API.St7.St7SetKeepSelect(at, 0);
-                    if (St7API.St7.St7FaceFromBeamPolygon(at, byc.ID, byc.cgg, 5.0, 0, 0) != 0)
+                    if (St7API.St7.St7FaceFromBeamPolygon(at, byc.ID, byc.PropertyNumber, 5.0, 0, 0) != 0)
                         ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18231) + byc.ID.ToString());
                 }
                 catch
@@ -585,12 +585,12 @@ internal class St7Exporter
         }
 
         Rhino.UI.StatusBar.HideProgressMeter();
-        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cnf.Count, EmbeddedStringTable.LookupString(18544), true,true);
+        Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.EntitySets.Count, EmbeddedStringTable.LookupString(18544), true,true);
         RhinoApp.Wait();
         count = 0; num10 = 0;
         int numberEntitySet = 0;
         St7API.St7.St7GetNumEntitySets(at, ref numberEntitySet);
-        foreach (EntitySet EntitySet in model.Data.cnf)
+        foreach (EntitySet EntitySet in model.Data.EntitySets)
         {
             count++;
             num10++;

@@ -470,7 +470,7 @@ namespace ZenviNia.Tests
             try
             {
                 Beam();
-                model.Data.cnf.Add(new EntitySet(1, "S") { NodeIds = { 2 }, BeamIds = { 1 } });
+                model.Data.EntitySets.Add(new EntitySet(1, "S") { NodeIds = { 2 }, BeamIds = { 1 } });
                 new St7Exporter().WriteModelToSt7(st7, model);
                 Assert.Contains("ENTITYSET 1 \"S\" 0 2 1 1", File.ReadAllText(st7));
             }

@@ -198,8 +198,8 @@ namespace ZenviNia.Tests
                 model.Data.AddCurve(new StructElem(3) { NodeIds = new[] { 1, 2 }, PropertyNumber = 4 });
                 ggGHUtil.bakeElement(doc, model.Data.Beams[3]);
                 Assert.Equal(4, model.Data.Sections[4].ID);
-                StructArea area = new StructArea() { ID = 1, cgf = { 2, 3, 5 } };
-                model.Data.cnc.Add(area);
+                StructArea area = new StructArea() { ID = 1, NodeIds = { 2, 3, 5 } };
+                model.Data.Areas.Add(area);
                 Assert.True(model.DrawSelectedElements(doc, new List<StructNode>(), new List<int>(), new List<int>(), new List<int>(), new List<int>() { 1 }, new List<int>(), null));
                 Assert.NotNull(doc.Objects.Find(area.Guid));
             }

@@ -27,7 +27,7 @@ namespace ZenviNia.Structure
         internal StructureArray<Strand7SolidElement> Solids;
         internal StructureArray<StructLine> Lines;
         /// <summary>Areas bounded by lines.</summary>
-        internal StructureArray<StructArea> cnc;
+        internal StructureArray<StructArea> Areas;
         internal StructureArray<STRAND7Sect> Sections;
         internal StructureArray<STRAND7Prop2d> Props2d;
         internal StructureArray<StructProp> Props3d;
@@ -47,7 +47,7 @@ namespace ZenviNia.Structure
         internal StructureArray<SolverData> SolverDataSets;
         internal StructureArray<STRAND7Table> Tables;
         /// <summary>Named sets of nodes and beams written with the model.</summary>
-        internal StructureArray<EntitySet> cnf;
+        internal StructureArray<EntitySet> EntitySets;
         /// <summary>Points closer than this (model units) are one node.</summary>
         internal double Tolerance = 0.001;
 
@@ -61,12 +61,12 @@ namespace ZenviNia.Structure
         {
             Tolerance = other.Tolerance;
             copy(other.Nodes, Nodes); copy(other.Points, Points); copy(other.Beams, Beams); copy(other.Plates, Plates);
-            copy(other.Solids, Solids); copy(other.Lines, Lines); copy(other.cnc, cnc); copy(other.Sections, Sections);
+            copy(other.Solids, Solids); copy(other.Lines, Lines); copy(other.Areas, Areas); copy(other.Sections, Sections);
             copy(other.Props2d, Props2d); copy(other.Props3d, Props3d); copy(other.Materials, Materials); copy(other.Springs, Springs);
             copy(other.Constraints, Constraints); copy(other.Lists, Lists); copy(other.Groups, Groups); copy(other.Stages, Stages);
             copy(other.Axes, Axes); copy(other.LoadCases, LoadCases); copy(other.Loads, Loads); copy(other.Combinations, Combinations);
             copy(other.Analyses, Analyses); copy(other.Tasks, Tasks); copy(other.FreedomCases, FreedomCases);
-            copy(other.SolverDataSets, SolverDataSets); copy(other.Tables, Tables); copy(other.cnf, cnf);
+            copy(other.SolverDataSets, SolverDataSets); copy(other.Tables, Tables); copy(other.EntitySets, EntitySets);
         }
         private static void copy<T>(StructureArray<T> from, StructureArray<T> to) where T : StructObj
         {
@@ -91,7 +91,7 @@ namespace ZenviNia.Structure
             Plates = new StructureArray<Strand7AreaElement>(mModel);
             Solids = new StructureArray<Strand7SolidElement>(mModel);
             Lines = new StructureArray<StructLine>(mModel);
-            cnc = new StructureArray<StructArea>(mModel);
+            Areas = new StructureArray<StructArea>(mModel);
             Sections = new StructureArray<STRAND7Sect>(mModel);
             Props2d = new StructureArray<STRAND7Prop2d>(mModel);
             Props3d = new StructureArray<StructProp>(mModel);
@@ -110,7 +110,7 @@ namespace ZenviNia.Structure
             FreedomCases = new StructureArray<FreedomCase>(mModel);
             SolverDataSets = new StructureArray<SolverData>(mModel);
             Tables = new StructureArray<STRAND7Table>(mModel);
-            cnf = new StructureArray<EntitySet>(mModel);
+            EntitySets = new StructureArray<EntitySet>(mModel);
         }
 
         /// <summary>Deletes the CAD objects the model's nodes, points, members and plates are drawn as.</summary>

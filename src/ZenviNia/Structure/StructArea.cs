@@ -7,30 +7,30 @@ using Rhino.Geometry;
 namespace ZenviNia.Structure
 {
     /// <summary>
-    /// Area bounded by a polygon of nodes (cgf), with property cgg and its node loops (cge: the
+    /// Area bounded by a polygon of nodes (NodeIds), with plate property PropertyNumber and its node loops (NodeLoops: the
     /// boundary first, then openings). It is meshed into plates by the analysis program, which
     /// builds it from the beam polygon.
     /// </summary>
     [Serializable]
     public class StructArea : StructObj
     {
-        internal List<int> cgf = new List<int>();
-        internal int cgg;
-        internal List<List<int>> cge = new List<List<int>>();
+        internal List<int> NodeIds = new List<int>();
+        internal int PropertyNumber;
+        internal List<List<int>> NodeLoops = new List<List<int>>();
 
         /// <summary>Whether any node of the area is among the ids.</summary>
-        internal bool cgs(List<int> ids)
+        internal bool HasAnyNode(List<int> ids)
         {
             if (ids == null)
                 return false;
-            return cge.Any(loop => loop != null && loop.Any(ids.Contains));
+            return NodeLoops.Any(loop => loop != null && loop.Any(ids.Contains));
         }
         private Polyline Outline()
         {
-            if (Model == null || cgf == null || cgf.Count < 3)
+            if (Model == null || NodeIds == null || NodeIds.Count < 3)
                 return null;
             Polyline pl = new Polyline();
-            foreach (int id in cgf)
+            foreach (int id in NodeIds)
             {
                 StructNode n = Model.Data.Nodes[id];
                 if (n == null)
@@ -41,7 +41,7 @@ namespace ZenviNia.Structure
             return pl;
         }
         /// <summary>Draws the boundary of the area on the area layer, replacing the outline drawn before.</summary>
-        internal Guid cgo(RhinoDoc doc)
+        internal Guid DrawBoundary(RhinoDoc doc)
         {
             Polyline pl = Outline();
             if (doc == null || pl == null)
@@ -63,7 +63,7 @@ namespace ZenviNia.Structure
             if (bs == null || bs.Length == 0)
                 return mID;
             Brep b = bs[0];
-            Props.Struct2DProp prop = Model.Data.Props2d[cgg];
+            Props.Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
             if (prop != null && prop.mThickness > 0)
                 b = Elements.aw.apd(b, prop.mThickness, tol) ?? b;
             b.Transform(GGRhino.GGRhino.mXformToCAD);

@@ -222,7 +222,7 @@ namespace ZenviNia.Structure
          }
          if (DocOptions.optDrawArea || DocOptions.optExtrudeArea)
          {
-            count = Data.cnc.Last;
+            count = Data.Areas.Last;
             if (count > 0)
             {
                if (!Layers._bIsCapturingAddDelete)
@@ -231,23 +231,23 @@ namespace ZenviNia.Structure
                layerindex = Layers.cpy.LayerIndex;
                for (int c = 1; c <= count; c++)
                {
-                  StructArea area = Data.cnc[c];
+                  StructArea area = Data.Areas[c];
                   if (area != null)
                   {
                      if (areaIds.Contains(c))
                      {
-                        area.cgo(doc);
+                        area.DrawBoundary(doc);
                         areaIds.Add(c);
                      }
-                     else if (area.cge != null)
+                     else if (area.NodeLoops != null)
                      {
-                        for (int j2 = area.cge.Count, j1 = 0; j1 < j2; j1++)
+                        for (int j2 = area.NodeLoops.Count, j1 = 0; j1 < j2; j1++)
                         {
-                           List<int> iv = area.cge[j1];
-                           if (area.cgs(areaIds))
+                           List<int> loop = area.NodeLoops[j1];
+                           if (area.HasAnyNode(areaIds))
                            {
                               if (DocOptions.optDrawArea)
-                                 area.cgo(doc);
+                                 area.DrawBoundary(doc);
                               if (DocOptions.optExtrudeArea)
                                  area.DrawSolid(doc);
                               areaIds.Add(c);

@@ -165,7 +165,7 @@ namespace ZenviNia.Structure.StructLists
                 case StructListType.ELEMENT: return d.Beams.Where(e => e != null).Select(e => e.ID).Concat(d.Plates.Where(e => e != null).Select(e => e.ID));
                 case StructListType.CASE: return d.LoadCases.Where(c => c != null).Select(c => c.ID);
                 case StructListType.LINE: return d.Lines.Where(l => l != null).Select(l => l.ID);
-                case StructListType.AREA: return d.cnc.Where(a => a != null).Select(a => a.ID);
+                case StructListType.AREA: return d.Areas.Where(a => a != null).Select(a => a.ID);
             }
             return Enumerable.Empty<int>();
         }
@@ -188,7 +188,7 @@ namespace ZenviNia.Structure.StructLists
                     case StructListType.ELEMENT: o = (StructObj)d.Beams[id] ?? d.Plates[id]; break;
                     case StructListType.CASE: o = d.LoadCases[id]; break;
                     case StructListType.LINE: o = d.Lines[id]; break;
-                    case StructListType.AREA: o = d.cnc[id]; break;
+                    case StructListType.AREA: o = d.Areas[id]; break;
                 }
                 if (o != null)
                     ret.Add(o);
