@@ -697,7 +697,7 @@ namespace ZenviNia
                 test.Transform(GGRhino.GGRhino.mXformToCAD);
                 test.Transform(xform);
                 test.Transform(GGRhino.GGRhino.mXformFromCAD);
-                StructNodeAttributes atts = new StructNodeAttributes(ret.Color, ret.m_module, ret.cip, ret.Name, ret.m_restraint, loNode);
+                StructNodeAttributes atts = new StructNodeAttributes(ret.Color, ret.m_module, ret.m_support, ret.Name, ret.m_restraint, loNode);
                 return allocateNode(test, atts, loNode, tol, false);
             }
             catch (Exception) { }

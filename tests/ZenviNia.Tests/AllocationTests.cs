@@ -132,7 +132,7 @@ namespace ZenviNia.Tests
             Assert.Equal(4, quad.Face.Vertices.Count);
             Assert.Equal(3, tri.Face.Vertices.Count);
             Assert.Equal("4", quad.shapeName);
-            Assert.Contains(quad.ID, a.ciu);
+            Assert.Contains(quad.ID, a.m_connectedPlates);
             // The plate's axes follow its first edge, turned by the given angle about its normal.
             quad.InternalRotationAngle = 90;
             Plane p = quad.OrientationPlane();

@@ -107,7 +107,7 @@ namespace ZenviNia.Tests
             StructNode n = ((GH_Node)Out(node, 0).Single()).Value;
             Assert.Same(n, model.Data.Nodes[n.ID]);
             Assert.True(n.m_restraint.X && n.m_restraint.Y && !n.m_restraint.Z);
-            Assert.Equal(2000, n.cip.Y);
+            Assert.Equal(2000, n.m_support.Y);
             node.ClearData();
             Assert.Null(model.Data.Nodes[n.ID]);
             // The hidden earlier version keeps the Low Node ID given with a restraint.

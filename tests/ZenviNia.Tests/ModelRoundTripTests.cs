@@ -45,7 +45,7 @@ namespace ZenviNia.Tests
         {
             StructureAnalysisModel model = new StructureAnalysisModel();
             model.Data.AddNode(new StrandNode(1, new Point3d(0, 0, 0)) { m_restraint = new StructNodeRestraint(true, true, true, false, false, true) });
-            model.Data.AddNode(new StrandNode(2, new Point3d(2.5, 0, -1.25)) { cip = new StructNodeSupport(1000, 1500, 2500, 20, 30, 40) });
+            model.Data.AddNode(new StrandNode(2, new Point3d(2.5, 0, -1.25)) { m_support = new StructNodeSupport(1000, 1500, 2500, 20, 30, 40) });
             model.Data.AddNode(new StrandNode(4, new Point3d(2.5, 3, 0)));
             model.Data.Props2d.Add(new STRAND7Prop2d(1, "Slab 200", "", 0.2, 0.15, Color.FromArgb(10, 20, 30)));
             model.Data.Loads.Add(new StructLoadNode(4, 1, 0, new Vector3d(0, 0, -5), new Vector3d(1, 0, 0)));
@@ -60,7 +60,7 @@ namespace ZenviNia.Tests
                 StrandNode n2 = read.Data.Nodes[2];
                 Assert.Equal(new Point3d(2.5, 0, -1.25), n2.Point);
                 // The rotational spring line keeps what the translational one set.
-                Assert.Equal(new double[] { 1000, 1500, 2500, 20, 30, 40 }, new double[] { n2.cip.X, n2.cip.Y, n2.cip.Z, n2.cip.XX, n2.cip.YY, n2.cip.ZZ });
+                Assert.Equal(new double[] { 1000, 1500, 2500, 20, 30, 40 }, new double[] { n2.m_support.X, n2.m_support.Y, n2.m_support.Z, n2.m_support.XX, n2.m_support.YY, n2.m_support.ZZ });
                 StructNodeRestraint r = read.Data.Nodes[1].m_restraint;
                 Assert.True(r.X && r.Y && r.Z && r.ZZ && !r.XX && !r.YY);
                 Assert.Null(read.Data.Nodes[3]);

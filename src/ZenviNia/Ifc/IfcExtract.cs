@@ -136,7 +136,7 @@ namespace ZenviNia.Ifc
          if (restrained.Any(x => x))
             node.m_restraint = new StructNodeRestraint(restrained[0], restrained[1], restrained[2], restrained[3], restrained[4], restrained[5]);
          if (stiffness.Any(x => x > 0))
-            node.cip = new StructNodeSupport(stiffness[0], stiffness[1], stiffness[2], stiffness[3], stiffness[4], stiffness[5]);
+            node.m_support = new StructNodeSupport(stiffness[0], stiffness[1], stiffness[2], stiffness[3], stiffness[4], stiffness[5]);
       }
       /// <summary>The member end release this condition stands for: free and stiff freedoms are released, rigid and unset ones are not.</summary>
       internal StructElementRelease ToRelease()

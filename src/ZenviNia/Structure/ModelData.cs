@@ -138,7 +138,7 @@ namespace ZenviNia.Structure
                 return false;
             if (node.m_count > 0)
                 node.m_count--;
-            if (node.m_count > 0 || node.cis.Count > 0 || node.civ.Count > 0 || node.ciu.Count > 0 || node.m_connectedCurves.Count > 0)
+            if (node.m_count > 0 || node.m_connectedBeams.Count > 0 || node.m_orientedBeams.Count > 0 || node.m_connectedPlates.Count > 0 || node.m_connectedCurves.Count > 0)
                 return false;
             return Nodes.Remove(node.ID, true);
         }
@@ -202,28 +202,28 @@ namespace ZenviNia.Structure
         internal void AddCurve(StructElem elem)
         {
             Beams.Add(elem);
-            attach(elem.NodeIds, elem.ID, n => n.cis);
+            attach(elem.NodeIds, elem.ID, n => n.m_connectedBeams);
             if (elem.OrientNodeIndex > 0)
-                attach(new int[] { elem.OrientNodeIndex }, elem.ID, n => n.civ);
+                attach(new int[] { elem.OrientNodeIndex }, elem.ID, n => n.m_orientedBeams);
         }
         internal bool DeleteCurve(StructElem elem, bool deleteObj)
         {
             if (elem == null)
                 return false;
-            detach(elem.NodeIds, elem.ID, n => n.cis);
-            detach(new int[] { elem.OrientNodeIndex }, elem.ID, n => n.civ);
+            detach(elem.NodeIds, elem.ID, n => n.m_connectedBeams);
+            detach(new int[] { elem.OrientNodeIndex }, elem.ID, n => n.m_orientedBeams);
             return remove(Beams, elem, deleteObj);
         }
         internal void AddArea(Strand7AreaElement plate)
         {
             Plates.Add(plate);
-            attach(plate.NodeIds, plate.ID, n => n.ciu);
+            attach(plate.NodeIds, plate.ID, n => n.m_connectedPlates);
         }
         internal bool DeletePlate(Strand7AreaElement plate, bool deleteObj)
         {
             if (plate == null)
                 return false;
-            detach(plate.NodeIds, plate.ID, n => n.ciu);
+            detach(plate.NodeIds, plate.ID, n => n.m_connectedPlates);
             return remove(Plates, plate, deleteObj);
         }
         internal void AddSolid(Strand7SolidElement solid) { Solids.Add(solid); }

@@ -63,7 +63,7 @@ namespace ZenviNia.Structure
 
     /// <summary>
     /// Node of the model: position, restraint, springs and the ids of what is attached to it
-    /// (members by end in cis, members by orientation in civ, plates in ciu, lines in
+    /// (members by end in m_connectedBeams, members by orientation in m_orientedBeams, plates in m_connectedPlates, lines in
     /// m_connectedCurves, axes in m_connectedAxes).
     /// </summary>
     [Serializable]
@@ -72,17 +72,17 @@ namespace ZenviNia.Structure
         private Point3d mPoint = Point3d.Unset;
         public Point3d Point { get { return mPoint; } set { mPoint = value; } }
         internal StructNodeRestraint m_restraint;
-        internal StructNodeSupport cip;
+        internal StructNodeSupport m_support;
         /// <summary>Load case (freedom case) the restraint and spring records are written for.</summary>
-        internal int cir;
+        internal int m_freedomCase;
         /// <summary>Axis id of the node's freedoms.</summary>
         internal int m_module;
         /// <summary>How many allocations use this node; the release methods count down on it.</summary>
         internal int m_count;
         internal bool m_BAKED;
-        internal List<int> cis = new List<int>();
-        internal List<int> civ = new List<int>();
-        internal List<int> ciu = new List<int>();
+        internal List<int> m_connectedBeams = new List<int>();
+        internal List<int> m_orientedBeams = new List<int>();
+        internal List<int> m_connectedPlates = new List<int>();
         internal List<int> m_connectedCurves = new List<int>();
         internal List<int> m_connectedAxes = new List<int>();
         internal Ifc.IfcStructuralPointConnection mIFCStructuralPointConnection;
@@ -106,8 +106,8 @@ namespace ZenviNia.Structure
         {
             mPoint = node.mPoint;
             m_restraint = node.m_restraint?.Duplicate();
-            cip = node.cip?.Duplicate();
-            cir = node.cir;
+            m_support = node.m_support?.Duplicate();
+            m_freedomCase = node.m_freedomCase;
             m_module = node.m_module;
         }
 
@@ -123,7 +123,7 @@ namespace ZenviNia.Structure
             if (atts.Restraint != null)
                 m_restraint = atts.Restraint.Duplicate();
             if (atts.SupportStiffness != null)
-                cip = atts.SupportStiffness.Duplicate();
+                m_support = atts.SupportStiffness.Duplicate();
             if (atts.mAxis > 0)
                 m_module = atts.mAxis;
         }

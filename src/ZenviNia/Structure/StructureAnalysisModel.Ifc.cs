@@ -109,7 +109,7 @@ namespace ZenviNia.Structure
          string name = string.IsNullOrEmpty(node.Name) ? node.ID.ToString() : node.Name;
          IfcStructuralPointConnection pc = new IfcStructuralPointConnection(sam, name, new IfcVertexPoint(db, p), node.ID) { Description = node.ID.ToString() };
          StructNodeRestraint r = node.m_restraint;
-         StructNodeSupport s = node.cip;
+         StructNodeSupport s = node.m_support;
          Func<bool, double, double> condition = (fixedDof, stiffness) => fixedDof ? double.PositiveInfinity : (stiffness > 0 ? stiffness : 0);
          bool restrained = r != null && (r.X || r.Y || r.Z || r.XX || r.YY || r.ZZ);
          bool supported = s != null && (s.X > 0 || s.Y > 0 || s.Z > 0 || s.XX > 0 || s.YY > 0 || s.ZZ > 0);

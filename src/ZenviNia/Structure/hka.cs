@@ -93,23 +93,23 @@ namespace ZenviNia.Structure
             StrandNode node = Data.Nodes[nodes[c].ID];
             if (node != null)
             {
-               int j2 = node.cis.Count;
+               int j2 = node.m_connectedBeams.Count;
                for (int j1 = 0; j1 < j2; j1++)
                {
-                  if (!elementIds.Contains(node.cis[j1]))
-                     elementIds.Add(node.cis[j1]);
+                  if (!elementIds.Contains(node.m_connectedBeams[j1]))
+                     elementIds.Add(node.m_connectedBeams[j1]);
                }
-               j2 = node.civ.Count;
+               j2 = node.m_orientedBeams.Count;
                for (int j1 = 0; j1 < j2; j1++)
                {
-                  if (!elementIds.Contains(node.civ[j1]))
-                     elementIds.Add(node.civ[j1]);
+                  if (!elementIds.Contains(node.m_orientedBeams[j1]))
+                     elementIds.Add(node.m_orientedBeams[j1]);
                }
-               j2 = node.ciu.Count;
+               j2 = node.m_connectedPlates.Count;
                for (int j1 = 0; j1 < j2; j1++)
                {
-                  if (!slabIds.Contains(node.ciu[j1]))
-                     slabIds.Add(node.ciu[j1]);
+                  if (!slabIds.Contains(node.m_connectedPlates[j1]))
+                     slabIds.Add(node.m_connectedPlates[j1]);
                }
             }
          }

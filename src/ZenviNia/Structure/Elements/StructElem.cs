@@ -1325,7 +1325,7 @@ namespace ZenviNia.Structure.Elements
                 }
                 if (!hasRel && nodeB != null)
                 {
-                    foreach (int id in nodeB.cis)
+                    foreach (int id in nodeB.m_connectedBeams)
                     {
                         if (id != ID)
                         {
@@ -1389,7 +1389,7 @@ namespace ZenviNia.Structure.Elements
                 }
                 if (!hasRel && nodeA != null)
                 {
-                    foreach (int id in nodeA.cis)
+                    foreach (int id in nodeA.m_connectedBeams)
                     {
                         if (id != ID)
                         {

@@ -37,7 +37,7 @@ class CartesianAxis : StructAxis
     }
 }
 /// <summary>
-/// Node record with optional restraint and spring records; cir is always set to 1 by every
+/// Node record with optional restraint and spring records; m_freedomCase is always set to 1 by every
 /// constructor and is written as the load case of those records.
 /// </summary>
 class StrandNode : StructNode
@@ -45,32 +45,32 @@ class StrandNode : StructNode
     internal int SequenceNumber;
     public StrandNode()
     {
-        cir = 1;
+        m_freedomCase = 1;
     }
     internal StrandNode(int id)
         : base(id)
     {
-        cir = 1;
+        m_freedomCase = 1;
     }
     internal StrandNode(StructNode node)
         : base(node)
     {
-        cir = 1;
+        m_freedomCase = 1;
     }
     internal StrandNode(IStructNode node)
         : base(node)
     {
-        cir = 1;
+        m_freedomCase = 1;
     }
     internal StrandNode(StrandNode node)
         : base(node)
     {
-        cir = 1;
+        m_freedomCase = 1;
     }
     internal StrandNode(int id, Point3d p)
         : base(id, p)
     {
-        cir = 1;
+        m_freedomCase = 1;
     }
 
     internal static StrandNode Parse(StructureAnalysisModel m, string strDef)
@@ -146,23 +146,23 @@ class StrandNode : StructNode
             if (node == null)
                 return null;
             // An existing support is kept, so only the values of the record's kind are overwritten.
-            if (node.cip == null)
-                node.cip = new StructNodeSupport();
+            if (node.m_support == null)
+                node.m_support = new StructNodeSupport();
             if (string.Compare(strs[1], "ROTATION", true) == 0)
             {
                 // Rotational stiffness is moment per radian.
-                node.cip.XX = double.Parse(strs[4], ggBasic.ni) * m.Scales.MomentScale;
-                node.cip.YY = double.Parse(strs[5], ggBasic.ni) * m.Scales.MomentScale;
-                node.cip.ZZ = double.Parse(strs[6], ggBasic.ni) * m.Scales.MomentScale;
+                node.m_support.XX = double.Parse(strs[4], ggBasic.ni) * m.Scales.MomentScale;
+                node.m_support.YY = double.Parse(strs[5], ggBasic.ni) * m.Scales.MomentScale;
+                node.m_support.ZZ = double.Parse(strs[6], ggBasic.ni) * m.Scales.MomentScale;
                 return node;
             }
             // Stiffness is force over length, so the ratio of the force scale to the length scale
             // converts it; with scales 1000 and 1 a value of 2 becomes 2000.
             double d = m.Scales.ForceScale / m.Scales.LengthScale;
             // Field 3 is skipped; the three values are taken from fields 4 to 6.
-            node.cip.X = double.Parse(strs[4], ggBasic.ni) * d;
-            node.cip.Y = double.Parse(strs[5], ggBasic.ni) * d;
-            node.cip.Z = double.Parse(strs[6], ggBasic.ni) * d;
+            node.m_support.X = double.Parse(strs[4], ggBasic.ni) * d;
+            node.m_support.Y = double.Parse(strs[5], ggBasic.ni) * d;
+            node.m_support.Z = double.Parse(strs[6], ggBasic.ni) * d;
             return node;
         }
         return null;
@@ -178,18 +178,18 @@ class StrandNode : StructNode
         {
             // A restraint with no fixed direction writes no record.
             if (m_restraint.X || m_restraint.Y || m_restraint.Z || m_restraint.XX || m_restraint.YY || m_restraint.ZZ)
-                s += Environment.NewLine + "RESTRAINT " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + (m_restraint.X ? " FIX X" : "") + (m_restraint.Y ? " FIX Y" : "") + (m_restraint.Z ? " FIX Z" : "") + (m_restraint.XX ? " FIX XX" : "") + (m_restraint.YY ? " FIX YY" : "") + (m_restraint.ZZ ? " FIX ZZ" : "");
+                s += Environment.NewLine + "RESTRAINT " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + m_freedomCase.ToString() + (m_restraint.X ? " FIX X" : "") + (m_restraint.Y ? " FIX Y" : "") + (m_restraint.Z ? " FIX Z" : "") + (m_restraint.XX ? " FIX XX" : "") + (m_restraint.YY ? " FIX YY" : "") + (m_restraint.ZZ ? " FIX ZZ" : "");
         }
-        if (cip != null)
+        if (m_support != null)
         {
             // Spring values within 1e-12 of zero count as absent, so an all-zero spring writes no
             // record.
             double eps = 1.0e-12;
             // Versions above 7.2 need the "LC" keyword before the load case number.
-            if (Math.Abs(cip.X) > eps || Math.Abs(cip.Y) > eps || Math.Abs(cip.Z) > eps)
-                s += Environment.NewLine + "SPRING TRANSLATION " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + cip.X.ToString(ggBasic.niDOT) + " " + cip.Y.ToString(ggBasic.niDOT) + " " + cip.Z.ToString(ggBasic.niDOT);
-            if (Math.Abs(cip.XX) > eps || Math.Abs(cip.YY) > eps || Math.Abs(cip.ZZ) > eps)
-                s += Environment.NewLine + "SPRING ROTATION " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + cir.ToString() + " " + cip.XX.ToString(ggBasic.niDOT) + " " + cip.YY.ToString(ggBasic.niDOT) + " " + cip.ZZ.ToString(ggBasic.niDOT);
+            if (Math.Abs(m_support.X) > eps || Math.Abs(m_support.Y) > eps || Math.Abs(m_support.Z) > eps)
+                s += Environment.NewLine + "SPRING TRANSLATION " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + m_freedomCase.ToString() + " " + m_support.X.ToString(ggBasic.niDOT) + " " + m_support.Y.ToString(ggBasic.niDOT) + " " + m_support.Z.ToString(ggBasic.niDOT);
+            if (Math.Abs(m_support.XX) > eps || Math.Abs(m_support.YY) > eps || Math.Abs(m_support.ZZ) > eps)
+                s += Environment.NewLine + "SPRING ROTATION " + ID.ToString() + " " + (version > 7.2 ? "LC " : "") + m_freedomCase.ToString() + " " + m_support.XX.ToString(ggBasic.niDOT) + " " + m_support.YY.ToString(ggBasic.niDOT) + " " + m_support.ZZ.ToString(ggBasic.niDOT);
         }
         return s;
     }
