@@ -119,7 +119,7 @@ namespace ZenviNia.Structure
         }
 
         /// <summary>Reads the whole number a field ends with (e.g. 12 of "MAT12"); false when it ends with none.</summary>
-        internal static bool cfc(string field, ref int id)
+        internal static bool ReadTrailingNumber(string field, ref int id)
         {
             if (string.IsNullOrEmpty(field))
                 return false;
@@ -130,7 +130,7 @@ namespace ZenviNia.Structure
         }
 
         /// <summary>Value of key in a text of key=value pairs separated by ';', "" when the key is absent.</summary>
-        internal static string cfx(string text, string key)
+        internal static string GetKeyValue(string text, string key)
         {
             if (string.IsNullOrEmpty(text) || string.IsNullOrEmpty(key))
                 return "";
@@ -143,7 +143,7 @@ namespace ZenviNia.Structure
             return "";
         }
         /// <summary>The key=value text with key set to value, added when absent.</summary>
-        internal static string cfz(string text, string key, string value)
+        internal static string SetKeyValue(string text, string key, string value)
         {
             List<string> pairs = new List<string>();
             bool set = false;

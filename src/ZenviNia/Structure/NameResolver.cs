@@ -26,7 +26,7 @@ namespace ZenviNia.Structure
             public void Dispose() { mData = mPrevious; }
         }
         /// <summary>Names of materials as they are shared between models.</summary>
-        internal static readonly NameLookup cli = new NameLookup();
+        internal static readonly NameLookup MaterialNames = new NameLookup();
 
         internal class NameLookup
         {

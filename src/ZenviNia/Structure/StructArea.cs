@@ -49,7 +49,7 @@ namespace ZenviNia.Structure
             deleteObj(doc);
             PolylineCurve c = new PolylineCurve(pl);
             c.Transform(GGRhino.GGRhino.mXformToCAD);
-            mGuid = doc.Objects.AddCurve(c, DrawAttributes(doc, StructureModel.Layers.cqd));
+            mGuid = doc.Objects.AddCurve(c, DrawAttributes(doc, StructureModel.Layers.AreaLayer));
             return mGuid;
         }
         /// <summary>Draws the area as a surface, thickened by its plate property's thickness; answers the area's id.</summary>
@@ -67,7 +67,7 @@ namespace ZenviNia.Structure
             if (prop != null && prop.mThickness > 0)
                 b = Elements.aw.apd(b, prop.mThickness, tol) ?? b;
             b.Transform(GGRhino.GGRhino.mXformToCAD);
-            doc.Objects.AddBrep(b, DrawAttributes(doc, StructureModel.Layers.cpy));
+            doc.Objects.AddBrep(b, DrawAttributes(doc, StructureModel.Layers.AreaSolidLayer));
             return mID;
         }
         public override string ToString(double version) { return ""; }

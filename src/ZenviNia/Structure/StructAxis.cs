@@ -11,17 +11,17 @@ namespace ZenviNia.Structure
     {
     }
 
-    /// <summary>Axis system given by a plane (csv) in model units.</summary>
+    /// <summary>Axis system given by a plane (mPlane) in model units.</summary>
     [Serializable]
     public class StructAxis : StructObj, IStructAxis
     {
         internal STRUCTAXISTYPE mType = STRUCTAXISTYPE.CART;
-        internal Plane csv = Plane.WorldXY;
+        internal Plane mPlane = Plane.WorldXY;
         public StructAxis() { }
         internal StructAxis(int id, string name, STRUCTAXISTYPE type, Plane plane) : base(id, name ?? "")
         {
             mType = type;
-            csv = plane;
+            mPlane = plane;
         }
     }
 }

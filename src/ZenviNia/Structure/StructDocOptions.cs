@@ -47,9 +47,9 @@ namespace ZenviNia.Structure
         internal ModelLayer NodeLayer;
         internal ModelLayer FrameLayer;
         /// <summary>Layer of lines.</summary>
-        internal ModelLayer cqc;
+        internal ModelLayer LineLayer;
         /// <summary>Layers of areas and of extruded areas.</summary>
-        internal ModelLayer cqd, cpy;
+        internal ModelLayer AreaLayer, AreaSolidLayer;
 
         internal bool CaptureAddDeleteObject(RhinoDoc doc, StructureModel model, bool capture, bool redraw)
         {
@@ -58,9 +58,9 @@ namespace ZenviNia.Structure
             string prefix = StructureAnalysisModel.LayerPrefix;
             NodeLayer = ensure(doc, NodeLayer, prefix + " Nodes", Color.Black);
             FrameLayer = ensure(doc, FrameLayer, prefix + " Elements", Color.Blue);
-            cqc = ensure(doc, cqc, prefix + " Lines", Color.DarkGray);
-            cqd = ensure(doc, cqd, prefix + " Areas", Color.Green);
-            cpy = ensure(doc, cpy, prefix + " Area Solids", Color.DarkGreen);
+            LineLayer = ensure(doc, LineLayer, prefix + " Lines", Color.DarkGray);
+            AreaLayer = ensure(doc, AreaLayer, prefix + " Areas", Color.Green);
+            AreaSolidLayer = ensure(doc, AreaSolidLayer, prefix + " Area Solids", Color.DarkGreen);
             _bIsCapturingAddDelete = capture;
             if (redraw)
                 doc.Views.Redraw();
@@ -80,7 +80,7 @@ namespace ZenviNia.Structure
             _bIsCapturingAddDelete = false;
             if (doc == null)
                 return;
-            foreach (ModelLayer layer in new ModelLayer[] { NodeLayer, FrameLayer, cqc, cqd, cpy })
+            foreach (ModelLayer layer in new ModelLayer[] { NodeLayer, FrameLayer, LineLayer, AreaLayer, AreaSolidLayer })
             {
                 if (layer == null)
                     continue;
@@ -88,7 +88,7 @@ namespace ZenviNia.Structure
                 if (index >= 0)
                     doc.Layers.Delete(index, true);
             }
-            NodeLayer = FrameLayer = cqc = cqd = cpy = null;
+            NodeLayer = FrameLayer = LineLayer = AreaLayer = AreaSolidLayer = null;
         }
     }
 }

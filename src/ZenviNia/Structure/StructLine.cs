@@ -45,7 +45,7 @@ namespace ZenviNia.Structure
             deleteObj(doc);
             LineCurve lc = new LineCurve(new Line(a.Point, b.Point));
             lc.Transform(GGRhino.GGRhino.mXformToCAD);
-            mGuid = doc.Objects.AddCurve(lc, DrawAttributes(doc, StructureModel.Layers.cqc));
+            mGuid = doc.Objects.AddCurve(lc, DrawAttributes(doc, StructureModel.Layers.LineLayer));
             return mGuid;
         }
         public override string ToString(double version) { return ""; }

@@ -31,8 +31,8 @@ namespace ZenviNia.Structure
         internal Color mColor = Color.Empty;
         internal Guid mGuid = Guid.Empty;
         internal bool m_dummy;
-        /// <summary>Key/value text kept with the object (see FieldCleaner.cfx and cfz).</summary>
-        internal string cry = "";
+        /// <summary>Key/value text kept with the object (see FieldCleaner.GetKeyValue and SetKeyValue).</summary>
+        internal string mKeyValues = "";
         [NonSerialized]
         internal StructureAnalysisModel mModel;
 
@@ -61,7 +61,7 @@ namespace ZenviNia.Structure
             mGroupID = other.mGroupID;
             mColor = other.mColor;
             m_dummy = other.m_dummy;
-            cry = other.cry;
+            mKeyValues = other.mKeyValues;
             mModel = other.mModel;
             Status = other.Status;
         }
@@ -93,10 +93,10 @@ namespace ZenviNia.Structure
         public virtual string genNamePref() { return StructureAnalysisModel.LayerPrefix + " " + GetType().Name; }
 
         /// <summary>Colour as the packed RGB number the text file holds.</summary>
-        internal string csm() { return ggBasic.ToRGB(mColor).ToString(); }
+        internal string ToRGBString() { return ggBasic.ToRGB(mColor).ToString(); }
 
         /// <summary>Names the CAD attributes after this object and records its id in them.</summary>
-        internal void csk(ObjectAttributes oa)
+        internal void NameAttributes(ObjectAttributes oa)
         {
             if (oa == null)
                 return;
@@ -104,13 +104,13 @@ namespace ZenviNia.Structure
             oa.SetUserString(RhinoKeys.ElementKey, mID.ToString());
         }
 
-        /// <summary>Attributes to draw this object with: on the layer when there is one, named by csk, in its colour when it has one.</summary>
+        /// <summary>Attributes to draw this object with: on the layer when there is one, named by NameAttributes, in its colour when it has one.</summary>
         internal ObjectAttributes DrawAttributes(RhinoDoc doc, ModelLayer layer)
         {
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             if (layer != null)
                 oa.LayerIndex = layer.LayerIndex;
-            csk(oa);
+            NameAttributes(oa);
             if (mColor != Color.Empty)
             {
                 oa.ObjectColor = mColor;

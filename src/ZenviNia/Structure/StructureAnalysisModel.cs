@@ -68,7 +68,7 @@ namespace ZenviNia.Structure
         /// <summary>Direction gravity acts in; Y for models drawn Y up.</summary>
         internal DIRECTION LoadDirection = DIRECTION.Z;
         /// <summary>Largest difference of property numbers that still counts as the same section when members are joined.</summary>
-        internal int ModelRevision;
+        internal int MaxPropertyNumberDifference;
 
         public StructureAnalysisModel() : base(0.001) { }
         /// <summary>
@@ -88,7 +88,7 @@ namespace ZenviNia.Structure
             LengthTolerance = other.LengthTolerance;
             AngleTolerance = other.AngleTolerance;
             LoadDirection = other.LoadDirection;
-            ModelRevision = other.ModelRevision;
+            MaxPropertyNumberDifference = other.MaxPropertyNumberDifference;
             IsDirty = other.IsDirty;
         }
 

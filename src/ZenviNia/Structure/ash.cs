@@ -35,14 +35,14 @@ namespace ZenviNia.Structure
         public override string ToString(double version)
         {
             if (version < 7.3)
-                return EmbeddedStringTable.LookupString(20053) + ID + EmbeddedStringTable.LookupString(20092) + csm() + EmbeddedStringTable.LookupString(20015) + Name + EmbeddedStringTable.LookupString(20425);
+                return EmbeddedStringTable.LookupString(20053) + ID + EmbeddedStringTable.LookupString(20092) + ToRGBString() + EmbeddedStringTable.LookupString(20015) + Name + EmbeddedStringTable.LookupString(20425);
             // The flags are always written as fixed values: selected FALSE, broken FALSE and
             // hidden TRUE, upper-cased to match the file's boolean spelling.
             bool Selected = false;
             {
                 bool Broken = false;
                 bool Hidden = true;
-                return EmbeddedStringTable.LookupString(20053) + ID + EmbeddedStringTable.LookupString(20092) + csm() + EmbeddedStringTable.LookupString(20092) + Selected.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Broken.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Hidden.ToString().ToUpper() + EmbeddedStringTable.LookupString(20015) + Name + EmbeddedStringTable.LookupString(20425);
+                return EmbeddedStringTable.LookupString(20053) + ID + EmbeddedStringTable.LookupString(20092) + ToRGBString() + EmbeddedStringTable.LookupString(20092) + Selected.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Broken.ToString().ToUpper() + EmbeddedStringTable.LookupString(20092) + Hidden.ToString().ToUpper() + EmbeddedStringTable.LookupString(20015) + Name + EmbeddedStringTable.LookupString(20425);
             }
 
         }
@@ -136,7 +136,7 @@ namespace ZenviNia.Structure
             if (arrText == null)
                 return null;
             int id = 0;
-            FieldCleaner.cfc(arrText[0], ref id);
+            FieldCleaner.ReadTrailingNumber(arrText[0], ref id);
             return null;
 
         }
@@ -209,7 +209,7 @@ namespace ZenviNia.Structure
         /// </summary>
         internal Ifc.IfcMaterial ToIfcMaterial(Ifc.DatabaseIfc m, StructureModel.IfcObjectCache dic)
         {
-            string name = NameResolver.cli.Lookup(Name);
+            string name = NameResolver.MaterialNames.Lookup(Name);
             Ifc.IfcMaterial basemat = null;
             if (!dic.Materials.TryGetValue(name, out basemat))
             {

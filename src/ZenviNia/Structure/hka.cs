@@ -191,7 +191,7 @@ namespace ZenviNia.Structure
             {
                if (!Layers._bIsCapturingAddDelete)
                   Layers.CaptureAddDeleteObject(doc, this, true, false);
-               int layerindex = Layers.cqc.LayerIndex;
+               int layerindex = Layers.LineLayer.LayerIndex;
                // Lines are indexed from 1. A line is redrawn when it is already listed or when any
                // of its nodes is selected, and a line with several selected nodes is drawn and
                // added once for each of them.
@@ -227,8 +227,8 @@ namespace ZenviNia.Structure
             {
                if (!Layers._bIsCapturingAddDelete)
                   Layers.CaptureAddDeleteObject(doc, this, true, false);
-               int layerindex = Layers.cqd.LayerIndex;
-               layerindex = Layers.cpy.LayerIndex;
+               int layerindex = Layers.AreaLayer.LayerIndex;
+               layerindex = Layers.AreaSolidLayer.LayerIndex;
                for (int c = 1; c <= count; c++)
                {
                   StructArea area = Data.Areas[c];

@@ -1792,7 +1792,7 @@ namespace ZenviNia.Structure.Elements
             {
                 double th = Thickness;
                 ObjectAttributes oa = CreateAttributes(doc, ID);
-                oa.LayerIndex = StructureModel.Layers.cpy.LayerIndex;
+                oa.LayerIndex = StructureModel.Layers.AreaSolidLayer.LayerIndex;
                 // A thickness of zero or less on the element falls back to the plate property's
                 // thickness. The layer then comes from that property too.
                 if (th <= 0)
@@ -2384,7 +2384,7 @@ namespace ZenviNia.Structure.Elements
                     return false;
                 if (se.NodeIds[1] != seMatch.NodeIds[0])
                     return false;
-                if (Math.Abs(se.PropertyNumber - seMatch.PropertyNumber) > se.Model.ModelRevision)
+                if (Math.Abs(se.PropertyNumber - seMatch.PropertyNumber) > se.Model.MaxPropertyNumberDifference)
                     return false;
                 if (se.mSectTransform != seMatch.mSectTransform)
                     return false;
@@ -2477,7 +2477,7 @@ namespace ZenviNia.Structure.Elements
                 return false;
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             oa.LayerIndex = layer;
-            csk(oa);
+            NameAttributes(oa);
             StructPropSec mat = Model.Data.Sections[PropertyNumber];
             if (mat != null)
             {
@@ -2757,14 +2757,14 @@ namespace ZenviNia.Structure.Elements
                 }
                 // An element ID saved in the text record is reused, and the one finally used is
                 // written back, so repeated exports keep the same ID.
-                string ifcGUID = FieldCleaner.cfx(cry, EmbeddedStringTable.LookupString(766));
+                string ifcGUID = FieldCleaner.GetKeyValue(mKeyValues, EmbeddedStringTable.LookupString(766));
                 Guid ifcG = Guid.NewGuid();
                 if (!string.IsNullOrEmpty(ifcGUID))
                 {
                     if (Guid.TryParse(ifcGUID, out ifcG))
                         beamc.Guid = ifcG;
                 }
-                cry = FieldCleaner.cfz(cry, EmbeddedStringTable.LookupString(766), beamc.Guid.ToString());
+                mKeyValues = FieldCleaner.SetKeyValue(mKeyValues, EmbeddedStringTable.LookupString(766), beamc.Guid.ToString());
                 IfcStyleAssignmentSelect isa;
                 if (convertHelper.StyleAssignments.TryGetValue(PropertyNumber, out isa) && beamc.Representation != null)
                 {

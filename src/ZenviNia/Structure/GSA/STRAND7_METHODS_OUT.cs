@@ -78,12 +78,12 @@ namespace ZenviNia.Structure.StructLoads
         public bool RestrainRZ { get => restrainRZ; set { restrainRZ = value;  } }
         public FreedomCase(int id, string name) : base(id,name) { }
         /// <summary>Keyword the record starts with.</summary>
-        internal string cks { get { return "FREEDOM_CASE"; } }
+        internal string Keyword { get { return "FREEDOM_CASE"; } }
         public override string ToString()
         {
             // Each restraint flag adds "1" when set and "0" when clear, with no separator, so the
             // field holds six digits. For example, DX and RZ set gives "100001".
-            return "" + cks + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"0") + (RestrainDY ? "1":"0") + (RestrainDZ ? "1":"0") + (RestrainRX ? "1":"0") +(RestrainRY ? "1":"0") + (RestrainRZ ? "1":"0");
+            return "" + Keyword + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"0") + (RestrainDY ? "1":"0") + (RestrainDZ ? "1":"0") + (RestrainRX ? "1":"0") +(RestrainRY ? "1":"0") + (RestrainRZ ? "1":"0");
         }
     }
 
@@ -162,14 +162,14 @@ namespace ZenviNia.Structure.StructLoads
         public StructLoadCase(int caseID, string name, INERTIATYPE type, LCInclude massIncluded, AXIS gravitydirection, double gravitymagnitude) : base(caseID, name)
         { inertiaType = type;  gravityDirection = gravitydirection; gravityMagnitude = gravitymagnitude; includeMass = massIncluded;  }
         /// <summary>Keyword the record starts with; FromFields reads records that start with it.</summary>
-        internal virtual string cks { get { return "LOAD_CASE"; } }
+        internal virtual string Keyword { get { return "LOAD_CASE"; } }
         public override string ToString()
         {
             string rval = ""; 
                 // Commas are removed from the name so it cannot split the comma-separated record,
                 // and it is quoted so it stays one field. The trailing comma leaves an empty field
                 // before the optional blocks.
-                rval = "" + cks + ","+ID.ToString() + "," + ((int)inertiaType).ToString() + ",\"" + Name.Replace(",", "").Replace("\"", "") + "\",";
+                rval = "" + Keyword + ","+ID.ToString() + "," + ((int)inertiaType).ToString() + ",\"" + Name.Replace(",", "").Replace("\"", "") + "\",";
             // The gravity block is written only for GRAVITY cases whose magnitude exceeds 0.1 in
             // size. The direction is written 1-based (AXIS value + 1), and FromFields subtracts 1
             // when reading it back.
@@ -357,14 +357,14 @@ namespace ZenviNia.Structure.StructLoads
             mStructuralMassFactor = massFactor; mNonStructuralMassFactor = nonStrFactor; mBaseShearFactor = baseShearFactor; mEvaluaionExp = evalExp;
             mListNonStrLoadCases = new StructLists.StructList(0, "CASE LIST", StructLists.StructListType.CASE, caseIds);
         }
-        internal override string cks { get { return "LOAD_CASE_SEISMIC"; } }
+        internal override string Keyword { get { return "LOAD_CASE_SEISMIC"; } }
 
         public override string ToString()
         {
             string rval = "";
             // This layout differs from the base record. A literal 1 precedes ID, and no
             // inertia-type field is written.
-            rval = "" + cks + ",1," + ID.ToString() + ",1," + Name + ",";
+            rval = "" + Keyword + ",1," + ID.ToString() + ",1," + Name + ",";
             rval += "" + mStructuralMassFactor.ToString(ggBasic.ni) + "," + mNonStructuralMassFactor.ToString(ggBasic.ni) + "," + mEvaluaionExp.ToString(ggBasic.ni) + "," + mBaseShearFactor.ToString(ggBasic.ni);
             // The gravity block is always written here, whatever the magnitude, and the direction
             // is again 1-based.

@@ -81,7 +81,7 @@ namespace ZenviNia.Structure.Props
         /// </summary>
         public override string ToString(double version)
         {
-            string s = "SPRING_PROPERTY " + ID.ToString() + " " + csm() + " \"" + Name + "\" " + mType.ToString() + " " + mAxis.ToString();
+            string s = "SPRING_PROPERTY " + ID.ToString() + " " + ToRGBString() + " \"" + Name + "\" " + mType.ToString() + " " + mAxis.ToString();
             s += " " + string.Join(" ", Stiffness.Select(v => v.ToString(ggBasic.niDOT)));
             s += " " + string.Join(" ", Extra.Select(v => v.ToString(ggBasic.niDOT)));
             s += " " + PositiveLockUp.ToString(ggBasic.niDOT) + " " + NegativeLockUp.ToString(ggBasic.niDOT) + " " + Damping.ToString(ggBasic.niDOT);

@@ -25,7 +25,7 @@ namespace ZenviNia.Structure.STRAND7
 
         public override string ToString()
         {
-            return "POINT_CONTACT_PROPERTY " + ID.ToString() + " " + csm() + " \"" + Name + "\""
+            return "POINT_CONTACT_PROPERTY " + ID.ToString() + " " + ToRGBString() + " \"" + Name + "\""
                 + " TYPE " + ContactType.ToString() + " TAKEUP " + TakeupType.ToString()
                 + " STIFFNESS " + InitialAxialStiffness.ToString(ggBasic.niDOT) + " DYNAMIC " + DynamicStiff.ToString().ToUpper()
                 + " FRICTION " + FrictionC1.ToString(ggBasic.niDOT) + " " + FrictionC2.ToString(ggBasic.niDOT) + " " + FrictionModel.ToString()

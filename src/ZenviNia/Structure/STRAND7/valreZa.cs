@@ -31,9 +31,9 @@ class CartesianAxis : StructAxis
     public override string ToString()
     {
         // For origin (1,2,3) with unit axes, corner1 is (2,2,3) and corner2 is (1,3,3).
-        Point3d corner1 = csv.Origin + csv.XAxis;
-        Point3d corner2 = csv.Origin + csv.YAxis;
-        return "AXIS" + " " + ID.ToString() + " " + Name + " 0 " + csv.OriginX.ToString(ggBasic.ni) + " " + csv.OriginY.ToString(ggBasic.ni) + " " + csv.OriginZ.ToString(ggBasic.ni) + " " + corner1.X.ToString(ggBasic.ni) + " " + corner1.Y.ToString(ggBasic.ni) + " " + corner1.Z.ToString(ggBasic.ni) + " " + corner2.X.ToString(ggBasic.ni) + " " + corner2.Y.ToString(ggBasic.ni) + " " + corner2.Z.ToString(ggBasic.ni);
+        Point3d corner1 = mPlane.Origin + mPlane.XAxis;
+        Point3d corner2 = mPlane.Origin + mPlane.YAxis;
+        return "AXIS" + " " + ID.ToString() + " " + Name + " 0 " + mPlane.OriginX.ToString(ggBasic.ni) + " " + mPlane.OriginY.ToString(ggBasic.ni) + " " + mPlane.OriginZ.ToString(ggBasic.ni) + " " + corner1.X.ToString(ggBasic.ni) + " " + corner1.Y.ToString(ggBasic.ni) + " " + corner1.Z.ToString(ggBasic.ni) + " " + corner2.X.ToString(ggBasic.ni) + " " + corner2.Y.ToString(ggBasic.ni) + " " + corner2.Z.ToString(ggBasic.ni);
     }
 }
 /// <summary>
