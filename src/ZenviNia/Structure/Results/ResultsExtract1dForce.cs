@@ -20,8 +20,8 @@ namespace ZenviNia.Structure.Results
             : base()
         {
         }
-        public ResultsExtract1dForce(List<int> elements, IResultCase resultcase, bool fx, bool fy, bool axial, bool mx, bool my, bool torque, Results1DOption opt, StructureAnalysisModel mb)
-            : base(elements, resultcase, opt, mb)
+        public ResultsExtract1dForce(List<int> elements, IResultCase resultcase, bool fx, bool fy, bool axial, bool mx, bool my, bool torque, Results1DOption opt, StructureAnalysisModel model)
+            : base(elements, resultcase, opt, model)
         {
             this.ExtractFx = fx;
             this.ExtractFy = fy;
@@ -318,7 +318,7 @@ namespace ZenviNia.Structure.Results
             string specifiedLoadName = GetCaseName();
             if (File.Exists(filename))
             {
-                List<object> a = new List<object>();
+                List<object> results = new List<object>();
                 StreamReader sr = new StreamReader(filename);
 
                 // The whole file is read at once and split into lines. The loop index is advanced
@@ -556,23 +556,23 @@ namespace ZenviNia.Structure.Results
                             (largestMax6, minMaxX6) = (Math.Max(Math.Abs(largestMax6), Math.Abs(minMaxX6)), Math.Min(Math.Abs(largestMax6), Math.Abs(minMaxX6)));
                         }
                         if (ExtractFx)
-                            a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(21587), EmbeddedStringTable.LookupString(21986), sheary3, axials, largestMax, minMaxX));
+                            results.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(21587), EmbeddedStringTable.LookupString(21986), sheary3, axials, largestMax, minMaxX));
                         if (ExtractMx)
-                            a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(22000), EmbeddedStringTable.LookupString(21895), sheary3, momx1, largestMax2, minMaxX2));
+                            results.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(22000), EmbeddedStringTable.LookupString(21895), sheary3, momx1, largestMax2, minMaxX2));
                         if (ExtractFy)
-                            a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(21907), EmbeddedStringTable.LookupString(21986), sheary3, momx2, largestMax3, minMaxX3));
+                            results.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(21907), EmbeddedStringTable.LookupString(21986), sheary3, momx2, largestMax3, minMaxX3));
                         if (ExtractMy)
-                            a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8489), EmbeddedStringTable.LookupString(21895), sheary3, momx3, largestMax4, minMaxX4));
+                            results.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8489), EmbeddedStringTable.LookupString(21895), sheary3, momx3, largestMax4, minMaxX4));
                         if (ExtractAxial)
-                            a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8896), EmbeddedStringTable.LookupString(21986), sheary3, momx4, largestMax5, minMaxX5));
+                            results.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8896), EmbeddedStringTable.LookupString(21986), sheary3, momx4, largestMax5, minMaxX5));
                         if (ExtractTorque)
-                            a.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8924), EmbeddedStringTable.LookupString(21895), sheary3, shearx2, largestMax6, minMaxX6));
+                            results.Add(new ResultSet1dElements(Ids, specifiedLoadName, EmbeddedStringTable.LookupString(8924), EmbeddedStringTable.LookupString(21895), sheary3, shearx2, largestMax6, minMaxX6));
                     }
                     // Stops the outer scan once the index has moved past the end of the lines.
                     if (lines.Count < i)
                         break;
                 }
-                return a;
+                return results;
             }
             return null;
         }

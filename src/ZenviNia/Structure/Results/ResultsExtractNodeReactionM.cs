@@ -10,22 +10,22 @@ namespace ZenviNia.Structure.Results
 {
     public class ResultsExtractNodeReactionM : ResultsExtract
     {
-        public ResultsExtractNodeReactionM(List<int> ids, StructLoads.IResultCase resultcase, StructureAnalysisModel mb)
-            : base(ids, resultcase, mb)
+        public ResultsExtractNodeReactionM(List<int> ids, StructLoads.IResultCase resultcase, StructureAnalysisModel model)
+            : base(ids, resultcase, model)
         {}
         internal List<object> NewResultList()
         {
             return new List<object>();
         }
-        internal override List<object> GetResultsByIndex(int uID, int uni)
+        internal override List<object> GetResultsByIndex(int modelId, int combinationOffset)
         {
             List<int> nids = new List<int>();
             List<Vector3d> forces = new List<Vector3d>();
             Vector3d max = new Vector3d(), min = new Vector3d();
             Vector3d v;
-            // For a combination the solver case number is CaseId offset by uni; for a plain load
-            // case uni is ignored and CaseId is used as is.
-            int caseNo = (IsCombination ? uni : 0) + CaseId;
+            // For a combination the solver case number is CaseId offset by combinationOffset; for a plain load
+            // case combinationOffset is ignored and CaseId is used as is.
+            int caseNo = (IsCombination ? combinationOffset : 0) + CaseId;
             string caseName = IsCombination ? Model.Data.Combinations[CaseId].Name : Model.Data.LoadCases[CaseId].Name;
             foreach (int id in Ids)
             {
@@ -33,7 +33,7 @@ namespace ZenviNia.Structure.Results
                 double[] results = new double[6];
                 // Result type 5 is passed through as is; the reaction moments are taken from slots
                 // 3 to 5 of the six-value buffer, so slots 0 to 2 are not used here.
-                St7.St7GetNodeResult(uID, 5, id, caseNo, results);
+                St7.St7GetNodeResult(modelId, 5, id, caseNo, results);
                 v = new Vector3d(results[3], results[4], results[5]);
                 // Max and min compare vector lengths, not components. Min starts at the first
                 // node's vector.

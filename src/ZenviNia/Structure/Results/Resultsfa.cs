@@ -128,10 +128,10 @@ internal class ResultEntry
     internal string Name = "";
     internal List<string> Tags = new List<string>();
     internal List<string> Keywords = new List<string>();
-    internal ResultEntry(string a, string b)
+    internal ResultEntry(string name, string description)
     {
-        Name = a;
-        Description = b;
+        Name = name;
+        Description = description;
         Results = new List<ElementResult>();
     }
     /// <summary>
@@ -167,9 +167,9 @@ internal class ElementResult
 {
     internal int ElementId;
     internal List<ResultSample> Samples;
-    internal ElementResult(int a)
+    internal ElementResult(int elementId)
     {
-        ElementId = a;
+        ElementId = elementId;
         Samples = new List<ResultSample>();
     }
 }
@@ -177,10 +177,10 @@ internal class ResultSample
 {
     internal double Position;
     internal List<double> Values;
-    internal ResultSample(double a, List<double> b)
+    internal ResultSample(double position, List<double> values)
     {
-        Position = a;
-        Values = b;
+        Position = position;
+        Values = values;
     }
 }
 
@@ -203,24 +203,24 @@ namespace ZenviNia.Structure.Results
         /// The ids list is stored as given and not copied, so later changes by the caller show
         /// through getIDs.
         /// </summary>
-        public ResultsExtract(List<int> ids, IResultCase resultCase, StructureAnalysisModel mb)
+        public ResultsExtract(List<int> ids, IResultCase resultCase, StructureAnalysisModel model)
         {
             CaseId = resultCase.ID;
             IsCombination = resultCase is StructLoads.StructLoadCaseCombination;
             this.Ids = ids;
-            this.Model = mb;
+            this.Model = model;
         }
-        protected ResultsExtract(int id, IResultCase resultCase, StructureAnalysisModel mb)
+        protected ResultsExtract(int id, IResultCase resultCase, StructureAnalysisModel model)
         {
             CaseId = resultCase.ID;
             IsCombination = resultCase is StructLoads.StructLoadCaseCombination;
             this.Ids.Add(id);
-            this.Model = mb;
+            this.Model = model;
         }
         /// <summary>
         /// The base class returns null from these lookups. Derived extractors supply the data.
         /// </summary>
-        internal virtual List<object> GetResultsByIndex(int resIndex, int elemIndex)
+        internal virtual List<object> GetResultsByIndex(int modelId, int combinationOffset)
         {
             return null;
         }
@@ -252,7 +252,7 @@ namespace ZenviNia.Structure.Results
         internal Results1DOption Options;
         public ResultsExtract1d()
         { }
-        public ResultsExtract1d(List<int> elements, IResultCase resultcase, Results1DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, mb)
+        public ResultsExtract1d(List<int> elements, IResultCase resultcase, Results1DOption opt, StructureAnalysisModel model) : base(elements, resultcase, model)
         {
             this.Options = opt;
         }

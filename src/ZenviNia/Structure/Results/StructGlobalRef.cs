@@ -10,7 +10,7 @@ using ZenviNia.Structure.StructLoads;
 namespace ZenviNia.Structure.Results {
     public class ResultsExtract1dForces : ResultsExtract1d {
         public ResultsExtract1dForces() { }
-        public ResultsExtract1dForces(List<int> elements, IResultCase resultcase, Results1DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, opt, mb) { }
+        public ResultsExtract1dForces(List<int> elements, IResultCase resultcase, Results1DOption opt, StructureAnalysisModel model) : base(elements, resultcase, opt, model) { }
         internal override object GetResultObject(string bdlPath, string warningsString) {
             string filename = GetCaseName();
             if (!File.Exists(bdlPath))
@@ -200,10 +200,10 @@ namespace ZenviNia.Structure.Results {
     public class ResultsExtract2d : ResultsExtract {
         internal Results2DOption Options;
         public ResultsExtract2d() { }
-        public ResultsExtract2d(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, mb) => Options = opt;
+        public ResultsExtract2d(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel model) : base(elements, resultcase, model) => Options = opt;
     }
     public class ResultsExtractNodeDisplacement : ResultsExtract {
-        public ResultsExtractNodeDisplacement(List<int> ids, IResultCase resultcase, StructureAnalysisModel mb) : base(ids, resultcase, mb) { }
+        public ResultsExtractNodeDisplacement(List<int> ids, IResultCase resultcase, StructureAnalysisModel model) : base(ids, resultcase, model) { }
         internal List<object> EmptyDisplacementResults()
         {
             List<object> results = [];
@@ -393,7 +393,7 @@ namespace ZenviNia.Structure.Results {
     }
     public class ResultsExtract2dPrincipalStress : ResultsExtract2d {
         public ResultsExtract2dPrincipalStress() { }
-        public ResultsExtract2dPrincipalStress(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, opt, mb) { }
+        public ResultsExtract2dPrincipalStress(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel model) : base(elements, resultcase, opt, model) { }
     }
     public class ResultsExtract2dProjectStress : ResultsExtract2d {
         internal bool ProjectStressX, ProjectStressY, ProjectStressXY, ProjectStressAngle, ProjectStressPrincipal;
@@ -416,8 +416,8 @@ namespace ZenviNia.Structure.Results {
         public ResultsExtract2dDerivedStrain() { }
     }
     public class ResultsExtractNodeReactionF : ResultsExtract {
-        public ResultsExtractNodeReactionF(List<int> ids, IResultCase resultcase, StructureAnalysisModel mb) : base(ids, resultcase, mb) { }
-        public ResultsExtractNodeReactionF(int id, IResultCase resultcase, StructureAnalysisModel mb) : base(id, resultcase, mb) { }
+        public ResultsExtractNodeReactionF(List<int> ids, IResultCase resultcase, StructureAnalysisModel model) : base(ids, resultcase, model) { }
+        public ResultsExtractNodeReactionF(int id, IResultCase resultcase, StructureAnalysisModel model) : base(id, resultcase, model) { }
         internal List<object> EmptyReactionResults() {
             List<object> results = [];
             return results;

@@ -22,14 +22,14 @@ namespace ZenviNia.Structure.STRAND7
         /// Default constructor
         /// </summary>
         public STRAND7ConnectionProp() : base() { }
-        internal STRAND7ConnectionProp(STRAND7ConnectionProp a) : base(a) { IsRigid = a.IsRigid; FirstVectorX = a.FirstVectorX; FirstVectorY = a.FirstVectorY; FirstVectorZ = a.FirstVectorZ; SecondVectorX = a.SecondVectorX; SecondVectorY = a.SecondVectorY; SecondVectorZ = a.SecondVectorZ; }
-        internal STRAND7ConnectionProp(int a) : base(a) { }
-        internal STRAND7ConnectionProp(int a, string b) : base(a, b) { }
+        internal STRAND7ConnectionProp(STRAND7ConnectionProp other) : base(other) { IsRigid = other.IsRigid; FirstVectorX = other.FirstVectorX; FirstVectorY = other.FirstVectorY; FirstVectorZ = other.FirstVectorZ; SecondVectorX = other.SecondVectorX; SecondVectorY = other.SecondVectorY; SecondVectorZ = other.SecondVectorZ; }
+        internal STRAND7ConnectionProp(int id) : base(id) { }
+        internal STRAND7ConnectionProp(int id, string name) : base(id, name) { }
         /// <summary>
         /// Stores the two vectors as separate components. No Parameters are passed to the base
         /// class.
         /// </summary>
-        internal STRAND7ConnectionProp(int a, string b, StructMaterial c, Vector3d d, Vector3d e) : base(a, b, c, default(Parameters)) { FirstVectorX = d.X; FirstVectorY = d.Y; FirstVectorZ = d.Z; SecondVectorX = e.X; SecondVectorY = e.Y; SecondVectorZ = e.Z; }
+        internal STRAND7ConnectionProp(int id, string name, StructMaterial material, Vector3d firstVector, Vector3d secondVector) : base(id, name, material, default(Parameters)) { FirstVectorX = firstVector.X; FirstVectorY = firstVector.Y; FirstVectorZ = firstVector.Z; SecondVectorX = secondVector.X; SecondVectorY = secondVector.Y; SecondVectorZ = secondVector.Z; }
         /// <summary>
         /// output object as string
         /// </summary>

@@ -79,11 +79,11 @@ namespace ZenviNia.Structure.STRAND7
         /// </summary>
         public STRAND7Sect()
             : base() { }
-        internal STRAND7Sect(STRAND7Sect a)
-            : base(a) { }
-        internal STRAND7Sect(int a) : base(a) { }
-        internal STRAND7Sect(int a, string b) : base(a, b) { }
-        internal STRAND7Sect(int a, string b, StructMaterial c, Parameters d) : base(a, b, c, d) { }
+        internal STRAND7Sect(STRAND7Sect other)
+            : base(other) { }
+        internal STRAND7Sect(int id) : base(id) { }
+        internal STRAND7Sect(int id, string name) : base(id, name) { }
+        internal STRAND7Sect(int id, string name, StructMaterial material, Parameters parameters) : base(id, name, material, parameters) { }
         /// <summary>
         /// Splits the raw record text into fields and hands them to ParseSection, so both entry
         /// points share one set of field rules.
@@ -148,7 +148,7 @@ namespace ZenviNia.Structure.STRAND7
                         rectangularOrSteel = false;
                     }
                     {
-                        StructBaseProperties ag = new StructBaseProperties();
+                        StructBaseProperties constants = new StructBaseProperties();
                         int count = list.Count;
                         // The scan starts at field 3, the name field. Each keyword consumes its
                         // value with ++j, so a keyword in the last position reads past the end and
@@ -161,17 +161,17 @@ namespace ZenviNia.Structure.STRAND7
                                 continue;
                             string str = list[j];
                             if (string.Compare(str, EmbeddedStringTable.LookupString(11907), true) == 0)
-                                ag.A = double.Parse(list[++j], ggBasic.ni);
+                                constants.A = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11908), true) == 0)
-                                ag.Iyy = double.Parse(list[++j], ggBasic.ni);
+                                constants.Iyy = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11922), true) == 0)
-                                ag.Izz = double.Parse(list[++j], ggBasic.ni);
+                                constants.Izz = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11944), true) == 0)
-                                ag.It = double.Parse(list[++j], ggBasic.ni);
+                                constants.It = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11936), true) == 0)
-                                ag.Asz = double.Parse(list[++j], ggBasic.ni);
+                                constants.Asz = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11967), true) == 0)
-                                ag.Asy = double.Parse(list[++j], ggBasic.ni);
+                                constants.Asy = double.Parse(list[++j], ggBasic.ni);
                             else if (string.Compare(str, EmbeddedStringTable.LookupString(11850), true) == 0)
                             {
                                 // The two CHS keywords can arrive in either order. The first one
@@ -348,9 +348,9 @@ namespace ZenviNia.Structure.STRAND7
                         // With no shape the section constants stand alone. With a shape they are
                         // merged into it, after the shape was built and initialised.
                         if (sect.StructProperty == null)
-                            sect.StructProperty = ag;
+                            sect.StructProperty = constants;
                         else
-                            sect.StructProperty.dby(ag);
+                            sect.StructProperty.dby(constants);
 
                         return sect;
                     }

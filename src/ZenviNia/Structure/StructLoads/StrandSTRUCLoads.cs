@@ -119,19 +119,19 @@ namespace ZenviNia.Structure.StructLoads
         /// Mass sits one field later from version 7.3 on. Dynamic factor and offsets start six
         /// fields after the mass. Any parse or index failure returns null.
         /// </summary>
-        internal static STRAND7NodeNonStrMass ParseNodeMass(List<string> a, double analVersion, StructureModel.ScaleFactors scaleFactors)
+        internal static STRAND7NodeNonStrMass ParseNodeMass(List<string> fields, double analVersion, StructureModel.ScaleFactors scaleFactors)
         {
             try
             {
                 int caseIndex = 1, appliedToIndex = 2;
                 int index = (analVersion < 7.3 ? 4 : 5);
-                double mass = double.Parse(a[index], ggBasic.niDOT) * scaleFactors.MassScale;
+                double mass = double.Parse(fields[index], ggBasic.niDOT) * scaleFactors.MassScale;
                 int index2 = index + 6;
-                double dynamicFactor = double.Parse(a[index2++], ggBasic.niDOT);
-                double offsetX = double.Parse(a[index2++], ggBasic.niDOT);
-                double offsetY = double.Parse(a[index2++], ggBasic.niDOT);
-                double offsetZ = double.Parse(a[index2++], ggBasic.niDOT);
-                return new STRAND7NodeNonStrMass(int.Parse(a[appliedToIndex]), int.Parse(a[caseIndex]), mass, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
+                double dynamicFactor = double.Parse(fields[index2++], ggBasic.niDOT);
+                double offsetX = double.Parse(fields[index2++], ggBasic.niDOT);
+                double offsetY = double.Parse(fields[index2++], ggBasic.niDOT);
+                double offsetZ = double.Parse(fields[index2++], ggBasic.niDOT);
+                return new STRAND7NodeNonStrMass(int.Parse(fields[appliedToIndex]), int.Parse(fields[caseIndex]), mass, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
             }
             catch { }
             return null;
@@ -163,15 +163,15 @@ namespace ZenviNia.Structure.StructLoads
         public NSMASSTYPE mMassType = NSMASSTYPE.P1_PA_PB_P2;
         internal double MassP1, MassP2, MassPA, MassPB;
         internal double PositionA = 0.25, PositionB = 0.75;
-        public STRAND7BeamNonStrMass(int beam, int caseID, NSMASSTYPE massType, double massP1, double massPA, double massPB, double massP2, double a, double b, double dynFactor, Vector3d offset) : base(beam, caseID, 0, dynFactor, offset)
+        public STRAND7BeamNonStrMass(int beam, int caseID, NSMASSTYPE massType, double massP1, double massPA, double massPB, double massP2, double positionA, double positionB, double dynFactor, Vector3d offset) : base(beam, caseID, 0, dynFactor, offset)
         {
             mMassType = massType;
             MassP1 = massP1;
             MassP2 = massP2;
             MassPA = massPA;
             MassPB = massPB;
-            PositionA = a;
-            PositionB = b;
+            PositionA = positionA;
+            PositionB = positionB;
             DynamicFactor = dynFactor;
             Offset = offset;
         }
@@ -188,23 +188,23 @@ namespace ZenviNia.Structure.StructLoads
         /// <summary>
         /// Reads fields in the same order the writer uses. A type value of 1 maps to PA.
         /// </summary>
-        internal static STRAND7BeamNonStrMass ParseBeamMass(List<string> f, double analVersion, StructureModel.ScaleFactors mScaleFactors)
+        internal static STRAND7BeamNonStrMass ParseBeamMass(List<string> fields, double analVersion, StructureModel.ScaleFactors mScaleFactors)
         {
             try
             {
                 int caseIndex=1, appliedToIndex = 2, index = (analVersion < 7.3 ? 3 : 4);
-                NSMASSTYPE mType = (NSMASSTYPE)(int.Parse(f[index++]) - 1);
-                double massPA = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
-                double massPB = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
-                double massP1 = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
-                double massP2 = double.Parse(f[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
-                double a = double.Parse(f[index++], ggBasic.niDOT);
-                double B = double.Parse(f[index++], ggBasic.niDOT);
-                double dynamicFactor = double.Parse(f[index++], ggBasic.niDOT);
-                double offsetX = double.Parse(f[index++], ggBasic.niDOT);
-                double offsetY = double.Parse(f[index++], ggBasic.niDOT);
-                double offsetZ = double.Parse(f[index++], ggBasic.niDOT);
-                return new STRAND7BeamNonStrMass(int.Parse(f[appliedToIndex]), int.Parse(f[caseIndex]), mType, massP1, massPA, massPB, massP2, a, B, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
+                NSMASSTYPE mType = (NSMASSTYPE)(int.Parse(fields[index++]) - 1);
+                double massPA = double.Parse(fields[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double massPB = double.Parse(fields[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double massP1 = double.Parse(fields[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double massP2 = double.Parse(fields[index++], ggBasic.niDOT) * mScaleFactors.MassScale;
+                double positionA = double.Parse(fields[index++], ggBasic.niDOT);
+                double positionB = double.Parse(fields[index++], ggBasic.niDOT);
+                double dynamicFactor = double.Parse(fields[index++], ggBasic.niDOT);
+                double offsetX = double.Parse(fields[index++], ggBasic.niDOT);
+                double offsetY = double.Parse(fields[index++], ggBasic.niDOT);
+                double offsetZ = double.Parse(fields[index++], ggBasic.niDOT);
+                return new STRAND7BeamNonStrMass(int.Parse(fields[appliedToIndex]), int.Parse(fields[caseIndex]), mType, massP1, massPA, massPB, massP2, positionA, positionB, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
             }
             catch { }
             return null;
@@ -268,20 +268,20 @@ namespace ZenviNia.Structure.StructLoads
         {
             return "LDPM" + LoadCaseId.ToString() + "," + mAppliedTo.ToString() + "," + (version < 7.3 ? "" : "1,") + LoadValue.ToString(ggBasic.niDOT) + "," + DynamicFactor.ToString(ggBasic.niDOT) + "," + Offset.X.ToString(ggBasic.niDOT) + "," + Offset.Y.ToString(ggBasic.niDOT) + "," + Offset.Z.ToString(ggBasic.niDOT);
         }
-        internal static STRAND7PlateNonStrMass ParsePlateMass(List<string> a, double analVersion, StructureModel.ScaleFactors mFactor)
+        internal static STRAND7PlateNonStrMass ParsePlateMass(List<string> fields, double analVersion, StructureModel.ScaleFactors mFactor)
         {
             try
             {
                 int caseIndex = 1, appliedToIndex = 2;
                 // Unlike node mass, the dynamic factor comes straight after the mass.
                 int index = (analVersion < 7.3 ? 3 : 4);
-                double mass = double.Parse(a[index], ggBasic.niDOT)*mFactor.MassScale;
+                double mass = double.Parse(fields[index], ggBasic.niDOT)*mFactor.MassScale;
                 int index2 = index + 1;
-                double dynamicFactor =double.Parse(a[index2++], ggBasic.niDOT);
-                double offsetX = double.Parse(a[index2++], ggBasic.niDOT);
-                double offsetY = double.Parse(a[index2++], ggBasic.niDOT);
-                double offsetZ = double.Parse(a[index2++], ggBasic.niDOT);
-                return new STRAND7PlateNonStrMass(int.Parse(a[appliedToIndex]), int.Parse(a[caseIndex]), mass, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
+                double dynamicFactor =double.Parse(fields[index2++], ggBasic.niDOT);
+                double offsetX = double.Parse(fields[index2++], ggBasic.niDOT);
+                double offsetY = double.Parse(fields[index2++], ggBasic.niDOT);
+                double offsetZ = double.Parse(fields[index2++], ggBasic.niDOT);
+                return new STRAND7PlateNonStrMass(int.Parse(fields[appliedToIndex]), int.Parse(fields[caseIndex]), mass, dynamicFactor, new Vector3d(offsetX, offsetY, offsetZ));
             }
             catch { }
             return null;

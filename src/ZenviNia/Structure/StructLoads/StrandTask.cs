@@ -22,7 +22,7 @@ namespace ZenviNia.Structure.StructLoads
         /// <summary>
         /// Always returns null, so Parse never yields a task.
         /// </summary>
-        internal static StructTask ParseFields(List<string> a)
+        internal static StructTask ParseFields(List<string> fields)
         {
             return null;
         }
@@ -133,7 +133,7 @@ namespace ZenviNia.Structure.StructLoads
         public StructLoadAggregate() : base()
         {
         }
-        public StructLoadAggregate(StructLoadAggregate a) : base(a)
+        public StructLoadAggregate(StructLoadAggregate other) : base(other)
         {
         }
         public StructLoadAggregate(int id, string name) : base(id, name)

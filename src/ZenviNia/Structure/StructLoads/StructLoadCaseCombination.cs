@@ -48,15 +48,15 @@ namespace ZenviNia.Structure.StructLoads
             if (string.Compare(FieldCleaner.tidy(fields[0]), "LCC", true) != 0)
                 return null;
             List<int> loadCases = new List<int>();
-            List<double> combS = new List<double>();
+            List<double> factors = new List<double>();
             // If the fields run out partway through a triple, fields[i + 2] throws instead of
             // returning null.
             for (int i = 3; i < fields.Count; i += 3)
             {
                 loadCases.Add(int.Parse(fields[i]));
-                combS.Add(double.Parse(fields[i + 2], ggBasic.niDOT));
+                factors.Add(double.Parse(fields[i + 2], ggBasic.niDOT));
             }
-            return new StructLoadCaseCombination(int.Parse(fields[1]), fields[2].Replace("\r\n", "").Trim('"'), loadCases, combS);
+            return new StructLoadCaseCombination(int.Parse(fields[1]), fields[2].Replace("\r\n", "").Trim('"'), loadCases, factors);
         }
         internal List<int> CaseIds = new List<int>();
         internal List<double> Factors = new List<double>();
@@ -106,14 +106,14 @@ namespace ZenviNia.Structure.StructLoads
                     items.Add((IfcStructuralLoadGroup)slc.ifcLoadCase);
                 else
                 {
-                    StructLoadCaseCombination models = Model.Data.Combinations[i];
-                    if (models != null)
+                    StructLoadCaseCombination combination = Model.Data.Combinations[i];
+                    if (combination != null)
                     {
                         // Builds a nested group only once. A combination that contains itself,
                         // directly or through others, recurses without end.
-                        if (models.mIfcLoadGroup == null)
-                            models.ResolveLoadGroup(m, mCaseIDs);
-                        items.Add(models.mIfcLoadGroup);
+                        if (combination.mIfcLoadGroup == null)
+                            combination.ResolveLoadGroup(m, mCaseIDs);
+                        items.Add(combination.mIfcLoadGroup);
                     }
                 }
             }
