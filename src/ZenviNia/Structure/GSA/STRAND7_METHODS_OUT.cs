@@ -83,7 +83,7 @@ namespace ZenviNia.Structure.StructLoads
         {
             // Each restraint flag adds "1" when set and "0" when clear, with no separator, so the
             // field holds six digits. For example, DX and RZ set gives "100001".
-            return "" + Keyword + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"0") + (RestrainDY ? "1":"0") + (RestrainDZ ? "1":"0") + (RestrainRX ? "1":"0") +(RestrainRY ? "1":"0") + (RestrainRZ ? "1":"0");
+            return Keyword + ","+ID.ToString() + ",1," + ((int)CaseType).ToString() + (RemoveRigidBody?",1":",0") + ",1," +Name+",0," + (RestrainDX?"1":"0") + (RestrainDY ? "1":"0") + (RestrainDZ ? "1":"0") + (RestrainRX ? "1":"0") +(RestrainRY ? "1":"0") + (RestrainRZ ? "1":"0");
         }
     }
 
@@ -165,11 +165,10 @@ namespace ZenviNia.Structure.StructLoads
         internal virtual string Keyword { get { return "LOAD_CASE"; } }
         public override string ToString()
         {
-            string rval = ""; 
                 // Commas are removed from the name so it cannot split the comma-separated record,
                 // and it is quoted so it stays one field. The trailing comma leaves an empty field
                 // before the optional blocks.
-                rval = "" + Keyword + ","+ID.ToString() + "," + ((int)inertiaType).ToString() + ",\"" + Name.Replace(",", "").Replace("\"", "") + "\",";
+                string rval = Keyword + ","+ID.ToString() + "," + ((int)inertiaType).ToString() + ",\"" + Name.Replace(",", "").Replace("\"", "") + "\",";
             // The gravity block is written only for GRAVITY cases whose magnitude exceeds 0.1 in
             // size. The direction is written 1-based (AXIS value + 1), and FromFields subtracts 1
             // when reading it back.
@@ -279,14 +278,13 @@ namespace ZenviNia.Structure.StructLoads
         internal IfcStructuralLoadCase ifcLoadCase;
         internal IfcStructuralLoadCase ToIfcStructuralLoadCase(IfcStructuralAnalysisModel model)
         {
-            StructLoadCase lc = this;
             // The IFC case takes Name as its name, and its description holds ID as text.
             IfcStructuralLoadCase loadCase = new IfcStructuralLoadCase(model, Name);
             loadCase.Guid = Guid;
             loadCase.Description = ID.ToString();
             // The created case is also kept in ifcLoadCase, so the lines below reach it through
             // that field.
-            lc.ifcLoadCase = loadCase;
+            ifcLoadCase = loadCase;
             // A self-weight vector is set only when structural mass is included and the gravity
             // magnitude is not effectively zero (above 0.001 in size).
             if (includeMass == LCInclude.StructuralMass || includeMass == LCInclude.AllMass)
@@ -361,11 +359,10 @@ namespace ZenviNia.Structure.StructLoads
 
         public override string ToString()
         {
-            string rval = "";
             // This layout differs from the base record. A literal 1 precedes ID, and no
             // inertia-type field is written.
-            rval = "" + Keyword + ",1," + ID.ToString() + ",1," + Name + ",";
-            rval += "" + mStructuralMassFactor.ToString(ggBasic.ni) + "," + mNonStructuralMassFactor.ToString(ggBasic.ni) + "," + mEvaluaionExp.ToString(ggBasic.ni) + "," + mBaseShearFactor.ToString(ggBasic.ni);
+            string rval = Keyword + ",1," + ID.ToString() + ",1," + Name + ",";
+            rval += mStructuralMassFactor.ToString(ggBasic.ni) + "," + mNonStructuralMassFactor.ToString(ggBasic.ni) + "," + mEvaluaionExp.ToString(ggBasic.ni) + "," + mBaseShearFactor.ToString(ggBasic.ni);
             // The gravity block is always written here, whatever the magnitude, and the direction
             // is again 1-based.
             rval += ",1," + ((int)gravityDirection + 1).ToString() + "," + gravityMagnitude.ToString(ggBasic.ni);

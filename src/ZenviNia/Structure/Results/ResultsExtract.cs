@@ -144,9 +144,7 @@ internal class ResultEntry
         int n = Results.Count - 1;
         while (n >= 0)
         {
-            int y = Results[n].ElementId;
-            int t = ggResultValue.ElementId;
-            if (y == t)
+            if (Results[n].ElementId == ggResultValue.ElementId)
             {
                 Results[n] = ggResultValue;
                 return true;

@@ -100,8 +100,8 @@ namespace ZenviNia.Structure.Results
                 // positions. The same list instance is added to every component's mPos for this
                 // member.
                 List<double> pos = new List<double>(2);
-                pos.Add((double)lmem.NodeIds[0]);
-                pos.Add((double)lmem.NodeIds[1]);
+                pos.Add(lmem.NodeIds[0]);
+                pos.Add(lmem.NodeIds[1]);
                 // Fx uses slot 0 at end 1 and slot 6 at end 2.
                 if (ExtractFx)
                 {

@@ -31,9 +31,9 @@ namespace ZenviNia.Structure.Results
             {
                 StructNode sn = Model.Data.Nodes[id];
                 double[] results = new double[6];
-                // Result type 5 is passed through as is; the reaction moments are taken from slots
+                // Node reactions are read; the reaction moments are taken from slots
                 // 3 to 5 of the six-value buffer, so slots 0 to 2 are not used here.
-                St7.St7GetNodeResult(modelId, 5, id, caseNo, results);
+                St7.St7GetNodeResult(modelId, St7.rtNodeReact, id, caseNo, results);
                 v = new Vector3d(results[3], results[4], results[5]);
                 // Max and min compare vector lengths, not components. Min starts at the first
                 // node's vector.

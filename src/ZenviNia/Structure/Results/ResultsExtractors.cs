@@ -206,8 +206,7 @@ namespace ZenviNia.Structure.Results {
         public ResultsExtractNodeDisplacement(List<int> ids, IResultCase resultcase, StructureAnalysisModel model) : base(ids, resultcase, model) { }
         internal List<object> EmptyDisplacementResults()
         {
-            List<object> results = [];
-            return results;
+            return [];
         }
         internal override List<object> GetResultsByIndex(int handleSTAND, int bufferSize) {
             List<int> lstNodeIDs = [];
@@ -419,8 +418,7 @@ namespace ZenviNia.Structure.Results {
         public ResultsExtractNodeReactionF(List<int> ids, IResultCase resultcase, StructureAnalysisModel model) : base(ids, resultcase, model) { }
         public ResultsExtractNodeReactionF(int id, IResultCase resultcase, StructureAnalysisModel model) : base(id, resultcase, model) { }
         internal List<object> EmptyReactionResults() {
-            List<object> results = [];
-            return results;
+            return [];
         }
         internal override List<object> GetResultsByIndex(int handleSTAND, int bufferSize) {
             List<int> lstNodeIDs = [];

@@ -106,7 +106,7 @@ namespace ZenviNia.Structure.STRAND7
             // LengthScale converts the shape dimensions read below. The section constants (A, Iyy,
             // Izz, It, Asy, Asz) are stored unscaled.
             double uscale = m.Scales.LengthScale;
-            string type = FieldCleaner.tidy(list[0]).ToString();
+            string type = FieldCleaner.tidy(list[0]);
             PropType pt = PropType.BeamProp;
             // Both tests must pass. The lower-cased type must contain the keyword, and the raw
             // type must also parse as a PropType name, ignoring case.

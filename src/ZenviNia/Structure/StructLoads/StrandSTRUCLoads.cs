@@ -182,8 +182,7 @@ namespace ZenviNia.Structure.StructLoads
         public override string ToString(double version)
         {
             int nsType = 1 + (int)mMassType;
-            string resString = "LDBM" + LoadCaseId.ToString() + "," + mAppliedTo.ToString() + "," + (version < 7.3 ? "" : "1,") + nsType + "," + MassPA.ToString(ggBasic.niDOT) + "," + MassPB.ToString(ggBasic.niDOT) + "," + MassP1.ToString(ggBasic.niDOT) + "," + MassP2.ToString(ggBasic.niDOT) + "," + PositionA.ToString(ggBasic.niDOT) + "," + PositionB.ToString(ggBasic.niDOT) + "," + DynamicFactor.ToString(ggBasic.niDOT) + "," + Offset.X.ToString(ggBasic.niDOT) + "," + Offset.Y.ToString(ggBasic.niDOT) + "," + Offset.Z.ToString(ggBasic.niDOT);
-            return resString;
+            return "LDBM" + LoadCaseId.ToString() + "," + mAppliedTo.ToString() + "," + (version < 7.3 ? "" : "1,") + nsType + "," + MassPA.ToString(ggBasic.niDOT) + "," + MassPB.ToString(ggBasic.niDOT) + "," + MassP1.ToString(ggBasic.niDOT) + "," + MassP2.ToString(ggBasic.niDOT) + "," + PositionA.ToString(ggBasic.niDOT) + "," + PositionB.ToString(ggBasic.niDOT) + "," + DynamicFactor.ToString(ggBasic.niDOT) + "," + Offset.X.ToString(ggBasic.niDOT) + "," + Offset.Y.ToString(ggBasic.niDOT) + "," + Offset.Z.ToString(ggBasic.niDOT);
         }
         /// <summary>
         /// Reads fields in the same order the writer uses. A type value of 1 maps to PA.

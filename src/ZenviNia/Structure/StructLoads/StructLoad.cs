@@ -163,13 +163,11 @@ namespace ZenviNia.Structure.StructLoads
         internal static StructLoad2DFace Parse(string str, StructureModel.ScaleFactors scale) { return FromFields(StructObj.getFields(str), scale); }
         internal static StructLoad2DFace FromFields(List<string> fields, StructureModel.ScaleFactors scale)
         {
-            List<string> flds = fields;
-            if (flds == null)
+            if (fields == null)
                 return null;
             // Needs at least one field for the keyword. The pressure branch then reads
             // fields[1..3] without a count check, so short records throw.
-            int num = fields.Count, n = 1;
-            if (num < n)
+            if (fields.Count < 1)
                 return null;
             string s = FieldCleaner.tidy(fields[0]);
             if (string.Compare(s, EmbeddedStringTable.LookupString(9993), true) == 0)

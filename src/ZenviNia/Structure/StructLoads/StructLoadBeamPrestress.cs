@@ -16,11 +16,9 @@ namespace ZenviNia.Structure.StructLoads
         internal static StructLoadBeamPrestress Parse(string str, StructureModel.ScaleFactors scale) { return FromFields(StructObj.getFields(str), scale); }
         internal static StructLoadBeamPrestress FromFields(List<string> fields, StructureModel.ScaleFactors scale)
         {
-            List<string> flds = fields;
-            if (flds == null)
+            if (fields == null)
                 return null;
-            int num = fields.Count, n = 1;
-            if (num < n)
+            if (fields.Count < 1)
                 return null;
             if (string.Compare(FieldCleaner.tidy(fields[0]), EmbeddedStringTable.LookupString(10531), true) == 0)
             {

@@ -103,7 +103,7 @@ namespace ZenviNia.Structure.StructLoads
             {
                 StructLoadCase slc = Model.Data.LoadCases[i];
                 if (slc != null)
-                    items.Add((IfcStructuralLoadGroup)slc.ifcLoadCase);
+                    items.Add(slc.ifcLoadCase);
                 else
                 {
                     StructLoadCaseCombination combination = Model.Data.Combinations[i];
