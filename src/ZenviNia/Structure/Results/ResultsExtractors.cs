@@ -104,9 +104,9 @@ namespace ZenviNia.Structure.Results {
                             // label holding ID, position and case; the numbers follow it. If no
                             // double space is found the index stays 0, the label is empty and the
                             // whole line is treated as data.
-                            string idRcFO = stringLine.Substring(0, firstIndexOfDoubleSpace);
+                            string label = stringLine.Substring(0, firstIndexOfDoubleSpace);
                             string stringLine_SubString = stringLine.Substring(firstIndexOfDoubleSpace);
-                            string[] splt = idRcFO.Split(':');
+                            string[] splt = label.Split(':');
                             bool useResult = false;
                             // A label with more than two colon-separated parts carries a result
                             // case number in its third part, and only rows for CaseId are kept. A
@@ -129,19 +129,19 @@ namespace ZenviNia.Structure.Results {
                                 dbls3List.Add(double.Parse(tstls[3], ggBasic.niDOT));
                                 dblss1List.Add(double.Parse(tstls[4], ggBasic.niDOT));
                                 dblse1List.Add(double.Parse(tstls[5], ggBasic.niDOT));
-                                string idOfRCnPos = splt[1].Trim();
+                                string positionText = splt[1].Trim();
                                 // Positions written as words map onto the normalised beam length:
                                 // "Start" becomes 0.0 and any other label beginning with "Start"
                                 // becomes 1.0. Numeric positions are cut at the first whitespace,
                                 // so "0.2500 m" parses as 0.25.
-                                if (idOfRCnPos.StartsWith("Start") == true) {
-                                    if (idOfRCnPos == "Start")
-                                        idOfRCnPos = "0.0000";
+                                if (positionText.StartsWith("Start") == true) {
+                                    if (positionText == "Start")
+                                        positionText = "0.0000";
                                     else
-                                        idOfRCnPos = "1.0000";
-                                    dblPosList.Add(double.Parse(idOfRCnPos, ggBasic.niDOT));
+                                        positionText = "1.0000";
+                                    dblPosList.Add(double.Parse(positionText, ggBasic.niDOT));
                                 } else {
-                                    char[] chardblPos = idOfRCnPos.ToCharArray();
+                                    char[] chardblPos = positionText.ToCharArray();
                                     string stringdblPos = "";
                                     for (int j = 0; j < chardblPos.Length; j++) {
                                         if (char.IsWhiteSpace(chardblPos[j])) break;
