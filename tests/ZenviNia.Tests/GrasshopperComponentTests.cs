@@ -107,7 +107,7 @@ namespace ZenviNia.Tests
             StructNode n = ((GH_Node)Out(node, 0).Single()).Value;
             Assert.Same(n, model.Data.Nodes[n.ID]);
             Assert.True(n.m_restraint.X && n.m_restraint.Y && !n.m_restraint.Z);
-            Assert.Equal(2000, n.cip.Y);
+            Assert.Equal(2000, n.m_support.Y);
             node.ClearData();
             Assert.Null(model.Data.Nodes[n.ID]);
             // The hidden earlier version keeps the Low Node ID given with a restraint.
@@ -470,7 +470,7 @@ namespace ZenviNia.Tests
             try
             {
                 Beam();
-                model.Data.cnf.Add(new EntitySet(1, "S") { NodeIds = { 2 }, BeamIds = { 1 } });
+                model.Data.EntitySets.Add(new EntitySet(1, "S") { NodeIds = { 2 }, BeamIds = { 1 } });
                 new St7Exporter().WriteModelToSt7(st7, model);
                 Assert.Contains("ENTITYSET 1 \"S\" 0 2 1 1", File.ReadAllText(st7));
             }

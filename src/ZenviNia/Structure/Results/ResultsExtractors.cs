@@ -10,7 +10,7 @@ using ZenviNia.Structure.StructLoads;
 namespace ZenviNia.Structure.Results {
     public class ResultsExtract1dForces : ResultsExtract1d {
         public ResultsExtract1dForces() { }
-        public ResultsExtract1dForces(List<int> elements, IResultCase resultcase, Results1DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, opt, mb) { }
+        public ResultsExtract1dForces(List<int> elements, IResultCase resultcase, Results1DOption opt, StructureAnalysisModel model) : base(elements, resultcase, opt, model) { }
         internal override object GetResultObject(string bdlPath, string warningsString) {
             string filename = GetCaseName();
             if (!File.Exists(bdlPath))
@@ -104,9 +104,9 @@ namespace ZenviNia.Structure.Results {
                             // label holding ID, position and case; the numbers follow it. If no
                             // double space is found the index stays 0, the label is empty and the
                             // whole line is treated as data.
-                            string idRcFO = stringLine.Substring(0, firstIndexOfDoubleSpace);
+                            string label = stringLine.Substring(0, firstIndexOfDoubleSpace);
                             string stringLine_SubString = stringLine.Substring(firstIndexOfDoubleSpace);
-                            string[] splt = idRcFO.Split(':');
+                            string[] splt = label.Split(':');
                             bool useResult = false;
                             // A label with more than two colon-separated parts carries a result
                             // case number in its third part, and only rows for CaseId are kept. A
@@ -129,19 +129,19 @@ namespace ZenviNia.Structure.Results {
                                 dbls3List.Add(double.Parse(tstls[3], ggBasic.niDOT));
                                 dblss1List.Add(double.Parse(tstls[4], ggBasic.niDOT));
                                 dblse1List.Add(double.Parse(tstls[5], ggBasic.niDOT));
-                                string idOfRCnPos = splt[1].Trim();
+                                string positionText = splt[1].Trim();
                                 // Positions written as words map onto the normalised beam length:
                                 // "Start" becomes 0.0 and any other label beginning with "Start"
                                 // becomes 1.0. Numeric positions are cut at the first whitespace,
                                 // so "0.2500 m" parses as 0.25.
-                                if (idOfRCnPos.StartsWith("Start") == true) {
-                                    if (idOfRCnPos == "Start")
-                                        idOfRCnPos = "0.0000";
+                                if (positionText.StartsWith("Start") == true) {
+                                    if (positionText == "Start")
+                                        positionText = "0.0000";
                                     else
-                                        idOfRCnPos = "1.0000";
-                                    dblPosList.Add(double.Parse(idOfRCnPos, ggBasic.niDOT));
+                                        positionText = "1.0000";
+                                    dblPosList.Add(double.Parse(positionText, ggBasic.niDOT));
                                 } else {
-                                    char[] chardblPos = idOfRCnPos.ToCharArray();
+                                    char[] chardblPos = positionText.ToCharArray();
                                     string stringdblPos = "";
                                     for (int j = 0; j < chardblPos.Length; j++) {
                                         if (char.IsWhiteSpace(chardblPos[j])) break;
@@ -200,14 +200,13 @@ namespace ZenviNia.Structure.Results {
     public class ResultsExtract2d : ResultsExtract {
         internal Results2DOption Options;
         public ResultsExtract2d() { }
-        public ResultsExtract2d(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, mb) => Options = opt;
+        public ResultsExtract2d(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel model) : base(elements, resultcase, model) => Options = opt;
     }
     public class ResultsExtractNodeDisplacement : ResultsExtract {
-        public ResultsExtractNodeDisplacement(List<int> ids, IResultCase resultcase, StructureAnalysisModel mb) : base(ids, resultcase, mb) { }
+        public ResultsExtractNodeDisplacement(List<int> ids, IResultCase resultcase, StructureAnalysisModel model) : base(ids, resultcase, model) { }
         internal List<object> EmptyDisplacementResults()
         {
-            List<object> results = [];
-            return results;
+            return [];
         }
         internal override List<object> GetResultsByIndex(int handleSTAND, int bufferSize) {
             List<int> lstNodeIDs = [];
@@ -393,7 +392,7 @@ namespace ZenviNia.Structure.Results {
     }
     public class ResultsExtract2dPrincipalStress : ResultsExtract2d {
         public ResultsExtract2dPrincipalStress() { }
-        public ResultsExtract2dPrincipalStress(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel mb) : base(elements, resultcase, opt, mb) { }
+        public ResultsExtract2dPrincipalStress(List<int> elements, IResultCase resultcase, Results2DOption opt, StructureAnalysisModel model) : base(elements, resultcase, opt, model) { }
     }
     public class ResultsExtract2dProjectStress : ResultsExtract2d {
         internal bool ProjectStressX, ProjectStressY, ProjectStressXY, ProjectStressAngle, ProjectStressPrincipal;
@@ -416,11 +415,10 @@ namespace ZenviNia.Structure.Results {
         public ResultsExtract2dDerivedStrain() { }
     }
     public class ResultsExtractNodeReactionF : ResultsExtract {
-        public ResultsExtractNodeReactionF(List<int> ids, IResultCase resultcase, StructureAnalysisModel mb) : base(ids, resultcase, mb) { }
-        public ResultsExtractNodeReactionF(int id, IResultCase resultcase, StructureAnalysisModel mb) : base(id, resultcase, mb) { }
+        public ResultsExtractNodeReactionF(List<int> ids, IResultCase resultcase, StructureAnalysisModel model) : base(ids, resultcase, model) { }
+        public ResultsExtractNodeReactionF(int id, IResultCase resultcase, StructureAnalysisModel model) : base(id, resultcase, model) { }
         internal List<object> EmptyReactionResults() {
-            List<object> results = [];
-            return results;
+            return [];
         }
         internal override List<object> GetResultsByIndex(int handleSTAND, int bufferSize) {
             List<int> lstNodeIDs = [];

@@ -93,23 +93,23 @@ namespace ZenviNia.Structure
             StrandNode node = Data.Nodes[nodes[c].ID];
             if (node != null)
             {
-               int j2 = node.cis.Count;
+               int j2 = node.m_connectedBeams.Count;
                for (int j1 = 0; j1 < j2; j1++)
                {
-                  if (!elementIds.Contains(node.cis[j1]))
-                     elementIds.Add(node.cis[j1]);
+                  if (!elementIds.Contains(node.m_connectedBeams[j1]))
+                     elementIds.Add(node.m_connectedBeams[j1]);
                }
-               j2 = node.civ.Count;
+               j2 = node.m_orientedBeams.Count;
                for (int j1 = 0; j1 < j2; j1++)
                {
-                  if (!elementIds.Contains(node.civ[j1]))
-                     elementIds.Add(node.civ[j1]);
+                  if (!elementIds.Contains(node.m_orientedBeams[j1]))
+                     elementIds.Add(node.m_orientedBeams[j1]);
                }
-               j2 = node.ciu.Count;
+               j2 = node.m_connectedPlates.Count;
                for (int j1 = 0; j1 < j2; j1++)
                {
-                  if (!slabIds.Contains(node.ciu[j1]))
-                     slabIds.Add(node.ciu[j1]);
+                  if (!slabIds.Contains(node.m_connectedPlates[j1]))
+                     slabIds.Add(node.m_connectedPlates[j1]);
                }
             }
          }
@@ -191,7 +191,7 @@ namespace ZenviNia.Structure
             {
                if (!Layers._bIsCapturingAddDelete)
                   Layers.CaptureAddDeleteObject(doc, this, true, false);
-               int layerindex = Layers.cqc.LayerIndex;
+               int layerindex = Layers.LineLayer.LayerIndex;
                // Lines are indexed from 1. A line is redrawn when it is already listed or when any
                // of its nodes is selected, and a line with several selected nodes is drawn and
                // added once for each of them.
@@ -222,32 +222,32 @@ namespace ZenviNia.Structure
          }
          if (DocOptions.optDrawArea || DocOptions.optExtrudeArea)
          {
-            count = Data.cnc.Last;
+            count = Data.Areas.Last;
             if (count > 0)
             {
                if (!Layers._bIsCapturingAddDelete)
                   Layers.CaptureAddDeleteObject(doc, this, true, false);
-               int layerindex = Layers.cqd.LayerIndex;
-               layerindex = Layers.cpy.LayerIndex;
+               int layerindex = Layers.AreaLayer.LayerIndex;
+               layerindex = Layers.AreaSolidLayer.LayerIndex;
                for (int c = 1; c <= count; c++)
                {
-                  StructArea area = Data.cnc[c];
+                  StructArea area = Data.Areas[c];
                   if (area != null)
                   {
                      if (areaIds.Contains(c))
                      {
-                        area.cgo(doc);
+                        area.DrawBoundary(doc);
                         areaIds.Add(c);
                      }
-                     else if (area.cge != null)
+                     else if (area.NodeLoops != null)
                      {
-                        for (int j2 = area.cge.Count, j1 = 0; j1 < j2; j1++)
+                        for (int j2 = area.NodeLoops.Count, j1 = 0; j1 < j2; j1++)
                         {
-                           List<int> iv = area.cge[j1];
-                           if (area.cgs(areaIds))
+                           List<int> loop = area.NodeLoops[j1];
+                           if (area.HasAnyNode(areaIds))
                            {
                               if (DocOptions.optDrawArea)
-                                 area.cgo(doc);
+                                 area.DrawBoundary(doc);
                               if (DocOptions.optExtrudeArea)
                                  area.DrawSolid(doc);
                               areaIds.Add(c);
