@@ -227,7 +227,7 @@ internal class St7Exporter
             if (stprop != null)
             {
                 St7API.St7.St7NewPlateProperty(at, stprop.ID, 4, 1, stprop.Name);
-                St7API.St7.St7SetPlateThickness(at, stprop.ID, new double[] { stprop.mThickness, stprop.dhm });
+                St7API.St7.St7SetPlateThickness(at, stprop.ID, new double[] { stprop.mThickness, stprop.mBendThickness });
                 StructMaterial item = null;
                 if (stprop.mMatIndex > 0)
                     item = model.Data.Materials[stprop.mMatIndex];

@@ -781,7 +781,7 @@ namespace ZenviNia.Structure.Elements
             Vector3d zAxis = Vector3d.CrossProduct(v1, v2);
             zAxis.Unitize();
             Point3d insertionPoint = GetMidPoint();
-            if (mat.dhq)
+            if (mat.mGlobalAxes)
             {
                 // The test uses the threshold from Model.CosOneDegree, so a plate whose normal
                 // nearly lines up with global X takes its in-plane X from Z × normal.
@@ -980,7 +980,7 @@ namespace ZenviNia.Structure.Elements
                 Point3d insertionPoint = GetMidPoint();
                 // A missing property or a cleared flag means the in-plane X axis follows the first
                 // edge, from node 0 to node 1.
-                if (mat == null || !mat.dhq)
+                if (mat == null || !mat.mGlobalAxes)
                 {
                     Vector3d xAxis = p2 - p;
                     xAxis.Unitize();
@@ -2995,7 +2995,7 @@ namespace ZenviNia.Structure.Elements
             StructMaterial mat = null;
             if (MaterialIndex > 0)
                 mat = Model.Data.Materials[MaterialIndex];
-            // Thickness order: the element's own value, then prop.dhm, then the property
+            // Thickness order: the element's own value, then prop.mBendThickness, then the property
             // thickness. Values below 1e-6 count as unset.
             double dNSM = Thickness;
             double tol = 1e-06;
@@ -3004,13 +3004,13 @@ namespace ZenviNia.Structure.Elements
             if (prop != null)
             {
                 // Load-only plate properties give no structural member.
-                if (prop.dhk == Struct2DProp.PROP2DTYPE.LOAD)
+                if (prop.mPlateType == Struct2DProp.PROP2DTYPE.LOAD)
                     return null;
                 if (mat == null)
                     if (prop.mMatIndex > 0)
                         mat = Model.Data.Materials[prop.mMatIndex];
                 if (dNSM < tol)
-                    dNSM = prop.dhm;
+                    dNSM = prop.mBendThickness;
                 if (dNSM < tol)
                     dNSM = prop.mThickness;
             }

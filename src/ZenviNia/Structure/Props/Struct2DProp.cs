@@ -3,9 +3,9 @@ using System;
 namespace ZenviNia.Structure.Props
 {
     /// <summary>
-    /// Plate property: membrane thickness mThickness, bending thickness dhm, the thickness first
-    /// read (dhn), whether the plate axes follow the global axes (dhq) and what the plate does
-    /// (dhk).
+    /// Plate property: membrane thickness mThickness, bending thickness mBendThickness, the thickness first
+    /// read (mThicknessRead), whether the plate axes follow the global axes (mGlobalAxes) and what the plate does
+    /// (mPlateType).
     /// </summary>
     [Serializable]
     public partial class Struct2DProp : StructProp
@@ -14,10 +14,10 @@ namespace ZenviNia.Structure.Props
         public enum PROP2DTYPE { SHELL, LOAD }
 
         internal double mThickness;
-        internal double dhm;
-        internal double dhn;
-        internal bool dhq;
-        internal PROP2DTYPE dhk = PROP2DTYPE.SHELL;
+        internal double mBendThickness;
+        internal double mThicknessRead;
+        internal bool mGlobalAxes;
+        internal PROP2DTYPE mPlateType = PROP2DTYPE.SHELL;
 
         public Struct2DProp() { }
         internal Struct2DProp(int id) : base(id) { }

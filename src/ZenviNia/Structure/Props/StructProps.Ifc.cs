@@ -97,7 +97,7 @@ namespace ZenviNia.Structure.Props
       {
          StructMaterial mat = Model == null || mMatIndex <= 0 ? null : Model.Data.Materials[mMatIndex];
          IfcMaterial material = mat == null ? null : mat.ToIfcMaterial(db, cache);
-         double thickness = mThickness > 0 ? mThickness : dhm;
+         double thickness = mThickness > 0 ? mThickness : mBendThickness;
          return material == null ? new IfcMaterialLayer(db, thickness, Name) : new IfcMaterialLayer(material, thickness, Name);
       }
    }

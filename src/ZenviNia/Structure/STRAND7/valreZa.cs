@@ -232,7 +232,7 @@ namespace ZenviNia.Structure.STRAND7
         {
             mStrMaterial = material;
             mThickness = memThick;
-            dhm = bendThick;
+            mBendThickness = bendThick;
             Color = col;
         }
 
@@ -273,13 +273,13 @@ namespace ZenviNia.Structure.STRAND7
                             // is still examined.
                             string thick = arrText[++i];
                             if (!string.IsNullOrEmpty(thick) && double.TryParse(thick, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, ggBasic.ni, out prop.mThickness))
-                                prop.dhn = prop.mThickness;
+                                prop.mThicknessRead = prop.mThickness;
                             else
                                 i--;
                         }
                         else if (string.Compare(str, "STRAND7BENDTHICK", true) == 0)
                         {
-                            prop.dhm = double.Parse(arrText[++i], ggBasic.ni);
+                            prop.mBendThickness = double.Parse(arrText[++i], ggBasic.ni);
                         }
                     }
                 }
@@ -310,7 +310,7 @@ namespace ZenviNia.Structure.STRAND7
             StructMaterial sm = Model.Data.Materials.getByName(mStrMaterial);
             if (sm != null)
                 strDef += sm.ToStringShellProp() + EmbeddedStringTable.LookupString(12176);
-            return strDef + " THICK " + mThickness.ToString(ggBasic.niDOT) + " STRAND7BENDTHICK "+ dhm.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12208);
+            return strDef + " THICK " + mThickness.ToString(ggBasic.niDOT) + " STRAND7BENDTHICK "+ mBendThickness.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(12208);
         }
     }
 }
