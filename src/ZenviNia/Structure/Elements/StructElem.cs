@@ -2085,7 +2085,7 @@ namespace ZenviNia.Structure.Elements
                 otherProps = otherSect.StructProperty;
                 // When the next element has a different section, an interpolated profile is used.
                 // The ratio dist/span is the start's position between the two element midpoints.
-                section = fo.din(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
+                section = ProfileInterpolation.Interpolate(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
             }
             if (se.mSectTransform.IsValid)
                 section.Transform(se.mSectTransform);
@@ -2151,7 +2151,7 @@ namespace ZenviNia.Structure.Elements
             else
             {
                 otherProps = otherSect.StructProperty;
-                section = fo.din(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
+                section = ProfileInterpolation.Interpolate(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
             }
             if (lastElem.mSectTransform.IsValid)
                 section.Transform(lastElem.mSectTransform);

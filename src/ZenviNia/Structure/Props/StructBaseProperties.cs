@@ -55,13 +55,13 @@ namespace ZenviNia.Structure.Props
         internal virtual void CalcProperties() { }
 
         /// <summary>Shape text written by the section record; empty for bare constants.</summary>
-        internal string __n42a0be5f7b8fe531de3052a9() { return ShapeText(); }
+        internal string RecordShapeText() { return ShapeText(); }
 
         /// <summary>
         /// Takes over the constants given explicitly in p (those above zero), so a record's
         /// constants win over the values derived from its shape.
         /// </summary>
-        internal void dby(StructBaseProperties p)
+        internal void TakeConstants(StructBaseProperties p)
         {
             if (p == null)
                 return;

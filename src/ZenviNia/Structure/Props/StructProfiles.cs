@@ -283,13 +283,13 @@ namespace ZenviNia.Structure.Props
     }
 
     /// <summary>Interpolation between two profiles along a taper.</summary>
-    internal static class fo
+    internal static class ProfileInterpolation
     {
         /// <summary>
         /// Profile with weight t of a and 1 - t of b (t = 1 gives a, t = 0 gives b): a shape of the
         /// same kind with every dimension interpolated. Profiles of different kinds switch at the middle.
         /// </summary>
-        internal static StructBaseProperties din(StructBaseProperties a, StructBaseProperties b, double t, bool keepConstants, double tol)
+        internal static StructBaseProperties Interpolate(StructBaseProperties a, StructBaseProperties b, double t, bool keepConstants, double tol)
         {
             if (a == null)
                 return b;

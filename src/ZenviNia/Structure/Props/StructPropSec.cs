@@ -126,7 +126,7 @@ namespace ZenviNia.Structure.Props
                 if (bp != null)
                 {
                     if (StructProperty != null)
-                        bp.dby(StructProperty);
+                        bp.TakeConstants(StructProperty);
                     StructProperty = bp;
                 }
                 dfi = false;

@@ -350,7 +350,7 @@ namespace ZenviNia.Structure.STRAND7
                         if (sect.StructProperty == null)
                             sect.StructProperty = ag;
                         else
-                            sect.StructProperty.dby(ag);
+                            sect.StructProperty.TakeConstants(ag);
 
                         return sect;
                     }
@@ -455,7 +455,7 @@ namespace ZenviNia.Structure.STRAND7
                 if (StructProperty.Asz > 0)
                     str += EmbeddedStringTable.LookupString(7996) + StructProperty.Asz.ToString(ggBasic.ni) + EmbeddedStringTable.LookupString(14728);
                 // Shape-specific text is appended only when the shape returns a non-empty string.
-                string ok = StructProperty.__n42a0be5f7b8fe531de3052a9();
+                string ok = StructProperty.RecordShapeText();
                 if (ok != "")
                 {
                     str += ok;
