@@ -280,13 +280,13 @@ internal class St7Exporter
                 {
                     
                     double[] factors = new double[]{
-                                byb.dhf,
-                                byb.dhg,
-                                byb.dhb,
-                                byb.dhc,
-                                byb.dhd,
-                                byb.dhe,
-                                byb.dhh
+                                byb.Shear1Factor,
+                                byb.Shear2Factor,
+                                byb.AreaFactor,
+                                byb.Bending1Factor,
+                                byb.Bending2Factor,
+                                byb.TorsionFactor,
+                                byb.MassFactor
                             };
                     St7API.St7.St7SetBeamSectionFactor7(at, structElem.ID, factors);
                 }

@@ -98,7 +98,7 @@ namespace ZenviNia.Tests
             Assert.Contains("0.2", e.ToString(7.3));
             // ... with a point in any culture, and the analysis section's factors each on their own.
             ModelRoundTripTests.InCommaDecimalCulture(() => Assert.Contains("0.2", e.ToString(7.3)));
-            e.AnalysisSection = new StructPropSec.Section_Analysis { dhe = 0.25, dhh = 0.75 };
+            e.AnalysisSection = new StructPropSec.Section_Analysis { TorsionFactor = 0.25, MassFactor = 0.75 };
             Assert.Matches(@"0\.25\D+0\.75", e.ToString(7.3));
             // An axis set in CAD units reads back the same; an orientation node joined by an angle becomes one angle.
             e.Curve = new LineCurve(new Point3d(0, 0, 0), new Point3d(1000, 0, 0));
@@ -174,7 +174,7 @@ namespace ZenviNia.Tests
             s.StructProperty = i;
             model.Data.Sections.Add(s);
             Assert.Equal(1, s.mMatIndex);
-            Assert.True(s.dgc().IsClosed);
+            Assert.True(s.GetOuterProfile().IsClosed);
             // A 0.2 x 0.1 rectangle (in metres, drawn in CAD units) integrates to its area and second moments.
             STRAND7Sect drawn = new STRAND7Sect(2, "R", mat, new StructPropSec.Parameters());
             double c = GGRhino.GGRhino.mScaleToCAD;

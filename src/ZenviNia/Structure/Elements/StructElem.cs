@@ -284,7 +284,7 @@ namespace ZenviNia.Structure.Elements
             // The analysis section factors are written only for formats newer than 7.2. Older
             // files get nothing.
             if (sa != null && version > 7.2)
-                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.dhf.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhg.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhb.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhc.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhe.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhh.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
+                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.Shear1Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.Shear2Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.AreaFactor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.Bending1Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.Bending2Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.TorsionFactor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.MassFactor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
 
             return str;
         }
@@ -1132,7 +1132,7 @@ namespace ZenviNia.Structure.Elements
                     Curve tmpC = ComputedCurve;
                     if (tmpC != null)
                     {
-                        Curve c = mat.dgp(tmpC, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle);
+                        Curve c = mat.GetStartProfile(tmpC, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle);
                         if (c != null)
                             c.Transform(GGRhino.GGRhino.mXformToCAD);
                         return c;
@@ -1175,7 +1175,7 @@ namespace ZenviNia.Structure.Elements
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
                 tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
-            GeometryBase gb = mat.__n131650c50f7f051204527ec2(tmpC, bilOR.Origin + bilOR.ZAxis, 0, tol, accurate, CardinalPointRef);
+            GeometryBase gb = mat.CreateSweep(tmpC, bilOR.Origin + bilOR.ZAxis, 0, tol, accurate, CardinalPointRef);
             mat.Cap = prevCap;
             mat.Fillets = prevFill;
             if (gb == null)
@@ -1217,7 +1217,7 @@ namespace ZenviNia.Structure.Elements
                     var prevFill = mat.Fillets;
                     mat.Cap = false;
                     mat.Fillets = false;
-                    var gb = mat.__n131650c50f7f051204527ec2(c, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
+                    var gb = mat.CreateSweep(c, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
                     mat.Cap = prevCap;
                     mat.Fillets = prevFill;
                     if (gb == null)
@@ -1245,7 +1245,7 @@ namespace ZenviNia.Structure.Elements
                 }
                 else
                 {
-                    Mesh m = mat.dgd(CardinalPointRef);
+                    Mesh m = mat.GetUnitMesh(CardinalPointRef);
                     if (m == null)
                         return null;
                     if (mSectTransform.IsValid)
@@ -1686,14 +1686,14 @@ namespace ZenviNia.Structure.Elements
                 LineCurve lc2 = new LineCurve(GetAxisLine());
                 lc2.Transform(GGRhino.GGRhino.mXformToCAD);
                 Plane p = OrientationPlane();
-                if (!mat.dfg)
+                if (!mat.IsInitialised)
                     mat.initSection(true);
                 if (mat.StructProperty == null)
                     return ID;
 
                 // The profile is placed at the start of the CAD-space axis with the MID cardinal
                 // point. It is then copied to the end, so each end can be scaled on its own.
-                Curve bil = Props.StructPropSec.dgo(mat.StructProperty, lc2, lc2.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
+                Curve bil = Props.StructPropSec.PlaceProfile(mat.StructProperty, lc2, lc2.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
                 Curve bil2 = bil.DuplicateCurve();
                 bil2.Transform(Transform.Translation(lc2.PointAtEnd - lc2.PointAtStart));
                 if (ScaleZStart != 1 || ScaleZEnd != 1)
@@ -1840,7 +1840,7 @@ namespace ZenviNia.Structure.Elements
             }
             if (!IsCurve())
                 return ID;
-            if (!mat.dfr.djw)
+            if (!mat.Settings.DrawSolid)
                 return ID;
             Curve curve = ComputedCurve;
             if (curve == null)
@@ -1850,14 +1850,14 @@ namespace ZenviNia.Structure.Elements
                 AddSectionGeometry(doc, curve, tol);
                 singleMatch = true;
             }
-            else if (mat.dgc() != null)
+            else if (mat.GetOuterProfile() != null)
             {
                 int lastElem = Model.Data.Beams.Last;
-                if (!mat.dfr.djv)//dyFixedToRigid
+                if (!mat.Settings.FixedToRigid)//dyFixedToRigid
                 {
                     // Tapered elements are chained with the following IDs into one swept solid.
                     // This is skipped when mesh drawing is on.
-                    if (mat.dfr.djn && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
+                    if (mat.Settings.Tapered && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
                     {
                         StructElem se = Model.Data.Beams[++lastID];
                         while (lastID < lastElem && IsChainedWith(se))
@@ -1866,9 +1866,9 @@ namespace ZenviNia.Structure.Elements
                             se = Model.Data.Beams[++lastID];
                         }
                         se.DeleteRhinoObject(doc);
-                        if (mat.dfr.djo)//dyTaperStart
+                        if (mat.Settings.TaperStart)//dyTaperStart
                             tmpOR1 = GetEndCut(true, tol);
-                        if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)
+                        if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].Settings.TaperEnd)
                             tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
                         AddSweptChain(doc, lastID, tmpOR1, tmpOR2);
                         singleMatch = true;
@@ -1899,9 +1899,9 @@ namespace ZenviNia.Structure.Elements
                                 tLength += c.GetLength();
                             }
                             tmpEl.DeleteRhinoObject(doc);//del last
-                            if (mat.dfr.djo)//dyTaperStart
+                            if (mat.Settings.TaperStart)//dyTaperStart
                                 tmpOR1 = GetEndCut(true, tol);
-                            if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)//dyTaperEnd
+                            if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].Settings.TaperEnd)//dyTaperEnd
                                 tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
                             AddSweptCurve(doc, lastID, tmpOR1, tmpOR2);
                             singleMatch = true;
@@ -1940,7 +1940,7 @@ namespace ZenviNia.Structure.Elements
             if (mat == null)
                 return null;
             Plane bilOR = OrientationPlane();
-            return mat.dgn(cl, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol);
+            return mat.GetSweptBrep(cl, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol);
         }
                 
         private bool AddSectionGeometry(RhinoDoc doc, Curve c, double tol)
@@ -1949,14 +1949,14 @@ namespace ZenviNia.Structure.Elements
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop == null)
                 return false;
-            StructPropSec.Parameters ex = prop.dfr;
+            StructPropSec.Parameters ex = prop.Settings;
             ObjectAttributes oa = CreateAttributes(doc, ID);
             oa.LayerIndex = prop.get3DLayer(doc);
             if (!c.IsLinear())
             {
                 Plane bilOR = OrientationPlane();
                 Point3d pt = bilOR.Origin + bilOR.ZAxis;
-                GeometryBase obj = prop.__n131650c50f7f051204527ec2(c, pt, InternalRotationAngle, tol, StructureModel.DocOptions.optSimpleProfiles, CardinalPointRef);
+                GeometryBase obj = prop.CreateSweep(c, pt, InternalRotationAngle, tol, StructureModel.DocOptions.optSimpleProfiles, CardinalPointRef);
                 if (obj == null)
                     return false;
                 obj.Transform(GGRhino.GGRhino.mXformToCAD);
@@ -1981,7 +1981,7 @@ namespace ZenviNia.Structure.Elements
             GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);//Just to allow taper calculation                                                                   
             double tmp = c.GetLength();
             // The rigid end lengths at both ends are added, in CAD units, to the drawn length.
-            tmp += (ex.djs + ex.djt) * Scale;//For fixed end/rigid end offsets
+            tmp += (ex.StartExtension + ex.EndExtension) * Scale;//For fixed end/rigid end offsets
             if (tmp == 0)
                 return false;
             if (StructureModel.DocOptions.optDrawMeshElements)
@@ -2002,9 +2002,9 @@ namespace ZenviNia.Structure.Elements
             else
             {
                 EndCut OR1 = null, OR2 = null;
-                if (prop.dfr.djo)//dyTapStart                                                   
+                if (prop.Settings.TaperStart)//dyTapStart                                                   
                     OR1 = GetEndCut(true, tol);
-                if (prop.dfr.djp)//dyTaperEnd                    
+                if (prop.Settings.TaperEnd)//dyTaperEnd                    
                     OR2 = GetEndCut(false, tol);
                 SolidGuid = AddExtrusion(doc, tmp, OR1, OR2, oa, CardinalPointRef);
                 if (doc.Objects.Find(SolidGuid) == null)
@@ -2062,7 +2062,7 @@ namespace ZenviNia.Structure.Elements
             Curve section;
             StructPropSec otherSect;
             StructPropSec sect = Model.Data.Sections[PropertyNumber];
-            double startExtension = sect.dfr.djs;
+            double startExtension = sect.Settings.StartExtension;
             if (startCut != null)
                 startExtension += Math.Max(sect.StructProperty.getWidth(), sect.StructProperty.getDepth()) / Math.Atan(startCut.Angle);
             Curve path = rail.DuplicateCurve();
@@ -2078,7 +2078,7 @@ namespace ZenviNia.Structure.Elements
             StructBaseProperties props = sect.StructProperty;
             se = Model.Data.Beams[ID + 1];
             if (se.PropertyNumber == sect.ID)
-                section = sect.dgc();
+                section = sect.GetOuterProfile();
             else
             {
                 otherSect = Model.Data.Sections[se.PropertyNumber];
@@ -2109,7 +2109,7 @@ namespace ZenviNia.Structure.Elements
                     next += se.AxisVectors[1];
                 Point3d mid = BasicOpenNurbs.calcMidPoint(previous, next);
                 sect = Model.Data.Sections[se.PropertyNumber];
-                section = sect.dgc();
+                section = sect.GetOuterProfile();
                 if (se.mSectTransform.IsValid)
                     section.Transform(se.mSectTransform);
                 orientPoint = Point3d.Unset;
@@ -2125,7 +2125,7 @@ namespace ZenviNia.Structure.Elements
             }
             StructElem lastElem = Model.Data.Beams[lastID];
             sect = Model.Data.Sections[lastElem.PropertyNumber];
-            double endExtension = sect.dfr.djt;
+            double endExtension = sect.Settings.EndExtension;
             if (endCut != null)
                 endExtension += sect.StructProperty.getWidth() / Math.Atan(endCut.Angle);
             path.Extend(CurveEnd.End, endExtension, CurveExtensionStyle.Smooth);
@@ -2147,7 +2147,7 @@ namespace ZenviNia.Structure.Elements
             props = sect.StructProperty;
             otherSect = Model.Data.Sections[previousElem.PropertyNumber];
             if (sect.ID == otherSect.ID)
-                section = sect.dgc().DuplicateCurve();
+                section = sect.GetOuterProfile().DuplicateCurve();
             else
             {
                 otherProps = otherSect.StructProperty;
@@ -2197,7 +2197,7 @@ namespace ZenviNia.Structure.Elements
             if (StructureModel.DocOptions.optDrawMeshElements)//Temporary - taper not supported
             {
                 Transform tr2 = GetChangeBasisTransform(1);
-                Mesh m = Model.Data.Sections[PropertyNumber].dgd(CardinalPoint);
+                Mesh m = Model.Data.Sections[PropertyNumber].GetUnitMesh(CardinalPoint);
                 if (m == null)
                     return false;
                 if (mSectTransform.IsValid)
@@ -2219,11 +2219,11 @@ namespace ZenviNia.Structure.Elements
             Transform tr2 = GetChangeBasisTransform(1);
             if (!tr2.IsValid)
                 return null;            
-            prop.StructProperty.extrapSect2d(prop.dfr.dju);
-            csecs.Add(prop.StructProperty.extrapSect2d(prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
+            prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio);
+            csecs.Add(prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
             // The end profile uses the reciprocal ratio. With ratio 2, for example, the start is
             // extrapolated by 2 and the end by 0.5.
-            csecs.Add(prop.StructProperty.extrapSect2d(1 / prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
+            csecs.Add(prop.StructProperty.extrapSect2d(1 / prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
             csecs[0].Transform(tr2);
             Transform tr1 = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
             csecs[1].Transform(tr2 * tr1);
@@ -2234,17 +2234,17 @@ namespace ZenviNia.Structure.Elements
         }
 
         /// <summary>
-        /// Extrudes the section along the local X axis. It starts rigid-end length djs before the
-        /// origin and runs length plus djt beyond it. Mitres are set from the end-cut frames. It
+        /// Extrudes the section along the local X axis. It starts rigid-end length StartExtension before the
+        /// origin and runs length plus EndExtension beyond it. Mitres are set from the end-cut frames. It
         /// returns Guid.Empty on failure.
         /// </summary>
         internal Guid AddExtrusion(RhinoDoc doc, double length, EndCut OR1, EndCut OR2, ObjectAttributes dp1, IfcCardinalPointReference ipr)
         {
             StructPropSec mat = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
-            double oOffset = mat.dfr.djs * GGRhino.GGRhino.mScaleToCAD;
-            double oOffset2 = mat.dfr.djt * GGRhino.GGRhino.mScaleToCAD;
-            List<Curve> cc1 = mat.dgg(ipr);
+            double oOffset = mat.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
+            double oOffset2 = mat.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
+            List<Curve> cc1 = mat.GetProfileCurves(ipr);
             if (cc1 == null)
                 return Guid.Empty;
             Plane bilOr = OrientationPlane();
@@ -2288,8 +2288,8 @@ namespace ZenviNia.Structure.Elements
         {
             StructPropSec mat = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
-            double oOffset = mat.dfr.djs * GGRhino.GGRhino.mScaleToCAD;
-            double oOffset2 = mat.dfr.djt * GGRhino.GGRhino.mScaleToCAD;
+            double oOffset = mat.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
+            double oOffset2 = mat.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
             if (OR1 != null)
                 oOffset += mat.StructProperty.getWidth() / Math.Atan(OR1.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
             if (OR2 != null)
@@ -2299,7 +2299,7 @@ namespace ZenviNia.Structure.Elements
             Transform scale1 = GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);
             if (!scale1.IsValid)
                 return null;
-            Brep b = mat.dge(CardinalPoint);
+            Brep b = mat.GetUnitSolid(CardinalPoint);
             if (b == null)
                 return null;
             if (mSectTransform.IsValid)
@@ -2374,13 +2374,13 @@ namespace ZenviNia.Structure.Elements
                 StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
                 if (mat == null)
                     return false;
-                if (mat.dgc() == null)
+                if (mat.GetOuterProfile() == null)
                     return false;
-                if (mat.dfr.djv)//dyFixedToRigid
+                if (mat.Settings.FixedToRigid)//dyFixedToRigid
                     return false;
-                if (mat.dfr.djm)//dyNSM
+                if (mat.Settings.NonStructuralMass)//dyNSM
                     return false;
-                if (mat.dfr.djn == false)//dyTaper
+                if (mat.Settings.Tapered == false)//dyTaper
                     return false;
                 if (se.NodeIds[1] != seMatch.NodeIds[0])
                     return false;
@@ -2423,9 +2423,9 @@ namespace ZenviNia.Structure.Elements
                 StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
                 if (mat == null)
                     return false;
-                if (mat.dgc() == null)
+                if (mat.GetOuterProfile() == null)
                     return false;
-                if (mat.dfr.djv)//dyFixedToRigid
+                if (mat.Settings.FixedToRigid)//dyFixedToRigid
                     return false;
                 if (se.mSectTransform != seMatch.mSectTransform)
                     return false;
@@ -2543,12 +2543,12 @@ namespace ZenviNia.Structure.Elements
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop != null)
             {
-                if (prop.dgc() != null)
+                if (prop.GetOuterProfile() != null)
                 {
                     Transform scale2 = GetChangeBasisTransform(1);
                     if (!scale2.IsValid)
                         return false;
-                    Brep bRep = prop.dge(CardinalPoint);
+                    Brep bRep = prop.GetUnitSolid(CardinalPoint);
                     if (bRep == null)
                         return false;
                     bRep.Transform(scale2);
@@ -2667,7 +2667,7 @@ namespace ZenviNia.Structure.Elements
                     ggBasic.printMessage(EmbeddedStringTable.LookupString(310) + ID + EmbeddedStringTable.LookupString(742) + Name);
                     return null;
                 }
-                if(!sSect.dfg)
+                if(!sSect.IsInitialised)
                 {
                     sSect.initSection(true);
                 }
@@ -2964,18 +2964,18 @@ namespace ZenviNia.Structure.Elements
                     List<IfcProperty> lp = new List<IfcProperty>();
                     // Only factors that differ from 1 by more than 1e-6 are exported. No property
                     // set is made when none do.
-                    if(Math.Abs(sa.dhb - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1950), new IfcRatioMeasure(sa.dhb)));
-                    if(Math.Abs(sa.dhf - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1961), new IfcRatioMeasure(sa.dhf)));
-                    if (Math.Abs(sa.dhg - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1883), new IfcRatioMeasure(sa.dhg)));
-                    if (Math.Abs(sa.dhc - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1893), new IfcRatioMeasure(sa.dhc)));
-                    if (Math.Abs(sa.dhd - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1794), new IfcRatioMeasure(sa.dhd)));
-                    if (Math.Abs(sa.dhe - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1835), new IfcRatioMeasure(sa.dhe)));
+                    if(Math.Abs(sa.AreaFactor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1950), new IfcRatioMeasure(sa.AreaFactor)));
+                    if(Math.Abs(sa.Shear1Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1961), new IfcRatioMeasure(sa.Shear1Factor)));
+                    if (Math.Abs(sa.Shear2Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1883), new IfcRatioMeasure(sa.Shear2Factor)));
+                    if (Math.Abs(sa.Bending1Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1893), new IfcRatioMeasure(sa.Bending1Factor)));
+                    if (Math.Abs(sa.Bending2Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1794), new IfcRatioMeasure(sa.Bending2Factor)));
+                    if (Math.Abs(sa.TorsionFactor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1835), new IfcRatioMeasure(sa.TorsionFactor)));
                     if (lp.Count > 0)
                         new IfcPropertySet(cm, EmbeddedStringTable.LookupString(1846), lp);
                 }

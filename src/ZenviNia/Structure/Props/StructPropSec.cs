@@ -9,7 +9,7 @@ namespace ZenviNia.Structure.Props
 {
     /// <summary>
     /// Beam section property: the section constants and profile shape (StructProperty), how the
-    /// profile sits on the member axis (IP) and how members of this section are drawn (dfr).
+    /// profile sits on the member axis (IP) and how members of this section are drawn (Settings).
     /// Profile geometry is built in model units: a profile lies in the plane across the member,
     /// local y across and z up, and members run along local x.
     /// </summary>
@@ -23,9 +23,9 @@ namespace ZenviNia.Structure.Props
 
         /// <summary>
         /// Settings a section is allocated with: the id wanted, the tolerance for reading a profile
-        /// from geometry, and how members of the section are drawn (djw draw solids, djv fixed to
-        /// rigid, djn tapered with djo/djp tapering start/end and dju the taper ratio, djm
-        /// non-structural mass only, djs/djt extension before the start and after the end).
+        /// from geometry, and how members of the section are drawn (as solids, fixed to rigid,
+        /// tapered at the start and/or end by the taper ratio, as non-structural mass only,
+        /// extended before the start and after the end).
         /// </summary>
         [Serializable]
         public class Parameters
@@ -36,33 +36,32 @@ namespace ZenviNia.Structure.Props
             public string Catalogue;
             public Color Color = Color.Empty;
             public PlateType Plate = PlateType.Membrane;
-            internal bool djw = true, djv, djn, djo, djp, djm;
-            internal double djs, djt, dju = 1;
+            internal bool DrawSolid = true, FixedToRigid, Tapered, TaperStart, TaperEnd, NonStructuralMass;
+            internal double StartExtension, EndExtension, TaperRatio = 1;
             public Parameters() { }
             public Parameters(int userProID, TYPE type, string catalogue, bool drawSolid, double startExtension, double endExtension, Color color, PlateType plate, bool fixedToRigid)
             {
                 UserProID = userProID;
                 Type = type;
                 Catalogue = catalogue;
-                djw = drawSolid;
-                djs = startExtension;
-                djt = endExtension;
+                DrawSolid = drawSolid;
+                StartExtension = startExtension;
+                EndExtension = endExtension;
                 Color = color;
                 Plate = plate;
-                djv = fixedToRigid;
+                FixedToRigid = fixedToRigid;
             }
             internal Parameters Duplicate() { return (Parameters)MemberwiseClone(); }
         }
 
         /// <summary>
         /// Factors applied to the section constants of one member in the analysis (1 = as the
-        /// section has it): dhb area, dhc and dhd second moments, dhe torsion, dhf and dhg shear
-        /// areas, dhh mass.
+        /// section has it): area, second moments, torsion, shear areas and mass.
         /// </summary>
         [Serializable]
         public class Section_Analysis
         {
-            internal double dhb = 1, dhc = 1, dhd = 1, dhe = 1, dhf = 1, dhg = 1, dhh = 1;
+            internal double AreaFactor = 1, Bending1Factor = 1, Bending2Factor = 1, TorsionFactor = 1, Shear1Factor = 1, Shear2Factor = 1, MassFactor = 1;
         }
 
         /// <summary>Section constants and profile shape.</summary>
@@ -80,11 +79,11 @@ namespace ZenviNia.Structure.Props
         /// <summary>Drawn profiles keep their root fillets.</summary>
         public bool Fillets = true;
         /// <summary>Drawing settings.</summary>
-        internal Parameters dfr = new Parameters();
+        internal Parameters Settings = new Parameters();
         /// <summary>The profile has been set up from the definition (initSection ran).</summary>
-        internal bool dfg;
+        internal bool IsInitialised;
         /// <summary>The profile is to be read from the definition text rather than from dimensions.</summary>
-        internal bool dfi;
+        internal bool FromDefinition;
 
         public StructPropSec() { }
         internal StructPropSec(int id) : base(id) { }
@@ -93,7 +92,7 @@ namespace ZenviNia.Structure.Props
         {
             if (prms != null)
             {
-                dfr = prms.Duplicate();
+                Settings = prms.Duplicate();
                 if (prms.Color != Color.Empty)
                     mColor = prms.Color;
             }
@@ -109,9 +108,9 @@ namespace ZenviNia.Structure.Props
             m_integrated = other.m_integrated;
             Cap = other.Cap;
             Fillets = other.Fillets;
-            dfr = other.dfr.Duplicate();
-            dfg = other.dfg;
-            dfi = other.dfi;
+            Settings = other.Settings.Duplicate();
+            IsInitialised = other.IsInitialised;
+            FromDefinition = other.FromDefinition;
         }
 
         /// <summary>
@@ -120,7 +119,7 @@ namespace ZenviNia.Structure.Props
         /// </summary>
         internal void initSection(bool force)
         {
-            if ((dfi || (force && StructProperty == null)) && !string.IsNullOrEmpty(Def))
+            if ((FromDefinition || (force && StructProperty == null)) && !string.IsNullOrEmpty(Def))
             {
                 StructBaseProperties bp = StructBaseProperties.Parse(Def);
                 if (bp != null)
@@ -129,9 +128,9 @@ namespace ZenviNia.Structure.Props
                         bp.TakeConstants(StructProperty);
                     StructProperty = bp;
                 }
-                dfi = false;
+                FromDefinition = false;
             }
-            dfg = true;
+            IsInitialised = true;
         }
 
         /// <summary>Takes a profile and names the section after it. False without a profile.</summary>
@@ -152,7 +151,7 @@ namespace ZenviNia.Structure.Props
                 if (string.IsNullOrEmpty(mName))
                     mName = profile.Title;
             }
-            dfg = true;
+            IsInitialised = true;
             return true;
         }
 
@@ -216,7 +215,7 @@ namespace ZenviNia.Structure.Props
                 return false;
             StructProperty = prop;
             m_integrated = true;
-            dfg = true;
+            IsInitialised = true;
             return true;
         }
         private static List<Point3d> SamplePoints(Curve c)
@@ -239,16 +238,16 @@ namespace ZenviNia.Structure.Props
 
         #region Profile geometry
         /// <summary>Insertion point a cardinal point stands for; an unset one takes the section's own.</summary>
-        internal InsertPoint ToInsertPoint(IfcCardinalPointReference cpr)
+        internal InsertPoint ToInsertPoint(IfcCardinalPointReference cardinalPoint)
         {
             InsertPoint ip;
-            if (Enum.TryParse(cpr.ToString(), true, out ip) && ip != InsertPoint.DEFAULT && Enum.IsDefined(typeof(InsertPoint), ip))
+            if (Enum.TryParse(cardinalPoint.ToString(), true, out ip) && ip != InsertPoint.DEFAULT && Enum.IsDefined(typeof(InsertPoint), ip))
                 return ip;
             return IP;
         }
 
         /// <summary>Outer profile in the plane across the member (world YZ), null without a shape.</summary>
-        internal Curve dgc()
+        internal Curve GetOuterProfile()
         {
             if (StructProperty == null)
                 return null;
@@ -256,18 +255,18 @@ namespace ZenviNia.Structure.Props
         }
 
         /// <summary>Profile outlines in the plane across the member (world YZ): the outer one first, then the holes.</summary>
-        internal List<Curve> dgg(IfcCardinalPointReference cpr)
+        internal List<Curve> GetProfileCurves(IfcCardinalPointReference cardinalPoint)
         {
-            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cardinalPoint));
             if (loops == null)
                 return null;
             return loops.Select(l => (Curve)StructBaseProperties.LoopCurve(l, q => new Point3d(0, q.X, q.Y), true)).ToList();
         }
 
         /// <summary>Mesh of the member surface over a unit length along x: side faces of every outline.</summary>
-        internal Mesh dgd(IfcCardinalPointReference cpr)
+        internal Mesh GetUnitMesh(IfcCardinalPointReference cardinalPoint)
         {
-            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cardinalPoint));
             if (loops == null)
                 return null;
             Mesh m = new Mesh();
@@ -290,9 +289,9 @@ namespace ZenviNia.Structure.Props
         }
 
         /// <summary>Solid of the member over a unit length along x, closed at its ends.</summary>
-        internal Brep dge(IfcCardinalPointReference cpr)
+        internal Brep GetUnitSolid(IfcCardinalPointReference cardinalPoint)
         {
-            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cardinalPoint));
             if (loops == null)
                 return null;
             Curve c0 = StructBaseProperties.LoopCurve(loops[0], q => new Point3d(0, q.X, q.Y), true);
@@ -323,12 +322,12 @@ namespace ZenviNia.Structure.Props
             return new Plane(o, x, y);
         }
         /// <summary>Outer profile of p placed on the curve at parameter t, as a closed polyline.</summary>
-        internal static GeometryBase dgo(StructBaseProperties p, Curve c, double t, Point3d orient, double angle, IfcCardinalPointReference cpr, bool closed, bool outerOnly)
+        internal static GeometryBase PlaceProfile(StructBaseProperties p, Curve c, double t, Point3d orient, double angle, IfcCardinalPointReference cardinalPoint, bool closed, bool outerOnly)
         {
             if (p == null || c == null)
                 return null;
             InsertPoint ip;
-            if (!Enum.TryParse(cpr.ToString(), true, out ip) || !Enum.IsDefined(typeof(InsertPoint), ip))
+            if (!Enum.TryParse(cardinalPoint.ToString(), true, out ip) || !Enum.IsDefined(typeof(InsertPoint), ip))
                 ip = InsertPoint.MID;
             List<List<Point2d>> loops = p.PlacedLoops(ip);
             if (loops == null)
@@ -337,26 +336,26 @@ namespace ZenviNia.Structure.Props
             return StructBaseProperties.LoopCurve(loops[0], q => f.Origin + q.X * f.YAxis + q.Y * f.ZAxis, closed);
         }
         /// <summary>Outer profile at the start of the curve.</summary>
-        internal Curve dgp(Curve c, Point3d orient, double angle)
+        internal Curve GetStartProfile(Curve c, Point3d orient, double angle)
         {
             if (c == null)
                 return null;
-            return dgo(StructProperty, c, c.Domain.Min, orient, angle, default(IfcCardinalPointReference), true, true) as Curve;
+            return PlaceProfile(StructProperty, c, c.Domain.Min, orient, angle, default(IfcCardinalPointReference), true, true) as Curve;
         }
         /// <summary>Solid swept along the curve, closed at its ends when Cap is set.</summary>
-        internal Brep dgn(Curve cl, Point3d orient, double angle, double tol)
+        internal Brep GetSweptBrep(Curve cl, Point3d orient, double angle, double tol)
         {
-            return __n131650c50f7f051204527ec2(cl, orient, angle, tol, true, default(IfcCardinalPointReference)) as Brep;
+            return CreateSweep(cl, orient, angle, tol, true, default(IfcCardinalPointReference)) as Brep;
         }
         /// <summary>
         /// Solid swept along the curve: the outer profile is placed at the ends (and at 16 points
         /// between on a curved axis) and lofted through.
         /// </summary>
-        internal GeometryBase __n131650c50f7f051204527ec2(Curve c, Point3d orient, double angle, double tol, bool accurate, IfcCardinalPointReference cpr)
+        internal GeometryBase CreateSweep(Curve c, Point3d orient, double angle, double tol, bool accurate, IfcCardinalPointReference cardinalPoint)
         {
             if (c == null)
                 return null;
-            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cpr));
+            List<List<Point2d>> loops = StructProperty?.PlacedLoops(ToInsertPoint(cardinalPoint));
             if (loops == null)
                 return null;
             int n = c.IsLinear(tol) ? 1 : 16;

@@ -144,7 +144,7 @@ namespace ZenviNia.Structure.STRAND7
                         // remainder becomes the shape type.
                         string strShapeType = str.Substring(0, i);
                         sect.Def = EmbeddedStringTable.LookupString(11912) + strShapeType + EmbeddedStringTable.LookupString(11917) + str;
-                        sect.dfi = true;
+                        sect.FromDefinition = true;
                         rectangularOrSteel = false;
                     }
                     {
@@ -223,7 +223,7 @@ namespace ZenviNia.Structure.STRAND7
                                     // The shape now comes from explicit dimensions, so the
                                     // name-derived flag is cleared before the section is
                                     // initialised.
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(11786), true) == 0)
@@ -241,7 +241,7 @@ namespace ZenviNia.Structure.STRAND7
                                             twl1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     sect.StructProperty = new StructChannelProperties(sect.Name, wf, D, twl1, tf1);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(11783), true) == 0)
@@ -259,7 +259,7 @@ namespace ZenviNia.Structure.STRAND7
                                             twl1 = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     sect.StructProperty = new StructAngleProperties(sect.Name, wf, hw, twl1, tf1);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(11801), true) == 0)
@@ -273,7 +273,7 @@ namespace ZenviNia.Structure.STRAND7
                                             t = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     sect.StructProperty = new StructCHSProperties(sect.Name, d, t);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(11819), true) == 0)
@@ -291,7 +291,7 @@ namespace ZenviNia.Structure.STRAND7
                                             ttop = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     sect.StructProperty = new StructRHSProperties(sect.Name, d, b, ttop, th);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(11834), true) == 0)
@@ -305,7 +305,7 @@ namespace ZenviNia.Structure.STRAND7
                                             wf = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     sect.StructProperty = new StructRectProperties(sect.Name, td, wf);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(11830), true) == 0)
@@ -317,7 +317,7 @@ namespace ZenviNia.Structure.STRAND7
                                             d = double.Parse(list[++j], ggBasic.ni) * uscale;
                                     }
                                     sect.StructProperty = new StructCircProperties(sect.Name, d);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                                 else if (string.Compare(str, EmbeddedStringTable.LookupString(12252), true) == 0)
@@ -340,7 +340,7 @@ namespace ZenviNia.Structure.STRAND7
                                     // tf2 is passed twice and tf1 once. The argument order is what
                                     // the constructor receives.
                                     sect.StructProperty = new StructTapTeeProperties(sect.Name, d1, t, tf2, tf2, tf1);
-                                    sect.dfi = false;
+                                    sect.FromDefinition = false;
                                     sect.initSection(false);
                                 }
                             }
