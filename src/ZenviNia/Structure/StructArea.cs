@@ -65,7 +65,7 @@ namespace ZenviNia.Structure
             Brep b = bs[0];
             Props.Struct2DProp prop = Model.Data.Props2d[cgg];
             if (prop != null && prop.mThickness > 0)
-                b = Elements.aw.apd(b, prop.mThickness, tol) ?? b;
+                b = Elements.PlateSolid.Thicken(b, prop.mThickness, tol) ?? b;
             b.Transform(GGRhino.GGRhino.mXformToCAD);
             doc.Objects.AddBrep(b, DrawAttributes(doc, StructureModel.Layers.cpy));
             return mID;

@@ -60,7 +60,7 @@ namespace ZenviNia.Structure.Elements
     }
 
     /// <summary>Member frame built from its end points.</summary>
-    internal static class ci
+    internal static class MemberFrame
     {
         /// <summary>
         /// Frame of a member from start to end: x along the member, z towards the local offset or
@@ -68,7 +68,7 @@ namespace ZenviNia.Structure.Elements
         /// tolerance of Z), y = z x x; then turned by angle degrees about x. cosTol is the cosine
         /// above which two directions count as parallel.
         /// </summary>
-        internal static Plane ber(Point3d start, Point3d end, Point3d orient, Vector3d localOffset, double angle, double cosTol)
+        internal static Plane FromEndPoints(Point3d start, Point3d end, Point3d orient, Vector3d localOffset, double angle, double cosTol)
         {
             Vector3d x = end - start;
             if (!x.Unitize())
@@ -93,14 +93,14 @@ namespace ZenviNia.Structure.Elements
     }
 
     /// <summary>Solid of a plate.</summary>
-    internal static class aw
+    internal static class PlateSolid
     {
         /// <summary>
         /// Thickens a planar face into a solid of the given thickness, half on either side of the
         /// face: its boundary is moved both ways along the normal and lofted, and the ends capped.
         /// Null when the face has no closed planar boundary.
         /// </summary>
-        internal static Brep apd(Brep face, double thickness, double tol)
+        internal static Brep Thicken(Brep face, double thickness, double tol)
         {
             if (face == null || thickness <= 0)
                 return null;

@@ -908,7 +908,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Plane GetPlaneFromPoints(Point3d start, Point3d end, Point3d opt)
         {
-            return ci.ber(start, end, opt, localOffset, InternalRotationAngle, ParallelCosTolerance);
+            return MemberFrame.FromEndPoints(start, end, opt, localOffset, InternalRotationAngle, ParallelCosTolerance);
         }
         /// <summary>
         /// Local frame of the element. For plates: origin at the GetMidPoint result, normal from
@@ -1822,7 +1822,7 @@ namespace ZenviNia.Structure.Elements
                 if (b != null)
                 {
                     if (th > 0)
-                        b = aw.apd(b, th, tol);
+                        b = PlateSolid.Thicken(b, th, tol);
                     b.Transform(GGRhino.GGRhino.mXformToCAD);
                     SolidGuid = doc.Objects.AddBrep(b, oa);
                     RhinoObject ro = doc.Objects.Find(Guid);
