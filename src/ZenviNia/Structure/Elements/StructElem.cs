@@ -80,10 +80,10 @@ namespace ZenviNia.Structure.Elements
         {
             internal Plane Frame;
             internal double Angle;
-            internal EndCut(Plane p, double a)
+            internal EndCut(Plane frame, double angle)
             {
-                Frame = p;
-                Angle = a;
+                Frame = frame;
+                Angle = angle;
             }
         }
 
@@ -388,18 +388,18 @@ namespace ZenviNia.Structure.Elements
         /// <summary>
         /// A two-node array makes a CURVE element. Any other length makes an AREA element.
         /// </summary>
-        internal StructElem(int a, int b, int c, int d) : this(a, b, new int[] { c, d }) { }
-        internal StructElem(int a, int b, int[] c) : base(a)
+        internal StructElem(int id, int propId, int node1, int node2) : this(id, propId, new int[] { node1, node2 }) { }
+        internal StructElem(int id, int propId, int[] nodeIds) : base(id)
         {
-            PropertyNumber = b;
-            NodeIds = c;
-            ElemKind = (c.Length == 2 ? ELEMTYPE.CURVE : ELEMTYPE.AREA);
+            PropertyNumber = propId;
+            NodeIds = nodeIds;
+            ElemKind = (nodeIds.Length == 2 ? ELEMTYPE.CURVE : ELEMTYPE.AREA);
         }
 
         /// <summary>
         /// Uses negative node IDs so it never matches a real node.
         /// </summary>
-        internal static StructElem CreateDummy(int a) { return new StructElem(a, 1, -1, -2); }
+        internal static StructElem CreateDummy(int id) { return new StructElem(id, 1, -1, -2); }
 
         /// <summary>
         /// An explicit axis curve. When set, it takes precedence over node positions in
@@ -695,17 +695,17 @@ namespace ZenviNia.Structure.Elements
             if (!zAxisRef.IsValid)
                 return true;
             Plane p = OrientationPlane();
-            Vector3d temp3 = zAxisRef;
-            temp3.Unitize();
+            Vector3d dir = zAxisRef;
+            dir.Unitize();
             if (IsArea())
             {
-                InternalRotationAngle = BasicOpenNurbs.calcAngleBetweenVectors(p.ZAxis, p.XAxis, temp3) * 180 / Math.PI + rot;
+                InternalRotationAngle = BasicOpenNurbs.calcAngleBetweenVectors(p.ZAxis, p.XAxis, dir) * 180 / Math.PI + rot;
                 return true;
             }
             if (IsCurve())
             {
                 Curve curve = ComputedCurve;
-                RotateToPoint(curve.PointAtStart + temp3, rot);
+                RotateToPoint(curve.PointAtStart + dir, rot);
                 return true;
             }
             return false;
@@ -717,21 +717,21 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Plane GetNodePlane(bool face)
         {
-            Plane inverse = Plane.Unset;
+            Plane unset = Plane.Unset;
             if (!IsArea())
-                return inverse;
-            Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
+                return unset;
+            Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
             StructNode n1 = Model.Data.Nodes[NodeIds[0]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[1]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p2 = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[2]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p3 = n1.Point;
 
             Point3d p4 = p;
@@ -781,7 +781,7 @@ namespace ZenviNia.Structure.Elements
             Vector3d zAxis = Vector3d.CrossProduct(v1, v2);
             zAxis.Unitize();
             Point3d insertionPoint = GetMidPoint();
-            if (mat.mGlobalAxes)
+            if (prop.mGlobalAxes)
             {
                 // The test uses the threshold from Model.CosOneDegree, so a plate whose normal
                 // nearly lines up with global X takes its in-plane X from Z × normal.
@@ -811,20 +811,20 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Plane GetBasePlane()
         {
-            Plane inverse = Plane.Unset;
+            Plane unset = Plane.Unset;
             if (!IsArea())
-                return inverse;
+                return unset;
             StructNode n1 = Model.Data.Nodes[NodeIds[0]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[1]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p2 = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[2]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p3 = n1.Point;
             Point3d p4 = p;
             bool isQuad = (NodeIds.GetUpperBound(0) > 2 && ((NodeCount == 0) || NodeCount > 3));
@@ -906,9 +906,9 @@ namespace ZenviNia.Structure.Elements
         /// Every member plane goes through this call so that the local offset, the rotation and the
         /// parallel tolerance are applied the same way.
         /// </summary>
-        internal Plane GetPlaneFromPoints(Point3d start, Point3d end, Point3d opt)
+        internal Plane GetPlaneFromPoints(Point3d start, Point3d end, Point3d orient)
         {
-            return MemberFrame.FromEndPoints(start, end, opt, localOffset, InternalRotationAngle, ParallelCosTolerance);
+            return MemberFrame.FromEndPoints(start, end, orient, localOffset, InternalRotationAngle, ParallelCosTolerance);
         }
         /// <summary>
         /// Local frame of the element. For plates: origin at the GetMidPoint result, normal from
@@ -920,19 +920,19 @@ namespace ZenviNia.Structure.Elements
         {
             if (IsArea())
             {
-                Plane inverse = Plane.Unset;
-                Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
+                Plane unset = Plane.Unset;
+                Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
                 StructNode n1 = Model.Data.Nodes[NodeIds[0]];
                 if (n1 == null)
-                    return inverse;
+                    return unset;
                 Point3d p = n1.Point;
                 n1 = Model.Data.Nodes[NodeIds[1]];
                 if (n1 == null)
-                    return inverse;
+                    return unset;
                 Point3d p2 = n1.Point;
                 n1 = Model.Data.Nodes[NodeIds[2]];
                 if (n1 == null)
-                    return inverse;
+                    return unset;
                 Point3d p3 = n1.Point;
 
                 Point3d p4 = p;
@@ -980,7 +980,7 @@ namespace ZenviNia.Structure.Elements
                 Point3d insertionPoint = GetMidPoint();
                 // A missing property or a cleared flag means the in-plane X axis follows the first
                 // edge, from node 0 to node 1.
-                if (mat == null || !mat.mGlobalAxes)
+                if (prop == null || !prop.mGlobalAxes)
                 {
                     Vector3d xAxis = p2 - p;
                     xAxis.Unitize();
@@ -1041,7 +1041,7 @@ namespace ZenviNia.Structure.Elements
         }
 
         /// <summary>
-        /// Straight axis in analysis units. Offsets are added in world axes when Enabled is set,
+        /// Straight axis in analysis units. Offsets are added in world axes when GlobalOffsets is set,
         /// and in the element's local axes otherwise. The result is then turned by
         /// InternalRotationAngle.
         /// </summary>
@@ -1076,7 +1076,7 @@ namespace ZenviNia.Structure.Elements
             Point3d sP2 = sP, eP2 = eP;
             if (AxisVectors != null)
             {
-                if (Enabled)//Global
+                if (GlobalOffsets)//Global
                 {
                     Vector3d vect = AxisVectors[0];
                     if (vect != Vector3d.Unset)
@@ -1125,14 +1125,14 @@ namespace ZenviNia.Structure.Elements
             Transform tr = GetChangeBasisTransform(1);
             if (tr.IsValid)
             {
-                StructPropSec mat = Model.Data.Sections[PropertyNumber];
-                if (mat != null)
+                StructPropSec sec = Model.Data.Sections[PropertyNumber];
+                if (sec != null)
                 {
-                    Plane bilOR = OrientationPlane();
-                    Curve tmpC = ComputedCurve;
-                    if (tmpC != null)
+                    Plane frame = OrientationPlane();
+                    Curve axis = ComputedCurve;
+                    if (axis != null)
                     {
-                        Curve c = mat.GetStartProfile(tmpC, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle);
+                        Curve c = sec.GetStartProfile(axis, frame.Origin + frame.ZAxis, InternalRotationAngle);
                         if (c != null)
                             c.Transform(GGRhino.GGRhino.mXformToCAD);
                         return c;
@@ -1157,17 +1157,17 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         protected virtual Brep getBrepWorker(bool accurate)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat == null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec == null)
                 return null;
-            Curve tmpC = ComputedCurve;
-            Plane bilOR = OrientationPlane();
-            bool prevCap = mat.Cap;
-            bool prevFill = mat.Fillets;
+            Curve axis = ComputedCurve;
+            Plane frame = OrientationPlane();
+            bool prevCap = sec.Cap;
+            bool prevFill = sec.Fillets;
             if (!accurate)
             {
-                mat.Cap = false;
-                mat.Fillets = false;
+                sec.Cap = false;
+                sec.Fillets = false;
             }
             // The document tolerance is converted to analysis units. Without an open document,
             // 1e-5 is used.
@@ -1175,9 +1175,9 @@ namespace ZenviNia.Structure.Elements
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
                 tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
-            GeometryBase gb = mat.CreateSweep(tmpC, bilOR.Origin + bilOR.ZAxis, 0, tol, accurate, CardinalPointRef);
-            mat.Cap = prevCap;
-            mat.Fillets = prevFill;
+            GeometryBase gb = sec.CreateSweep(axis, frame.Origin + frame.ZAxis, 0, tol, accurate, CardinalPointRef);
+            sec.Cap = prevCap;
+            sec.Fillets = prevFill;
             if (gb == null)
                 return null;
             if (mSectTransform.IsValid)
@@ -1198,14 +1198,14 @@ namespace ZenviNia.Structure.Elements
         {
             try
             {
-                Transform scale = GetChangeBasisTransform(1);
-                if (!scale.IsValid)
+                Transform toFrame = GetChangeBasisTransform(1);
+                if (!toFrame.IsValid)
                     return null;
                 Curve c = ComputedCurve;
-                StructPropSec mat = Model.Data.Sections[PropertyNumber];
-                if (mat == null)
+                StructPropSec sec = Model.Data.Sections[PropertyNumber];
+                if (sec == null)
                     return null;
-                Plane bilOR = OrientationPlane();
+                Plane frame = OrientationPlane();
                 double tol = 0.0001;
                 RhinoDoc doc = RhinoDoc.ActiveDoc;
                 if (doc != null)
@@ -1213,13 +1213,13 @@ namespace ZenviNia.Structure.Elements
 
                 if (!c.IsLinear(tol))
                 {
-                    var prevCap = mat.Cap;
-                    var prevFill = mat.Fillets;
-                    mat.Cap = false;
-                    mat.Fillets = false;
-                    var gb = mat.CreateSweep(c, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
-                    mat.Cap = prevCap;
-                    mat.Fillets = prevFill;
+                    var prevCap = sec.Cap;
+                    var prevFill = sec.Fillets;
+                    sec.Cap = false;
+                    sec.Fillets = false;
+                    var gb = sec.CreateSweep(c, frame.Origin + frame.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
+                    sec.Cap = prevCap;
+                    sec.Fillets = prevFill;
                     if (gb == null)
                         return null;
                     if (mSectTransform.IsValid)
@@ -1235,25 +1235,25 @@ namespace ZenviNia.Structure.Elements
                         Mesh[] m = Mesh.CreateFromBrep(br, mp);
                         if (m != null && m.Length > 0)
                         {
-                            Mesh mret = m[0];
+                            Mesh merged = m[0];
                             for (int i = 1; i < m.Length; i++)
-                                mret.Append(m[i]);
-                            return mret;
+                                merged.Append(m[i]);
+                            return merged;
                         }
                     }
                     return null;
                 }
                 else
                 {
-                    Mesh m = mat.GetUnitMesh(CardinalPointRef);
+                    Mesh m = sec.GetUnitMesh(CardinalPointRef);
                     if (m == null)
                         return null;
                     if (mSectTransform.IsValid)
                         m.Transform(mSectTransform);
-                    double tmp = c.GetLength();
-                    Transform vectStretch = Transform.Scale(Plane.WorldXY, tmp, 1, 1);
-                    m.Transform(vectStretch);
-                    m.Transform(scale);
+                    double length = c.GetLength();
+                    Transform stretch = Transform.Scale(Plane.WorldXY, length, 1, 1);
+                    m.Transform(stretch);
+                    m.Transform(toFrame);
                     return m;
                 }
             }
@@ -1295,11 +1295,11 @@ namespace ZenviNia.Structure.Elements
         internal enum NodeSide { Start, End, Both }
         /// <summary>
         /// Walks collinear neighbours that share the property. Each step goes out through the far
-        /// end only, and stops at any end that is released. jID gives the side to search; fwd
+        /// end only, and stops at any end that is released. side says which ends to search; fwd
         /// decides whether finds are prepended or appended, so the list stays ordered along the
         /// member.
         /// </summary>
-        private List<StructElem> GetChainedElements(NodeSide jID, bool fwd)
+        private List<StructElem> GetChainedElements(NodeSide side, bool fwd)
         {
             if (IsArea() || IsVolume())
                 return new List<StructElem>();
@@ -1313,9 +1313,9 @@ namespace ZenviNia.Structure.Elements
             StructNode nodeA = Model.Data.Nodes[NodeIds[0]];
             StructNode nodeB = Model.Data.Nodes[NodeIds[1]];
             Plane p = OrientationPlane();
-            if (jID == NodeSide.Both)
+            if (side == NodeSide.Both)
                 ret.Add(this);
-            if (jID != NodeSide.Start)
+            if (side != NodeSide.Start)
             {
                 bool hasRel = false;
                 if (Releases != null)
@@ -1355,7 +1355,7 @@ namespace ZenviNia.Structure.Elements
                                                 // section orientation.
                                                 if (v.IsParallelTo(p2.ZAxis, Math.PI / 1800.0) == 1)
                                                 {
-                                                    if (jID == NodeSide.Both || !fwd)
+                                                    if (side == NodeSide.Both || !fwd)
                                                     {
                                                         ret.Add(el);
                                                         // The recursion searches from the neighbour's far
@@ -1379,7 +1379,7 @@ namespace ZenviNia.Structure.Elements
                     }
                 }
             }
-            if (jID != NodeSide.End)
+            if (side != NodeSide.End)
             {
                 bool hasRel = false;
                 if (Releases != null)

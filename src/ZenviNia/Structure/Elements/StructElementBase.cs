@@ -39,7 +39,7 @@ namespace ZenviNia.Structure.Elements
         internal int OrientNodeIndex;
         /// <summary>Orient Node ID index</summary>
         public virtual int OrientNode { get { return OrientNodeIndex; } set { OrientNodeIndex = value; if (this is StructElem) (this as StructElem).AlignRotation(); } }
-        internal bool Enabled = true;
+        internal bool GlobalOffsets = true;
         /// <summary>Constructor</summary>
         public StructElementBase()
         { NodeIds = new int[] { -1, -2 }; }
