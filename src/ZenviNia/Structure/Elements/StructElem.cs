@@ -1678,24 +1678,24 @@ namespace ZenviNia.Structure.Elements
         {
             if (IsQuadratic)
                 return ID;
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat == null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec == null)
                 return ID;
             if (IsSectionExplicit)//Force Finite Element as STRAND7 does strange things
             {
-                LineCurve lc2 = new LineCurve(GetAxisLine());
-                lc2.Transform(GGRhino.GGRhino.mXformToCAD);
+                LineCurve axis = new LineCurve(GetAxisLine());
+                axis.Transform(GGRhino.GGRhino.mXformToCAD);
                 Plane p = OrientationPlane();
-                if (!mat.IsInitialised)
-                    mat.initSection(true);
-                if (mat.StructProperty == null)
+                if (!sec.IsInitialised)
+                    sec.initSection(true);
+                if (sec.StructProperty == null)
                     return ID;
 
                 // The profile is placed at the start of the CAD-space axis with the MID cardinal
                 // point. It is then copied to the end, so each end can be scaled on its own.
-                Curve bil = Props.StructPropSec.PlaceProfile(mat.StructProperty, lc2, lc2.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
-                Curve bil2 = bil.DuplicateCurve();
-                bil2.Transform(Transform.Translation(lc2.PointAtEnd - lc2.PointAtStart));
+                Curve startProfile = Props.StructPropSec.PlaceProfile(sec.StructProperty, axis, axis.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
+                Curve endProfile = startProfile.DuplicateCurve();
+                endProfile.Transform(Transform.Translation(axis.PointAtEnd - axis.PointAtStart));
                 if (ScaleZStart != 1 || ScaleZEnd != 1)
                 {
                     // Scaling keeps the section edge chosen by the justification fixed. Top scales
@@ -1703,24 +1703,24 @@ namespace ZenviNia.Structure.Elements
                     // half the depth.
                     if (JustifyZ == Justify.Top)
                     {
-                        bil.Transform(Transform.Scale(p, 1, 1, ScaleZStart));
-                        bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
+                        startProfile.Transform(Transform.Scale(p, 1, 1, ScaleZStart));
+                        endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
                     }
                     else
                     {
                         Vector3d v = p.ZAxis;
                         v.Unitize();
-                        v = v * (mat.StructProperty.getDepth() / 2);
+                        v = v * (sec.StructProperty.getDepth() / 2);
                         if (JustifyZ == Justify.Mid)
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd + v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd + v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
 
                         }
                         else
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd - v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd - v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
                         }
                     }
                 }
@@ -1728,30 +1728,30 @@ namespace ZenviNia.Structure.Elements
                 {
                     if (JustifyY == Justify.Top)
                     {
-                        bil.Transform(Transform.Scale(p, 1, ScaleYStart, 1));
-                        bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
+                        startProfile.Transform(Transform.Scale(p, 1, ScaleYStart, 1));
+                        endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
                     }
                     else
                     {
                         Vector3d v = p.YAxis;
                         v.Unitize();
-                        v = v * (mat.StructProperty.getWidth() / 2);
+                        v = v * (sec.StructProperty.getWidth() / 2);
                         if (JustifyY == Justify.Mid)
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd + v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd + v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
 
                         }
                         else
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd - v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd - v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
                         }
                     }
                 }
                 // The two scaled end profiles are lofted. Any open ends are capped when possible,
                 // otherwise the open loft is added.
-                Brep[] bReps = Brep.CreateFromLoft(new Curve[] { bil, bil2 },Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
+                Brep[] bReps = Brep.CreateFromLoft(new Curve[] { startProfile, endProfile },Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
                 if (bReps != null)
                 {
                     if (bReps.Length > 0)
@@ -1760,7 +1760,7 @@ namespace ZenviNia.Structure.Elements
                         if (b == null)
                             b = bReps[0];
                         ObjectAttributes oa = CreateAttributes(doc, ID);
-                        oa.LayerIndex = mat.get3DLayer(doc);
+                        oa.LayerIndex = sec.get3DLayer(doc);
                         SolidGuid = doc.Objects.AddBrep(b, oa);
                         RhinoObject ro = doc.Objects.Find(Guid);
                         if (ro != null)
@@ -1776,7 +1776,7 @@ namespace ZenviNia.Structure.Elements
             }
             if (m_dummy && !StructureModel.DocOptions.optDrawDummy)
                 return ID;
-            EndCut tmpOR1 = null, tmpOR2 = null;
+            EndCut startCut = null, endCut = null;
             int lastID = ID;
             bool singleMatch = false;
             // The old solid is removed before the dummy check that follows, so hiding dummies also
@@ -1840,7 +1840,7 @@ namespace ZenviNia.Structure.Elements
             }
             if (!IsCurve())
                 return ID;
-            if (!mat.Settings.DrawSolid)
+            if (!sec.Settings.DrawSolid)
                 return ID;
             Curve curve = ComputedCurve;
             if (curve == null)
@@ -1850,14 +1850,14 @@ namespace ZenviNia.Structure.Elements
                 AddSectionGeometry(doc, curve, tol);
                 singleMatch = true;
             }
-            else if (mat.GetOuterProfile() != null)
+            else if (sec.GetOuterProfile() != null)
             {
                 int lastElem = Model.Data.Beams.Last;
-                if (!mat.Settings.FixedToRigid)//dyFixedToRigid
+                if (!sec.Settings.FixedToRigid)//dyFixedToRigid
                 {
                     // Tapered elements are chained with the following IDs into one swept solid.
                     // This is skipped when mesh drawing is on.
-                    if (mat.Settings.Tapered && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
+                    if (sec.Settings.Tapered && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
                     {
                         StructElem se = Model.Data.Beams[++lastID];
                         while (lastID < lastElem && IsChainedWith(se))
@@ -1866,44 +1866,44 @@ namespace ZenviNia.Structure.Elements
                             se = Model.Data.Beams[++lastID];
                         }
                         se.DeleteRhinoObject(doc);
-                        if (mat.Settings.TaperStart)//dyTaperStart
-                            tmpOR1 = GetEndCut(true, tol);
+                        if (sec.Settings.TaperStart)//dyTaperStart
+                            startCut = GetEndCut(true, tol);
                         if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].Settings.TaperEnd)
-                            tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
-                        AddSweptChain(doc, lastID, tmpOR1, tmpOR2);
+                            endCut = Model.Data.Beams[lastID].GetEndCut(false, tol);
+                        AddSweptChain(doc, lastID, startCut, endCut);
                         singleMatch = true;
                     }
                     if (!singleMatch)
                     {
-                        Curve testEl = ComputedCurve;
-                        if (testEl == null)
+                        Curve axis = ComputedCurve;
+                        if (axis == null)
                             return ID;
-                        Vector3d elemVect = testEl.PointAtEnd - testEl.PointAtStart;
+                        Vector3d elemVect = axis.PointAtEnd - axis.PointAtStart;
                         elemVect.Unitize();
-                        Point3d startP = testEl.PointAtStart;
-                        double tLength = testEl.GetLength();
+                        Point3d startP = axis.PointAtStart;
+                        double tLength = axis.GetLength();
                         // Otherwise, following IDs that continue the same straight line are merged
                         // into one extrusion. tLength grows with each one, so the end of each next
                         // segment is checked against start + direction × total length.
                         if (IsAlignedWith(this, startP, elemVect, tLength))
                         {
-                            StructElem tmpEl = Model.Data.Beams[++lastID];
-                            Curve c = tmpEl.ComputedCurve;
+                            StructElem next = Model.Data.Beams[++lastID];
+                            Curve c = next.ComputedCurve;
                             double tmpLength = c.GetLength();
                             tLength += tmpLength;
-                            while (lastID < lastElem && IsAlignedWith(tmpEl, startP, elemVect, tLength))
+                            while (lastID < lastElem && IsAlignedWith(next, startP, elemVect, tLength))
                             {
-                                tmpEl.DeleteRhinoObject(doc);
-                                tmpEl = Model.Data.Beams[++lastID];
-                                c = tmpEl.ComputedCurve;
+                                next.DeleteRhinoObject(doc);
+                                next = Model.Data.Beams[++lastID];
+                                c = next.ComputedCurve;
                                 tLength += c.GetLength();
                             }
-                            tmpEl.DeleteRhinoObject(doc);//del last
-                            if (mat.Settings.TaperStart)//dyTaperStart
-                                tmpOR1 = GetEndCut(true, tol);
+                            next.DeleteRhinoObject(doc);//del last
+                            if (sec.Settings.TaperStart)//dyTaperStart
+                                startCut = GetEndCut(true, tol);
                             if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].Settings.TaperEnd)//dyTaperEnd
-                                tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
-                            AddSweptCurve(doc, lastID, tmpOR1, tmpOR2);
+                                endCut = Model.Data.Beams[lastID].GetEndCut(false, tol);
+                            AddSweptCurve(doc, lastID, startCut, endCut);
                             singleMatch = true;
                         }
                     }
@@ -1936,26 +1936,26 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         protected Brep getSweptBrep(Curve cl, double tol)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat == null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec == null)
                 return null;
-            Plane bilOR = OrientationPlane();
-            return mat.GetSweptBrep(cl, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol);
+            Plane frame = OrientationPlane();
+            return sec.GetSweptBrep(cl, frame.Origin + frame.ZAxis, InternalRotationAngle, tol);
         }
                 
         private bool AddSectionGeometry(RhinoDoc doc, Curve c, double tol)
         {
-            double Scale = GGRhino.GGRhino.mScaleToCAD;
+            double scale = GGRhino.GGRhino.mScaleToCAD;
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop == null)
                 return false;
-            StructPropSec.Parameters ex = prop.Settings;
+            StructPropSec.Parameters settings = prop.Settings;
             ObjectAttributes oa = CreateAttributes(doc, ID);
             oa.LayerIndex = prop.get3DLayer(doc);
             if (!c.IsLinear())
             {
-                Plane bilOR = OrientationPlane();
-                Point3d pt = bilOR.Origin + bilOR.ZAxis;
+                Plane frame = OrientationPlane();
+                Point3d pt = frame.Origin + frame.ZAxis;
                 GeometryBase obj = prop.CreateSweep(c, pt, InternalRotationAngle, tol, StructureModel.DocOptions.optSimpleProfiles, CardinalPointRef);
                 if (obj == null)
                     return false;
@@ -1979,10 +1979,10 @@ namespace ZenviNia.Structure.Elements
             }
             // The call only computes the frame. Its return value is not used.
             GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);//Just to allow taper calculation                                                                   
-            double tmp = c.GetLength();
+            double length = c.GetLength();
             // The rigid end lengths at both ends are added, in CAD units, to the drawn length.
-            tmp += (ex.StartExtension + ex.EndExtension) * Scale;//For fixed end/rigid end offsets
-            if (tmp == 0)
+            length += (settings.StartExtension + settings.EndExtension) * scale;//For fixed end/rigid end offsets
+            if (length == 0)
                 return false;
             if (StructureModel.DocOptions.optDrawMeshElements)
             {
@@ -2001,12 +2001,12 @@ namespace ZenviNia.Structure.Elements
             }
             else
             {
-                EndCut OR1 = null, OR2 = null;
+                EndCut startCut = null, endCut = null;
                 if (prop.Settings.TaperStart)//dyTapStart                                                   
-                    OR1 = GetEndCut(true, tol);
+                    startCut = GetEndCut(true, tol);
                 if (prop.Settings.TaperEnd)//dyTaperEnd                    
-                    OR2 = GetEndCut(false, tol);
-                SolidGuid = AddExtrusion(doc, tmp, OR1, OR2, oa, CardinalPointRef);
+                    endCut = GetEndCut(false, tol);
+                SolidGuid = AddExtrusion(doc, length, startCut, endCut, oa, CardinalPointRef);
                 if (doc.Objects.Find(SolidGuid) == null)
                     return false;
                 RhinoObject ro = doc.Objects.Find(Guid);
@@ -2188,7 +2188,7 @@ namespace ZenviNia.Structure.Elements
         /// <summary>
         /// One straight extrusion from this element's start to the end of element lastID.
         /// </summary>
-        internal bool AddSweptCurve(RhinoDoc doc, int lastID, EndCut tmpOR1, EndCut tmpOR2)
+        internal bool AddSweptCurve(RhinoDoc doc, int lastID, EndCut startCut, EndCut endCut)
         {
             Curve c = ComputedCurve;
             Point3d p = Model.Data.Beams[lastID].ComputedCurve.PointAtEnd;
@@ -2196,18 +2196,18 @@ namespace ZenviNia.Structure.Elements
             ObjectAttributes oa = CreateAttributes(doc, lastID);
             if (StructureModel.DocOptions.optDrawMeshElements)//Temporary - taper not supported
             {
-                Transform tr2 = GetChangeBasisTransform(1);
+                Transform toFrame = GetChangeBasisTransform(1);
                 Mesh m = Model.Data.Sections[PropertyNumber].GetUnitMesh(CardinalPoint);
                 if (m == null)
                     return false;
                 if (mSectTransform.IsValid)
                     m.Transform(mSectTransform);
-                m.Transform(tr2);
+                m.Transform(toFrame);
                 m.Transform(GGRhino.GGRhino.mXformToCAD);
                 SolidGuid = doc.Objects.AddMesh(m, oa);
                 return true;
             }
-            SolidGuid = AddExtrusion(doc, currentLength, tmpOR1, tmpOR2, oa, CardinalPointRef);
+            SolidGuid = AddExtrusion(doc, currentLength, startCut, endCut, oa, CardinalPointRef);
             return true;
         }
 
@@ -2215,22 +2215,22 @@ namespace ZenviNia.Structure.Elements
         {
             double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
-            List<Curve> csecs = new List<Curve>(2);
-            Transform tr2 = GetChangeBasisTransform(1);
-            if (!tr2.IsValid)
+            List<Curve> profiles = new List<Curve>(2);
+            Transform toFrame = GetChangeBasisTransform(1);
+            if (!toFrame.IsValid)
                 return null;            
             prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio);
-            csecs.Add(prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
+            profiles.Add(prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
             // The end profile uses the reciprocal ratio. With ratio 2, for example, the start is
             // extrapolated by 2 and the end by 0.5.
-            csecs.Add(prop.StructProperty.extrapSect2d(1 / prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
-            csecs[0].Transform(tr2);
-            Transform tr1 = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
-            csecs[1].Transform(tr2 * tr1);
-            Brep mess = GGRhino.GGRhino.alu(csecs, tol);
-            if (mess != null)
-                mess.Transform(GGRhino.GGRhino.mXformToCAD);
-            return mess;
+            profiles.Add(prop.StructProperty.extrapSect2d(1 / prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
+            profiles[0].Transform(toFrame);
+            Transform shift = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
+            profiles[1].Transform(toFrame * shift);
+            Brep brep = GGRhino.GGRhino.alu(profiles, tol);
+            if (brep != null)
+                brep.Transform(GGRhino.GGRhino.mXformToCAD);
+            return brep;
         }
 
         /// <summary>
@@ -2238,80 +2238,80 @@ namespace ZenviNia.Structure.Elements
         /// origin and runs length plus EndExtension beyond it. Mitres are set from the end-cut frames. It
         /// returns Guid.Empty on failure.
         /// </summary>
-        internal Guid AddExtrusion(RhinoDoc doc, double length, EndCut OR1, EndCut OR2, ObjectAttributes dp1, IfcCardinalPointReference ipr)
+        internal Guid AddExtrusion(RhinoDoc doc, double length, EndCut startCut, EndCut endCut, ObjectAttributes attributes, IfcCardinalPointReference cardinalPoint)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
-            double oOffset = mat.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
-            double oOffset2 = mat.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
-            List<Curve> cc1 = mat.GetProfileCurves(ipr);
-            if (cc1 == null)
+            double startOffset = sec.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
+            double endOffset = sec.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
+            List<Curve> profiles = sec.GetProfileCurves(cardinalPoint);
+            if (profiles == null)
                 return Guid.Empty;
-            Plane bilOr = OrientationPlane();
-            Point3d sP = (bilOr.Origin - (bilOr.XAxis * oOffset));
-            Point3d eP = (bilOr.Origin + (bilOr.XAxis * (length + oOffset2)));
+            Plane frame = OrientationPlane();
+            Point3d sP = (frame.Origin - (frame.XAxis * startOffset));
+            Point3d eP = (frame.Origin + (frame.XAxis * (length + endOffset)));
             sP.Transform(GGRhino.GGRhino.mXformToCAD);
             eP.Transform(GGRhino.GGRhino.mXformToCAD);
             Extrusion ext = new Extrusion();
-            ext.SetPathAndUp(sP, eP, bilOr.ZAxis);
-            Curve tmpC = cc1[0];
+            ext.SetPathAndUp(sP, eP, frame.ZAxis);
+            Curve profile = profiles[0];
             // Profiles are drawn in the YZ plane, at right angles to the extrusion path, and are
             // re-based onto XY, where the extrusion takes them.
-            Transform trans = GGRhino.GGRhino.mXformToCAD * Transform.ChangeBasis(Plane.WorldXY, Plane.WorldYZ);
+            Transform toXY = GGRhino.GGRhino.mXformToCAD * Transform.ChangeBasis(Plane.WorldXY, Plane.WorldYZ);
             if (mSectTransform.IsValid)
-                tmpC.Transform(mSectTransform);
-            tmpC.Transform(trans);
+                profile.Transform(mSectTransform);
+            profile.Transform(toXY);
             // The first profile curve is the outer boundary. Every later one is added as a hole.
-            ext.SetOuterProfile(tmpC, mat.Cap);
-            for (int i = 1; i < cc1.Count; i++)
+            ext.SetOuterProfile(profile, sec.Cap);
+            for (int i = 1; i < profiles.Count; i++)
             {
-                tmpC = cc1[i];
+                profile = profiles[i];
                 if (mSectTransform.IsValid)
-                    tmpC.Transform(mSectTransform);
-                tmpC.Transform(trans);
-                ext.AddInnerProfile(tmpC);
+                    profile.Transform(mSectTransform);
+                profile.Transform(toXY);
+                ext.AddInnerProfile(profile);
             }
-            if (OR1 != null)
-                ext.MiterPlaneNormalAtStart = OR1.Frame.ZAxis;
-            if (OR2 != null)
-                ext.MiterPlaneNormalAtEnd = OR2.Frame.ZAxis;
+            if (startCut != null)
+                ext.MiterPlaneNormalAtStart = startCut.Frame.ZAxis;
+            if (endCut != null)
+                ext.MiterPlaneNormalAtEnd = endCut.Frame.ZAxis;
             if (!ext.IsValid)
                 return Guid.Empty;
-            return doc.Objects.AddExtrusion(ext, dp1);
+            return doc.Objects.AddExtrusion(ext, attributes);
         }
 
         /// <summary>
         /// Extruded solid with mitre cuts. At each cut, the piece whose area centroid is nearest
         /// the far end of the member is kept.
         /// </summary>
-        internal Brep CreateTrimmedBrep(double length, EndCut OR1, EndCut OR2, bool Elongate, double tol)
+        internal Brep CreateTrimmedBrep(double length, EndCut startCut, EndCut endCut, bool elongate, double tol)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
-            double oOffset = mat.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
-            double oOffset2 = mat.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
-            if (OR1 != null)
-                oOffset += mat.StructProperty.getWidth() / Math.Atan(OR1.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
-            if (OR2 != null)
-                oOffset2 += mat.StructProperty.getWidth() / Math.Atan(OR2.Angle) * GGRhino.GGRhino.mScaleToCAD;
-            Transform sc2 = Transform.Scale(Plane.WorldXY, length * GGRhino.GGRhino.mScaleToCAD + oOffset + oOffset2, 1, 1);
-            Transform trn = Transform.Translation(-oOffset, 0, 0);
-            Transform scale1 = GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);
-            if (!scale1.IsValid)
+            double startOffset = sec.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
+            double endOffset = sec.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
+            if (startCut != null)
+                startOffset += sec.StructProperty.getWidth() / Math.Atan(startCut.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
+            if (endCut != null)
+                endOffset += sec.StructProperty.getWidth() / Math.Atan(endCut.Angle) * GGRhino.GGRhino.mScaleToCAD;
+            Transform stretch = Transform.Scale(Plane.WorldXY, length * GGRhino.GGRhino.mScaleToCAD + startOffset + endOffset, 1, 1);
+            Transform shift = Transform.Translation(-startOffset, 0, 0);
+            Transform toFrame = GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);
+            if (!toFrame.IsValid)
                 return null;
-            Brep b = mat.GetUnitSolid(CardinalPoint);
+            Brep b = sec.GetUnitSolid(CardinalPoint);
             if (b == null)
                 return null;
             if (mSectTransform.IsValid)
                 b.Transform(mSectTransform);
-            b.Transform(scale1 * sc2 * trn);
-            if (OR1 == null && OR2 == null)
+            b.Transform(toFrame * stretch * shift);
+            if (startCut == null && endCut == null)
                 return b;
             BoundingBox bb = GetPaddedBoundingBox(b);
             Curve c = ComputedCurve;
-            if (OR1 != null)
+            if (startCut != null)
             {
-                PlaneSurface ps = PlaneSurface.CreateThroughBox(OR1.Frame, bb);
+                PlaneSurface ps = PlaneSurface.CreateThroughBox(startCut.Frame, bb);
                 Brep[] bsSplit = b.Split(ps.ToBrep(), tol);
                 Point3d cp = AreaMassProperties.Compute(bsSplit[0]).Centroid;
                 double cDist = cp.DistanceTo(c.PointAtEnd);
@@ -2328,10 +2328,10 @@ namespace ZenviNia.Structure.Elements
                 }
                 b = bsSplit[minID];
             }
-            if (OR2 == null)
+            if (endCut == null)
                 return b;
             {
-                PlaneSurface ps = PlaneSurface.CreateThroughBox(OR2.Frame, bb);
+                PlaneSurface ps = PlaneSurface.CreateThroughBox(endCut.Frame, bb);
                 Brep[] bsSplit = b.Split(ps.ToBrep(), tol);
                 Point3d cp = AreaMassProperties.Compute(bsSplit[0]).Centroid;
                 double cDist = cp.DistanceTo(c.PointAtStart);
@@ -2371,16 +2371,16 @@ namespace ZenviNia.Structure.Elements
                     return false;
                 if (!seMatch.IsCurve())
                     return false;
-                StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
-                if (mat == null)
+                StructPropSec sec = se.Model.Data.Sections[seMatch.PropertyNumber];
+                if (sec == null)
                     return false;
-                if (mat.GetOuterProfile() == null)
+                if (sec.GetOuterProfile() == null)
                     return false;
-                if (mat.Settings.FixedToRigid)//dyFixedToRigid
+                if (sec.Settings.FixedToRigid)//dyFixedToRigid
                     return false;
-                if (mat.Settings.NonStructuralMass)//dyNSM
+                if (sec.Settings.NonStructuralMass)//dyNSM
                     return false;
-                if (mat.Settings.Tapered == false)//dyTaper
+                if (sec.Settings.Tapered == false)//dyTaper
                     return false;
                 if (se.NodeIds[1] != seMatch.NodeIds[0])
                     return false;
@@ -2420,12 +2420,12 @@ namespace ZenviNia.Structure.Elements
                     return false;
                 if (!seMatch.IsCurve())
                     return false;
-                StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
-                if (mat == null)
+                StructPropSec sec = se.Model.Data.Sections[seMatch.PropertyNumber];
+                if (sec == null)
                     return false;
-                if (mat.GetOuterProfile() == null)
+                if (sec.GetOuterProfile() == null)
                     return false;
-                if (mat.Settings.FixedToRigid)//dyFixedToRigid
+                if (sec.Settings.FixedToRigid)//dyFixedToRigid
                     return false;
                 if (se.mSectTransform != seMatch.mSectTransform)
                     return false;
@@ -2478,12 +2478,12 @@ namespace ZenviNia.Structure.Elements
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             oa.LayerIndex = layer;
             csk(oa);
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat != null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec != null)
             {
-                if (mat.Color != Color.Empty)
+                if (sec.Color != Color.Empty)
                 {
-                    oa.ObjectColor = mat.Color;
+                    oa.ObjectColor = sec.Color;
                     oa.ColorSource = ObjectColorSource.ColorFromObject;
                 }
             }
@@ -2506,11 +2506,11 @@ namespace ZenviNia.Structure.Elements
             {
                 if (!StructureModel.DocOptions.optDraw2DCL)
                     return false;
-                Mesh tmpF = Face;
-                if (tmpF != null)
+                Mesh face = Face;
+                if (face != null)
                 {
-                    Mesh tmpF2 = tmpF.DuplicateMesh();
-                    Guid = doc.Objects.AddMesh(tmpF2, oa);
+                    Mesh copy = face.DuplicateMesh();
+                    Guid = doc.Objects.AddMesh(copy, oa);
                     return true;
                 }
                 ggBasic.printMessage(EmbeddedStringTable.LookupString(59) + ID + EmbeddedStringTable.LookupString(495));
@@ -2545,13 +2545,13 @@ namespace ZenviNia.Structure.Elements
             {
                 if (prop.GetOuterProfile() != null)
                 {
-                    Transform scale2 = GetChangeBasisTransform(1);
-                    if (!scale2.IsValid)
+                    Transform toFrame = GetChangeBasisTransform(1);
+                    if (!toFrame.IsValid)
                         return false;
                     Brep bRep = prop.GetUnitSolid(CardinalPoint);
                     if (bRep == null)
                         return false;
-                    bRep.Transform(scale2);
+                    bRep.Transform(toFrame);
                     bRep.Transform(GGRhino.GGRhino.mXformToCAD);
                     ObjectAttributes oa = doc.CreateDefaultAttributes();
                     oa.Name = StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(277) + GetTypeLabel() + EmbeddedStringTable.LookupString(277) + ID;
@@ -2609,8 +2609,8 @@ namespace ZenviNia.Structure.Elements
             Vector3d v3 = Vector3d.CrossProduct(v1, v2), v4 = v1 + v2;
             // Half the bend angle. Straight on gives 0, and a right-angle corner gives (pi -
             // pi/2)/2 = pi/4. The plane's X axis is the bisector v1 + v2.
-            double ang = (Math.PI - Math.Acos(Vector3d.Multiply(v1, v2))) / 2.0;
-            return new EndCut(new Plane(p, v4, v3), ang);
+            double angle = (Math.PI - Math.Acos(Vector3d.Multiply(v1, v2))) / 2.0;
+            return new EndCut(new Plane(p, v4, v3), angle);
         }
 
         internal bool DeleteRhinoObject(RhinoDoc doc) { return doc.Objects.Delete(SolidGuid, true); }
@@ -2625,10 +2625,10 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal virtual IfcStructuralCurveMemberTypeEnum GetCurveMemberType(ref string type)
         {
-            STRAND7Sect mat = Model.Data.Sections[PropertyNumber];
-            if (mat != null)
+            STRAND7Sect sec = Model.Data.Sections[PropertyNumber];
+            if (sec != null)
             {
-                switch (mat.mPropType)
+                switch (sec.mPropType)
                 {
                     case STRAND7Sect.PropType.CableProp:
                         return IfcStructuralCurveMemberTypeEnum.CABLE;
