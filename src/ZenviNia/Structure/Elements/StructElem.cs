@@ -2651,7 +2651,7 @@ namespace ZenviNia.Structure.Elements
         /// Builds the physical building element once and caches it in IfcBuiltElem. Merged members
         /// share one element. Members become beams or columns; plates become slabs or walls.
         /// </summary>
-        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> bcps)
+        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> storeys)
         {
             if (IfcBuiltElem != null)
                 return IfcBuiltElem;
@@ -2701,7 +2701,7 @@ namespace ZenviNia.Structure.Elements
                 }
 
                 Vector3d yAxis = p.ZAxis;
-                IfcCardinalPointReference ifcPR = IfcCardinalPointReference.MID;
+                IfcCardinalPointReference cardinalPoint = IfcCardinalPointReference.MID;
                 IfcMaterial material = null;
                 if (MaterialIndex > 0)
                 {
@@ -2709,51 +2709,51 @@ namespace ZenviNia.Structure.Elements
                     if (mat != null)
                         material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet mps = sSect.dfx(db,Model, material,convertHelper);
-                if (!mps.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
+                IfcMaterialProfileSet profileSet = sSect.dfx(db,Model, material,convertHelper);
+                if (!profileSet.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
                     return null;
                 Vector3d v = l.To - l.From;
-                IfcBuiltElement beamc = null;
+                IfcBuiltElement builtElement = null;
                 double tol = 10 * Math.PI / 180.0;
                 // Members within 10 degrees of vertical become columns. All others become beams.
                 if (v.IsParallelTo(Vector3d.ZAxis, tol) == 0)
                 {
                     if (options.HasPendingChanges && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
-                        ifcPR = IfcCardinalPointReference.TOPMID;
+                        cardinalPoint = IfcCardinalPointReference.TOPMID;
                     IfcBeamType type = null;
                     if (!convertHelper.BeamTypes.TryGetValue(sSect.ID, out type))
                     {
-                        if (mps.mTaperEnd != null)
+                        if (profileSet.mTaperEnd != null)
                         {
                             type = new IfcBeamType(db, sSect.Name, IfcBeamTypeEnum.BEAM);
-                            type.mTapering = mps;
+                            type.mTapering = profileSet;
                         }
                         else
-                            type = new IfcBeamType(sSect.Name, mps, IfcBeamTypeEnum.BEAM);
+                            type = new IfcBeamType(sSect.Name, profileSet, IfcBeamTypeEnum.BEAM);
                         db.Context.AddDeclared(type);
                         convertHelper.BeamTypes[sSect.ID] = type;
                     }
-                    beamc = new IfcBeamStandardCase(host, type, l, yAxis, ifcPR, null, new List<int>()) { Guid = Guid, Name = Name };
+                    builtElement = new IfcBeamStandardCase(host, type, l, yAxis, cardinalPoint, null, new List<int>()) { Guid = Guid, Name = Name };
                 }
                 else
                 {
                     IfcColumnType type = null;
                     if (!convertHelper.ColumnTypes.TryGetValue(sSect.ID, out type))
                     {
-                        if (mps.mTaperEnd != null)
+                        if (profileSet.mTaperEnd != null)
                         {
                             type = new IfcColumnType(db, sSect.Name, IfcColumnTypeEnum.COLUMN);
-                            type.mTapering = mps;
+                            type.mTapering = profileSet;
                         }
                         else
-                            type = new IfcColumnType(sSect.Name, mps, IfcColumnTypeEnum.COLUMN);
+                            type = new IfcColumnType(sSect.Name, profileSet, IfcColumnTypeEnum.COLUMN);
                         db.Context.AddDeclared(type);
                         convertHelper.ColumnTypes[sSect.ID] = type;
                     }
                     // Columns always run from bottom to top.
                     if (l.From.Z > l.To.Z)
                         l = new Line(l.To, l.From);
-                    beamc = new IfcColumn(host, type, l, yAxis, ifcPR, null, new List<int>()) { Guid = Guid, Name = Name };
+                    builtElement = new IfcColumn(host, type, l, yAxis, cardinalPoint, null, new List<int>()) { Guid = Guid, Name = Name };
                 }
                 // An element ID saved in the text record is reused, and the one finally used is
                 // written back, so repeated exports keep the same ID.
@@ -2762,16 +2762,16 @@ namespace ZenviNia.Structure.Elements
                 if (!string.IsNullOrEmpty(ifcGUID))
                 {
                     if (Guid.TryParse(ifcGUID, out ifcG))
-                        beamc.Guid = ifcG;
+                        builtElement.Guid = ifcG;
                 }
-                cry = FieldCleaner.cfz(cry, EmbeddedStringTable.LookupString(766), beamc.Guid.ToString());
-                IfcStyleAssignmentSelect isa;
-                if (convertHelper.StyleAssignments.TryGetValue(PropertyNumber, out isa) && beamc.Representation != null)
+                cry = FieldCleaner.cfz(cry, EmbeddedStringTable.LookupString(766), builtElement.Guid.ToString());
+                IfcStyleAssignmentSelect style;
+                if (convertHelper.StyleAssignments.TryGetValue(PropertyNumber, out style) && builtElement.Representation != null)
                 {
-                    foreach (IfcRepresentationItem ri in beamc.Representation.Representations.SelectMany(r => r.Items))
+                    foreach (IfcRepresentationItem ri in builtElement.Representation.Representations.SelectMany(r => r.Items))
                     {
                         if (ri.mStyledByItem == null && !(ri is IfcCurve))
-                            new IfcStyledItem(ri, isa);
+                            new IfcStyledItem(ri, style);
                     }
                 }
                 if (elements.Count > 1)
@@ -2779,85 +2779,85 @@ namespace ZenviNia.Structure.Elements
                     foreach (StructElem se in elements)
                     {
                         if (se.IfcStructMember != null)
-                            beamc.AddMember(se.IfcStructMember);
-                        se.IfcBuiltElem = beamc;
+                            builtElement.AddMember(se.IfcStructMember);
+                        se.IfcBuiltElem = builtElement;
                     }
                 }
                 else
                 {
-                    IfcBuiltElem = beamc;
+                    IfcBuiltElem = builtElement;
                     if (IfcStructMember != null)
-                        beamc.AddMember(IfcStructMember);
+                        builtElement.AddMember(IfcStructMember);
                 }
-                return beamc;
+                return builtElement;
             }
             else if (NodeIds.Length > 0)
             {
                 IfcStructuralSurfaceMember sm = IfcStructMember as IfcStructuralSurfaceMember;
                 if (sm != null)
-                    return ConvertSurfaceToIfc(host, sm, convertHelper, bcps);
+                    return ConvertSurfaceToIfc(host, sm, convertHelper, storeys);
                 List<StructNode> nodes = (from i in NodeIds select GetNode(i)).ToList();
                 Brep b = CreateAreaBrep();
                 if (b == null)
                     return null;
-                Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
-                if (mat == null)
+                Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
+                if (prop == null)
                     return null;
-                if (mat.mThickness < db.Tolerance)
+                if (prop.mThickness < db.Tolerance)
                     return null;
-                Plane temp = Plane.Unset;
-                if (b.Faces[0].TryGetPlane(out temp, host.Database.Tolerance))
+                Plane plane = Plane.Unset;
+                if (b.Faces[0].TryGetPlane(out plane, host.Database.Tolerance))
                 {
                     // Plates whose normal is within 30 degrees of vertical become floor slabs.
-                    if (temp.Normal.IsParallelTo(Vector3d.ZAxis, Math.PI / 6.0) != 0)
+                    if (plane.Normal.IsParallelTo(Vector3d.ZAxis, Math.PI / 6.0) != 0)
                     {
                         IfcSlabType type = null;
-                        if (!convertHelper.SlabTypes.TryGetValue(mat.ID, out type))
+                        if (!convertHelper.SlabTypes.TryGetValue(prop.ID, out type))
                         {
-                            type = new IfcSlabType(db, mat.Name, IfcSlabTypeEnum.FLOOR);
-                            StructMaterial str7Mat = Model.Data.Materials[mat.mMatIndex];
+                            type = new IfcSlabType(db, prop.Name, IfcSlabTypeEnum.FLOOR);
+                            StructMaterial str7Mat = Model.Data.Materials[prop.mMatIndex];
                             IfcMaterial ifcMat = (str7Mat == null ? null : str7Mat.ToIfcMaterial(db,convertHelper));
-                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, mat.mThickness, mat.Name) : new IfcMaterialLayer(ifcMat, mat.mThickness, mat.Name));
-                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, mat.Name);
-                            convertHelper.SlabTypes[mat.ID] = type;
+                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, prop.mThickness, prop.Name) : new IfcMaterialLayer(ifcMat, prop.mThickness, prop.Name));
+                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, prop.Name);
+                            convertHelper.SlabTypes[prop.ID] = type;
                         }
-                        IfcRepresentationItem.ConvertCurveOptions cc = new IfcRepresentationItem.ConvertCurveOptions(db);
-                        IfcSlab slab = new IfcSlab(host, type, b, -mat.mThickness / 2, true, new List<Plane>(), cc, new List<int>()); //Need to set curve transform
+                        IfcRepresentationItem.ConvertCurveOptions curveOptions = new IfcRepresentationItem.ConvertCurveOptions(db);
+                        IfcSlab slab = new IfcSlab(host, type, b, -prop.mThickness / 2, true, new List<Plane>(), curveOptions, new List<int>()); //Need to set curve transform
                         IfcBuiltElem = slab;
                         return slab;
                     }
 
                     // Near-vertical quads become walls. The base line is the edge with the lowest
                     // midpoint, and the height is the length of the edge next to it.
-                    if (temp.Normal.IsPerpendicularTo(Vector3d.ZAxis, Math.PI / 6.0) && NodeIds.Length == 4)
+                    if (plane.Normal.IsPerpendicularTo(Vector3d.ZAxis, Math.PI / 6.0) && NodeIds.Length == 4)
                     {
                         IfcWallType type = null;
-                        if (!convertHelper.WallTypes.TryGetValue(mat.ID, out type))
+                        if (!convertHelper.WallTypes.TryGetValue(prop.ID, out type))
                         {
-                            type = new IfcWallType(db, mat.Name, IfcWallTypeEnum.STANDARD);
-                            StructMaterial str7Mat = Model.Data.Materials[mat.mMatIndex];
+                            type = new IfcWallType(db, prop.Name, IfcWallTypeEnum.STANDARD);
+                            StructMaterial str7Mat = Model.Data.Materials[prop.mMatIndex];
                             IfcMaterial ifcMat = (str7Mat == null ? null : str7Mat.ToIfcMaterial(db,convertHelper));
-                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, mat.mThickness, mat.Name) : new IfcMaterialLayer(ifcMat, mat.mThickness, mat.Name));
-                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, mat.Name);
-                            convertHelper.WallTypes[mat.ID] = type;
+                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, prop.mThickness, prop.Name) : new IfcMaterialLayer(ifcMat, prop.mThickness, prop.Name));
+                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, prop.Name);
+                            convertHelper.WallTypes[prop.ID] = type;
                         }
                         List<Point3d> points = (from i in NodeIds select GetNodePosition(i)).ToList();
                         Line l = new Line(points[3], points[0]);
-                        double tColl = points[1].DistanceTo(points[0]);
-                        Point3d sp = l.PointAt(0.5);
+                        double height = points[1].DistanceTo(points[0]);
+                        Point3d lowestMid = l.PointAt(0.5);
 
                         for (int i = 0; i < 3; i++)
                         {
                             Line l2 = new Line(points[i], points[i + 1]);
                             Point3d p = l2.PointAt(0.5);
-                            if (p.Z < sp.Z)
+                            if (p.Z < lowestMid.Z)
                             {
-                                sp = p;
+                                lowestMid = p;
                                 l = l2;
-                                tColl = (i == 2 ? points[1].DistanceTo(points[2]) : points[i + 2].DistanceTo(points[i + 1]));
+                                height = (i == 2 ? points[1].DistanceTo(points[2]) : points[i + 2].DistanceTo(points[i + 1]));
                             }
                         }
-                        IfcBuiltElem = new IfcWall(host, type, l, tColl, -mat.mThickness / 2, true, new List<Plane>(), new List<int>());
+                        IfcBuiltElem = new IfcWall(host, type, l, height, -prop.mThickness / 2, true, new List<Plane>(), new List<int>());
                         return IfcBuiltElem;
                     }
                 }
@@ -2918,21 +2918,21 @@ namespace ZenviNia.Structure.Elements
                     ea2.Eccentricity = new Tuple<double, double, double>(off.X, off.Y, off.Z);
                 }
 
-                IfcMaterial mat = null;
+                IfcMaterial material = null;
                 if (MaterialIndex > 0)
                 {
-                    StructMaterial prop = Model.Data.Materials[MaterialIndex];
-                    if (prop != null)
-                        mat = prop.ToIfcMaterial(db,convertHelper);
+                    StructMaterial mat = Model.Data.Materials[MaterialIndex];
+                    if (mat != null)
+                        material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet mps = null;
+                IfcMaterialProfileSet profileSet = null;
                 if (sSect != null)
-                    mps = sSect.dfx(db, Model, mat, convertHelper);
+                    profileSet = sSect.dfx(db, Model, material, convertHelper);
                 IfcMaterialProfile mp = null;
-                if (mps != null)
-                    mp = mps.mMaterialProfiles[0];
+                if (profileSet != null)
+                    mp = profileSet.mMaterialProfiles[0];
                 else if (sSect != null)
-                    mp = sSect.dfy(db, Model, mat, convertHelper);                
+                    mp = sSect.dfy(db, Model, material, convertHelper);                
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
                 IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod2, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
@@ -2985,21 +2985,21 @@ namespace ZenviNia.Structure.Elements
             else
             {
                 // Node IDs of zero or less are padding and are left out of the face.
-                List<IfcVertexPoint> lpt = (from a in NodeIds where a > 0 select GetNodeVertex(a)).ToList();
-                return CreateSurfaceMember(mod2, lpt,convertHelper);
+                List<IfcVertexPoint> vertices = (from a in NodeIds where a > 0 select GetNodeVertex(a)).ToList();
+                return CreateSurfaceMember(mod2, vertices,convertHelper);
             }
         }
-        internal IfcStructuralSurfaceMember CreateSurfaceMember(IfcStructuralAnalysisModel mod, List<IfcVertexPoint> lpt, StructureModel.IfcObjectCache convertHelper)
+        internal IfcStructuralSurfaceMember CreateSurfaceMember(IfcStructuralAnalysisModel mod, List<IfcVertexPoint> vertices, StructureModel.IfcObjectCache convertHelper)
         {
-            List<int> ia = new List<int>();
+            List<int> content = new List<int>();
             StructMaterial mat = null;
             if (MaterialIndex > 0)
                 mat = Model.Data.Materials[MaterialIndex];
             // Thickness order: the element's own value, then prop.mBendThickness, then the property
             // thickness. Values below 1e-6 count as unset.
-            double dNSM = Thickness;
+            double thickness = Thickness;
             double tol = 1e-06;
-            IfcFace face = new IfcFace(lpt, ia);
+            IfcFace face = new IfcFace(vertices, content);
             Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
             if (prop != null)
             {
@@ -3009,90 +3009,90 @@ namespace ZenviNia.Structure.Elements
                 if (mat == null)
                     if (prop.mMatIndex > 0)
                         mat = Model.Data.Materials[prop.mMatIndex];
-                if (dNSM < tol)
-                    dNSM = prop.mBendThickness;
-                if (dNSM < tol)
-                    dNSM = prop.mThickness;
+                if (thickness < tol)
+                    thickness = prop.mBendThickness;
+                if (thickness < tol)
+                    thickness = prop.mThickness;
             }
             IfcMaterial material = null;
             if (mat != null)
                 material = mat.ToIfcMaterial(mod.Database,convertHelper);
-            IfcStructuralSurfaceMember cSurfM = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, dNSM, material, ID, ia) { Guid = Guid };
+            IfcStructuralSurfaceMember cSurfM = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, thickness, material, ID, content) { Guid = Guid };
             IfcStructMember = cSurfM;
             setIfcAnalytic();
             return cSurfM;
         }
         /// <summary>
         /// Turns a surface member into building elements. Faces whose normal is within 5 degrees of
-        /// Z are added to a group in bcps and give null. Faces within 5 degrees of vertical that
+        /// Z are added to a group in storeys and give null. Faces within 5 degrees of vertical that
         /// are four-sided become walls, with the base and height found from the lowest edge.
         /// </summary>
-        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember ssm, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> bcps)
+        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember surfaceMember, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> storeys)
         {
             int pID = PropertyNumber;
             if (pID < 1)
                 return null;
             Struct2DProp prop = Model.Data.Props2d[pID];
-            Struct2dPropLoad sp2 = prop as Struct2dPropLoad;
+            Struct2dPropLoad loadProp = prop as Struct2dPropLoad;
             double tol = host.Database.Tolerance;
-            if (sp2 != null)
+            if (loadProp != null)
                 return null;
             if (prop != null && prop.mThickness < tol)
                 return null;
             bool vert = false;
-            List<IfcFace> lif = ssm.Representation.Extract<IfcFace>();
-            if (lif.Count == 0)
+            List<IfcFace> faces = surfaceMember.Representation.Extract<IfcFace>();
+            if (faces.Count == 0)
                 return null;
-            Curve olb = lif[0].qzp.Bound.__nab4a78e7d170a1d5a43d304d(tol);
+            Curve outline = faces[0].qzp.Bound.__nab4a78e7d170a1d5a43d304d(tol);
             Plane p = Plane.Unset;
-            if (!olb.TryGetPlane(out p, 0.001 * host.Database.ScaleSI))
+            if (!outline.TryGetPlane(out p, 0.001 * host.Database.ScaleSI))
                 return null;
             vert = p.Normal.IsParallelTo(Vector3d.ZAxis,5 * Math.PI / 180.0) != 0;
             bool horz = p.Normal.IsPerpendicularTo(Vector3d.ZAxis, 5 * Math.PI / 180.0);
             double elevation = p.Origin.Z;            
             if (vert)
             {
-                foreach (IfcFace iF in lif)
+                foreach (IfcFace face in faces)
                 {
-                    IfcStructuralSurfaceMember.acz tmp = bcps[0];
+                    IfcStructuralSurfaceMember.acz storey = storeys[0];
                     // The first entry is taken whose successor lies more than 1 above the face
-                    // elevation. This assumes bcps is non-empty and sorted by ascending elevation.
-                    for (int i = 1; i < bcps.Count; i++ )
+                    // elevation. This assumes storeys is non-empty and sorted by ascending elevation.
+                    for (int i = 1; i < storeys.Count; i++ )
                     {
-                        if (bcps[i].ixn.Elevation > elevation + 1.0)
+                        if (storeys[i].ixn.Elevation > elevation + 1.0)
                             break;
-                        tmp = bcps[i];
+                        storey = storeys[i];
                     }                                       
-                    if (!tmp.ixp.ContainsKey(pID))
+                    if (!storey.ixp.ContainsKey(pID))
                     {
-                        tmp.ixp.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { iF }));
+                        storey.ixp.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { face }));
                     }
                     else
                     {
-                        tmp.ixp[pID].CfsFaces.Add(iF);
+                        storey.ixp[pID].CfsFaces.Add(face);
                     }
                 }
                 return null;
             }
             else if (!horz)
                 return null;
-            foreach (IfcFace iF in lif)
+            foreach (IfcFace face in faces)
             {
-                if (iF.Bounds.Count != 1)
+                if (face.Bounds.Count != 1)
                     continue;
-                Polyline crve = iF.Bounds.First().Bound.Polyline(tol);
+                Polyline bound = face.Bounds.First().Bound.Polyline(tol);
                 // Only closed four-sided bounds, which give five polyline points, make walls.
                 // Other faces are skipped.
-                if (crve.Count != 5)
+                if (bound.Count != 5)
                     continue;
-                Point3d pt0 = crve[0];
-                Point3d pt1 = crve[1];
-                Point3d pt2 = crve[2];
-                double th = pt2.Z - pt0.Z;
+                Point3d pt0 = bound[0];
+                Point3d pt1 = bound[1];
+                Point3d pt2 = bound[2];
+                double height = pt2.Z - pt0.Z;
                 if (pt2.Z < pt0.Z)
                 {
-                    th = pt0.Z - pt2.Z;
-                    if (pt1.Z < crve[3].Z)
+                    height = pt0.Z - pt2.Z;
+                    if (pt1.Z < bound[3].Z)
                     {
                         pt0 = pt1;
                         pt1 = pt2;
@@ -3100,16 +3100,16 @@ namespace ZenviNia.Structure.Elements
                     else
                     {
                         pt0 = pt2;
-                        pt1 = crve[3];
+                        pt1 = bound[3];
                     }
                 }
                 else
                 {
-                    if (crve[3].Z < pt1.Z)
+                    if (bound[3].Z < pt1.Z)
                     {
-                        th = pt1.Z - crve[3].Z;
+                        height = pt1.Z - bound[3].Z;
                         pt1 = pt0;
-                        pt0 = crve[3];
+                        pt0 = bound[3];
                     }
                 }
                 IfcWallType type = null;
@@ -3121,8 +3121,8 @@ namespace ZenviNia.Structure.Elements
                     type = new IfcWallType(prop.Name, new IfcMaterialLayerSet(layer, ""), IfcWallTypeEnum.STANDARD);
                     convertHelper.WallTypes[prop.ID] = type;
                 }
-                IfcWall wall = new IfcWall(host, type, new Line(pt0, pt1), th, -prop.mThickness / 2, true, null, new List<int>());
-                wall.AddMember(ssm);
+                IfcWall wall = new IfcWall(host, type, new Line(pt0, pt1), height, -prop.mThickness / 2, true, null, new List<int>());
+                wall.AddMember(surfaceMember);
             }
             return null;
         }
@@ -3271,7 +3271,7 @@ namespace ZenviNia.Structure.Elements
         {
             internal string Label;
             internal List<string> FirstList, SecondList;
-            internal ElemRecord(string n) { Label = n; }
+            internal ElemRecord(string label) { Label = label; }
         }
 
         internal class ParamSet
@@ -3279,7 +3279,7 @@ namespace ZenviNia.Structure.Elements
             internal int Ordinal;
             internal List<double> Starts = new List<double>();
             internal List<double> Ends = new List<double>();
-            internal ParamSet(int a) { Ordinal = a; }
+            internal ParamSet(int ordinal) { Ordinal = ordinal; }
         }
         protected enum POS { CENT, ABOV, BELO }
     }
