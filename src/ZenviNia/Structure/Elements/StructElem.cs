@@ -123,8 +123,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal static StructElem FromStrings(List<string> data, StructureAnalysisModel str7Model)
         {
-            int iCount = data.Count;
-            if (iCount < 1)
+            if (data.Count < 1)
                 return null;
             string str = data[0].ToLower();
             if (string.IsNullOrEmpty(str))
@@ -152,8 +151,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal static bool TryApplyDefinition(StructureAnalysisModel str7Model, List<string> data)
         {
-            int iCount = data.Count;
-            if (iCount < 1)
+            if (data.Count < 1)
                 return false;
             if (string.Compare(data[0], EmbeddedStringTable.LookupString(13221), true) != 0)
                 return false;
@@ -209,8 +207,7 @@ namespace ZenviNia.Structure.Elements
                     {
                         // The start offset is stored in world axes but written in the element's
                         // local axes.
-                        Vector3d v = AxisVectors[0];
-                        Vector3d vect = new Vector3d(v.X, v.Y, v.Z);
+                        Vector3d vect = AxisVectors[0];
                         Point3d n1 = Model.Data.Nodes[NodeIds[0]].Point;
                         Point3d n2 = Model.Data.Nodes[NodeIds[1]].Point;
                         StructElem se = new StructElem(-1, 0, NodeIds[0], NodeIds[1]) { Model = Model };
@@ -682,8 +679,7 @@ namespace ZenviNia.Structure.Elements
             // It divides by the full node count even if some nodes were missing. Missing nodes are
             // counted as the origin.
             double scale = GGRhino.GGRhino.mScaleToCAD / cnt;
-            insertionPoint = new Point3d(scale * insertionPoint.X, scale * insertionPoint.Y, scale * insertionPoint.Z);
-            return insertionPoint;
+            return new Point3d(scale * insertionPoint.X, scale * insertionPoint.Y, scale * insertionPoint.Z);
         }
         /// <summary>
         /// Sets the rotation so the section's reference axis follows zAxisRef, plus rot degrees. An
@@ -1186,7 +1182,7 @@ namespace ZenviNia.Structure.Elements
             // Inward-facing solids are flipped so the Brep reports outward normals.
             if (b != null && b.SolidOrientation == BrepSolidOrientation.Inward)
                 b.Flip();
-            return gb as Brep;
+            return b;
         }
 
         /// <summary>
@@ -1580,10 +1576,7 @@ namespace ZenviNia.Structure.Elements
         {
             if (mAxisCurve != null)
                 return Brep.CreatePlanarBreps(new Rhino.Collections.CurveList(new Curve[] { mAxisCurve }))[0];
-            Brep b = CreateFaceBrep(NodeIds.ToList());
-            if (b == null)
-                return null;
-            return b;
+            return CreateFaceBrep(NodeIds.ToList());
         }
         internal static bool HasUserString(ObjectAttributes oa)
         {
@@ -1786,8 +1779,7 @@ namespace ZenviNia.Structure.Elements
                 return ID;
             if (IsVolume())
                 return ID;
-            double tol = 0.0001;
-            tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
+            double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             if (IsArea())
             {
                 double th = Thickness;
@@ -1889,8 +1881,7 @@ namespace ZenviNia.Structure.Elements
                         {
                             StructElem next = Model.Data.Beams[++lastID];
                             Curve c = next.ComputedCurve;
-                            double tmpLength = c.GetLength();
-                            tLength += tmpLength;
+                            tLength += c.GetLength();
                             while (lastID < lastElem && IsAlignedWith(next, startP, elemVect, tLength))
                             {
                                 next.DeleteRhinoObject(doc);
@@ -2225,7 +2216,7 @@ namespace ZenviNia.Structure.Elements
             // extrapolated by 2 and the end by 0.5.
             profiles.Add(prop.StructProperty.extrapSect2d(1 / prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
             profiles[0].Transform(toFrame);
-            Transform shift = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
+            Transform shift = Transform.Translation(new Vector3d(ComputedCurve.GetLength(), 0, 0));
             profiles[1].Transform(toFrame * shift);
             Brep brep = GGRhino.GGRhino.alu(profiles, tol);
             if (brep != null)
@@ -2363,8 +2354,7 @@ namespace ZenviNia.Structure.Elements
             int last = se.Model.Data.Beams.Last;
             while (first++ < last)
             {
-                StructElem seNext = se.Model.Data.Beams[se.ID + 1];
-                StructElem seMatch = seNext;
+                StructElem seMatch = se.Model.Data.Beams[se.ID + 1];
                 if (seMatch == null)
                     return false;
                 if (seMatch.m_dummy)
@@ -2412,8 +2402,7 @@ namespace ZenviNia.Structure.Elements
             int last = se.Model.Data.Beams.Last;
             while (first++ < last)
             {
-                StructElem seNext = se.Model.Data.Beams[se.ID + 1];
-                StructElem seMatch = seNext;
+                StructElem seMatch = se.Model.Data.Beams[se.ID + 1];
                 if (seMatch == null)
                     return false;
                 if (seMatch.m_dummy)
@@ -2872,10 +2861,9 @@ namespace ZenviNia.Structure.Elements
         {
             if (m_dummy && options.IgnoreDummyElements)
                 return null;
-            IfcStructuralAnalysisModel mod2 = mod;
-            if (mod2 == null)
+            if (mod == null)
                 return null;
-            DatabaseIfc db = mod2.Database;
+            DatabaseIfc db = mod.Database;
             if (IsCurve())
             {
                 if (NodeIds[0] == NodeIds[1])
@@ -2887,8 +2875,6 @@ namespace ZenviNia.Structure.Elements
                 if (s1 == null|| s2 == null)
                     return null;
                 StructPropSec sSect = Model.Data.Sections[PropertyNumber];
-                if (sSect == null)
-                    sSect = null;
                 Line beamL = GetAxisLine();
                 Plane p = OrientationPlane();
                 if (Model.LoadDirection == DIRECTION.Y)
@@ -2904,8 +2890,8 @@ namespace ZenviNia.Structure.Elements
                 IfcBoundaryNodeCondition end = null;
                 if (Releases != null)
                 {//Convert to IfcBoundaryNodeConditions
-                    beg = db.Factory.elg(Releases[0],mod2.Database);
-                    end = db.Factory.elg(Releases[1],mod2.Database);
+                    beg = db.Factory.elg(Releases[0],mod.Database);
+                    end = db.Factory.elg(Releases[1],mod.Database);
                 }
                 IfcStructuralCurveMember.ExtremityAttributes ea1 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = beg };
                 IfcStructuralCurveMember.ExtremityAttributes ea2 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = end };
@@ -2934,7 +2920,7 @@ namespace ZenviNia.Structure.Elements
                 else if (sSect != null)
                     mp = sSect.dfy(db, Model, material, convertHelper);                
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
-                IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod2, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
+                IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
                 cm.PredefinedType = GetCurveMemberType(ref PredefinedTypeStr);
                 if (!string.IsNullOrEmpty(PredefinedTypeStr))
@@ -2949,8 +2935,8 @@ namespace ZenviNia.Structure.Elements
                         StructGroup grp = Model.Data.Groups[mGroupID];
                         if(grp != null)
                         {
-                            ig = new IfcGroup(mod2.Database,grp.Name);
-                            mod2.AddRelated(ig);
+                            ig = new IfcGroup(mod.Database,grp.Name);
+                            mod.AddRelated(ig);
                             convertHelper.Groups[mGroupID] = ig;
                         }
                     }
@@ -2986,7 +2972,7 @@ namespace ZenviNia.Structure.Elements
             {
                 // Node IDs of zero or less are padding and are left out of the face.
                 List<IfcVertexPoint> vertices = (from a in NodeIds where a > 0 select GetNodeVertex(a)).ToList();
-                return CreateSurfaceMember(mod2, vertices,convertHelper);
+                return CreateSurfaceMember(mod, vertices,convertHelper);
             }
         }
         internal IfcStructuralSurfaceMember CreateSurfaceMember(IfcStructuralAnalysisModel mod, List<IfcVertexPoint> vertices, StructureModel.IfcObjectCache convertHelper)
