@@ -56,7 +56,7 @@ namespace ZenviNia.Structure.Elements
         internal double Thickness;
         internal IfcCardinalPointReference CardinalPoint;
         protected POS mPos = POS.CENT;
-        internal IfcStructuralCurveMemberTypeEnum MemberType2 = IfcStructuralCurveMemberTypeEnum.RIGID_JOINED_MEMBER;
+        internal IfcStructuralCurveMemberTypeEnum CurveMemberType = IfcStructuralCurveMemberTypeEnum.RIGID_JOINED_MEMBER;
         protected double mOffset = 0;
         internal IfcStructuralMember IfcStructMember = null;
         internal IfcBuiltElement IfcBuiltElem = null;
@@ -313,26 +313,26 @@ namespace ZenviNia.Structure.Elements
                     return null;
                 if (NodeIds == null)
                     return null;
-                int uBound = NodeIds.GetUpperBound(0) + 1;
+                int count = NodeIds.GetUpperBound(0) + 1;
                 // NodeCount, when set, overrides the array length. This allows the array to hold
                 // more slots than the element uses.
                 if (NodeCount > 0)
-                    uBound = NodeCount;
-                if (uBound == 4)
+                    count = NodeCount;
+                if (count == 4)
                 {
                     // A quad whose last node repeats node 0 or node 2 is drawn as a triangle.
                     if (NodeIds[3] == NodeIds[0] || NodeIds[3] == NodeIds[2])
-                        uBound = 3;
+                        count = 3;
                 }
                 Mesh m = new Mesh();
-                for (int c = 0; c < uBound; c++)
+                for (int c = 0; c < count; c++)
                 {
-                    StructNode snod = Model.Data.Nodes[NodeIds[c]];
-                    if (snod == null)
+                    StructNode node = Model.Data.Nodes[NodeIds[c]];
+                    if (node == null)
                         return null;
-                    m.Vertices.Add(snod.Point);
+                    m.Vertices.Add(node.Point);
                 }
-                if (uBound == 3)
+                if (count == 3)
                     m.Faces.AddFace(0, 1, 2);
                 else
                     m.Faces.AddFace(0, 1, 2, 3);
@@ -349,11 +349,11 @@ namespace ZenviNia.Structure.Elements
             {
                 // ComputedCurve returns a fresh copy, so transforming it here never alters the
                 // stored axis.
-                Curve tmp = ComputedCurve;
-                if (tmp == null)
+                Curve curve = ComputedCurve;
+                if (curve == null)
                     return null;
-                tmp.Transform(GGRhino.GGRhino.mXformToCAD);
-                return tmp;
+                curve.Transform(GGRhino.GGRhino.mXformToCAD);
+                return curve;
             }
             set
             {
@@ -891,11 +891,11 @@ namespace ZenviNia.Structure.Elements
             }
         }
 
-        internal Plane GetPlaneAtCurve(double t, Point3d p3, Curve curve)
+        internal Plane GetPlaneAtCurve(double t, Point3d orient, Curve curve)
         {
             Vector3d tan = curve.TangentAt(t);
             Point3d p1 = curve.PointAt(t);
-            return GetPlaneFromPoints(p1, p1 + tan, p3);
+            return GetPlaneFromPoints(p1, p1 + tan, orient);
         }
 
         /// <summary>
@@ -1060,14 +1060,14 @@ namespace ZenviNia.Structure.Elements
                 // Zero-length members have no axis.
                 if (NodeIds[0] == NodeIds[1])
                     return Line.Unset;
-                StructNode tmp = Model.Data.Nodes[NodeIds[0]];
-                if (tmp == null)
+                StructNode node = Model.Data.Nodes[NodeIds[0]];
+                if (node == null)
                     return Line.Unset;
-                sP = tmp.Point;
-                tmp = Model.Data.Nodes[NodeIds[1]];
-                if (tmp == null)
+                sP = node.Point;
+                node = Model.Data.Nodes[NodeIds[1]];
+                if (node == null)
                     return Line.Unset;
-                eP = tmp.Point;
+                eP = node.Point;
             }
             Point3d sP2 = sP, eP2 = eP;
             if (AxisVectors != null)
@@ -1274,11 +1274,11 @@ namespace ZenviNia.Structure.Elements
             }
             return p;
         }
-        internal Point3d GetNodePoint(int ID)
+        internal Point3d GetNodePoint(int index)
         {
-            if (ID > NodeIds.GetUpperBound(0))
+            if (index > NodeIds.GetUpperBound(0))
                 return Point3d.Unset;
-            return Model.Data.Nodes[NodeIds[ID]].Point;
+            return Model.Data.Nodes[NodeIds[index]].Point;
         }
         /// <summary>
         /// Neighbours merged into one physical member, running in order from one end to the other
@@ -1456,14 +1456,14 @@ namespace ZenviNia.Structure.Elements
                 {
                     if (NodeIds[0] == NodeIds[1])
                         return null;
-                    StructNode tmp = Model.Data.Nodes[NodeIds[0]];
-                    if (tmp == null)
+                    StructNode node = Model.Data.Nodes[NodeIds[0]];
+                    if (node == null)
                         return null;
-                    sP = tmp.Point;
-                    tmp = Model.Data.Nodes[NodeIds[1]];
-                    if (tmp == null)
+                    sP = node.Point;
+                    node = Model.Data.Nodes[NodeIds[1]];
+                    if (node == null)
                         return null;
-                    eP = tmp.Point;
+                    eP = node.Point;
                 }
                 Point3d sP2 = sP, eP2 = eP;
                 if (AxisVectors != null)
@@ -1498,18 +1498,18 @@ namespace ZenviNia.Structure.Elements
             double tol = 0.0001;
             for (int a = 0; a < cnt - 1; a++)
             {
-                StructNode tmp = Model.Data.Nodes[list[a]];
-                if (tmp == null)
+                StructNode node = Model.Data.Nodes[list[a]];
+                if (node == null)
                     return null;
-                p.Add(tmp.Point);
+                p.Add(node.Point);
             }
             int last = list[cnt - 1];
             if (last != 0 && last != list[cnt - 2])
             {
-                StructNode tmp = Model.Data.Nodes[last];
-                if (tmp == null)
+                StructNode node = Model.Data.Nodes[last];
+                if (node == null)
                     return null;
-                p.Add(tmp.Point);
+                p.Add(node.Point);
             }
             p.Add(p[0]);//Close polyline            
             if (p.Count == 5)
@@ -1587,21 +1587,21 @@ namespace ZenviNia.Structure.Elements
         }
         /// <summary>
         /// Attributes for drawn geometry. The user string records the range from this element to
-        /// ID, and FindRhinoObjectIds reads it back to find every element one object stands for.
+        /// lastID, and FindRhinoObjectIds reads it back to find every element one object stands for.
         /// </summary>
-        internal ObjectAttributes CreateAttributes(RhinoDoc doc, int ID)
+        internal ObjectAttributes CreateAttributes(RhinoDoc doc, int lastID)
         {
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             string name = genName();
             oa.Name = name;
-            oa.SetUserString(RhinoKeys.GroupRangeKey, EmbeddedStringTable.LookupString(15829) + this.ID + EmbeddedStringTable.LookupString(15849) + ID);
-            if (ID != this.ID)
+            oa.SetUserString(RhinoKeys.GroupRangeKey, EmbeddedStringTable.LookupString(15829) + this.ID + EmbeddedStringTable.LookupString(15849) + lastID);
+            if (lastID != this.ID)
             {
-                StructElem se = Model.Data.Beams[ID];
+                StructElem se = Model.Data.Beams[lastID];
                 if (se != null)
                     oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + se.genName();
                 else
-                    oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + ID;
+                    oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + lastID;
             }
             if (IsCurve())
             {
@@ -1633,7 +1633,7 @@ namespace ZenviNia.Structure.Elements
         public override string genName() { return !string.IsNullOrEmpty(Name) ? Name : (StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(5) + GetTypeLabel() + EmbeddedStringTable.LookupString(5) + ID); }
         public override string genNamePref() { return StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(47) + GetTypeLabel(); }
 
-        private StructNode GetNode(int r) { return Model.Data.Nodes[r]; }
+        private StructNode GetNode(int nodeId) { return Model.Data.Nodes[nodeId]; }
         /// <summary>
         /// Returns the other element IDs covered by this element's drawn object, excluding itself.
         /// An object without the range string gives an empty list.
@@ -1782,29 +1782,29 @@ namespace ZenviNia.Structure.Elements
             double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             if (IsArea())
             {
-                double th = Thickness;
+                double thickness = Thickness;
                 ObjectAttributes oa = CreateAttributes(doc, ID);
                 oa.LayerIndex = StructureModel.Layers.cpy.LayerIndex;
                 // A thickness of zero or less on the element falls back to the plate property's
                 // thickness. The layer then comes from that property too.
-                if (th <= 0)
+                if (thickness <= 0)
                 {
                     Struct2DProp sect = Model.Data.Props2d.getByID(PropertyNumber);
                     if (sect == null)
                         return ID;
-                    th = sect.mThickness;
+                    thickness = sect.mThickness;
                     oa.LayerIndex = sect.get3DLayer(doc);
                 }
 
-                if (th <= 0)
+                if (thickness <= 0)
                     return ID;
                 List<Point3d> p = new List<Point3d>();
-                int ub;
+                int count;
                 if (NodeCount > 0)
-                    ub = NodeCount;
+                    count = NodeCount;
                 else
-                    ub = NodeIds.GetUpperBound(0) + 1;
-                for (int c = 0; c < ub; c++)
+                    count = NodeIds.GetUpperBound(0) + 1;
+                for (int c = 0; c < count; c++)
                 {
                     Point3d node = Model.Data.Nodes[NodeIds[c]].Point;
                     p.Add(node);
@@ -1813,8 +1813,8 @@ namespace ZenviNia.Structure.Elements
                 Brep b = Brep.CreatePlanarBreps(new PolylineCurve(p), tol)[0];
                 if (b != null)
                 {
-                    if (th > 0)
-                        b = PlateSolid.Thicken(b, th, tol);
+                    if (thickness > 0)
+                        b = PlateSolid.Thicken(b, thickness, tol);
                     b.Transform(GGRhino.GGRhino.mXformToCAD);
                     SolidGuid = doc.Objects.AddBrep(b, oa);
                     RhinoObject ro = doc.Objects.Find(Guid);
@@ -2625,7 +2625,7 @@ namespace ZenviNia.Structure.Elements
                         return IfcStructuralCurveMemberTypeEnum.PIN_JOINED_MEMBER;
                 }
             }
-            return MemberType2;
+            return CurveMemberType;
         }
         protected void setIfcAnalytic()
         {
@@ -2885,7 +2885,7 @@ namespace ZenviNia.Structure.Elements
                     o.Transform(yToX); x.Transform(yToX); y.Transform(yToX);
                     p = new Plane(o, x, y);
                 }
-                string PredefinedTypeStr = "";
+                string objectType = "";
                 IfcBoundaryNodeCondition beg = null;
                 IfcBoundaryNodeCondition end = null;
                 if (Releases != null)
@@ -2922,9 +2922,9 @@ namespace ZenviNia.Structure.Elements
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
                 IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
-                cm.PredefinedType = GetCurveMemberType(ref PredefinedTypeStr);
-                if (!string.IsNullOrEmpty(PredefinedTypeStr))
-                    cm.ObjectType = PredefinedTypeStr;
+                cm.PredefinedType = GetCurveMemberType(ref objectType);
+                if (!string.IsNullOrEmpty(objectType))
+                    cm.ObjectType = objectType;
                 if (IfcBuiltElem != null)
                     IfcBuiltElem.AddMember(IfcStructMember);
                 IfcGroup ig;
@@ -3003,10 +3003,10 @@ namespace ZenviNia.Structure.Elements
             IfcMaterial material = null;
             if (mat != null)
                 material = mat.ToIfcMaterial(mod.Database,convertHelper);
-            IfcStructuralSurfaceMember cSurfM = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, thickness, material, ID, content) { Guid = Guid };
-            IfcStructMember = cSurfM;
+            IfcStructuralSurfaceMember member = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, thickness, material, ID, content) { Guid = Guid };
+            IfcStructMember = member;
             setIfcAnalytic();
-            return cSurfM;
+            return member;
         }
         /// <summary>
         /// Turns a surface member into building elements. Faces whose normal is within 5 degrees of
