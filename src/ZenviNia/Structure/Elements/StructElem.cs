@@ -56,7 +56,7 @@ namespace ZenviNia.Structure.Elements
         internal double Thickness;
         internal IfcCardinalPointReference CardinalPoint;
         protected POS mPos = POS.CENT;
-        internal IfcStructuralCurveMemberTypeEnum MemberType2 = IfcStructuralCurveMemberTypeEnum.RIGID_JOINED_MEMBER;
+        internal IfcStructuralCurveMemberTypeEnum CurveMemberType = IfcStructuralCurveMemberTypeEnum.RIGID_JOINED_MEMBER;
         protected double mOffset = 0;
         internal IfcStructuralMember IfcStructMember = null;
         internal IfcBuiltElement IfcBuiltElem = null;
@@ -80,10 +80,10 @@ namespace ZenviNia.Structure.Elements
         {
             internal Plane Frame;
             internal double Angle;
-            internal EndCut(Plane p, double a)
+            internal EndCut(Plane frame, double angle)
             {
-                Frame = p;
-                Angle = a;
+                Frame = frame;
+                Angle = angle;
             }
         }
 
@@ -123,8 +123,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal static StructElem FromStrings(List<string> data, StructureAnalysisModel str7Model)
         {
-            int iCount = data.Count;
-            if (iCount < 1)
+            if (data.Count < 1)
                 return null;
             string str = data[0].ToLower();
             if (string.IsNullOrEmpty(str))
@@ -152,8 +151,7 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal static bool TryApplyDefinition(StructureAnalysisModel str7Model, List<string> data)
         {
-            int iCount = data.Count;
-            if (iCount < 1)
+            if (data.Count < 1)
                 return false;
             if (string.Compare(data[0], EmbeddedStringTable.LookupString(13221), true) != 0)
                 return false;
@@ -209,8 +207,7 @@ namespace ZenviNia.Structure.Elements
                     {
                         // The start offset is stored in world axes but written in the element's
                         // local axes.
-                        Vector3d v = AxisVectors[0];
-                        Vector3d vect = new Vector3d(v.X, v.Y, v.Z);
+                        Vector3d vect = AxisVectors[0];
                         Point3d n1 = Model.Data.Nodes[NodeIds[0]].Point;
                         Point3d n2 = Model.Data.Nodes[NodeIds[1]].Point;
                         StructElem se = new StructElem(-1, 0, NodeIds[0], NodeIds[1]) { Model = Model };
@@ -284,7 +281,7 @@ namespace ZenviNia.Structure.Elements
             // The analysis section factors are written only for formats newer than 7.2. Older
             // files get nothing.
             if (sa != null && version > 7.2)
-                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.dhf.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhg.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhb.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhc.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhe.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.dhh.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
+                str += EmbeddedStringTable.LookupString(13454) + ID + EmbeddedStringTable.LookupString(13161) + sa.Shear1Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.Shear2Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.AreaFactor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.Bending1Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.Bending2Factor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.TorsionFactor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13145) + sa.MassFactor.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(13078);
 
             return str;
         }
@@ -316,26 +313,26 @@ namespace ZenviNia.Structure.Elements
                     return null;
                 if (NodeIds == null)
                     return null;
-                int uBound = NodeIds.GetUpperBound(0) + 1;
+                int count = NodeIds.GetUpperBound(0) + 1;
                 // NodeCount, when set, overrides the array length. This allows the array to hold
                 // more slots than the element uses.
                 if (NodeCount > 0)
-                    uBound = NodeCount;
-                if (uBound == 4)
+                    count = NodeCount;
+                if (count == 4)
                 {
                     // A quad whose last node repeats node 0 or node 2 is drawn as a triangle.
                     if (NodeIds[3] == NodeIds[0] || NodeIds[3] == NodeIds[2])
-                        uBound = 3;
+                        count = 3;
                 }
                 Mesh m = new Mesh();
-                for (int c = 0; c < uBound; c++)
+                for (int c = 0; c < count; c++)
                 {
-                    StructNode snod = Model.Data.Nodes[NodeIds[c]];
-                    if (snod == null)
+                    StructNode node = Model.Data.Nodes[NodeIds[c]];
+                    if (node == null)
                         return null;
-                    m.Vertices.Add(snod.Point);
+                    m.Vertices.Add(node.Point);
                 }
-                if (uBound == 3)
+                if (count == 3)
                     m.Faces.AddFace(0, 1, 2);
                 else
                     m.Faces.AddFace(0, 1, 2, 3);
@@ -352,11 +349,11 @@ namespace ZenviNia.Structure.Elements
             {
                 // ComputedCurve returns a fresh copy, so transforming it here never alters the
                 // stored axis.
-                Curve tmp = ComputedCurve;
-                if (tmp == null)
+                Curve curve = ComputedCurve;
+                if (curve == null)
                     return null;
-                tmp.Transform(GGRhino.GGRhino.mXformToCAD);
-                return tmp;
+                curve.Transform(GGRhino.GGRhino.mXformToCAD);
+                return curve;
             }
             set
             {
@@ -388,18 +385,18 @@ namespace ZenviNia.Structure.Elements
         /// <summary>
         /// A two-node array makes a CURVE element. Any other length makes an AREA element.
         /// </summary>
-        internal StructElem(int a, int b, int c, int d) : this(a, b, new int[] { c, d }) { }
-        internal StructElem(int a, int b, int[] c) : base(a)
+        internal StructElem(int id, int propId, int node1, int node2) : this(id, propId, new int[] { node1, node2 }) { }
+        internal StructElem(int id, int propId, int[] nodeIds) : base(id)
         {
-            PropertyNumber = b;
-            NodeIds = c;
-            ElemKind = (c.Length == 2 ? ELEMTYPE.CURVE : ELEMTYPE.AREA);
+            PropertyNumber = propId;
+            NodeIds = nodeIds;
+            ElemKind = (nodeIds.Length == 2 ? ELEMTYPE.CURVE : ELEMTYPE.AREA);
         }
 
         /// <summary>
         /// Uses negative node IDs so it never matches a real node.
         /// </summary>
-        internal static StructElem CreateDummy(int a) { return new StructElem(a, 1, -1, -2); }
+        internal static StructElem CreateDummy(int id) { return new StructElem(id, 1, -1, -2); }
 
         /// <summary>
         /// An explicit axis curve. When set, it takes precedence over node positions in
@@ -682,8 +679,7 @@ namespace ZenviNia.Structure.Elements
             // It divides by the full node count even if some nodes were missing. Missing nodes are
             // counted as the origin.
             double scale = GGRhino.GGRhino.mScaleToCAD / cnt;
-            insertionPoint = new Point3d(scale * insertionPoint.X, scale * insertionPoint.Y, scale * insertionPoint.Z);
-            return insertionPoint;
+            return new Point3d(scale * insertionPoint.X, scale * insertionPoint.Y, scale * insertionPoint.Z);
         }
         /// <summary>
         /// Sets the rotation so the section's reference axis follows zAxisRef, plus rot degrees. An
@@ -695,17 +691,17 @@ namespace ZenviNia.Structure.Elements
             if (!zAxisRef.IsValid)
                 return true;
             Plane p = OrientationPlane();
-            Vector3d temp3 = zAxisRef;
-            temp3.Unitize();
+            Vector3d dir = zAxisRef;
+            dir.Unitize();
             if (IsArea())
             {
-                InternalRotationAngle = BasicOpenNurbs.calcAngleBetweenVectors(p.ZAxis, p.XAxis, temp3) * 180 / Math.PI + rot;
+                InternalRotationAngle = BasicOpenNurbs.calcAngleBetweenVectors(p.ZAxis, p.XAxis, dir) * 180 / Math.PI + rot;
                 return true;
             }
             if (IsCurve())
             {
                 Curve curve = ComputedCurve;
-                RotateToPoint(curve.PointAtStart + temp3, rot);
+                RotateToPoint(curve.PointAtStart + dir, rot);
                 return true;
             }
             return false;
@@ -717,21 +713,21 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Plane GetNodePlane(bool face)
         {
-            Plane inverse = Plane.Unset;
+            Plane unset = Plane.Unset;
             if (!IsArea())
-                return inverse;
-            Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
+                return unset;
+            Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
             StructNode n1 = Model.Data.Nodes[NodeIds[0]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[1]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p2 = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[2]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p3 = n1.Point;
 
             Point3d p4 = p;
@@ -781,7 +777,7 @@ namespace ZenviNia.Structure.Elements
             Vector3d zAxis = Vector3d.CrossProduct(v1, v2);
             zAxis.Unitize();
             Point3d insertionPoint = GetMidPoint();
-            if (mat.dhq)
+            if (prop.mGlobalAxes)
             {
                 // The test uses the threshold from Model.CosOneDegree, so a plate whose normal
                 // nearly lines up with global X takes its in-plane X from Z × normal.
@@ -811,20 +807,20 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal Plane GetBasePlane()
         {
-            Plane inverse = Plane.Unset;
+            Plane unset = Plane.Unset;
             if (!IsArea())
-                return inverse;
+                return unset;
             StructNode n1 = Model.Data.Nodes[NodeIds[0]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[1]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p2 = n1.Point;
             n1 = Model.Data.Nodes[NodeIds[2]];
             if (n1 == null)
-                return inverse;
+                return unset;
             Point3d p3 = n1.Point;
             Point3d p4 = p;
             bool isQuad = (NodeIds.GetUpperBound(0) > 2 && ((NodeCount == 0) || NodeCount > 3));
@@ -895,20 +891,20 @@ namespace ZenviNia.Structure.Elements
             }
         }
 
-        internal Plane GetPlaneAtCurve(double t, Point3d p3, Curve curve)
+        internal Plane GetPlaneAtCurve(double t, Point3d orient, Curve curve)
         {
             Vector3d tan = curve.TangentAt(t);
             Point3d p1 = curve.PointAt(t);
-            return GetPlaneFromPoints(p1, p1 + tan, p3);
+            return GetPlaneFromPoints(p1, p1 + tan, orient);
         }
 
         /// <summary>
         /// Every member plane goes through this call so that the local offset, the rotation and the
         /// parallel tolerance are applied the same way.
         /// </summary>
-        internal Plane GetPlaneFromPoints(Point3d start, Point3d end, Point3d opt)
+        internal Plane GetPlaneFromPoints(Point3d start, Point3d end, Point3d orient)
         {
-            return ci.ber(start, end, opt, localOffset, InternalRotationAngle, ParallelCosTolerance);
+            return MemberFrame.FromEndPoints(start, end, orient, localOffset, InternalRotationAngle, ParallelCosTolerance);
         }
         /// <summary>
         /// Local frame of the element. For plates: origin at the GetMidPoint result, normal from
@@ -920,19 +916,19 @@ namespace ZenviNia.Structure.Elements
         {
             if (IsArea())
             {
-                Plane inverse = Plane.Unset;
-                Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
+                Plane unset = Plane.Unset;
+                Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
                 StructNode n1 = Model.Data.Nodes[NodeIds[0]];
                 if (n1 == null)
-                    return inverse;
+                    return unset;
                 Point3d p = n1.Point;
                 n1 = Model.Data.Nodes[NodeIds[1]];
                 if (n1 == null)
-                    return inverse;
+                    return unset;
                 Point3d p2 = n1.Point;
                 n1 = Model.Data.Nodes[NodeIds[2]];
                 if (n1 == null)
-                    return inverse;
+                    return unset;
                 Point3d p3 = n1.Point;
 
                 Point3d p4 = p;
@@ -980,7 +976,7 @@ namespace ZenviNia.Structure.Elements
                 Point3d insertionPoint = GetMidPoint();
                 // A missing property or a cleared flag means the in-plane X axis follows the first
                 // edge, from node 0 to node 1.
-                if (mat == null || !mat.dhq)
+                if (prop == null || !prop.mGlobalAxes)
                 {
                     Vector3d xAxis = p2 - p;
                     xAxis.Unitize();
@@ -1041,7 +1037,7 @@ namespace ZenviNia.Structure.Elements
         }
 
         /// <summary>
-        /// Straight axis in analysis units. Offsets are added in world axes when Enabled is set,
+        /// Straight axis in analysis units. Offsets are added in world axes when GlobalOffsets is set,
         /// and in the element's local axes otherwise. The result is then turned by
         /// InternalRotationAngle.
         /// </summary>
@@ -1064,19 +1060,19 @@ namespace ZenviNia.Structure.Elements
                 // Zero-length members have no axis.
                 if (NodeIds[0] == NodeIds[1])
                     return Line.Unset;
-                StructNode tmp = Model.Data.Nodes[NodeIds[0]];
-                if (tmp == null)
+                StructNode node = Model.Data.Nodes[NodeIds[0]];
+                if (node == null)
                     return Line.Unset;
-                sP = tmp.Point;
-                tmp = Model.Data.Nodes[NodeIds[1]];
-                if (tmp == null)
+                sP = node.Point;
+                node = Model.Data.Nodes[NodeIds[1]];
+                if (node == null)
                     return Line.Unset;
-                eP = tmp.Point;
+                eP = node.Point;
             }
             Point3d sP2 = sP, eP2 = eP;
             if (AxisVectors != null)
             {
-                if (Enabled)//Global
+                if (GlobalOffsets)//Global
                 {
                     Vector3d vect = AxisVectors[0];
                     if (vect != Vector3d.Unset)
@@ -1125,14 +1121,14 @@ namespace ZenviNia.Structure.Elements
             Transform tr = GetChangeBasisTransform(1);
             if (tr.IsValid)
             {
-                StructPropSec mat = Model.Data.Sections[PropertyNumber];
-                if (mat != null)
+                StructPropSec sec = Model.Data.Sections[PropertyNumber];
+                if (sec != null)
                 {
-                    Plane bilOR = OrientationPlane();
-                    Curve tmpC = ComputedCurve;
-                    if (tmpC != null)
+                    Plane frame = OrientationPlane();
+                    Curve axis = ComputedCurve;
+                    if (axis != null)
                     {
-                        Curve c = mat.dgp(tmpC, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle);
+                        Curve c = sec.GetStartProfile(axis, frame.Origin + frame.ZAxis, InternalRotationAngle);
                         if (c != null)
                             c.Transform(GGRhino.GGRhino.mXformToCAD);
                         return c;
@@ -1157,17 +1153,17 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         protected virtual Brep getBrepWorker(bool accurate)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat == null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec == null)
                 return null;
-            Curve tmpC = ComputedCurve;
-            Plane bilOR = OrientationPlane();
-            bool prevCap = mat.Cap;
-            bool prevFill = mat.Fillets;
+            Curve axis = ComputedCurve;
+            Plane frame = OrientationPlane();
+            bool prevCap = sec.Cap;
+            bool prevFill = sec.Fillets;
             if (!accurate)
             {
-                mat.Cap = false;
-                mat.Fillets = false;
+                sec.Cap = false;
+                sec.Fillets = false;
             }
             // The document tolerance is converted to analysis units. Without an open document,
             // 1e-5 is used.
@@ -1175,9 +1171,9 @@ namespace ZenviNia.Structure.Elements
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
                 tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
-            GeometryBase gb = mat.__n131650c50f7f051204527ec2(tmpC, bilOR.Origin + bilOR.ZAxis, 0, tol, accurate, CardinalPointRef);
-            mat.Cap = prevCap;
-            mat.Fillets = prevFill;
+            GeometryBase gb = sec.CreateSweep(axis, frame.Origin + frame.ZAxis, 0, tol, accurate, CardinalPointRef);
+            sec.Cap = prevCap;
+            sec.Fillets = prevFill;
             if (gb == null)
                 return null;
             if (mSectTransform.IsValid)
@@ -1186,7 +1182,7 @@ namespace ZenviNia.Structure.Elements
             // Inward-facing solids are flipped so the Brep reports outward normals.
             if (b != null && b.SolidOrientation == BrepSolidOrientation.Inward)
                 b.Flip();
-            return gb as Brep;
+            return b;
         }
 
         /// <summary>
@@ -1198,14 +1194,14 @@ namespace ZenviNia.Structure.Elements
         {
             try
             {
-                Transform scale = GetChangeBasisTransform(1);
-                if (!scale.IsValid)
+                Transform toFrame = GetChangeBasisTransform(1);
+                if (!toFrame.IsValid)
                     return null;
                 Curve c = ComputedCurve;
-                StructPropSec mat = Model.Data.Sections[PropertyNumber];
-                if (mat == null)
+                StructPropSec sec = Model.Data.Sections[PropertyNumber];
+                if (sec == null)
                     return null;
-                Plane bilOR = OrientationPlane();
+                Plane frame = OrientationPlane();
                 double tol = 0.0001;
                 RhinoDoc doc = RhinoDoc.ActiveDoc;
                 if (doc != null)
@@ -1213,13 +1209,13 @@ namespace ZenviNia.Structure.Elements
 
                 if (!c.IsLinear(tol))
                 {
-                    var prevCap = mat.Cap;
-                    var prevFill = mat.Fillets;
-                    mat.Cap = false;
-                    mat.Fillets = false;
-                    var gb = mat.__n131650c50f7f051204527ec2(c, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
-                    mat.Cap = prevCap;
-                    mat.Fillets = prevFill;
+                    var prevCap = sec.Cap;
+                    var prevFill = sec.Fillets;
+                    sec.Cap = false;
+                    sec.Fillets = false;
+                    var gb = sec.CreateSweep(c, frame.Origin + frame.ZAxis, InternalRotationAngle, tol, false, CardinalPointRef);
+                    sec.Cap = prevCap;
+                    sec.Fillets = prevFill;
                     if (gb == null)
                         return null;
                     if (mSectTransform.IsValid)
@@ -1235,25 +1231,25 @@ namespace ZenviNia.Structure.Elements
                         Mesh[] m = Mesh.CreateFromBrep(br, mp);
                         if (m != null && m.Length > 0)
                         {
-                            Mesh mret = m[0];
+                            Mesh merged = m[0];
                             for (int i = 1; i < m.Length; i++)
-                                mret.Append(m[i]);
-                            return mret;
+                                merged.Append(m[i]);
+                            return merged;
                         }
                     }
                     return null;
                 }
                 else
                 {
-                    Mesh m = mat.dgd(CardinalPointRef);
+                    Mesh m = sec.GetUnitMesh(CardinalPointRef);
                     if (m == null)
                         return null;
                     if (mSectTransform.IsValid)
                         m.Transform(mSectTransform);
-                    double tmp = c.GetLength();
-                    Transform vectStretch = Transform.Scale(Plane.WorldXY, tmp, 1, 1);
-                    m.Transform(vectStretch);
-                    m.Transform(scale);
+                    double length = c.GetLength();
+                    Transform stretch = Transform.Scale(Plane.WorldXY, length, 1, 1);
+                    m.Transform(stretch);
+                    m.Transform(toFrame);
                     return m;
                 }
             }
@@ -1278,11 +1274,11 @@ namespace ZenviNia.Structure.Elements
             }
             return p;
         }
-        internal Point3d GetNodePoint(int ID)
+        internal Point3d GetNodePoint(int index)
         {
-            if (ID > NodeIds.GetUpperBound(0))
+            if (index > NodeIds.GetUpperBound(0))
                 return Point3d.Unset;
-            return Model.Data.Nodes[NodeIds[ID]].Point;
+            return Model.Data.Nodes[NodeIds[index]].Point;
         }
         /// <summary>
         /// Neighbours merged into one physical member, running in order from one end to the other
@@ -1295,11 +1291,11 @@ namespace ZenviNia.Structure.Elements
         internal enum NodeSide { Start, End, Both }
         /// <summary>
         /// Walks collinear neighbours that share the property. Each step goes out through the far
-        /// end only, and stops at any end that is released. jID gives the side to search; fwd
+        /// end only, and stops at any end that is released. side says which ends to search; fwd
         /// decides whether finds are prepended or appended, so the list stays ordered along the
         /// member.
         /// </summary>
-        private List<StructElem> GetChainedElements(NodeSide jID, bool fwd)
+        private List<StructElem> GetChainedElements(NodeSide side, bool fwd)
         {
             if (IsArea() || IsVolume())
                 return new List<StructElem>();
@@ -1313,9 +1309,9 @@ namespace ZenviNia.Structure.Elements
             StructNode nodeA = Model.Data.Nodes[NodeIds[0]];
             StructNode nodeB = Model.Data.Nodes[NodeIds[1]];
             Plane p = OrientationPlane();
-            if (jID == NodeSide.Both)
+            if (side == NodeSide.Both)
                 ret.Add(this);
-            if (jID != NodeSide.Start)
+            if (side != NodeSide.Start)
             {
                 bool hasRel = false;
                 if (Releases != null)
@@ -1355,7 +1351,7 @@ namespace ZenviNia.Structure.Elements
                                                 // section orientation.
                                                 if (v.IsParallelTo(p2.ZAxis, Math.PI / 1800.0) == 1)
                                                 {
-                                                    if (jID == NodeSide.Both || !fwd)
+                                                    if (side == NodeSide.Both || !fwd)
                                                     {
                                                         ret.Add(el);
                                                         // The recursion searches from the neighbour's far
@@ -1379,7 +1375,7 @@ namespace ZenviNia.Structure.Elements
                     }
                 }
             }
-            if (jID != NodeSide.End)
+            if (side != NodeSide.End)
             {
                 bool hasRel = false;
                 if (Releases != null)
@@ -1460,14 +1456,14 @@ namespace ZenviNia.Structure.Elements
                 {
                     if (NodeIds[0] == NodeIds[1])
                         return null;
-                    StructNode tmp = Model.Data.Nodes[NodeIds[0]];
-                    if (tmp == null)
+                    StructNode node = Model.Data.Nodes[NodeIds[0]];
+                    if (node == null)
                         return null;
-                    sP = tmp.Point;
-                    tmp = Model.Data.Nodes[NodeIds[1]];
-                    if (tmp == null)
+                    sP = node.Point;
+                    node = Model.Data.Nodes[NodeIds[1]];
+                    if (node == null)
                         return null;
-                    eP = tmp.Point;
+                    eP = node.Point;
                 }
                 Point3d sP2 = sP, eP2 = eP;
                 if (AxisVectors != null)
@@ -1502,18 +1498,18 @@ namespace ZenviNia.Structure.Elements
             double tol = 0.0001;
             for (int a = 0; a < cnt - 1; a++)
             {
-                StructNode tmp = Model.Data.Nodes[list[a]];
-                if (tmp == null)
+                StructNode node = Model.Data.Nodes[list[a]];
+                if (node == null)
                     return null;
-                p.Add(tmp.Point);
+                p.Add(node.Point);
             }
             int last = list[cnt - 1];
             if (last != 0 && last != list[cnt - 2])
             {
-                StructNode tmp = Model.Data.Nodes[last];
-                if (tmp == null)
+                StructNode node = Model.Data.Nodes[last];
+                if (node == null)
                     return null;
-                p.Add(tmp.Point);
+                p.Add(node.Point);
             }
             p.Add(p[0]);//Close polyline            
             if (p.Count == 5)
@@ -1580,10 +1576,7 @@ namespace ZenviNia.Structure.Elements
         {
             if (mAxisCurve != null)
                 return Brep.CreatePlanarBreps(new Rhino.Collections.CurveList(new Curve[] { mAxisCurve }))[0];
-            Brep b = CreateFaceBrep(NodeIds.ToList());
-            if (b == null)
-                return null;
-            return b;
+            return CreateFaceBrep(NodeIds.ToList());
         }
         internal static bool HasUserString(ObjectAttributes oa)
         {
@@ -1594,21 +1587,21 @@ namespace ZenviNia.Structure.Elements
         }
         /// <summary>
         /// Attributes for drawn geometry. The user string records the range from this element to
-        /// ID, and FindRhinoObjectIds reads it back to find every element one object stands for.
+        /// lastID, and FindRhinoObjectIds reads it back to find every element one object stands for.
         /// </summary>
-        internal ObjectAttributes CreateAttributes(RhinoDoc doc, int ID)
+        internal ObjectAttributes CreateAttributes(RhinoDoc doc, int lastID)
         {
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             string name = genName();
             oa.Name = name;
-            oa.SetUserString(RhinoKeys.GroupRangeKey, EmbeddedStringTable.LookupString(15829) + this.ID + EmbeddedStringTable.LookupString(15849) + ID);
-            if (ID != this.ID)
+            oa.SetUserString(RhinoKeys.GroupRangeKey, EmbeddedStringTable.LookupString(15829) + this.ID + EmbeddedStringTable.LookupString(15849) + lastID);
+            if (lastID != this.ID)
             {
-                StructElem se = Model.Data.Beams[ID];
+                StructElem se = Model.Data.Beams[lastID];
                 if (se != null)
                     oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + se.genName();
                 else
-                    oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + ID;
+                    oa.Name = oa.Name + EmbeddedStringTable.LookupString(15855) + lastID;
             }
             if (IsCurve())
             {
@@ -1640,7 +1633,7 @@ namespace ZenviNia.Structure.Elements
         public override string genName() { return !string.IsNullOrEmpty(Name) ? Name : (StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(5) + GetTypeLabel() + EmbeddedStringTable.LookupString(5) + ID); }
         public override string genNamePref() { return StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(47) + GetTypeLabel(); }
 
-        private StructNode GetNode(int r) { return Model.Data.Nodes[r]; }
+        private StructNode GetNode(int nodeId) { return Model.Data.Nodes[nodeId]; }
         /// <summary>
         /// Returns the other element IDs covered by this element's drawn object, excluding itself.
         /// An object without the range string gives an empty list.
@@ -1678,24 +1671,24 @@ namespace ZenviNia.Structure.Elements
         {
             if (IsQuadratic)
                 return ID;
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat == null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec == null)
                 return ID;
             if (IsSectionExplicit)//Force Finite Element as STRAND7 does strange things
             {
-                LineCurve lc2 = new LineCurve(GetAxisLine());
-                lc2.Transform(GGRhino.GGRhino.mXformToCAD);
+                LineCurve axis = new LineCurve(GetAxisLine());
+                axis.Transform(GGRhino.GGRhino.mXformToCAD);
                 Plane p = OrientationPlane();
-                if (!mat.dfg)
-                    mat.initSection(true);
-                if (mat.StructProperty == null)
+                if (!sec.IsInitialised)
+                    sec.initSection(true);
+                if (sec.StructProperty == null)
                     return ID;
 
                 // The profile is placed at the start of the CAD-space axis with the MID cardinal
                 // point. It is then copied to the end, so each end can be scaled on its own.
-                Curve bil = Props.StructPropSec.dgo(mat.StructProperty, lc2, lc2.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
-                Curve bil2 = bil.DuplicateCurve();
-                bil2.Transform(Transform.Translation(lc2.PointAtEnd - lc2.PointAtStart));
+                Curve startProfile = Props.StructPropSec.PlaceProfile(sec.StructProperty, axis, axis.Domain.Min, p.Origin + p.ZAxis, 0, IfcCardinalPointReference.MID, true, true) as Curve;
+                Curve endProfile = startProfile.DuplicateCurve();
+                endProfile.Transform(Transform.Translation(axis.PointAtEnd - axis.PointAtStart));
                 if (ScaleZStart != 1 || ScaleZEnd != 1)
                 {
                     // Scaling keeps the section edge chosen by the justification fixed. Top scales
@@ -1703,24 +1696,24 @@ namespace ZenviNia.Structure.Elements
                     // half the depth.
                     if (JustifyZ == Justify.Top)
                     {
-                        bil.Transform(Transform.Scale(p, 1, 1, ScaleZStart));
-                        bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
+                        startProfile.Transform(Transform.Scale(p, 1, 1, ScaleZStart));
+                        endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
                     }
                     else
                     {
                         Vector3d v = p.ZAxis;
                         v.Unitize();
-                        v = v * (mat.StructProperty.getDepth() / 2);
+                        v = v * (sec.StructProperty.getDepth() / 2);
                         if (JustifyZ == Justify.Mid)
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd + v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd + v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
 
                         }
                         else
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd - v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, 1, ScaleZStart));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd - v, p.XAxis, p.YAxis), 1, 1, ScaleZEnd));
                         }
                     }
                 }
@@ -1728,30 +1721,30 @@ namespace ZenviNia.Structure.Elements
                 {
                     if (JustifyY == Justify.Top)
                     {
-                        bil.Transform(Transform.Scale(p, 1, ScaleYStart, 1));
-                        bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
+                        startProfile.Transform(Transform.Scale(p, 1, ScaleYStart, 1));
+                        endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
                     }
                     else
                     {
                         Vector3d v = p.YAxis;
                         v.Unitize();
-                        v = v * (mat.StructProperty.getWidth() / 2);
+                        v = v * (sec.StructProperty.getWidth() / 2);
                         if (JustifyY == Justify.Mid)
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd + v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin + v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd + v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
 
                         }
                         else
                         {
-                            bil.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
-                            bil2.Transform(Transform.Scale(new Plane(lc2.PointAtEnd - v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
+                            startProfile.Transform(Transform.Scale(new Plane(p.Origin - v, p.XAxis, p.YAxis), 1, ScaleYStart, 1));
+                            endProfile.Transform(Transform.Scale(new Plane(axis.PointAtEnd - v, p.XAxis, p.YAxis), 1, ScaleYEnd, 1));
                         }
                     }
                 }
                 // The two scaled end profiles are lofted. Any open ends are capped when possible,
                 // otherwise the open loft is added.
-                Brep[] bReps = Brep.CreateFromLoft(new Curve[] { bil, bil2 },Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
+                Brep[] bReps = Brep.CreateFromLoft(new Curve[] { startProfile, endProfile },Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
                 if (bReps != null)
                 {
                     if (bReps.Length > 0)
@@ -1760,7 +1753,7 @@ namespace ZenviNia.Structure.Elements
                         if (b == null)
                             b = bReps[0];
                         ObjectAttributes oa = CreateAttributes(doc, ID);
-                        oa.LayerIndex = mat.get3DLayer(doc);
+                        oa.LayerIndex = sec.get3DLayer(doc);
                         SolidGuid = doc.Objects.AddBrep(b, oa);
                         RhinoObject ro = doc.Objects.Find(Guid);
                         if (ro != null)
@@ -1776,7 +1769,7 @@ namespace ZenviNia.Structure.Elements
             }
             if (m_dummy && !StructureModel.DocOptions.optDrawDummy)
                 return ID;
-            EndCut tmpOR1 = null, tmpOR2 = null;
+            EndCut startCut = null, endCut = null;
             int lastID = ID;
             bool singleMatch = false;
             // The old solid is removed before the dummy check that follows, so hiding dummies also
@@ -1786,33 +1779,32 @@ namespace ZenviNia.Structure.Elements
                 return ID;
             if (IsVolume())
                 return ID;
-            double tol = 0.0001;
-            tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
+            double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             if (IsArea())
             {
-                double th = Thickness;
+                double thickness = Thickness;
                 ObjectAttributes oa = CreateAttributes(doc, ID);
                 oa.LayerIndex = StructureModel.Layers.AreaSolidLayer.LayerIndex;
                 // A thickness of zero or less on the element falls back to the plate property's
                 // thickness. The layer then comes from that property too.
-                if (th <= 0)
+                if (thickness <= 0)
                 {
                     Struct2DProp sect = Model.Data.Props2d.getByID(PropertyNumber);
                     if (sect == null)
                         return ID;
-                    th = sect.mThickness;
+                    thickness = sect.mThickness;
                     oa.LayerIndex = sect.get3DLayer(doc);
                 }
 
-                if (th <= 0)
+                if (thickness <= 0)
                     return ID;
                 List<Point3d> p = new List<Point3d>();
-                int ub;
+                int count;
                 if (NodeCount > 0)
-                    ub = NodeCount;
+                    count = NodeCount;
                 else
-                    ub = NodeIds.GetUpperBound(0) + 1;
-                for (int c = 0; c < ub; c++)
+                    count = NodeIds.GetUpperBound(0) + 1;
+                for (int c = 0; c < count; c++)
                 {
                     Point3d node = Model.Data.Nodes[NodeIds[c]].Point;
                     p.Add(node);
@@ -1821,8 +1813,8 @@ namespace ZenviNia.Structure.Elements
                 Brep b = Brep.CreatePlanarBreps(new PolylineCurve(p), tol)[0];
                 if (b != null)
                 {
-                    if (th > 0)
-                        b = aw.apd(b, th, tol);
+                    if (thickness > 0)
+                        b = PlateSolid.Thicken(b, thickness, tol);
                     b.Transform(GGRhino.GGRhino.mXformToCAD);
                     SolidGuid = doc.Objects.AddBrep(b, oa);
                     RhinoObject ro = doc.Objects.Find(Guid);
@@ -1840,7 +1832,7 @@ namespace ZenviNia.Structure.Elements
             }
             if (!IsCurve())
                 return ID;
-            if (!mat.dfr.djw)
+            if (!sec.Settings.DrawSolid)
                 return ID;
             Curve curve = ComputedCurve;
             if (curve == null)
@@ -1850,14 +1842,14 @@ namespace ZenviNia.Structure.Elements
                 AddSectionGeometry(doc, curve, tol);
                 singleMatch = true;
             }
-            else if (mat.dgc() != null)
+            else if (sec.GetOuterProfile() != null)
             {
                 int lastElem = Model.Data.Beams.Last;
-                if (!mat.dfr.djv)//dyFixedToRigid
+                if (!sec.Settings.FixedToRigid)//dyFixedToRigid
                 {
                     // Tapered elements are chained with the following IDs into one swept solid.
                     // This is skipped when mesh drawing is on.
-                    if (mat.dfr.djn && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
+                    if (sec.Settings.Tapered && !StructureModel.DocOptions.optDrawMeshElements && IsChainedWith(this))//Tapered Beams
                     {
                         StructElem se = Model.Data.Beams[++lastID];
                         while (lastID < lastElem && IsChainedWith(se))
@@ -1866,44 +1858,43 @@ namespace ZenviNia.Structure.Elements
                             se = Model.Data.Beams[++lastID];
                         }
                         se.DeleteRhinoObject(doc);
-                        if (mat.dfr.djo)//dyTaperStart
-                            tmpOR1 = GetEndCut(true, tol);
-                        if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)
-                            tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
-                        AddSweptChain(doc, lastID, tmpOR1, tmpOR2);
+                        if (sec.Settings.TaperStart)//dyTaperStart
+                            startCut = GetEndCut(true, tol);
+                        if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].Settings.TaperEnd)
+                            endCut = Model.Data.Beams[lastID].GetEndCut(false, tol);
+                        AddSweptChain(doc, lastID, startCut, endCut);
                         singleMatch = true;
                     }
                     if (!singleMatch)
                     {
-                        Curve testEl = ComputedCurve;
-                        if (testEl == null)
+                        Curve axis = ComputedCurve;
+                        if (axis == null)
                             return ID;
-                        Vector3d elemVect = testEl.PointAtEnd - testEl.PointAtStart;
+                        Vector3d elemVect = axis.PointAtEnd - axis.PointAtStart;
                         elemVect.Unitize();
-                        Point3d startP = testEl.PointAtStart;
-                        double tLength = testEl.GetLength();
+                        Point3d startP = axis.PointAtStart;
+                        double tLength = axis.GetLength();
                         // Otherwise, following IDs that continue the same straight line are merged
                         // into one extrusion. tLength grows with each one, so the end of each next
                         // segment is checked against start + direction × total length.
                         if (IsAlignedWith(this, startP, elemVect, tLength))
                         {
-                            StructElem tmpEl = Model.Data.Beams[++lastID];
-                            Curve c = tmpEl.ComputedCurve;
-                            double tmpLength = c.GetLength();
-                            tLength += tmpLength;
-                            while (lastID < lastElem && IsAlignedWith(tmpEl, startP, elemVect, tLength))
+                            StructElem next = Model.Data.Beams[++lastID];
+                            Curve c = next.ComputedCurve;
+                            tLength += c.GetLength();
+                            while (lastID < lastElem && IsAlignedWith(next, startP, elemVect, tLength))
                             {
-                                tmpEl.DeleteRhinoObject(doc);
-                                tmpEl = Model.Data.Beams[++lastID];
-                                c = tmpEl.ComputedCurve;
+                                next.DeleteRhinoObject(doc);
+                                next = Model.Data.Beams[++lastID];
+                                c = next.ComputedCurve;
                                 tLength += c.GetLength();
                             }
-                            tmpEl.DeleteRhinoObject(doc);//del last
-                            if (mat.dfr.djo)//dyTaperStart
-                                tmpOR1 = GetEndCut(true, tol);
-                            if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].dfr.djp)//dyTaperEnd
-                                tmpOR2 = Model.Data.Beams[lastID].GetEndCut(false, tol);
-                            AddSweptCurve(doc, lastID, tmpOR1, tmpOR2);
+                            next.DeleteRhinoObject(doc);//del last
+                            if (sec.Settings.TaperStart)//dyTaperStart
+                                startCut = GetEndCut(true, tol);
+                            if (Model.Data.Sections[Model.Data.Beams[lastID].PropertyNumber].Settings.TaperEnd)//dyTaperEnd
+                                endCut = Model.Data.Beams[lastID].GetEndCut(false, tol);
+                            AddSweptCurve(doc, lastID, startCut, endCut);
                             singleMatch = true;
                         }
                     }
@@ -1936,27 +1927,27 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         protected Brep getSweptBrep(Curve cl, double tol)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat == null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec == null)
                 return null;
-            Plane bilOR = OrientationPlane();
-            return mat.dgn(cl, bilOR.Origin + bilOR.ZAxis, InternalRotationAngle, tol);
+            Plane frame = OrientationPlane();
+            return sec.GetSweptBrep(cl, frame.Origin + frame.ZAxis, InternalRotationAngle, tol);
         }
                 
         private bool AddSectionGeometry(RhinoDoc doc, Curve c, double tol)
         {
-            double Scale = GGRhino.GGRhino.mScaleToCAD;
+            double scale = GGRhino.GGRhino.mScaleToCAD;
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop == null)
                 return false;
-            StructPropSec.Parameters ex = prop.dfr;
+            StructPropSec.Parameters settings = prop.Settings;
             ObjectAttributes oa = CreateAttributes(doc, ID);
             oa.LayerIndex = prop.get3DLayer(doc);
             if (!c.IsLinear())
             {
-                Plane bilOR = OrientationPlane();
-                Point3d pt = bilOR.Origin + bilOR.ZAxis;
-                GeometryBase obj = prop.__n131650c50f7f051204527ec2(c, pt, InternalRotationAngle, tol, StructureModel.DocOptions.optSimpleProfiles, CardinalPointRef);
+                Plane frame = OrientationPlane();
+                Point3d pt = frame.Origin + frame.ZAxis;
+                GeometryBase obj = prop.CreateSweep(c, pt, InternalRotationAngle, tol, StructureModel.DocOptions.optSimpleProfiles, CardinalPointRef);
                 if (obj == null)
                     return false;
                 obj.Transform(GGRhino.GGRhino.mXformToCAD);
@@ -1979,10 +1970,10 @@ namespace ZenviNia.Structure.Elements
             }
             // The call only computes the frame. Its return value is not used.
             GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);//Just to allow taper calculation                                                                   
-            double tmp = c.GetLength();
+            double length = c.GetLength();
             // The rigid end lengths at both ends are added, in CAD units, to the drawn length.
-            tmp += (ex.djs + ex.djt) * Scale;//For fixed end/rigid end offsets
-            if (tmp == 0)
+            length += (settings.StartExtension + settings.EndExtension) * scale;//For fixed end/rigid end offsets
+            if (length == 0)
                 return false;
             if (StructureModel.DocOptions.optDrawMeshElements)
             {
@@ -2001,12 +1992,12 @@ namespace ZenviNia.Structure.Elements
             }
             else
             {
-                EndCut OR1 = null, OR2 = null;
-                if (prop.dfr.djo)//dyTapStart                                                   
-                    OR1 = GetEndCut(true, tol);
-                if (prop.dfr.djp)//dyTaperEnd                    
-                    OR2 = GetEndCut(false, tol);
-                SolidGuid = AddExtrusion(doc, tmp, OR1, OR2, oa, CardinalPointRef);
+                EndCut startCut = null, endCut = null;
+                if (prop.Settings.TaperStart)//dyTapStart                                                   
+                    startCut = GetEndCut(true, tol);
+                if (prop.Settings.TaperEnd)//dyTaperEnd                    
+                    endCut = GetEndCut(false, tol);
+                SolidGuid = AddExtrusion(doc, length, startCut, endCut, oa, CardinalPointRef);
                 if (doc.Objects.Find(SolidGuid) == null)
                     return false;
                 RhinoObject ro = doc.Objects.Find(Guid);
@@ -2062,7 +2053,7 @@ namespace ZenviNia.Structure.Elements
             Curve section;
             StructPropSec otherSect;
             StructPropSec sect = Model.Data.Sections[PropertyNumber];
-            double startExtension = sect.dfr.djs;
+            double startExtension = sect.Settings.StartExtension;
             if (startCut != null)
                 startExtension += Math.Max(sect.StructProperty.getWidth(), sect.StructProperty.getDepth()) / Math.Atan(startCut.Angle);
             Curve path = rail.DuplicateCurve();
@@ -2078,14 +2069,14 @@ namespace ZenviNia.Structure.Elements
             StructBaseProperties props = sect.StructProperty;
             se = Model.Data.Beams[ID + 1];
             if (se.PropertyNumber == sect.ID)
-                section = sect.dgc();
+                section = sect.GetOuterProfile();
             else
             {
                 otherSect = Model.Data.Sections[se.PropertyNumber];
                 otherProps = otherSect.StructProperty;
                 // When the next element has a different section, an interpolated profile is used.
                 // The ratio dist/span is the start's position between the two element midpoints.
-                section = fo.din(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
+                section = ProfileInterpolation.Interpolate(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
             }
             if (se.mSectTransform.IsValid)
                 section.Transform(se.mSectTransform);
@@ -2109,7 +2100,7 @@ namespace ZenviNia.Structure.Elements
                     next += se.AxisVectors[1];
                 Point3d mid = BasicOpenNurbs.calcMidPoint(previous, next);
                 sect = Model.Data.Sections[se.PropertyNumber];
-                section = sect.dgc();
+                section = sect.GetOuterProfile();
                 if (se.mSectTransform.IsValid)
                     section.Transform(se.mSectTransform);
                 orientPoint = Point3d.Unset;
@@ -2125,7 +2116,7 @@ namespace ZenviNia.Structure.Elements
             }
             StructElem lastElem = Model.Data.Beams[lastID];
             sect = Model.Data.Sections[lastElem.PropertyNumber];
-            double endExtension = sect.dfr.djt;
+            double endExtension = sect.Settings.EndExtension;
             if (endCut != null)
                 endExtension += sect.StructProperty.getWidth() / Math.Atan(endCut.Angle);
             path.Extend(CurveEnd.End, endExtension, CurveExtensionStyle.Smooth);
@@ -2147,11 +2138,11 @@ namespace ZenviNia.Structure.Elements
             props = sect.StructProperty;
             otherSect = Model.Data.Sections[previousElem.PropertyNumber];
             if (sect.ID == otherSect.ID)
-                section = sect.dgc().DuplicateCurve();
+                section = sect.GetOuterProfile().DuplicateCurve();
             else
             {
                 otherProps = otherSect.StructProperty;
-                section = fo.din(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
+                section = ProfileInterpolation.Interpolate(props, otherProps, dist / span, false, tol).getOuterProfileCurveSI(sect.IP, true);
             }
             if (lastElem.mSectTransform.IsValid)
                 section.Transform(lastElem.mSectTransform);
@@ -2188,7 +2179,7 @@ namespace ZenviNia.Structure.Elements
         /// <summary>
         /// One straight extrusion from this element's start to the end of element lastID.
         /// </summary>
-        internal bool AddSweptCurve(RhinoDoc doc, int lastID, EndCut tmpOR1, EndCut tmpOR2)
+        internal bool AddSweptCurve(RhinoDoc doc, int lastID, EndCut startCut, EndCut endCut)
         {
             Curve c = ComputedCurve;
             Point3d p = Model.Data.Beams[lastID].ComputedCurve.PointAtEnd;
@@ -2196,18 +2187,18 @@ namespace ZenviNia.Structure.Elements
             ObjectAttributes oa = CreateAttributes(doc, lastID);
             if (StructureModel.DocOptions.optDrawMeshElements)//Temporary - taper not supported
             {
-                Transform tr2 = GetChangeBasisTransform(1);
-                Mesh m = Model.Data.Sections[PropertyNumber].dgd(CardinalPoint);
+                Transform toFrame = GetChangeBasisTransform(1);
+                Mesh m = Model.Data.Sections[PropertyNumber].GetUnitMesh(CardinalPoint);
                 if (m == null)
                     return false;
                 if (mSectTransform.IsValid)
                     m.Transform(mSectTransform);
-                m.Transform(tr2);
+                m.Transform(toFrame);
                 m.Transform(GGRhino.GGRhino.mXformToCAD);
                 SolidGuid = doc.Objects.AddMesh(m, oa);
                 return true;
             }
-            SolidGuid = AddExtrusion(doc, currentLength, tmpOR1, tmpOR2, oa, CardinalPointRef);
+            SolidGuid = AddExtrusion(doc, currentLength, startCut, endCut, oa, CardinalPointRef);
             return true;
         }
 
@@ -2215,103 +2206,103 @@ namespace ZenviNia.Structure.Elements
         {
             double tol = doc.ModelAbsoluteTolerance * GGRhino.GGRhino.mScaleFromCAD;
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
-            List<Curve> csecs = new List<Curve>(2);
-            Transform tr2 = GetChangeBasisTransform(1);
-            if (!tr2.IsValid)
+            List<Curve> profiles = new List<Curve>(2);
+            Transform toFrame = GetChangeBasisTransform(1);
+            if (!toFrame.IsValid)
                 return null;            
-            prop.StructProperty.extrapSect2d(prop.dfr.dju);
-            csecs.Add(prop.StructProperty.extrapSect2d(prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
+            prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio);
+            profiles.Add(prop.StructProperty.extrapSect2d(prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
             // The end profile uses the reciprocal ratio. With ratio 2, for example, the start is
             // extrapolated by 2 and the end by 0.5.
-            csecs.Add(prop.StructProperty.extrapSect2d(1 / prop.dfr.dju).getOuterProfileCurveSI(prop.IP, true));
-            csecs[0].Transform(tr2);
-            Transform tr1 = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
-            csecs[1].Transform(tr2 * tr1);
-            Brep mess = GGRhino.GGRhino.alu(csecs, tol);
-            if (mess != null)
-                mess.Transform(GGRhino.GGRhino.mXformToCAD);
-            return mess;
+            profiles.Add(prop.StructProperty.extrapSect2d(1 / prop.Settings.TaperRatio).getOuterProfileCurveSI(prop.IP, true));
+            profiles[0].Transform(toFrame);
+            Transform shift = Transform.Translation(new Vector3d(ComputedCurve.GetLength(), 0, 0));
+            profiles[1].Transform(toFrame * shift);
+            Brep brep = GGRhino.GGRhino.alu(profiles, tol);
+            if (brep != null)
+                brep.Transform(GGRhino.GGRhino.mXformToCAD);
+            return brep;
         }
 
         /// <summary>
-        /// Extrudes the section along the local X axis. It starts rigid-end length djs before the
-        /// origin and runs length plus djt beyond it. Mitres are set from the end-cut frames. It
+        /// Extrudes the section along the local X axis. It starts rigid-end length StartExtension before the
+        /// origin and runs length plus EndExtension beyond it. Mitres are set from the end-cut frames. It
         /// returns Guid.Empty on failure.
         /// </summary>
-        internal Guid AddExtrusion(RhinoDoc doc, double length, EndCut OR1, EndCut OR2, ObjectAttributes dp1, IfcCardinalPointReference ipr)
+        internal Guid AddExtrusion(RhinoDoc doc, double length, EndCut startCut, EndCut endCut, ObjectAttributes attributes, IfcCardinalPointReference cardinalPoint)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
-            double oOffset = mat.dfr.djs * GGRhino.GGRhino.mScaleToCAD;
-            double oOffset2 = mat.dfr.djt * GGRhino.GGRhino.mScaleToCAD;
-            List<Curve> cc1 = mat.dgg(ipr);
-            if (cc1 == null)
+            double startOffset = sec.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
+            double endOffset = sec.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
+            List<Curve> profiles = sec.GetProfileCurves(cardinalPoint);
+            if (profiles == null)
                 return Guid.Empty;
-            Plane bilOr = OrientationPlane();
-            Point3d sP = (bilOr.Origin - (bilOr.XAxis * oOffset));
-            Point3d eP = (bilOr.Origin + (bilOr.XAxis * (length + oOffset2)));
+            Plane frame = OrientationPlane();
+            Point3d sP = (frame.Origin - (frame.XAxis * startOffset));
+            Point3d eP = (frame.Origin + (frame.XAxis * (length + endOffset)));
             sP.Transform(GGRhino.GGRhino.mXformToCAD);
             eP.Transform(GGRhino.GGRhino.mXformToCAD);
             Extrusion ext = new Extrusion();
-            ext.SetPathAndUp(sP, eP, bilOr.ZAxis);
-            Curve tmpC = cc1[0];
+            ext.SetPathAndUp(sP, eP, frame.ZAxis);
+            Curve profile = profiles[0];
             // Profiles are drawn in the YZ plane, at right angles to the extrusion path, and are
             // re-based onto XY, where the extrusion takes them.
-            Transform trans = GGRhino.GGRhino.mXformToCAD * Transform.ChangeBasis(Plane.WorldXY, Plane.WorldYZ);
+            Transform toXY = GGRhino.GGRhino.mXformToCAD * Transform.ChangeBasis(Plane.WorldXY, Plane.WorldYZ);
             if (mSectTransform.IsValid)
-                tmpC.Transform(mSectTransform);
-            tmpC.Transform(trans);
+                profile.Transform(mSectTransform);
+            profile.Transform(toXY);
             // The first profile curve is the outer boundary. Every later one is added as a hole.
-            ext.SetOuterProfile(tmpC, mat.Cap);
-            for (int i = 1; i < cc1.Count; i++)
+            ext.SetOuterProfile(profile, sec.Cap);
+            for (int i = 1; i < profiles.Count; i++)
             {
-                tmpC = cc1[i];
+                profile = profiles[i];
                 if (mSectTransform.IsValid)
-                    tmpC.Transform(mSectTransform);
-                tmpC.Transform(trans);
-                ext.AddInnerProfile(tmpC);
+                    profile.Transform(mSectTransform);
+                profile.Transform(toXY);
+                ext.AddInnerProfile(profile);
             }
-            if (OR1 != null)
-                ext.MiterPlaneNormalAtStart = OR1.Frame.ZAxis;
-            if (OR2 != null)
-                ext.MiterPlaneNormalAtEnd = OR2.Frame.ZAxis;
+            if (startCut != null)
+                ext.MiterPlaneNormalAtStart = startCut.Frame.ZAxis;
+            if (endCut != null)
+                ext.MiterPlaneNormalAtEnd = endCut.Frame.ZAxis;
             if (!ext.IsValid)
                 return Guid.Empty;
-            return doc.Objects.AddExtrusion(ext, dp1);
+            return doc.Objects.AddExtrusion(ext, attributes);
         }
 
         /// <summary>
         /// Extruded solid with mitre cuts. At each cut, the piece whose area centroid is nearest
         /// the far end of the member is kept.
         /// </summary>
-        internal Brep CreateTrimmedBrep(double length, EndCut OR1, EndCut OR2, bool Elongate, double tol)
+        internal Brep CreateTrimmedBrep(double length, EndCut startCut, EndCut endCut, bool elongate, double tol)
         {
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
             // Set up Parameters
-            double oOffset = mat.dfr.djs * GGRhino.GGRhino.mScaleToCAD;
-            double oOffset2 = mat.dfr.djt * GGRhino.GGRhino.mScaleToCAD;
-            if (OR1 != null)
-                oOffset += mat.StructProperty.getWidth() / Math.Atan(OR1.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
-            if (OR2 != null)
-                oOffset2 += mat.StructProperty.getWidth() / Math.Atan(OR2.Angle) * GGRhino.GGRhino.mScaleToCAD;
-            Transform sc2 = Transform.Scale(Plane.WorldXY, length * GGRhino.GGRhino.mScaleToCAD + oOffset + oOffset2, 1, 1);
-            Transform trn = Transform.Translation(-oOffset, 0, 0);
-            Transform scale1 = GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);
-            if (!scale1.IsValid)
+            double startOffset = sec.Settings.StartExtension * GGRhino.GGRhino.mScaleToCAD;
+            double endOffset = sec.Settings.EndExtension * GGRhino.GGRhino.mScaleToCAD;
+            if (startCut != null)
+                startOffset += sec.StructProperty.getWidth() / Math.Atan(startCut.Angle) * GGRhino.GGRhino.mScaleToCAD; //Leave Section Transform until after calcs
+            if (endCut != null)
+                endOffset += sec.StructProperty.getWidth() / Math.Atan(endCut.Angle) * GGRhino.GGRhino.mScaleToCAD;
+            Transform stretch = Transform.Scale(Plane.WorldXY, length * GGRhino.GGRhino.mScaleToCAD + startOffset + endOffset, 1, 1);
+            Transform shift = Transform.Translation(-startOffset, 0, 0);
+            Transform toFrame = GetChangeBasisTransform(GGRhino.GGRhino.mScaleToCAD);
+            if (!toFrame.IsValid)
                 return null;
-            Brep b = mat.dge(CardinalPoint);
+            Brep b = sec.GetUnitSolid(CardinalPoint);
             if (b == null)
                 return null;
             if (mSectTransform.IsValid)
                 b.Transform(mSectTransform);
-            b.Transform(scale1 * sc2 * trn);
-            if (OR1 == null && OR2 == null)
+            b.Transform(toFrame * stretch * shift);
+            if (startCut == null && endCut == null)
                 return b;
             BoundingBox bb = GetPaddedBoundingBox(b);
             Curve c = ComputedCurve;
-            if (OR1 != null)
+            if (startCut != null)
             {
-                PlaneSurface ps = PlaneSurface.CreateThroughBox(OR1.Frame, bb);
+                PlaneSurface ps = PlaneSurface.CreateThroughBox(startCut.Frame, bb);
                 Brep[] bsSplit = b.Split(ps.ToBrep(), tol);
                 Point3d cp = AreaMassProperties.Compute(bsSplit[0]).Centroid;
                 double cDist = cp.DistanceTo(c.PointAtEnd);
@@ -2328,10 +2319,10 @@ namespace ZenviNia.Structure.Elements
                 }
                 b = bsSplit[minID];
             }
-            if (OR2 == null)
+            if (endCut == null)
                 return b;
             {
-                PlaneSurface ps = PlaneSurface.CreateThroughBox(OR2.Frame, bb);
+                PlaneSurface ps = PlaneSurface.CreateThroughBox(endCut.Frame, bb);
                 Brep[] bsSplit = b.Split(ps.ToBrep(), tol);
                 Point3d cp = AreaMassProperties.Compute(bsSplit[0]).Centroid;
                 double cDist = cp.DistanceTo(c.PointAtStart);
@@ -2363,24 +2354,23 @@ namespace ZenviNia.Structure.Elements
             int last = se.Model.Data.Beams.Last;
             while (first++ < last)
             {
-                StructElem seNext = se.Model.Data.Beams[se.ID + 1];
-                StructElem seMatch = seNext;
+                StructElem seMatch = se.Model.Data.Beams[se.ID + 1];
                 if (seMatch == null)
                     return false;
                 if (seMatch.m_dummy)
                     return false;
                 if (!seMatch.IsCurve())
                     return false;
-                StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
-                if (mat == null)
+                StructPropSec sec = se.Model.Data.Sections[seMatch.PropertyNumber];
+                if (sec == null)
                     return false;
-                if (mat.dgc() == null)
+                if (sec.GetOuterProfile() == null)
                     return false;
-                if (mat.dfr.djv)//dyFixedToRigid
+                if (sec.Settings.FixedToRigid)//dyFixedToRigid
                     return false;
-                if (mat.dfr.djm)//dyNSM
+                if (sec.Settings.NonStructuralMass)//dyNSM
                     return false;
-                if (mat.dfr.djn == false)//dyTaper
+                if (sec.Settings.Tapered == false)//dyTaper
                     return false;
                 if (se.NodeIds[1] != seMatch.NodeIds[0])
                     return false;
@@ -2412,20 +2402,19 @@ namespace ZenviNia.Structure.Elements
             int last = se.Model.Data.Beams.Last;
             while (first++ < last)
             {
-                StructElem seNext = se.Model.Data.Beams[se.ID + 1];
-                StructElem seMatch = seNext;
+                StructElem seMatch = se.Model.Data.Beams[se.ID + 1];
                 if (seMatch == null)
                     return false;
                 if (seMatch.m_dummy)
                     return false;
                 if (!seMatch.IsCurve())
                     return false;
-                StructPropSec mat = se.Model.Data.Sections[seMatch.PropertyNumber];
-                if (mat == null)
+                StructPropSec sec = se.Model.Data.Sections[seMatch.PropertyNumber];
+                if (sec == null)
                     return false;
-                if (mat.dgc() == null)
+                if (sec.GetOuterProfile() == null)
                     return false;
-                if (mat.dfr.djv)//dyFixedToRigid
+                if (sec.Settings.FixedToRigid)//dyFixedToRigid
                     return false;
                 if (se.mSectTransform != seMatch.mSectTransform)
                     return false;
@@ -2478,12 +2467,12 @@ namespace ZenviNia.Structure.Elements
             ObjectAttributes oa = doc.CreateDefaultAttributes();
             oa.LayerIndex = layer;
             NameAttributes(oa);
-            StructPropSec mat = Model.Data.Sections[PropertyNumber];
-            if (mat != null)
+            StructPropSec sec = Model.Data.Sections[PropertyNumber];
+            if (sec != null)
             {
-                if (mat.Color != Color.Empty)
+                if (sec.Color != Color.Empty)
                 {
-                    oa.ObjectColor = mat.Color;
+                    oa.ObjectColor = sec.Color;
                     oa.ColorSource = ObjectColorSource.ColorFromObject;
                 }
             }
@@ -2506,11 +2495,11 @@ namespace ZenviNia.Structure.Elements
             {
                 if (!StructureModel.DocOptions.optDraw2DCL)
                     return false;
-                Mesh tmpF = Face;
-                if (tmpF != null)
+                Mesh face = Face;
+                if (face != null)
                 {
-                    Mesh tmpF2 = tmpF.DuplicateMesh();
-                    Guid = doc.Objects.AddMesh(tmpF2, oa);
+                    Mesh copy = face.DuplicateMesh();
+                    Guid = doc.Objects.AddMesh(copy, oa);
                     return true;
                 }
                 ggBasic.printMessage(EmbeddedStringTable.LookupString(59) + ID + EmbeddedStringTable.LookupString(495));
@@ -2543,15 +2532,15 @@ namespace ZenviNia.Structure.Elements
             StructPropSec prop = Model.Data.Sections[PropertyNumber];
             if (prop != null)
             {
-                if (prop.dgc() != null)
+                if (prop.GetOuterProfile() != null)
                 {
-                    Transform scale2 = GetChangeBasisTransform(1);
-                    if (!scale2.IsValid)
+                    Transform toFrame = GetChangeBasisTransform(1);
+                    if (!toFrame.IsValid)
                         return false;
-                    Brep bRep = prop.dge(CardinalPoint);
+                    Brep bRep = prop.GetUnitSolid(CardinalPoint);
                     if (bRep == null)
                         return false;
-                    bRep.Transform(scale2);
+                    bRep.Transform(toFrame);
                     bRep.Transform(GGRhino.GGRhino.mXformToCAD);
                     ObjectAttributes oa = doc.CreateDefaultAttributes();
                     oa.Name = StructureAnalysisModel.LayerPrefix + EmbeddedStringTable.LookupString(277) + GetTypeLabel() + EmbeddedStringTable.LookupString(277) + ID;
@@ -2609,8 +2598,8 @@ namespace ZenviNia.Structure.Elements
             Vector3d v3 = Vector3d.CrossProduct(v1, v2), v4 = v1 + v2;
             // Half the bend angle. Straight on gives 0, and a right-angle corner gives (pi -
             // pi/2)/2 = pi/4. The plane's X axis is the bisector v1 + v2.
-            double ang = (Math.PI - Math.Acos(Vector3d.Multiply(v1, v2))) / 2.0;
-            return new EndCut(new Plane(p, v4, v3), ang);
+            double angle = (Math.PI - Math.Acos(Vector3d.Multiply(v1, v2))) / 2.0;
+            return new EndCut(new Plane(p, v4, v3), angle);
         }
 
         internal bool DeleteRhinoObject(RhinoDoc doc) { return doc.Objects.Delete(SolidGuid, true); }
@@ -2625,10 +2614,10 @@ namespace ZenviNia.Structure.Elements
         /// </summary>
         internal virtual IfcStructuralCurveMemberTypeEnum GetCurveMemberType(ref string type)
         {
-            STRAND7Sect mat = Model.Data.Sections[PropertyNumber];
-            if (mat != null)
+            STRAND7Sect sec = Model.Data.Sections[PropertyNumber];
+            if (sec != null)
             {
-                switch (mat.mPropType)
+                switch (sec.mPropType)
                 {
                     case STRAND7Sect.PropType.CableProp:
                         return IfcStructuralCurveMemberTypeEnum.CABLE;
@@ -2636,7 +2625,7 @@ namespace ZenviNia.Structure.Elements
                         return IfcStructuralCurveMemberTypeEnum.PIN_JOINED_MEMBER;
                 }
             }
-            return MemberType2;
+            return CurveMemberType;
         }
         protected void setIfcAnalytic()
         {
@@ -2651,7 +2640,7 @@ namespace ZenviNia.Structure.Elements
         /// Builds the physical building element once and caches it in IfcBuiltElem. Merged members
         /// share one element. Members become beams or columns; plates become slabs or walls.
         /// </summary>
-        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> bcps)
+        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> storeys)
         {
             if (IfcBuiltElem != null)
                 return IfcBuiltElem;
@@ -2667,7 +2656,7 @@ namespace ZenviNia.Structure.Elements
                     ggBasic.printMessage(EmbeddedStringTable.LookupString(310) + ID + EmbeddedStringTable.LookupString(742) + Name);
                     return null;
                 }
-                if(!sSect.dfg)
+                if(!sSect.IsInitialised)
                 {
                     sSect.initSection(true);
                 }
@@ -2701,7 +2690,7 @@ namespace ZenviNia.Structure.Elements
                 }
 
                 Vector3d yAxis = p.ZAxis;
-                IfcCardinalPointReference ifcPR = IfcCardinalPointReference.MID;
+                IfcCardinalPointReference cardinalPoint = IfcCardinalPointReference.MID;
                 IfcMaterial material = null;
                 if (MaterialIndex > 0)
                 {
@@ -2709,51 +2698,51 @@ namespace ZenviNia.Structure.Elements
                     if (mat != null)
                         material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet mps = sSect.dfx(db,Model, material,convertHelper);
-                if (!mps.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
+                IfcMaterialProfileSet profileSet = sSect.dfx(db,Model, material,convertHelper);
+                if (!profileSet.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
                     return null;
                 Vector3d v = l.To - l.From;
-                IfcBuiltElement beamc = null;
+                IfcBuiltElement builtElement = null;
                 double tol = 10 * Math.PI / 180.0;
                 // Members within 10 degrees of vertical become columns. All others become beams.
                 if (v.IsParallelTo(Vector3d.ZAxis, tol) == 0)
                 {
                     if (options.HasPendingChanges && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
-                        ifcPR = IfcCardinalPointReference.TOPMID;
+                        cardinalPoint = IfcCardinalPointReference.TOPMID;
                     IfcBeamType type = null;
                     if (!convertHelper.BeamTypes.TryGetValue(sSect.ID, out type))
                     {
-                        if (mps.mTaperEnd != null)
+                        if (profileSet.mTaperEnd != null)
                         {
                             type = new IfcBeamType(db, sSect.Name, IfcBeamTypeEnum.BEAM);
-                            type.mTapering = mps;
+                            type.mTapering = profileSet;
                         }
                         else
-                            type = new IfcBeamType(sSect.Name, mps, IfcBeamTypeEnum.BEAM);
+                            type = new IfcBeamType(sSect.Name, profileSet, IfcBeamTypeEnum.BEAM);
                         db.Context.AddDeclared(type);
                         convertHelper.BeamTypes[sSect.ID] = type;
                     }
-                    beamc = new IfcBeamStandardCase(host, type, l, yAxis, ifcPR, null, new List<int>()) { Guid = Guid, Name = Name };
+                    builtElement = new IfcBeamStandardCase(host, type, l, yAxis, cardinalPoint, null, new List<int>()) { Guid = Guid, Name = Name };
                 }
                 else
                 {
                     IfcColumnType type = null;
                     if (!convertHelper.ColumnTypes.TryGetValue(sSect.ID, out type))
                     {
-                        if (mps.mTaperEnd != null)
+                        if (profileSet.mTaperEnd != null)
                         {
                             type = new IfcColumnType(db, sSect.Name, IfcColumnTypeEnum.COLUMN);
-                            type.mTapering = mps;
+                            type.mTapering = profileSet;
                         }
                         else
-                            type = new IfcColumnType(sSect.Name, mps, IfcColumnTypeEnum.COLUMN);
+                            type = new IfcColumnType(sSect.Name, profileSet, IfcColumnTypeEnum.COLUMN);
                         db.Context.AddDeclared(type);
                         convertHelper.ColumnTypes[sSect.ID] = type;
                     }
                     // Columns always run from bottom to top.
                     if (l.From.Z > l.To.Z)
                         l = new Line(l.To, l.From);
-                    beamc = new IfcColumn(host, type, l, yAxis, ifcPR, null, new List<int>()) { Guid = Guid, Name = Name };
+                    builtElement = new IfcColumn(host, type, l, yAxis, cardinalPoint, null, new List<int>()) { Guid = Guid, Name = Name };
                 }
                 // An element ID saved in the text record is reused, and the one finally used is
                 // written back, so repeated exports keep the same ID.
@@ -2762,16 +2751,16 @@ namespace ZenviNia.Structure.Elements
                 if (!string.IsNullOrEmpty(ifcGUID))
                 {
                     if (Guid.TryParse(ifcGUID, out ifcG))
-                        beamc.Guid = ifcG;
+                        builtElement.Guid = ifcG;
                 }
-                mKeyValues = FieldCleaner.SetKeyValue(mKeyValues, EmbeddedStringTable.LookupString(766), beamc.Guid.ToString());
-                IfcStyleAssignmentSelect isa;
-                if (convertHelper.StyleAssignments.TryGetValue(PropertyNumber, out isa) && beamc.Representation != null)
+                mKeyValues = FieldCleaner.SetKeyValue(mKeyValues, EmbeddedStringTable.LookupString(766), builtElement.Guid.ToString());
+                IfcStyleAssignmentSelect style;
+                if (convertHelper.StyleAssignments.TryGetValue(PropertyNumber, out style) && builtElement.Representation != null)
                 {
-                    foreach (IfcRepresentationItem ri in beamc.Representation.Representations.SelectMany(r => r.Items))
+                    foreach (IfcRepresentationItem ri in builtElement.Representation.Representations.SelectMany(r => r.Items))
                     {
                         if (ri.mStyledByItem == null && !(ri is IfcCurve))
-                            new IfcStyledItem(ri, isa);
+                            new IfcStyledItem(ri, style);
                     }
                 }
                 if (elements.Count > 1)
@@ -2779,85 +2768,85 @@ namespace ZenviNia.Structure.Elements
                     foreach (StructElem se in elements)
                     {
                         if (se.IfcStructMember != null)
-                            beamc.AddMember(se.IfcStructMember);
-                        se.IfcBuiltElem = beamc;
+                            builtElement.AddMember(se.IfcStructMember);
+                        se.IfcBuiltElem = builtElement;
                     }
                 }
                 else
                 {
-                    IfcBuiltElem = beamc;
+                    IfcBuiltElem = builtElement;
                     if (IfcStructMember != null)
-                        beamc.AddMember(IfcStructMember);
+                        builtElement.AddMember(IfcStructMember);
                 }
-                return beamc;
+                return builtElement;
             }
             else if (NodeIds.Length > 0)
             {
                 IfcStructuralSurfaceMember sm = IfcStructMember as IfcStructuralSurfaceMember;
                 if (sm != null)
-                    return ConvertSurfaceToIfc(host, sm, convertHelper, bcps);
+                    return ConvertSurfaceToIfc(host, sm, convertHelper, storeys);
                 List<StructNode> nodes = (from i in NodeIds select GetNode(i)).ToList();
                 Brep b = CreateAreaBrep();
                 if (b == null)
                     return null;
-                Struct2DProp mat = Model.Data.Props2d[PropertyNumber];
-                if (mat == null)
+                Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
+                if (prop == null)
                     return null;
-                if (mat.mThickness < db.Tolerance)
+                if (prop.mThickness < db.Tolerance)
                     return null;
-                Plane temp = Plane.Unset;
-                if (b.Faces[0].TryGetPlane(out temp, host.Database.Tolerance))
+                Plane plane = Plane.Unset;
+                if (b.Faces[0].TryGetPlane(out plane, host.Database.Tolerance))
                 {
                     // Plates whose normal is within 30 degrees of vertical become floor slabs.
-                    if (temp.Normal.IsParallelTo(Vector3d.ZAxis, Math.PI / 6.0) != 0)
+                    if (plane.Normal.IsParallelTo(Vector3d.ZAxis, Math.PI / 6.0) != 0)
                     {
                         IfcSlabType type = null;
-                        if (!convertHelper.SlabTypes.TryGetValue(mat.ID, out type))
+                        if (!convertHelper.SlabTypes.TryGetValue(prop.ID, out type))
                         {
-                            type = new IfcSlabType(db, mat.Name, IfcSlabTypeEnum.FLOOR);
-                            StructMaterial str7Mat = Model.Data.Materials[mat.mMatIndex];
+                            type = new IfcSlabType(db, prop.Name, IfcSlabTypeEnum.FLOOR);
+                            StructMaterial str7Mat = Model.Data.Materials[prop.mMatIndex];
                             IfcMaterial ifcMat = (str7Mat == null ? null : str7Mat.ToIfcMaterial(db,convertHelper));
-                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, mat.mThickness, mat.Name) : new IfcMaterialLayer(ifcMat, mat.mThickness, mat.Name));
-                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, mat.Name);
-                            convertHelper.SlabTypes[mat.ID] = type;
+                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, prop.mThickness, prop.Name) : new IfcMaterialLayer(ifcMat, prop.mThickness, prop.Name));
+                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, prop.Name);
+                            convertHelper.SlabTypes[prop.ID] = type;
                         }
-                        IfcRepresentationItem.ConvertCurveOptions cc = new IfcRepresentationItem.ConvertCurveOptions(db);
-                        IfcSlab slab = new IfcSlab(host, type, b, -mat.mThickness / 2, true, new List<Plane>(), cc, new List<int>()); //Need to set curve transform
+                        IfcRepresentationItem.ConvertCurveOptions curveOptions = new IfcRepresentationItem.ConvertCurveOptions(db);
+                        IfcSlab slab = new IfcSlab(host, type, b, -prop.mThickness / 2, true, new List<Plane>(), curveOptions, new List<int>()); //Need to set curve transform
                         IfcBuiltElem = slab;
                         return slab;
                     }
 
                     // Near-vertical quads become walls. The base line is the edge with the lowest
                     // midpoint, and the height is the length of the edge next to it.
-                    if (temp.Normal.IsPerpendicularTo(Vector3d.ZAxis, Math.PI / 6.0) && NodeIds.Length == 4)
+                    if (plane.Normal.IsPerpendicularTo(Vector3d.ZAxis, Math.PI / 6.0) && NodeIds.Length == 4)
                     {
                         IfcWallType type = null;
-                        if (!convertHelper.WallTypes.TryGetValue(mat.ID, out type))
+                        if (!convertHelper.WallTypes.TryGetValue(prop.ID, out type))
                         {
-                            type = new IfcWallType(db, mat.Name, IfcWallTypeEnum.STANDARD);
-                            StructMaterial str7Mat = Model.Data.Materials[mat.mMatIndex];
+                            type = new IfcWallType(db, prop.Name, IfcWallTypeEnum.STANDARD);
+                            StructMaterial str7Mat = Model.Data.Materials[prop.mMatIndex];
                             IfcMaterial ifcMat = (str7Mat == null ? null : str7Mat.ToIfcMaterial(db,convertHelper));
-                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, mat.mThickness, mat.Name) : new IfcMaterialLayer(ifcMat, mat.mThickness, mat.Name));
-                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, mat.Name);
-                            convertHelper.WallTypes[mat.ID] = type;
+                            IfcMaterialLayer matLayer = (ifcMat == null ? new IfcMaterialLayer(db, prop.mThickness, prop.Name) : new IfcMaterialLayer(ifcMat, prop.mThickness, prop.Name));
+                            type.MaterialSelect = new IfcMaterialLayerSet(matLayer, prop.Name);
+                            convertHelper.WallTypes[prop.ID] = type;
                         }
                         List<Point3d> points = (from i in NodeIds select GetNodePosition(i)).ToList();
                         Line l = new Line(points[3], points[0]);
-                        double tColl = points[1].DistanceTo(points[0]);
-                        Point3d sp = l.PointAt(0.5);
+                        double height = points[1].DistanceTo(points[0]);
+                        Point3d lowestMid = l.PointAt(0.5);
 
                         for (int i = 0; i < 3; i++)
                         {
                             Line l2 = new Line(points[i], points[i + 1]);
                             Point3d p = l2.PointAt(0.5);
-                            if (p.Z < sp.Z)
+                            if (p.Z < lowestMid.Z)
                             {
-                                sp = p;
+                                lowestMid = p;
                                 l = l2;
-                                tColl = (i == 2 ? points[1].DistanceTo(points[2]) : points[i + 2].DistanceTo(points[i + 1]));
+                                height = (i == 2 ? points[1].DistanceTo(points[2]) : points[i + 2].DistanceTo(points[i + 1]));
                             }
                         }
-                        IfcBuiltElem = new IfcWall(host, type, l, tColl, -mat.mThickness / 2, true, new List<Plane>(), new List<int>());
+                        IfcBuiltElem = new IfcWall(host, type, l, height, -prop.mThickness / 2, true, new List<Plane>(), new List<int>());
                         return IfcBuiltElem;
                     }
                 }
@@ -2872,10 +2861,9 @@ namespace ZenviNia.Structure.Elements
         {
             if (m_dummy && options.IgnoreDummyElements)
                 return null;
-            IfcStructuralAnalysisModel mod2 = mod;
-            if (mod2 == null)
+            if (mod == null)
                 return null;
-            DatabaseIfc db = mod2.Database;
+            DatabaseIfc db = mod.Database;
             if (IsCurve())
             {
                 if (NodeIds[0] == NodeIds[1])
@@ -2887,8 +2875,6 @@ namespace ZenviNia.Structure.Elements
                 if (s1 == null|| s2 == null)
                     return null;
                 StructPropSec sSect = Model.Data.Sections[PropertyNumber];
-                if (sSect == null)
-                    sSect = null;
                 Line beamL = GetAxisLine();
                 Plane p = OrientationPlane();
                 if (Model.LoadDirection == DIRECTION.Y)
@@ -2899,13 +2885,13 @@ namespace ZenviNia.Structure.Elements
                     o.Transform(yToX); x.Transform(yToX); y.Transform(yToX);
                     p = new Plane(o, x, y);
                 }
-                string PredefinedTypeStr = "";
+                string objectType = "";
                 IfcBoundaryNodeCondition beg = null;
                 IfcBoundaryNodeCondition end = null;
                 if (Releases != null)
                 {//Convert to IfcBoundaryNodeConditions
-                    beg = db.Factory.elg(Releases[0],mod2.Database);
-                    end = db.Factory.elg(Releases[1],mod2.Database);
+                    beg = db.Factory.elg(Releases[0],mod.Database);
+                    end = db.Factory.elg(Releases[1],mod.Database);
                 }
                 IfcStructuralCurveMember.ExtremityAttributes ea1 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = beg };
                 IfcStructuralCurveMember.ExtremityAttributes ea2 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = end };
@@ -2918,27 +2904,27 @@ namespace ZenviNia.Structure.Elements
                     ea2.Eccentricity = new Tuple<double, double, double>(off.X, off.Y, off.Z);
                 }
 
-                IfcMaterial mat = null;
+                IfcMaterial material = null;
                 if (MaterialIndex > 0)
                 {
-                    StructMaterial prop = Model.Data.Materials[MaterialIndex];
-                    if (prop != null)
-                        mat = prop.ToIfcMaterial(db,convertHelper);
+                    StructMaterial mat = Model.Data.Materials[MaterialIndex];
+                    if (mat != null)
+                        material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet mps = null;
+                IfcMaterialProfileSet profileSet = null;
                 if (sSect != null)
-                    mps = sSect.dfx(db, Model, mat, convertHelper);
+                    profileSet = sSect.dfx(db, Model, material, convertHelper);
                 IfcMaterialProfile mp = null;
-                if (mps != null)
-                    mp = mps.mMaterialProfiles[0];
+                if (profileSet != null)
+                    mp = profileSet.mMaterialProfiles[0];
                 else if (sSect != null)
-                    mp = sSect.dfy(db, Model, mat, convertHelper);                
+                    mp = sSect.dfy(db, Model, material, convertHelper);                
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
-                IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod2, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
+                IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
-                cm.PredefinedType = GetCurveMemberType(ref PredefinedTypeStr);
-                if (!string.IsNullOrEmpty(PredefinedTypeStr))
-                    cm.ObjectType = PredefinedTypeStr;
+                cm.PredefinedType = GetCurveMemberType(ref objectType);
+                if (!string.IsNullOrEmpty(objectType))
+                    cm.ObjectType = objectType;
                 if (IfcBuiltElem != null)
                     IfcBuiltElem.AddMember(IfcStructMember);
                 IfcGroup ig;
@@ -2949,8 +2935,8 @@ namespace ZenviNia.Structure.Elements
                         StructGroup grp = Model.Data.Groups[mGroupID];
                         if(grp != null)
                         {
-                            ig = new IfcGroup(mod2.Database,grp.Name);
-                            mod2.AddRelated(ig);
+                            ig = new IfcGroup(mod.Database,grp.Name);
+                            mod.AddRelated(ig);
                             convertHelper.Groups[mGroupID] = ig;
                         }
                     }
@@ -2964,18 +2950,18 @@ namespace ZenviNia.Structure.Elements
                     List<IfcProperty> lp = new List<IfcProperty>();
                     // Only factors that differ from 1 by more than 1e-6 are exported. No property
                     // set is made when none do.
-                    if(Math.Abs(sa.dhb - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1950), new IfcRatioMeasure(sa.dhb)));
-                    if(Math.Abs(sa.dhf - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1961), new IfcRatioMeasure(sa.dhf)));
-                    if (Math.Abs(sa.dhg - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1883), new IfcRatioMeasure(sa.dhg)));
-                    if (Math.Abs(sa.dhc - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1893), new IfcRatioMeasure(sa.dhc)));
-                    if (Math.Abs(sa.dhd - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1794), new IfcRatioMeasure(sa.dhd)));
-                    if (Math.Abs(sa.dhe - 1) > tol)
-                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1835), new IfcRatioMeasure(sa.dhe)));
+                    if(Math.Abs(sa.AreaFactor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1950), new IfcRatioMeasure(sa.AreaFactor)));
+                    if(Math.Abs(sa.Shear1Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1961), new IfcRatioMeasure(sa.Shear1Factor)));
+                    if (Math.Abs(sa.Shear2Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1883), new IfcRatioMeasure(sa.Shear2Factor)));
+                    if (Math.Abs(sa.Bending1Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1893), new IfcRatioMeasure(sa.Bending1Factor)));
+                    if (Math.Abs(sa.Bending2Factor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1794), new IfcRatioMeasure(sa.Bending2Factor)));
+                    if (Math.Abs(sa.TorsionFactor - 1) > tol)
+                        lp.Add(new IfcPropertySingleValue(db, EmbeddedStringTable.LookupString(1835), new IfcRatioMeasure(sa.TorsionFactor)));
                     if (lp.Count > 0)
                         new IfcPropertySet(cm, EmbeddedStringTable.LookupString(1846), lp);
                 }
@@ -2985,114 +2971,114 @@ namespace ZenviNia.Structure.Elements
             else
             {
                 // Node IDs of zero or less are padding and are left out of the face.
-                List<IfcVertexPoint> lpt = (from a in NodeIds where a > 0 select GetNodeVertex(a)).ToList();
-                return CreateSurfaceMember(mod2, lpt,convertHelper);
+                List<IfcVertexPoint> vertices = (from a in NodeIds where a > 0 select GetNodeVertex(a)).ToList();
+                return CreateSurfaceMember(mod, vertices,convertHelper);
             }
         }
-        internal IfcStructuralSurfaceMember CreateSurfaceMember(IfcStructuralAnalysisModel mod, List<IfcVertexPoint> lpt, StructureModel.IfcObjectCache convertHelper)
+        internal IfcStructuralSurfaceMember CreateSurfaceMember(IfcStructuralAnalysisModel mod, List<IfcVertexPoint> vertices, StructureModel.IfcObjectCache convertHelper)
         {
-            List<int> ia = new List<int>();
+            List<int> content = new List<int>();
             StructMaterial mat = null;
             if (MaterialIndex > 0)
                 mat = Model.Data.Materials[MaterialIndex];
-            // Thickness order: the element's own value, then prop.dhm, then the property
+            // Thickness order: the element's own value, then prop.mBendThickness, then the property
             // thickness. Values below 1e-6 count as unset.
-            double dNSM = Thickness;
+            double thickness = Thickness;
             double tol = 1e-06;
-            IfcFace face = new IfcFace(lpt, ia);
+            IfcFace face = new IfcFace(vertices, content);
             Struct2DProp prop = Model.Data.Props2d[PropertyNumber];
             if (prop != null)
             {
                 // Load-only plate properties give no structural member.
-                if (prop.dhk == Struct2DProp.PROP2DTYPE.LOAD)
+                if (prop.mPlateType == Struct2DProp.PROP2DTYPE.LOAD)
                     return null;
                 if (mat == null)
                     if (prop.mMatIndex > 0)
                         mat = Model.Data.Materials[prop.mMatIndex];
-                if (dNSM < tol)
-                    dNSM = prop.dhm;
-                if (dNSM < tol)
-                    dNSM = prop.mThickness;
+                if (thickness < tol)
+                    thickness = prop.mBendThickness;
+                if (thickness < tol)
+                    thickness = prop.mThickness;
             }
             IfcMaterial material = null;
             if (mat != null)
                 material = mat.ToIfcMaterial(mod.Database,convertHelper);
-            IfcStructuralSurfaceMember cSurfM = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, dNSM, material, ID, ia) { Guid = Guid };
-            IfcStructMember = cSurfM;
+            IfcStructuralSurfaceMember member = new IfcStructuralSurfaceMember(mod, face, IfcStructuralSurfaceMemberTypeEnum.SHELL, thickness, material, ID, content) { Guid = Guid };
+            IfcStructMember = member;
             setIfcAnalytic();
-            return cSurfM;
+            return member;
         }
         /// <summary>
         /// Turns a surface member into building elements. Faces whose normal is within 5 degrees of
-        /// Z are added to a group in bcps and give null. Faces within 5 degrees of vertical that
+        /// Z are added to a group in storeys and give null. Faces within 5 degrees of vertical that
         /// are four-sided become walls, with the base and height found from the lowest edge.
         /// </summary>
-        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember ssm, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> bcps)
+        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember surfaceMember, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> storeys)
         {
             int pID = PropertyNumber;
             if (pID < 1)
                 return null;
             Struct2DProp prop = Model.Data.Props2d[pID];
-            Struct2dPropLoad sp2 = prop as Struct2dPropLoad;
+            Struct2dPropLoad loadProp = prop as Struct2dPropLoad;
             double tol = host.Database.Tolerance;
-            if (sp2 != null)
+            if (loadProp != null)
                 return null;
             if (prop != null && prop.mThickness < tol)
                 return null;
             bool vert = false;
-            List<IfcFace> lif = ssm.Representation.Extract<IfcFace>();
-            if (lif.Count == 0)
+            List<IfcFace> faces = surfaceMember.Representation.Extract<IfcFace>();
+            if (faces.Count == 0)
                 return null;
-            Curve olb = lif[0].qzp.Bound.__nab4a78e7d170a1d5a43d304d(tol);
+            Curve outline = faces[0].qzp.Bound.__nab4a78e7d170a1d5a43d304d(tol);
             Plane p = Plane.Unset;
-            if (!olb.TryGetPlane(out p, 0.001 * host.Database.ScaleSI))
+            if (!outline.TryGetPlane(out p, 0.001 * host.Database.ScaleSI))
                 return null;
             vert = p.Normal.IsParallelTo(Vector3d.ZAxis,5 * Math.PI / 180.0) != 0;
             bool horz = p.Normal.IsPerpendicularTo(Vector3d.ZAxis, 5 * Math.PI / 180.0);
             double elevation = p.Origin.Z;            
             if (vert)
             {
-                foreach (IfcFace iF in lif)
+                foreach (IfcFace face in faces)
                 {
-                    IfcStructuralSurfaceMember.acz tmp = bcps[0];
+                    IfcStructuralSurfaceMember.acz storey = storeys[0];
                     // The first entry is taken whose successor lies more than 1 above the face
-                    // elevation. This assumes bcps is non-empty and sorted by ascending elevation.
-                    for (int i = 1; i < bcps.Count; i++ )
+                    // elevation. This assumes storeys is non-empty and sorted by ascending elevation.
+                    for (int i = 1; i < storeys.Count; i++ )
                     {
-                        if (bcps[i].ixn.Elevation > elevation + 1.0)
+                        if (storeys[i].ixn.Elevation > elevation + 1.0)
                             break;
-                        tmp = bcps[i];
+                        storey = storeys[i];
                     }                                       
-                    if (!tmp.ixp.ContainsKey(pID))
+                    if (!storey.ixp.ContainsKey(pID))
                     {
-                        tmp.ixp.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { iF }));
+                        storey.ixp.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { face }));
                     }
                     else
                     {
-                        tmp.ixp[pID].CfsFaces.Add(iF);
+                        storey.ixp[pID].CfsFaces.Add(face);
                     }
                 }
                 return null;
             }
             else if (!horz)
                 return null;
-            foreach (IfcFace iF in lif)
+            foreach (IfcFace face in faces)
             {
-                if (iF.Bounds.Count != 1)
+                if (face.Bounds.Count != 1)
                     continue;
-                Polyline crve = iF.Bounds.First().Bound.Polyline(tol);
+                Polyline bound = face.Bounds.First().Bound.Polyline(tol);
                 // Only closed four-sided bounds, which give five polyline points, make walls.
                 // Other faces are skipped.
-                if (crve.Count != 5)
+                if (bound.Count != 5)
                     continue;
-                Point3d pt0 = crve[0];
-                Point3d pt1 = crve[1];
-                Point3d pt2 = crve[2];
-                double th = pt2.Z - pt0.Z;
+                Point3d pt0 = bound[0];
+                Point3d pt1 = bound[1];
+                Point3d pt2 = bound[2];
+                double height = pt2.Z - pt0.Z;
                 if (pt2.Z < pt0.Z)
                 {
-                    th = pt0.Z - pt2.Z;
-                    if (pt1.Z < crve[3].Z)
+                    height = pt0.Z - pt2.Z;
+                    if (pt1.Z < bound[3].Z)
                     {
                         pt0 = pt1;
                         pt1 = pt2;
@@ -3100,16 +3086,16 @@ namespace ZenviNia.Structure.Elements
                     else
                     {
                         pt0 = pt2;
-                        pt1 = crve[3];
+                        pt1 = bound[3];
                     }
                 }
                 else
                 {
-                    if (crve[3].Z < pt1.Z)
+                    if (bound[3].Z < pt1.Z)
                     {
-                        th = pt1.Z - crve[3].Z;
+                        height = pt1.Z - bound[3].Z;
                         pt1 = pt0;
-                        pt0 = crve[3];
+                        pt0 = bound[3];
                     }
                 }
                 IfcWallType type = null;
@@ -3121,8 +3107,8 @@ namespace ZenviNia.Structure.Elements
                     type = new IfcWallType(prop.Name, new IfcMaterialLayerSet(layer, ""), IfcWallTypeEnum.STANDARD);
                     convertHelper.WallTypes[prop.ID] = type;
                 }
-                IfcWall wall = new IfcWall(host, type, new Line(pt0, pt1), th, -prop.mThickness / 2, true, null, new List<int>());
-                wall.AddMember(ssm);
+                IfcWall wall = new IfcWall(host, type, new Line(pt0, pt1), height, -prop.mThickness / 2, true, null, new List<int>());
+                wall.AddMember(surfaceMember);
             }
             return null;
         }
@@ -3271,7 +3257,7 @@ namespace ZenviNia.Structure.Elements
         {
             internal string Label;
             internal List<string> FirstList, SecondList;
-            internal ElemRecord(string n) { Label = n; }
+            internal ElemRecord(string label) { Label = label; }
         }
 
         internal class ParamSet
@@ -3279,7 +3265,7 @@ namespace ZenviNia.Structure.Elements
             internal int Ordinal;
             internal List<double> Starts = new List<double>();
             internal List<double> Ends = new List<double>();
-            internal ParamSet(int a) { Ordinal = a; }
+            internal ParamSet(int ordinal) { Ordinal = ordinal; }
         }
         protected enum POS { CENT, ABOV, BELO }
     }
