@@ -33,13 +33,13 @@ namespace ZenviNia
         /// <summary>
         /// The document's redraw switch, turned off while many objects are drawn.
         /// </summary>
-        public RedrawSwitch akd { get; private set; }
+        public RedrawSwitch Redraw { get; private set; }
 
         public GGRhinoUtil(PlugIn plugIn)
         {
             mPlugIn = plugIn;
             EventWatcher = new DocEventWatcher();
-            akd = new RedrawSwitch();
+            Redraw = new RedrawSwitch();
             Instance = this;
         }
 
@@ -146,8 +146,8 @@ namespace ZenviNia
             if (!ggGHUtil.Databases.Contains(model))
                 ggGHUtil.Databases.Add(model);
             ggGHUtil.CurrentModel = model;
-            bool redraw = akd.aoa;
-            akd.aof();
+            bool redraw = Redraw.IsEnabled;
+            Redraw.Disable();
             foreach (StrandNode node in model.Data.Nodes)
                 if (node != null)
                     ggGHUtil.bakeNode(doc, node);
@@ -158,7 +158,7 @@ namespace ZenviNia
                 if (plate != null)
                     ggGHUtil.bakeFE(doc, plate);
             if (redraw)
-                akd.aoe(true);
+                Redraw.Enable(true);
         }
 
         /// <summary>
@@ -445,12 +445,12 @@ namespace ZenviNia
         }
 
         /// <summary>
-        /// Switches the active document's redraw: aoa tells whether it is on, aof turns it off and
-        /// aoe turns it on again, redrawing the views when asked.
+        /// Switches the active document's redraw: IsEnabled tells whether it is on, Disable turns it off and
+        /// Enable turns it on again, redrawing the views when asked.
         /// </summary>
         public class RedrawSwitch
         {
-            public bool aoa
+            public bool IsEnabled
             {
                 get
                 {
@@ -458,13 +458,13 @@ namespace ZenviNia
                     return doc != null && doc.Views.RedrawEnabled;
                 }
             }
-            public void aof()
+            public void Disable()
             {
                 RhinoDoc doc = RhinoDoc.ActiveDoc;
                 if (doc != null)
                     doc.Views.RedrawEnabled = false;
             }
-            public void aoe(bool redraw)
+            public void Enable(bool redraw)
             {
                 RhinoDoc doc = RhinoDoc.ActiveDoc;
                 if (doc == null)

@@ -180,10 +180,10 @@ namespace ZenviNia.Tests
         [Fact]
         public void DrawingLeavesRedrawOffWhenItWasOff()
         {
-            GGRhinoUtil.Instance.akd.aof();
+            GGRhinoUtil.Instance.Redraw.Disable();
             DrawFrame();
             Assert.False(doc.Views.RedrawEnabled);
-            GGRhinoUtil.Instance.akd.aoe(true);
+            GGRhinoUtil.Instance.Redraw.Enable(true);
             Assert.True(doc.Views.RedrawEnabled);
         }
 

@@ -27,7 +27,7 @@ namespace GGRhino
         public static double lengthScaleCAD() { return mScaleFromCAD; }
 
         /// <summary>Lofts the section curves in order into one solid closed at its ends; null when the loft fails.</summary>
-        public static Brep alu(List<Curve> sections, double tol)
+        public static Brep LoftCapped(List<Curve> sections, double tol)
         {
             if (sections == null || sections.Count < 2)
                 return null;

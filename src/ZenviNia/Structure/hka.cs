@@ -75,8 +75,8 @@ namespace ZenviNia.Structure
       /// </summary>
       internal bool DrawSelectedElements(RhinoDoc doc, List<StructNode> nodes, List<int> elementIds, List<int> slabIds, List<int> lineIds, List<int> areaIds, List<int> extraIds, List<int> propertyNumbers)
       {
-         bool redraw = GGRhinoUtil.Instance.akd.aoa;
-         GGRhinoUtil.Instance.akd.aof();
+         bool redraw = GGRhinoUtil.Instance.Redraw.IsEnabled;
+         GGRhinoUtil.Instance.Redraw.Disable();
          List<int> propertyFilter = new List<int>();
          if (propertyNumbers != null)
             propertyFilter = propertyNumbers;
@@ -282,7 +282,7 @@ namespace ZenviNia.Structure
          }
          // Redraw is turned back on only if it was on before the call.
          if (redraw)
-            GGRhinoUtil.Instance.akd.aoe(true);
+            GGRhinoUtil.Instance.Redraw.Enable(true);
          return true;
       }
       internal class IfcObjectCache

@@ -116,7 +116,7 @@ namespace ZenviNia.Structure.Elements
             Curve bottom = outline.DuplicateCurve(), top = outline.DuplicateCurve();
             bottom.Transform(Transform.Translation(-half));
             top.Transform(Transform.Translation(half));
-            return GGRhino.GGRhino.alu(new List<Curve>() { bottom, top }, tol);
+            return GGRhino.GGRhino.LoftCapped(new List<Curve>() { bottom, top }, tol);
         }
     }
 }

@@ -2157,7 +2157,7 @@ namespace ZenviNia.Structure.Elements
                 section.Transform(lastElem.mSectTransform);
             section.Transform(toSection);
             sections.Add(section);
-            Brep brep = GGRhino.GGRhino.alu(sections, tol);
+            Brep brep = GGRhino.GGRhino.LoftCapped(sections, tol);
             if (brep != null)
             {
                 // Start and end mitre cuts split the loft with planes sized to the padded box. The
@@ -2227,7 +2227,7 @@ namespace ZenviNia.Structure.Elements
             csecs[0].Transform(tr2);
             Transform tr1 = Transform.Translation(new Vector3d((ComputedCurve.GetLength() * 1), 0, 0));
             csecs[1].Transform(tr2 * tr1);
-            Brep mess = GGRhino.GGRhino.alu(csecs, tol);
+            Brep mess = GGRhino.GGRhino.LoftCapped(csecs, tol);
             if (mess != null)
                 mess.Transform(GGRhino.GGRhino.mXformToCAD);
             return mess;

@@ -372,7 +372,7 @@ namespace ZenviNia.Structure.Props
         private static Brep Loft(List<Curve> sections, bool cap, double tol)
         {
             if (cap)
-                return GGRhino.GGRhino.alu(sections, tol);
+                return GGRhino.GGRhino.LoftCapped(sections, tol);
             Brep[] bs = Brep.CreateFromLoft(sections, Point3d.Unset, Point3d.Unset, LoftType.Normal, false);
             return bs == null || bs.Length == 0 ? null : bs[0];
         }
