@@ -84,29 +84,29 @@ internal class St7Exporter
 
     internal void WriteModelToSt7(string path, StructureAnalysisModel model)
     {
-        int at = StructureAnalysisModel.getFileId();
-        int numberNodes = 0;
+        int fileId = StructureAnalysisModel.getFileId();
+        int number = 0;
         string tempDirectory = GetTempDirectory();
-        St7API.St7.St7NewFile(at, path, tempDirectory);
+        St7API.St7.St7NewFile(fileId, path, tempDirectory);
 
         Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Nodes.Count, EmbeddedStringTable.LookupString(17510), true,true);
         RhinoApp.Wait();
-        int count = 0, num10 = 0;
+        int count = 0, done = 0;
         
         foreach (StrandNode structNode in model.Data.Nodes)
         {
             count++;
-            num10++;
+            done++;
             if (count > 10)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
             if (structNode != null)
             {
                 Point3d point = structNode.Point;
-                St7API.St7.St7SetNodeXYZ(at, structNode.ID, new double[] { point.X, point.Y, point.Z });
+                St7API.St7.St7SetNodeXYZ(fileId, structNode.ID, new double[] { point.X, point.Y, point.Z });
                 if (structNode.m_restraint != null)
                 {
                     StructNodeRestraint str = structNode.m_restraint;
@@ -121,33 +121,33 @@ internal class St7Exporter
                                 str.ZZ ? 1 : 0
                             };
                         double[] value = new double[6];
-                        St7API.St7.St7SetNodeRestraint6(at, structNode.ID, 1, 1, restrained, value);
+                        St7API.St7.St7SetNodeRestraint6(fileId, structNode.ID, 1, 1, restrained, value);
                     }
                 }
             }
         }
-        Dictionary<string, int> dictionary = new Dictionary<string, int>();
+        Dictionary<string, int> edgeBeams = new Dictionary<string, int>();
         int lastEntity = 1;
         Rhino.UI.StatusBar.HideProgressMeter();
         RhinoApp.Wait();
         
         Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Sections.Count, EmbeddedStringTable.LookupString(17410), true,true);
         RhinoApp.Wait();
-        count = 0; num10 = 0;
+        count = 0; done = 0;
         foreach (STRAND7.STRAND7Sect STRAND7Sect in model.Data.Sections)
         {
             count++;
-            num10++;
+            done++;
             if (count > 10)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
             if (STRAND7Sect != null)
             {
                 int beamProperty = STRAND7Sect.ID;
-                St7API.St7.St7NewBeamProperty(at, beamProperty, 6, STRAND7Sect.Name);
+                St7API.St7.St7NewBeamProperty(fileId, beamProperty, 6, STRAND7Sect.Name);
                 StructMaterial item = null;
                 if (STRAND7Sect.mMatIndex > 0)
                     item = model.Data.Materials[STRAND7Sect.mMatIndex];
@@ -165,7 +165,7 @@ internal class St7Exporter
                                 0,
                                 0
                             };
-                    St7API.St7.St7SetBeamMaterialData(at, beamProperty, material);
+                    St7API.St7.St7SetBeamMaterialData(fileId, beamProperty, material);
                 }
 
                 Props.StructBaseProperties structProfileDim = STRAND7Sect.StructProperty;
@@ -174,14 +174,14 @@ internal class St7Exporter
                     if (structProfileDim is Props.StructRectProperties)
                     {
                         Props.StructRectProperties structSectBox = (Props.StructRectProperties)structProfileDim;
-                        St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 3, new double[] { structSectBox.b, structSectBox.h, 0, 0, 0, 0 });
-                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                        St7API.St7.St7SetBeamSectionGeometry(fileId, beamProperty, 3, new double[] { structSectBox.b, structSectBox.h, 0, 0, 0, 0 });
+                        St7API.St7.St7CalculateBeamSectionProperties(fileId, beamProperty, 1);
                     }
                     else if (structProfileDim is Props.StructRHSProperties)
                     {
                         Props.StructRHSProperties structSectRhs = (Props.StructRHSProperties)structProfileDim;
-                        St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 4, new double[] { structSectRhs.b, structSectRhs.h, 0, structSectRhs.tf, structSectRhs.tw, 0 });
-                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                        St7API.St7.St7SetBeamSectionGeometry(fileId, beamProperty, 4, new double[] { structSectRhs.b, structSectRhs.h, 0, structSectRhs.tf, structSectRhs.tw, 0 });
+                        St7API.St7.St7CalculateBeamSectionProperties(fileId, beamProperty, 1);
                     }
                     else if (structProfileDim is Props.StructCircProperties)
                     {
@@ -189,45 +189,45 @@ internal class St7Exporter
                         if (structSectCirc is Props.StructCHSProperties)
                         {
                             Props.StructCHSProperties structSectCHS = (Props.StructCHSProperties)structSectCirc;
-                            St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 2, new double[] { structSectCHS.d, 0, 0, structSectCHS.t, 0, 0 });
+                            St7API.St7.St7SetBeamSectionGeometry(fileId, beamProperty, 2, new double[] { structSectCHS.d, 0, 0, structSectCHS.t, 0, 0 });
                         }
                         else
                         {
-                            St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 1, new double[] { structSectCirc.d, 0, 0, 0, 0, 0 });
+                            St7API.St7.St7SetBeamSectionGeometry(fileId, beamProperty, 1, new double[] { structSectCirc.d, 0, 0, 0, 0, 0 });
                         }
-                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                        St7API.St7.St7CalculateBeamSectionProperties(fileId, beamProperty, 1);
                     }
                     else if (structProfileDim is Props.StructIProperties)
                     {
                         Props.StructIProperties structSectIBasic = (Props.StructIProperties)structProfileDim;
-                        St7API.St7.St7SetBeamSectionGeometry(at, beamProperty, 7, new double[] { structSectIBasic.b, structSectIBasic.b, structSectIBasic.h, structSectIBasic.tf, structSectIBasic.tf, structSectIBasic.tw });
-                        St7API.St7.St7CalculateBeamSectionProperties(at, beamProperty, 1);
+                        St7API.St7.St7SetBeamSectionGeometry(fileId, beamProperty, 7, new double[] { structSectIBasic.b, structSectIBasic.b, structSectIBasic.h, structSectIBasic.tf, structSectIBasic.tf, structSectIBasic.tw });
+                        St7API.St7.St7CalculateBeamSectionProperties(fileId, beamProperty, 1);
                     }
                 }
             }
         }
         count = 0;
-        num10 = 0;
+        done = 0;
         Rhino.UI.StatusBar.HideProgressMeter();
         RhinoApp.Wait();
         
         
         Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Props2d.Count, EmbeddedStringTable.LookupString(18351), true,true);
         RhinoApp.Wait();
-        count = 0; num10 = 0;
+        count = 0; done = 0;
         foreach (STRAND7.STRAND7Prop2d stprop in model.Data.Props2d)
         {
             count++;
-            num10++;
+            done++;
             if (count > 10)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 count = 0;
             }
             if (stprop != null)
             {
-                St7API.St7.St7NewPlateProperty(at, stprop.ID, 4, 1, stprop.Name);
-                St7API.St7.St7SetPlateThickness(at, stprop.ID, new double[] { stprop.mThickness, stprop.dhm });
+                St7API.St7.St7NewPlateProperty(fileId, stprop.ID, 4, 1, stprop.Name);
+                St7API.St7.St7SetPlateThickness(fileId, stprop.ID, new double[] { stprop.mThickness, stprop.dhm });
                 StructMaterial item = null;
                 if (stprop.mMatIndex > 0)
                     item = model.Data.Materials[stprop.mMatIndex];
@@ -245,7 +245,7 @@ internal class St7Exporter
                                 0,
                                 0
                             };
-                    int val2 = St7API.St7.St7SetPlateIsotropicMaterial(at, stprop.ID, value);
+                    int val2 = St7API.St7.St7SetPlateIsotropicMaterial(fileId, stprop.ID, value);
                 }
 
             }
@@ -255,14 +255,14 @@ internal class St7Exporter
         RhinoApp.Wait();
         count = 0;
         lastEntity = 1;
-        num10 = 0;
+        done = 0;
         foreach (Elements.StructElem structElem in model.Data.Beams)
         {
             count++;
-            num10++;
+            done++;
             if (count > 50)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
@@ -270,25 +270,25 @@ internal class St7Exporter
             {
                 int nodeA = structElem.NodeA;
                 int nodeB = structElem.NodeB;
-                St7API.St7.St7SetElementConnection(at, 1, structElem.ID, structElem.PropID, new int[] { 2, nodeA, nodeB });
+                St7API.St7.St7SetElementConnection(fileId, 1, structElem.ID, structElem.PropID, new int[] { 2, nodeA, nodeB });
                 if (structElem.InternalRotationAngle != 0.0)
                 {
-                    St7API.St7.St7SetBeamReferenceAngle1(at, structElem.ID, new double[] { structElem.InternalRotationAngle });
+                    St7API.St7.St7SetBeamReferenceAngle1(fileId, structElem.ID, new double[] { structElem.InternalRotationAngle });
                 }
-                Props.StructPropSec.Section_Analysis byb = structElem.AnalysisSection;
-                if (byb != null)
+                Props.StructPropSec.Section_Analysis analysisSection = structElem.AnalysisSection;
+                if (analysisSection != null)
                 {
                     
                     double[] factors = new double[]{
-                                byb.dhf,
-                                byb.dhg,
-                                byb.dhb,
-                                byb.dhc,
-                                byb.dhd,
-                                byb.dhe,
-                                byb.dhh
+                                analysisSection.dhf,
+                                analysisSection.dhg,
+                                analysisSection.dhb,
+                                analysisSection.dhc,
+                                analysisSection.dhd,
+                                analysisSection.dhe,
+                                analysisSection.dhh
                             };
-                    St7API.St7.St7SetBeamSectionFactor7(at, structElem.ID, factors);
+                    St7API.St7.St7SetBeamSectionFactor7(fileId, structElem.ID, factors);
                 }
                 if (structElem.Releases != null)
                 {
@@ -296,26 +296,26 @@ internal class St7Exporter
                     if (structElemRelease.x || structElemRelease.y || structElemRelease.z)
                     {
                         int[] dofs = new int[] { structElemRelease.y ? 0 : 1, structElemRelease.z ? 0 : 1, structElemRelease.x ? 0 : 1 };
-                        St7API.St7.St7SetBeamTRelease3(at, structElem.ID, 1, dofs, new double[3]);
+                        St7API.St7.St7SetBeamTRelease3(fileId, structElem.ID, 1, dofs, new double[3]);
                     }
                     if (structElemRelease.xx || structElemRelease.yy || structElemRelease.zz)
                     {
                         int[] dofr = new int[] { structElemRelease.yy ? 0 : 1, structElemRelease.zz ? 0 : 1, structElemRelease.xx ? 0 : 1 };
-                        St7API.St7.St7SetBeamRRelease3(at, structElem.ID, 1, dofr, new double[3]);
+                        St7API.St7.St7SetBeamRRelease3(fileId, structElem.ID, 1, dofr, new double[3]);
                     }
-                    Elements.StructElementRelease bzc = structElem.Releases[1];
-                    if (bzc.x || bzc.y || bzc.z)
+                    Elements.StructElementRelease endRelease = structElem.Releases[1];
+                    if (endRelease.x || endRelease.y || endRelease.z)
                     {
-                        int[] dofs = new int[] { bzc.y ? 0 : 1, bzc.z ? 0 : 1, bzc.x ? 0 : 1 };
-                        St7API.St7.St7SetBeamTRelease3(at, structElem.ID, 2, dofs, new double[3]);
+                        int[] dofs = new int[] { endRelease.y ? 0 : 1, endRelease.z ? 0 : 1, endRelease.x ? 0 : 1 };
+                        St7API.St7.St7SetBeamTRelease3(fileId, structElem.ID, 2, dofs, new double[3]);
                     }
-                    if (bzc.xx || bzc.yy || bzc.zz)
+                    if (endRelease.xx || endRelease.yy || endRelease.zz)
                     {
-                        int[] dofr = new int[] { bzc.yy ? 0 : 1, bzc.zz ? 0 : 1, bzc.xx ? 0 : 1 };
-                        St7API.St7.St7SetBeamRRelease3(at, structElem.ID, 2, dofr, new double[3]);
+                        int[] dofr = new int[] { endRelease.yy ? 0 : 1, endRelease.zz ? 0 : 1, endRelease.xx ? 0 : 1 };
+                        St7API.St7.St7SetBeamRRelease3(fileId, structElem.ID, 2, dofr, new double[3]);
                     }
                 }
-                dictionary[EdgeKey(nodeA, nodeB)] = structElem.ID;
+                edgeBeams[EdgeKey(nodeA, nodeB)] = structElem.ID;
                 lastEntity = structElem.ID;
             }
         }
@@ -323,44 +323,44 @@ internal class St7Exporter
         Rhino.UI.StatusBar.ShowProgressMeter(0,model.Data.cnc.Count, EmbeddedStringTable.LookupString(18203), true,true);
         RhinoApp.Wait();
         count = 0;
-        num10 = 0;
-        foreach (StructArea byc in model.Data.cnc)
+        done = 0;
+        foreach (StructArea area in model.Data.cnc)
         {
             count++;
-            num10++;
+            done++;
             if (count > 50)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
-            if (byc != null)
+            if (area != null)
             {
-                int nodeCurrent = System.Linq.Enumerable.Last(byc.cgf);
+                int nodeCurrent = System.Linq.Enumerable.Last(area.cgf);
                 List<int> edges = new List<int>();
-                foreach (int nodeNext in byc.cgf)
+                foreach (int nodeNext in area.cgf)
                 {
                     string key = EdgeKey(nodeCurrent, nodeNext);
-                    if (dictionary.TryGetValue(key, out numberNodes))
+                    if (edgeBeams.TryGetValue(key, out number))
                     {
-                        edges.Add(numberNodes);
+                        edges.Add(number);
                     }
                     else
                     {
-                        St7API.St7.St7SetElementConnection(at, 1, ++lastEntity, 0, new int[] { 2, nodeCurrent, nodeNext });
+                        St7API.St7.St7SetElementConnection(fileId, 1, ++lastEntity, 0, new int[] { 2, nodeCurrent, nodeNext });
                         edges.Add(lastEntity);
-                        dictionary[key] = lastEntity;
+                        edgeBeams[key] = lastEntity;
                     }
                     nodeCurrent = nodeNext;
                 }
-                foreach (int num16 in edges)
-                    St7API.St7.St7SetEntitySelectState(at, 1, num16, 0, 1);
+                foreach (int edgeBeamId in edges)
+                    St7API.St7.St7SetEntitySelectState(fileId, 1, edgeBeamId, 0, 1);
                 try
                 {
-                    St7API.St7.St7SetSourceAction(at, 0);
-                    St7API.St7.St7SetKeepSelect(at, 0);
-                    if (St7API.St7.St7FaceFromBeamPolygon(at, byc.ID, byc.cgg, 5.0, 0, 0) != 0)
-                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18231) + byc.ID.ToString());
+                    St7API.St7.St7SetSourceAction(fileId, 0);
+                    St7API.St7.St7SetKeepSelect(fileId, 0);
+                    if (St7API.St7.St7FaceFromBeamPolygon(fileId, area.ID, area.cgg, 5.0, 0, 0) != 0)
+                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18231) + area.ID.ToString());
                 }
                 catch
                 {
@@ -371,15 +371,15 @@ internal class St7Exporter
         Rhino.UI.StatusBar.HideProgressMeter();
         Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.LoadCases.Count, EmbeddedStringTable.LookupString(18596), true,true);
         RhinoApp.Wait();
-        count = 0; num10 = 0;
-        numberNodes = 0;
+        count = 0; done = 0;
+        number = 0;
         Dictionary<int, int> loadCaseNumberToProgramID = new Dictionary<int, int>();
-        St7API.St7.St7GetNumLoadCase(at, ref numberNodes);
-        var lastIndex = numberNodes + 1;
-        if (numberNodes == 1)
+        St7API.St7.St7GetNumLoadCase(fileId, ref number);
+        var lastIndex = number + 1;
+        if (number == 1)
         {
             StringBuilder stringBuilder = new StringBuilder();
-            St7API.St7.St7GetLoadCaseName(at, 1, stringBuilder, 255);
+            St7API.St7.St7GetLoadCaseName(fileId, 1, stringBuilder, 255);
             string tmp = stringBuilder.ToString();
             if (string.Compare(EmbeddedStringTable.LookupString(18510), tmp, true) == 0)
                 lastIndex = 1;
@@ -387,22 +387,22 @@ internal class St7Exporter
         foreach (StructLoads.StructLoadCase structLoadCase in model.Data.LoadCases)
         {
             count++;
-            num10++;
+            done++;
             if (count > 10)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
             if (structLoadCase != null)
             {
-                if (lastIndex <= numberNodes)
+                if (lastIndex <= number)
                 {
-                    St7API.St7.St7SetLoadCaseName(at, lastIndex, structLoadCase.Name);
+                    St7API.St7.St7SetLoadCaseName(fileId, lastIndex, structLoadCase.Name);
                 }
                 else
                 {
-                    St7API.St7.St7NewLoadCase(at, structLoadCase.Name);
+                    St7API.St7.St7NewLoadCase(fileId, structLoadCase.Name);
                 }
                 loadCaseNumberToProgramID[structLoadCase.ID] = lastIndex++;
             }
@@ -414,14 +414,14 @@ internal class St7Exporter
         Rhino.UI.StatusBar.HideProgressMeter();
         Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.Loads.Count, EmbeddedStringTable.LookupString(18520), true,true);
         RhinoApp.Wait();
-        count = 0; num10 = 0;
+        count = 0; done = 0;
         foreach (StructLoads.StructLoad structLoad in model.Data.Loads)
         {
             count++;
-            num10++;
+            done++;
             if (count > 50)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
@@ -433,7 +433,7 @@ internal class St7Exporter
                 {
                     if (structLoadNode.force.IsValid && !structLoadNode.force.IsZero)
                     {
-                        St7API.St7.St7SetNodeForce3(at, structLoadNode.mAppliedTo, caseId, new double[]{
+                        St7API.St7.St7SetNodeForce3(fileId, structLoadNode.mAppliedTo, caseId, new double[]{
                                 structLoadNode.force.X,
                                 structLoadNode.force.Y,
                                 structLoadNode.force.Z
@@ -441,7 +441,7 @@ internal class St7Exporter
                     }
                     if (structLoadNode.moment.IsValid && !structLoadNode.moment.IsZero)
                     {
-                        St7API.St7.St7SetNodeMoment3(at, structLoadNode.mAppliedTo, caseId, new double[]{
+                        St7API.St7.St7SetNodeMoment3(fileId, structLoadNode.mAppliedTo, caseId, new double[]{
                                 structLoadNode.moment.X,
                                 structLoadNode.moment.Y,
                                 structLoadNode.moment.Z
@@ -485,9 +485,9 @@ internal class St7Exporter
                         StructLoads.StructLoadBeamUDL structLoadBeamUDL = structLoad as StructLoads.StructLoadBeamUDL;
                         if (structLoadBeamUDL != null)
                         {
-                            int argindexprop = NextSequenceNumber(structLoadBeamUDL.mAppliedTo, structLoadBeamUDL.LoadCaseId, beamLoads);
-                            int str2 = structLoadBeamUDL.direction == DIRECTION.X ? 1 : structLoadBeamUDL.direction == DIRECTION.Y ? 2 : structLoadBeamUDL.direction == DIRECTION.Z ? 3 : structLoadBeamUDL.direction == DIRECTION.XX ? 4 : structLoadBeamUDL.direction == DIRECTION.YY ? 5 : 6;
-                            double[] evn = new double[]{
+                            int loadId = NextSequenceNumber(structLoadBeamUDL.mAppliedTo, structLoadBeamUDL.LoadCaseId, beamLoads);
+                            int direction = structLoadBeamUDL.direction == DIRECTION.X ? 1 : structLoadBeamUDL.direction == DIRECTION.Y ? 2 : structLoadBeamUDL.direction == DIRECTION.Z ? 3 : structLoadBeamUDL.direction == DIRECTION.XX ? 4 : structLoadBeamUDL.direction == DIRECTION.YY ? 5 : 6;
+                            double[] values = new double[]{
                                     structLoadBeamUDL.load,
                                     0,
                                     0,
@@ -495,17 +495,17 @@ internal class St7Exporter
                                     0,
                                     0
                                 };
-                            if (str2 <= 3)
+                            if (direction <= 3)
                             {
                                 int reactFlag = structLoadBeamUDL.mProjected ? 1 : 0;
                                 if (structLoadBeamUDL.mAxisRef == StructLoads.AxisReference.GLOBAL)
-                                    St7API.St7.St7SetBeamDistributedForceGlobal6ID(at, structLoadBeamUDL.mAppliedTo, str2, reactFlag, caseId, 0, argindexprop, evn);
+                                    St7API.St7.St7SetBeamDistributedForceGlobal6ID(fileId, structLoadBeamUDL.mAppliedTo, direction, reactFlag, caseId, 0, loadId, values);
                                 else
-                                    St7API.St7.St7SetBeamDistributedForcePrincipal6ID(at, structLoadBeamUDL.mAppliedTo, str2, caseId, 0, argindexprop, evn);
+                                    St7API.St7.St7SetBeamDistributedForcePrincipal6ID(fileId, structLoadBeamUDL.mAppliedTo, direction, caseId, 0, loadId, values);
                             }
                             else
                             {
-                                St7API.St7.St7SetBeamDistributedMomentPrincipal6ID(at, structLoadBeamUDL.mAppliedTo, str2, caseId, 0, argindexprop, evn);
+                                St7API.St7.St7SetBeamDistributedMomentPrincipal6ID(fileId, structLoadBeamUDL.mAppliedTo, direction, caseId, 0, loadId, values);
                             }
                         }
                         else
@@ -513,8 +513,8 @@ internal class St7Exporter
                             StructLoadDistributed structLoadBeamVariable = structLoad as StructLoadDistributed;
                             if (structLoadBeamVariable != null)
                             {
-                                int argindexprop = NextSequenceNumber(structLoadBeamVariable.mAppliedTo, structLoadBeamVariable.LoadCaseId, beamLoads);
-                                int str2 = structLoadBeamVariable.LoadDirection == DIRECTION.X ? 1 : structLoadBeamVariable.LoadDirection == DIRECTION.Y ? 2 : structLoadBeamVariable.LoadDirection == DIRECTION.Z ? 3 : structLoadBeamVariable.LoadDirection == DIRECTION.XX ? 4 : structLoadBeamVariable.LoadDirection == DIRECTION.YY ? 5 : 6;
+                                int loadId = NextSequenceNumber(structLoadBeamVariable.mAppliedTo, structLoadBeamVariable.LoadCaseId, beamLoads);
+                                int direction = structLoadBeamVariable.LoadDirection == DIRECTION.X ? 1 : structLoadBeamVariable.LoadDirection == DIRECTION.Y ? 2 : structLoadBeamVariable.LoadDirection == DIRECTION.Z ? 3 : structLoadBeamVariable.LoadDirection == DIRECTION.XX ? 4 : structLoadBeamVariable.LoadDirection == DIRECTION.YY ? 5 : 6;
                                 double[] values = new double[]{
                                 structLoadBeamVariable.LoadAtStart,
                                 double.IsNaN(structLoadBeamVariable.LoadAtSecondPoint) ? 0d : structLoadBeamVariable.LoadAtSecondPoint,
@@ -522,19 +522,19 @@ internal class St7Exporter
                                 0,
                                 structLoadBeamVariable.UniformIntensity,
                                 structLoadBeamVariable.EndOffsetRatio };
-                                if (str2 <= 3)
+                                if (direction <= 3)
                                 {
                                     int reactFlag = structLoadBeamVariable.mProjected ? 1 : 0;
                                     if (structLoadBeamVariable.mAxisRef == StructLoads.AxisReference.GLOBAL)
                                     {
-                                        St7API.St7.St7SetBeamDistributedForceGlobal6ID(at, structLoadBeamVariable.mAppliedTo, str2, reactFlag, caseId, 0, argindexprop, values);
+                                        St7API.St7.St7SetBeamDistributedForceGlobal6ID(fileId, structLoadBeamVariable.mAppliedTo, direction, reactFlag, caseId, 0, loadId, values);
                                     }
                                     else
-                                        St7API.St7.St7SetBeamDistributedForcePrincipal6ID(at, structLoad.mAppliedTo, str2, caseId, 0, argindexprop, values);
+                                        St7API.St7.St7SetBeamDistributedForcePrincipal6ID(fileId, structLoad.mAppliedTo, direction, caseId, 0, loadId, values);
                                 }
                                 else
                                 {
-                                    St7API.St7.St7SetBeamDistributedMomentPrincipal6ID(at, structLoadBeamVariable.mAppliedTo, str2, caseId, 0, argindexprop, values);
+                                    St7API.St7.St7SetBeamDistributedMomentPrincipal6ID(fileId, structLoadBeamVariable.mAppliedTo, direction, caseId, 0, loadId, values);
                                 }
                             }
                             else
@@ -542,20 +542,20 @@ internal class St7Exporter
                                 StructLoads.StructLoadBeamPoint structLoadBeamPoint = structLoad as StructLoads.StructLoadBeamPoint;
                                 if (structLoadBeamPoint != null)
                                 {
-                                    int argindexprop = NextSequenceNumber(structLoad.mAppliedTo, structLoad.LoadCaseId, beamLoads);
-                                    Vector3d vectord2 = structLoadBeamPoint.LoadVector;
-                                    if (vectord2.IsValid && vectord2.Length > 1E-06)
+                                    int loadId = NextSequenceNumber(structLoad.mAppliedTo, structLoad.LoadCaseId, beamLoads);
+                                    Vector3d loadVector = structLoadBeamPoint.LoadVector;
+                                    if (loadVector.IsValid && loadVector.Length > 1E-06)
                                     {
-                                        double[] values = new double[] { vectord2.X, vectord2.Y, vectord2.Z, structLoadBeamPoint.PositionRatio };
-                                        St7API.St7.St7SetBeamPointForceGlobal4ID(at, structLoad.mAppliedTo, caseId, argindexprop, values);
+                                        double[] values = new double[] { loadVector.X, loadVector.Y, loadVector.Z, structLoadBeamPoint.PositionRatio };
+                                        St7API.St7.St7SetBeamPointForceGlobal4ID(fileId, structLoad.mAppliedTo, caseId, loadId, values);
                                     }
                                 }
                                 else
                                 {
-                                    string str3 = structLoad.GetType().Name;
-                                    if (loads.Add(str3))
+                                    string typeName = structLoad.GetType().Name;
+                                    if (loads.Add(typeName))
                                     {
-                                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18543) +  str3);
+                                        ZenviNia.ggBasic.printMessage(EmbeddedStringTable.LookupString(18543) +  typeName);
                                     }
                                 }
                             }
@@ -566,53 +566,53 @@ internal class St7Exporter
         }
         foreach (KeyValuePair<Tuple<int, int>, Vector3d> keyValuePair in faceLoads)
         {
-            Tuple<int, int> key2 = keyValuePair.Key;
-            int argindexprop = key2.Item1;
-            int caseId = key2.Item2;
-            Vector3d value2 = keyValuePair.Value;
-            St7API.St7.St7SetGeometryFaceGlobalPressure3S(at, argindexprop, 2, 0, caseId, new double[]{
-                        value2.X,
-                        value2.Y,
-                        value2.Z
+            Tuple<int, int> key = keyValuePair.Key;
+            int faceId = key.Item1;
+            int caseId = key.Item2;
+            Vector3d value = keyValuePair.Value;
+            St7API.St7.St7SetGeometryFaceGlobalPressure3S(fileId, faceId, 2, 0, caseId, new double[]{
+                        value.X,
+                        value.Y,
+                        value.Z
                     });
         }
-        foreach (KeyValuePair<Tuple<int, int>, double> keyValuePair2 in facePressures)
+        foreach (KeyValuePair<Tuple<int, int>, double> keyValuePair in facePressures)
         {
-            Tuple<int, int> key3 = keyValuePair2.Key;
-            int argindexprop = key3.Item1;
-            int caseId = key3.Item2;
-            St7API.St7.St7SetGeometryFaceNormalPressure2(at, argindexprop, caseId, new double[] { keyValuePair2.Value });
+            Tuple<int, int> key = keyValuePair.Key;
+            int faceId = key.Item1;
+            int caseId = key.Item2;
+            St7API.St7.St7SetGeometryFaceNormalPressure2(fileId, faceId, caseId, new double[] { keyValuePair.Value });
         }
 
         Rhino.UI.StatusBar.HideProgressMeter();
         Rhino.UI.StatusBar.ShowProgressMeter(0, model.Data.cnf.Count, EmbeddedStringTable.LookupString(18544), true,true);
         RhinoApp.Wait();
-        count = 0; num10 = 0;
+        count = 0; done = 0;
         int numberEntitySet = 0;
-        St7API.St7.St7GetNumEntitySets(at, ref numberEntitySet);
+        St7API.St7.St7GetNumEntitySets(fileId, ref numberEntitySet);
         foreach (EntitySet EntitySet in model.Data.cnf)
         {
             count++;
-            num10++;
+            done++;
             if (count > 50)
             {
-                Rhino.UI.StatusBar.UpdateProgressMeter(num10, true);
+                Rhino.UI.StatusBar.UpdateProgressMeter(done, true);
                 RhinoApp.Wait();
                 count = 0;
             }
             if (EntitySet != null)
             {
                 numberEntitySet++;
-                St7API.St7.St7NewEntitySet(at, EntitySet.Name);
+                St7API.St7.St7NewEntitySet(fileId, EntitySet.Name);
                 if (EntitySet.NodeIds.Count > 0)
                 {
-                    foreach (int num16 in EntitySet.NodeIds)
-                        St7API.St7.St7SetEntitySelectState(at, 0, num16, 0, 1);
+                    foreach (int nodeId in EntitySet.NodeIds)
+                        St7API.St7.St7SetEntitySelectState(fileId, 0, nodeId, 0, 1);
                     try
                     {
-                        St7API.St7.St7SetSourceAction(at, 0);
-                        St7API.St7.St7SetKeepSelect(at, 0);
-                        if (St7API.St7.St7AddSelectedToEntitySet(at, 0, numberEntitySet) != 0)
+                        St7API.St7.St7SetSourceAction(fileId, 0);
+                        St7API.St7.St7SetKeepSelect(fileId, 0);
+                        if (St7API.St7.St7AddSelectedToEntitySet(fileId, 0, numberEntitySet) != 0)
                             continue;
                     }
                     catch
@@ -622,13 +622,13 @@ internal class St7Exporter
                 }
                 if (EntitySet.BeamIds.Count > 0)
                 {
-                    foreach (int num17 in EntitySet.BeamIds)
-                        St7API.St7.St7SetEntitySelectState(at, 1, num17, 0, 1);
+                    foreach (int beamId in EntitySet.BeamIds)
+                        St7API.St7.St7SetEntitySelectState(fileId, 1, beamId, 0, 1);
                     try
                     {
-                        St7API.St7.St7SetSourceAction(at, 0);
-                        St7API.St7.St7SetKeepSelect(at, 0);
-                        St7API.St7.St7AddSelectedToEntitySet(at, 1, numberEntitySet);
+                        St7API.St7.St7SetSourceAction(fileId, 0);
+                        St7API.St7.St7SetKeepSelect(fileId, 0);
+                        St7API.St7.St7AddSelectedToEntitySet(fileId, 1, numberEntitySet);
                     }
                     catch
                     {
@@ -638,8 +638,8 @@ internal class St7Exporter
             }
         }
         Rhino.UI.StatusBar.HideProgressMeter();
-        St7API.St7.St7SaveFile(at);
-        St7API.St7.St7CloseFile(at);
+        St7API.St7.St7SaveFile(fileId);
+        St7API.St7.St7CloseFile(fileId);
     }
 
     internal int NextSequenceNumber(int entity, int loadCase, Dictionary<string, int> counters)
