@@ -300,12 +300,12 @@ namespace ZenviNia.Ifc
             return result as T;
          Type t = entity.GetType();
          BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-         ConstructorInfo ci = t.GetConstructor(flags, null, new Type[] { typeof(DatabaseIfc), t, typeof(DuplicateOptions) }, null);
-         if (ci != null)
-            return (T)ci.Invoke(new object[] { mDatabase, entity, options });
-         ci = t.GetConstructor(flags, null, new Type[] { typeof(DatabaseIfc), t }, null);
-         if (ci != null)
-            return (T)ci.Invoke(new object[] { mDatabase, entity });
+         ConstructorInfo constructor = t.GetConstructor(flags, null, new Type[] { typeof(DatabaseIfc), t, typeof(DuplicateOptions) }, null);
+         if (constructor != null)
+            return (T)constructor.Invoke(new object[] { mDatabase, entity, options });
+         constructor = t.GetConstructor(flags, null, new Type[] { typeof(DatabaseIfc), t }, null);
+         if (constructor != null)
+            return (T)constructor.Invoke(new object[] { mDatabase, entity });
          return (T)duplicateRecord(entity, options);
       }
       /// <summary>

@@ -196,7 +196,7 @@ namespace ZenviNia.Ifc
          IfcShapeRepresentation axisRep = new IfcShapeRepresentation(db.Factory.SubContext(IfcGeometricRepresentationSubContext.SubContextIdentifier.Axis), "Curve3D", new IfcPolyline(db, Point3d.Origin, new Point3d(0, 0, length)));
          Representation = new IfcProductDefinitionShape(axisRep);
          IfcMaterialProfileSet set = type == null ? null : type.ProfileSet;
-         IfcMaterialProfile mp = set == null ? null : set.goh();
+         IfcMaterialProfile mp = set == null ? null : set.PrimaryProfile();
          if (mp != null && mp.Profile != null)
          {
             IfcProfileDef profile = mp.Profile;

@@ -153,7 +153,7 @@ namespace ZenviNia.Ifc
    public partial class FactoryIfc
    {
       /// <summary>The member end condition of a release: released freedoms free (or their spring), others rigid.</summary>
-      internal IfcBoundaryNodeCondition elg(StructElementRelease release, DatabaseIfc db)
+      internal IfcBoundaryNodeCondition EndCondition(StructElementRelease release, DatabaseIfc db)
       {
          if (release == null)
             return null;
@@ -372,7 +372,7 @@ namespace ZenviNia.Ifc
          if (mp == null)
          {
             IfcMaterialProfileSet set = select as IfcMaterialProfileSet ?? (select is IfcMaterialProfileSetUsage usage ? usage.ForProfileSet : null);
-            mp = set == null ? null : set.goh();
+            mp = set == null ? null : set.PrimaryProfile();
          }
          IfcProfileDef profile = mp == null ? null : mp.Profile;
          IfcMaterial material = mp != null ? mp.Material : (select == null ? null : select.PrimaryMaterial());

@@ -227,8 +227,8 @@ namespace ZenviNia.Ifc
       internal override bool ExistsIn(ReleaseVersion release) { return release >= ReleaseVersion.IFC4; }
       public IfcMaterialProfileSet(string name, IfcMaterialProfile profile) : base(profile.Database) { mName = name; mMaterialProfiles.Add(profile); }
       /// <summary>The first (primary) material profile.</summary>
-      internal IfcMaterialProfile goh() { return mMaterialProfiles.FirstOrDefault(); }
-      public override IfcMaterial PrimaryMaterial() { IfcMaterialProfile mp = goh(); return mp == null ? null : mp.Material; }
+      internal IfcMaterialProfile PrimaryProfile() { return mMaterialProfiles.FirstOrDefault(); }
+      public override IfcMaterial PrimaryMaterial() { IfcMaterialProfile mp = PrimaryProfile(); return mp == null ? null : mp.Material; }
       protected override string BuildStringSTEP(ReleaseVersion release) { return S(mName) + "," + S(mDescription) + "," + LL(mMaterialProfiles) + ",$"; }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)
       {

@@ -208,12 +208,12 @@ namespace ZenviNia.Ifc
    [Serializable]
    public partial class IfcStructuralSurfaceMember : IfcStructuralMember
    {
-      /// <summary>Horizontal faces gathered per storey (ixn) and per plate property id (ixp), for the slabs of a storey.</summary>
-      internal class acz
+      /// <summary>Horizontal faces gathered per storey (mStorey) and per plate property id (mFacesByProperty), for the slabs of a storey.</summary>
+      internal class StoreyFaces
       {
-         internal IfcBuildingStorey ixn;
-         internal Dictionary<int, IfcConnectedFaceSet> ixp = new Dictionary<int, IfcConnectedFaceSet>();
-         internal acz(IfcBuildingStorey storey) { ixn = storey; }
+         internal IfcBuildingStorey mStorey;
+         internal Dictionary<int, IfcConnectedFaceSet> mFacesByProperty = new Dictionary<int, IfcConnectedFaceSet>();
+         internal StoreyFaces(IfcBuildingStorey storey) { mStorey = storey; }
       }
       internal IfcStructuralSurfaceMemberTypeEnum mPredefinedType = IfcStructuralSurfaceMemberTypeEnum.SHELL;
       internal double mThickness = double.NaN;

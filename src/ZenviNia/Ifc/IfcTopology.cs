@@ -100,7 +100,7 @@ namespace ZenviNia.Ifc
          return pl;
       }
       /// <summary>The loop as a closed polyline curve.</summary>
-      public Curve __nab4a78e7d170a1d5a43d304d(double tol) { return new PolylineCurve(Polyline(tol)); }
+      public Curve ToCurve(double tol) { return new PolylineCurve(Polyline(tol)); }
    }
    [Serializable]
    public class IfcEdgeLoop : IfcLoop
@@ -164,7 +164,7 @@ namespace ZenviNia.Ifc
       internal SET<IfcFaceBound> mBounds = new SET<IfcFaceBound>();
       public SET<IfcFaceBound> Bounds { get { return mBounds; } }
       /// <summary>The outer bound of the face (the first bound when none is marked outer).</summary>
-      public IfcFaceBound qzp { get { return mBounds.OfType<IfcFaceOuterBound>().FirstOrDefault() ?? mBounds.FirstOrDefault(); } }
+      public IfcFaceBound OuterBound { get { return mBounds.OfType<IfcFaceOuterBound>().FirstOrDefault() ?? mBounds.FirstOrDefault(); } }
       internal IfcFace() : base() { }
       /// <summary>The face through the vertices; the step ids of the new entities are added to content.</summary>
       public IfcFace(List<IfcVertexPoint> vertices, List<int> content) : base(vertices[0].Database)
@@ -178,7 +178,7 @@ namespace ZenviNia.Ifc
          content.Add(StepId);
       }
       /// <summary>The vertices of the outer bound, in order.</summary>
-      internal List<IfcVertexPoint> OuterVertices { get { IfcFaceBound b = qzp; return b != null && b.Bound is IfcEdgeLoop el ? el.Vertices : new List<IfcVertexPoint>(); } }
+      internal List<IfcVertexPoint> OuterVertices { get { IfcFaceBound b = OuterBound; return b != null && b.Bound is IfcEdgeLoop el ? el.Vertices : new List<IfcVertexPoint>(); } }
       internal override IEnumerable<IfcRepresentationItem> SubItems { get { return mBounds; } }
       protected override string BuildStringSTEP(ReleaseVersion release) { return LL(mBounds); }
       internal override void ParseStepFields(string value, ref int pos, ReleaseVersion schema, int job, ConcurrentDictionary<int, BaseClassIfc> dictionary)

@@ -25,13 +25,13 @@ namespace ZenviNia.STEP
    /// </summary>
    public static class ParserSTEP
    {
-      internal static readonly CultureInfo ci = CultureInfo.InvariantCulture;
+      internal static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
       #region writing
       /// <summary>A STEP real always carries a decimal point in its mantissa (1. or 1.E-05).</summary>
       public static string DoubleToString(double d)
       {
-         string s = d.ToString("R", ci);
+         string s = d.ToString("R", Invariant);
          if (s.IndexOf('.') >= 0)
             return s;
          int e = s.IndexOf('E');
@@ -181,13 +181,13 @@ namespace ZenviNia.STEP
          if (field == "$" || field == "*" || field.Length == 0)
             return double.NaN;
          double d;
-         return double.TryParse(field, NumberStyles.Float, ci, out d) ? d : double.NaN;
+         return double.TryParse(field, NumberStyles.Float, Invariant, out d) ? d : double.NaN;
       }
       public static int ParseLink(string field)
       {
          field = field.Trim();
          int i;
-         if (field.StartsWith("#") && int.TryParse(field.Substring(1), NumberStyles.Integer, ci, out i))
+         if (field.StartsWith("#") && int.TryParse(field.Substring(1), NumberStyles.Integer, Invariant, out i))
             return i;
          return 0;
       }
@@ -241,12 +241,12 @@ namespace ZenviNia.STEP
                   if (end < 0)
                      end = s.Length;
                   for (int j = i + 4; j + 4 <= end; j += 4)
-                     sb.Append((char)int.Parse(s.Substring(j, 4), NumberStyles.HexNumber, ci));
+                     sb.Append((char)int.Parse(s.Substring(j, 4), NumberStyles.HexNumber, Invariant));
                   i = end + 3;
                }
                else if (string.CompareOrdinal(s, i, "\\X\\", 0, 3) == 0 && i + 5 <= s.Length)
                {
-                  sb.Append((char)int.Parse(s.Substring(i + 3, 2), NumberStyles.HexNumber, ci));
+                  sb.Append((char)int.Parse(s.Substring(i + 3, 2), NumberStyles.HexNumber, Invariant));
                   i += 4;
                }
                else if (string.CompareOrdinal(s, i, "\\S\\", 0, 3) == 0 && i + 3 < s.Length)
@@ -268,7 +268,7 @@ namespace ZenviNia.STEP
       {
          string t, f = untype(StripField(s, ref pos), out t);
          int i;
-         return int.TryParse(f, NumberStyles.Integer, ci, out i) ? i : 0;
+         return int.TryParse(f, NumberStyles.Integer, Invariant, out i) ? i : 0;
       }
       /// <summary>A reference #n gives n; $ or * give 0.</summary>
       public static int StripLink(string s, ref int pos, int job) { return ParseLink(StripField(s, ref pos)); }
@@ -367,7 +367,7 @@ namespace ZenviNia.STEP
          if (statement.StartsWith("#"))
          {
             int eq = statement.IndexOf('=');
-            if (eq < 0 || !int.TryParse(statement.Substring(1, eq - 1).Trim(), NumberStyles.Integer, ci, out id))
+            if (eq < 0 || !int.TryParse(statement.Substring(1, eq - 1).Trim(), NumberStyles.Integer, Invariant, out id))
                return null;
             body = statement.Substring(eq + 1).Trim();
          }

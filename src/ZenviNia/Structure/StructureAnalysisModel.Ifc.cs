@@ -45,7 +45,7 @@ namespace ZenviNia.Structure
             IfcBuilding building = new IfcBuilding(site, "Building");
             StructureModel.IfcObjectCache cache = new StructureModel.IfcObjectCache();
             Transform toZUp = LoadDirection == DIRECTION.Y ? Transform.ChangeBasis(new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.ZAxis), Plane.WorldXY) : Transform.Identity;
-            List<IfcStructuralSurfaceMember.acz> storeys = storeysOf(building, toZUp);
+            List<IfcStructuralSurfaceMember.StoreyFaces> storeys = storeysOf(building, toZUp);
 
             if (options.GenerateStructureAnalysis)
             {
@@ -128,7 +128,7 @@ namespace ZenviNia.Structure
       /// One storey at the lowest node and one per level of horizontal plates, lowest first;
       /// levels within 1 above a storey join it.
       /// </summary>
-      private List<IfcStructuralSurfaceMember.acz> storeysOf(IfcBuilding building, Transform toZUp)
+      private List<IfcStructuralSurfaceMember.StoreyFaces> storeysOf(IfcBuilding building, Transform toZUp)
       {
          List<double> levels = new List<double>();
          foreach (Strand7AreaElement plate in Data.Plates)
@@ -152,11 +152,11 @@ namespace ZenviNia.Structure
          }
          levels.Add(z.Count == 0 ? 0 : z.Min());
          levels.Sort();
-         List<IfcStructuralSurfaceMember.acz> storeys = new List<IfcStructuralSurfaceMember.acz>();
+         List<IfcStructuralSurfaceMember.StoreyFaces> storeys = new List<IfcStructuralSurfaceMember.StoreyFaces>();
          foreach (double level in levels)
          {
-            if (storeys.Count == 0 || level > storeys[storeys.Count - 1].ixn.Elevation + 1.0)
-               storeys.Add(new IfcStructuralSurfaceMember.acz(new IfcBuildingStorey(building, "Level " + (storeys.Count + 1), level)));
+            if (storeys.Count == 0 || level > storeys[storeys.Count - 1].mStorey.Elevation + 1.0)
+               storeys.Add(new IfcStructuralSurfaceMember.StoreyFaces(new IfcBuildingStorey(building, "Level " + (storeys.Count + 1), level)));
          }
          return storeys;
       }
@@ -178,36 +178,36 @@ namespace ZenviNia.Structure
          return pts;
       }
       /// <summary>The highest storey at or below the lowest point of the element.</summary>
-      private IfcProduct hostOf(List<IfcStructuralSurfaceMember.acz> storeys, StructElem elem, Transform toZUp)
+      private IfcProduct hostOf(List<IfcStructuralSurfaceMember.StoreyFaces> storeys, StructElem elem, Transform toZUp)
       {
          List<Point3d> pts = plateCorners(elem, toZUp);
          double z = pts.Count == 0 ? double.MaxValue : pts.Min(x => x.Z);
-         IfcBuildingStorey host = storeys[0].ixn;
-         foreach (IfcStructuralSurfaceMember.acz storey in storeys)
+         IfcBuildingStorey host = storeys[0].mStorey;
+         foreach (IfcStructuralSurfaceMember.StoreyFaces storey in storeys)
          {
-            if (storey.ixn.Elevation <= z + 0.001)
-               host = storey.ixn;
+            if (storey.mStorey.Elevation <= z + 0.001)
+               host = storey.mStorey;
          }
          return host;
       }
       /// <summary>A slab for each plate property of each storey, of the faces gathered there, assigned the members those faces belong to.</summary>
-      private void slabsOf(List<IfcStructuralSurfaceMember.acz> storeys, StructureModel.IfcObjectCache cache)
+      private void slabsOf(List<IfcStructuralSurfaceMember.StoreyFaces> storeys, StructureModel.IfcObjectCache cache)
       {
-         foreach (IfcStructuralSurfaceMember.acz storey in storeys)
+         foreach (IfcStructuralSurfaceMember.StoreyFaces storey in storeys)
          {
-            foreach (KeyValuePair<int, IfcConnectedFaceSet> pair in storey.ixp)
+            foreach (KeyValuePair<int, IfcConnectedFaceSet> pair in storey.mFacesByProperty)
             {
                Struct2DProp prop = Data.Props2d[pair.Key];
                IfcSlabType type = null;
                if (prop != null && !cache.SlabTypes.TryGetValue(prop.ID, out type))
                {
-                  IfcMaterialLayer layer = prop.dhw(storey.ixn.Database, cache);
-                  type = new IfcSlabType(storey.ixn.Database, prop.Name, IfcSlabTypeEnum.FLOOR);
+                  IfcMaterialLayer layer = prop.dhw(storey.mStorey.Database, cache);
+                  type = new IfcSlabType(storey.mStorey.Database, prop.Name, IfcSlabTypeEnum.FLOOR);
                   if (layer != null)
                      type.MaterialSelect = new IfcMaterialLayerSet(layer, prop.Name);
                   cache.SlabTypes[prop.ID] = type;
                }
-               IfcSlab slab = new IfcSlab(storey.ixn, type, pair.Value);
+               IfcSlab slab = new IfcSlab(storey.mStorey, type, pair.Value);
                HashSet<IfcFace> faces = new HashSet<IfcFace>(pair.Value.CfsFaces);
                foreach (Strand7AreaElement plate in Data.Plates)
                {

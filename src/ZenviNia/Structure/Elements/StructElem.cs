@@ -2651,7 +2651,7 @@ namespace ZenviNia.Structure.Elements
         /// Builds the physical building element once and caches it in IfcBuiltElem. Merged members
         /// share one element. Members become beams or columns; plates become slabs or walls.
         /// </summary>
-        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> bcps)
+        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.StoreyFaces> bcps)
         {
             if (IfcBuiltElem != null)
                 return IfcBuiltElem;
@@ -2710,7 +2710,7 @@ namespace ZenviNia.Structure.Elements
                         material = mat.ToIfcMaterial(db,convertHelper);
                 }
                 IfcMaterialProfileSet mps = sSect.dfx(db,Model, material,convertHelper);
-                if (!mps.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
+                if (!mps.PrimaryProfile().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
                     return null;
                 Vector3d v = l.To - l.From;
                 IfcBuiltElement beamc = null;
@@ -2904,8 +2904,8 @@ namespace ZenviNia.Structure.Elements
                 IfcBoundaryNodeCondition end = null;
                 if (Releases != null)
                 {//Convert to IfcBoundaryNodeConditions
-                    beg = db.Factory.elg(Releases[0],mod2.Database);
-                    end = db.Factory.elg(Releases[1],mod2.Database);
+                    beg = db.Factory.EndCondition(Releases[0],mod2.Database);
+                    end = db.Factory.EndCondition(Releases[1],mod2.Database);
                 }
                 IfcStructuralCurveMember.ExtremityAttributes ea1 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = beg };
                 IfcStructuralCurveMember.ExtremityAttributes ea2 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = end };
@@ -3027,7 +3027,7 @@ namespace ZenviNia.Structure.Elements
         /// Z are added to a group in bcps and give null. Faces within 5 degrees of vertical that
         /// are four-sided become walls, with the base and height found from the lowest edge.
         /// </summary>
-        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember ssm, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> bcps)
+        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember ssm, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.StoreyFaces> bcps)
         {
             int pID = PropertyNumber;
             if (pID < 1)
@@ -3043,7 +3043,7 @@ namespace ZenviNia.Structure.Elements
             List<IfcFace> lif = ssm.Representation.Extract<IfcFace>();
             if (lif.Count == 0)
                 return null;
-            Curve olb = lif[0].qzp.Bound.__nab4a78e7d170a1d5a43d304d(tol);
+            Curve olb = lif[0].OuterBound.Bound.ToCurve(tol);
             Plane p = Plane.Unset;
             if (!olb.TryGetPlane(out p, 0.001 * host.Database.ScaleSI))
                 return null;
@@ -3054,22 +3054,22 @@ namespace ZenviNia.Structure.Elements
             {
                 foreach (IfcFace iF in lif)
                 {
-                    IfcStructuralSurfaceMember.acz tmp = bcps[0];
+                    IfcStructuralSurfaceMember.StoreyFaces tmp = bcps[0];
                     // The first entry is taken whose successor lies more than 1 above the face
                     // elevation. This assumes bcps is non-empty and sorted by ascending elevation.
                     for (int i = 1; i < bcps.Count; i++ )
                     {
-                        if (bcps[i].ixn.Elevation > elevation + 1.0)
+                        if (bcps[i].mStorey.Elevation > elevation + 1.0)
                             break;
                         tmp = bcps[i];
                     }                                       
-                    if (!tmp.ixp.ContainsKey(pID))
+                    if (!tmp.mFacesByProperty.ContainsKey(pID))
                     {
-                        tmp.ixp.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { iF }));
+                        tmp.mFacesByProperty.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { iF }));
                     }
                     else
                     {
-                        tmp.ixp[pID].CfsFaces.Add(iF);
+                        tmp.mFacesByProperty[pID].CfsFaces.Add(iF);
                     }
                 }
                 return null;
