@@ -22,7 +22,7 @@ namespace ZenviNia.Structure
          /// <summary>Leave dummy elements out of the analysis model.</summary>
          public bool IgnoreDummyElements { get; set; } = true;
          /// <summary>Set horizontal beams on their top (cardinal point top middle) instead of their centre.</summary>
-         public bool HasPendingChanges { get; set; } = false;
+         public bool HorizontalBeamsOnTop { get; set; } = false;
          public ConvertToIfcOptions() { }
       }
 
@@ -201,7 +201,7 @@ namespace ZenviNia.Structure
                IfcSlabType type = null;
                if (prop != null && !cache.SlabTypes.TryGetValue(prop.ID, out type))
                {
-                  IfcMaterialLayer layer = prop.dhw(storey.mStorey.Database, cache);
+                  IfcMaterialLayer layer = prop.ToIfcMaterialLayer(storey.mStorey.Database, cache);
                   type = new IfcSlabType(storey.mStorey.Database, prop.Name, IfcSlabTypeEnum.FLOOR);
                   if (layer != null)
                      type.MaterialSelect = new IfcMaterialLayerSet(layer, prop.Name);

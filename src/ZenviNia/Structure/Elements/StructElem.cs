@@ -2709,7 +2709,7 @@ namespace ZenviNia.Structure.Elements
                     if (mat != null)
                         material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet mps = sSect.dfx(db,Model, material,convertHelper);
+                IfcMaterialProfileSet mps = sSect.ToIfcMaterialProfileSet(db,Model, material,convertHelper);
                 if (!mps.PrimaryProfile().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
                     return null;
                 Vector3d v = l.To - l.From;
@@ -2718,7 +2718,7 @@ namespace ZenviNia.Structure.Elements
                 // Members within 10 degrees of vertical become columns. All others become beams.
                 if (v.IsParallelTo(Vector3d.ZAxis, tol) == 0)
                 {
-                    if (options.HasPendingChanges && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
+                    if (options.HorizontalBeamsOnTop && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
                         ifcPR = IfcCardinalPointReference.TOPMID;
                     IfcBeamType type = null;
                     if (!convertHelper.BeamTypes.TryGetValue(sSect.ID, out type))
@@ -2927,12 +2927,12 @@ namespace ZenviNia.Structure.Elements
                 }
                 IfcMaterialProfileSet mps = null;
                 if (sSect != null)
-                    mps = sSect.dfx(db, Model, mat, convertHelper);
+                    mps = sSect.ToIfcMaterialProfileSet(db, Model, mat, convertHelper);
                 IfcMaterialProfile mp = null;
                 if (mps != null)
                     mp = mps.mMaterialProfiles[0];
                 else if (sSect != null)
-                    mp = sSect.dfy(db, Model, mat, convertHelper);                
+                    mp = sSect.ToIfcMaterialProfile(db, Model, mat, convertHelper);                
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
                 IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod2, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
@@ -3115,7 +3115,7 @@ namespace ZenviNia.Structure.Elements
                 IfcWallType type = null;
                 if(!convertHelper.WallTypes.TryGetValue(prop.ID,out type))
                 {
-                    IfcMaterialLayer layer = prop.dhw(host.Database,convertHelper);
+                    IfcMaterialLayer layer = prop.ToIfcMaterialLayer(host.Database,convertHelper);
                     if (layer == null)
                         return null;
                     type = new IfcWallType(prop.Name, new IfcMaterialLayerSet(layer, ""), IfcWallTypeEnum.STANDARD);

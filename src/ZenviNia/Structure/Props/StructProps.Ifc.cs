@@ -10,12 +10,12 @@ namespace ZenviNia.Structure.Props
    public partial class StructPropSec
    {
       /// <summary>The profile set of the section (its one material profile), made once per section.</summary>
-      internal IfcMaterialProfileSet dfx(DatabaseIfc db, StructureAnalysisModel model, IfcMaterial material, StructureModel.IfcObjectCache cache)
+      internal IfcMaterialProfileSet ToIfcMaterialProfileSet(DatabaseIfc db, StructureAnalysisModel model, IfcMaterial material, StructureModel.IfcObjectCache cache)
       {
          IfcMaterialProfileSet mps;
          if (cache.MaterialProfileSets.TryGetValue(ID, out mps))
             return mps;
-         IfcMaterialProfile mp = dfy(db, model, material, cache);
+         IfcMaterialProfile mp = ToIfcMaterialProfile(db, model, material, cache);
          mps = new IfcMaterialProfileSet(Name, mp);
          cache.MaterialProfileSets[ID] = mps;
          return mps;
@@ -24,7 +24,7 @@ namespace ZenviNia.Structure.Props
       /// The material profile of the section, made once per section: its shape as a profile with
       /// its section constants (IFC4), of the given material or else of the section's own.
       /// </summary>
-      internal IfcMaterialProfile dfy(DatabaseIfc db, StructureAnalysisModel model, IfcMaterial material, StructureModel.IfcObjectCache cache)
+      internal IfcMaterialProfile ToIfcMaterialProfile(DatabaseIfc db, StructureAnalysisModel model, IfcMaterial material, StructureModel.IfcObjectCache cache)
       {
          IfcMaterialProfile mp;
          if (cache.MaterialProfiles.TryGetValue(ID, out mp))
@@ -93,7 +93,7 @@ namespace ZenviNia.Structure.Props
    public partial class Struct2DProp
    {
       /// <summary>A layer of the property's material (none when it has none) as thick as the membrane, else the bending, thickness.</summary>
-      internal IfcMaterialLayer dhw(DatabaseIfc db, StructureModel.IfcObjectCache cache)
+      internal IfcMaterialLayer ToIfcMaterialLayer(DatabaseIfc db, StructureModel.IfcObjectCache cache)
       {
          StructMaterial mat = Model == null || mMatIndex <= 0 ? null : Model.Data.Materials[mMatIndex];
          IfcMaterial material = mat == null ? null : mat.ToIfcMaterial(db, cache);
