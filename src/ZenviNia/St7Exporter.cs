@@ -520,7 +520,7 @@ internal class St7Exporter
                                 double.IsNaN(structLoadBeamVariable.LoadAtSecondPoint) ? 0d : structLoadBeamVariable.LoadAtSecondPoint,
                                 0,
                                 0,
-                                structLoadBeamVariable.UniformIntensity,
+                                structLoadBeamVariable.StartOffsetRatio,
                                 structLoadBeamVariable.EndOffsetRatio };
                                 if (direction <= 3)
                                 {

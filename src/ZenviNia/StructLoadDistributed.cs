@@ -13,25 +13,25 @@ using ZenviNia.Structure.Elements;
 /// </summary>
 internal class StructLoadDistributed : StructLoadDist
 {
-    internal double UniformIntensity, EndOffsetRatio;
+    internal double StartOffsetRatio, EndOffsetRatio;
     internal DIRECTION LoadDirection;
     internal double LoadAtStart;
     internal double LoadAtSecondPoint = double.NaN, LoadAtThirdPoint = double.NaN, LoadAtEnd = double.NaN;
     internal int ConfigurationType = 1;
 
     /// <summary>
-    /// NaN arguments choose the layout. v2 NaN with a NaN gives uniform type 1. v2 NaN with a set
-    /// gives type 3. Otherwise v2End and a choose among types 2, 4, 5 and 6. b and v1End are stored
+    /// NaN arguments choose the layout. v2 NaN with v3 NaN gives uniform type 1. v2 NaN with v3 set
+    /// gives type 3. Otherwise v2End and v3 choose among types 2, 4, 5 and 6. startOffset and endOffset are stored
     /// unchanged afterwards.
     /// </summary>
-    internal StructLoadDistributed(int beam, int caseID, bool local, bool projected, DIRECTION dir, double a, double b, double v1, double v2, double v1End, double v2End) : base(beam, caseID, local, projected, new Vector3d())
+    internal StructLoadDistributed(int beam, int caseID, bool local, bool projected, DIRECTION dir, double v3, double startOffset, double v1, double v2, double endOffset, double v2End) : base(beam, caseID, local, projected, new Vector3d())
     {
         LoadDirection = dir;
         LoadAtStart = v1;
         if (double.IsNaN(v2))
         {
             LoadAtSecondPoint = v1;
-            if (double.IsNaN(a))
+            if (double.IsNaN(v3))
             {
                 LoadAtThirdPoint = v1;
                 LoadAtEnd = v1;
@@ -39,7 +39,7 @@ internal class StructLoadDistributed : StructLoadDist
             }
             else
             {
-                LoadAtThirdPoint = a;
+                LoadAtThirdPoint = v3;
                 LoadAtEnd = v2End;
                 ConfigurationType = 3;
             }
@@ -47,7 +47,7 @@ internal class StructLoadDistributed : StructLoadDist
         else
         {
             LoadAtSecondPoint = v2;
-            if (double.IsNaN(a))
+            if (double.IsNaN(v3))
             {
                 LoadAtThirdPoint = v1;
                 if (double.IsNaN(v2End))
@@ -63,7 +63,7 @@ internal class StructLoadDistributed : StructLoadDist
             }
             else
             {
-                LoadAtThirdPoint = a;
+                LoadAtThirdPoint = v3;
                 if (double.IsNaN(v2End))
                 {
                     LoadAtEnd = v2;
@@ -76,8 +76,8 @@ internal class StructLoadDistributed : StructLoadDist
                 }
             }
         }
-        UniformIntensity = b;
-        EndOffsetRatio = v1End;
+        StartOffsetRatio = startOffset;
+        EndOffsetRatio = endOffset;
     }
     internal static StructLoadDistributed FromFields(List<string> fields, double version, StructureModel.ScaleFactors scale)
     {
@@ -85,18 +85,18 @@ internal class StructLoadDistributed : StructLoadDist
         {
             // Files at version 7.3 and later carry one extra field, which shifts every later index
             // by i.
-            int beam = int.Parse(fields[1]), caseID = int.Parse(fields[2]), i = version < 7.3 ? 0 : 1;
+            int caseID = int.Parse(fields[1]), beam = int.Parse(fields[2]), i = version < 7.3 ? 0 : 1;
             DIRECTION dir = DIRECTION.Z;
             // An unreadable direction leaves dir as Z.
             Enum.TryParse(fields[i + 3], out dir);
             int type = int.Parse(fields[i + 4]);
-            double v1 = double.Parse(fields[i + 5], ggBasic.niDOT) * scale.StressScale, v2 = double.Parse(fields[i + 6], ggBasic.niDOT) * scale.StressScale, v1End = double.Parse(fields[i + 7], ggBasic.niDOT) * scale.StressScale, v2End = double.Parse(fields[i + 8], ggBasic.niDOT) * scale.StressScale;
-            double a = double.Parse(fields[i + 9], ggBasic.niDOT), b = double.Parse(fields[i + 10], ggBasic.niDOT);
+            double v1 = double.Parse(fields[i + 5], ggBasic.niDOT) * scale.StressScale, v2 = double.Parse(fields[i + 6], ggBasic.niDOT) * scale.StressScale, v3 = double.Parse(fields[i + 7], ggBasic.niDOT) * scale.StressScale, v2End = double.Parse(fields[i + 8], ggBasic.niDOT) * scale.StressScale;
+            double startOffset = double.Parse(fields[i + 9], ggBasic.niDOT), endOffset = double.Parse(fields[i + 10], ggBasic.niDOT);
             bool projected = fields.Count > i + 11 ? fields[i + 11].ToLower().Contains(EmbeddedStringTable.LookupString(10429)) : false;
-            // Arguments are passed in a different order from the parsed names. The explicit type
+            // Arguments are passed in a different order from the fields. The explicit type
             // from the file then overrides the configuration the constructor derived. Any parse or
             // index error returns null.
-            return new StructLoadDistributed(caseID, beam, false, projected, dir, v1End, a, v1, v2, b, v2End) { ConfigurationType = type };
+            return new StructLoadDistributed(beam, caseID, false, projected, dir, v3, startOffset, v1, v2, endOffset, v2End) { ConfigurationType = type };
         }
         catch { }
         return null;
@@ -112,13 +112,13 @@ internal class StructLoadDistributed : StructLoadDist
             case DIRECTION.Y: i = 2; break;
         }
         if (mAxisRef == AxisReference.LOCAL)
-            return EmbeddedStringTable.LookupString(10328) + LoadCaseId.ToString() + EmbeddedStringTable.LookupString(11169) + mAppliedTo.ToString() + EmbeddedStringTable.LookupString(11169) + (version < 7.3 ? "" : EmbeddedStringTable.LookupString(11191)) + i.ToString() + EmbeddedStringTable.LookupString(11169) + ConfigurationType.ToString() + EmbeddedStringTable.LookupString(11169) + LoadAtStart.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtSecondPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtThirdPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtEnd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + UniformIntensity.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + EndOffsetRatio.ToString(ggBasic.niDOT);
-        return EmbeddedStringTable.LookupString(11075) + LoadCaseId.ToString() + EmbeddedStringTable.LookupString(11169) + mAppliedTo.ToString() + EmbeddedStringTable.LookupString(11169) + (version < 7.3 ? "" : EmbeddedStringTable.LookupString(11191)) + LoadDirection.ToString() + EmbeddedStringTable.LookupString(11169) + ConfigurationType.ToString() + EmbeddedStringTable.LookupString(11169) + LoadAtStart.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtSecondPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtThirdPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtEnd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + UniformIntensity.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + EndOffsetRatio.ToString(ggBasic.niDOT) + (mProjected ? EmbeddedStringTable.LookupString(11118) : "");
+            return EmbeddedStringTable.LookupString(10328) + LoadCaseId.ToString() + EmbeddedStringTable.LookupString(11169) + mAppliedTo.ToString() + EmbeddedStringTable.LookupString(11169) + (version < 7.3 ? "" : EmbeddedStringTable.LookupString(11191)) + i.ToString() + EmbeddedStringTable.LookupString(11169) + ConfigurationType.ToString() + EmbeddedStringTable.LookupString(11169) + LoadAtStart.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtSecondPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtThirdPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtEnd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + StartOffsetRatio.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + EndOffsetRatio.ToString(ggBasic.niDOT);
+        return EmbeddedStringTable.LookupString(11075) + LoadCaseId.ToString() + EmbeddedStringTable.LookupString(11169) + mAppliedTo.ToString() + EmbeddedStringTable.LookupString(11169) + (version < 7.3 ? "" : EmbeddedStringTable.LookupString(11191)) + LoadDirection.ToString() + EmbeddedStringTable.LookupString(11169) + ConfigurationType.ToString() + EmbeddedStringTable.LookupString(11169) + LoadAtStart.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtSecondPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtThirdPoint.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + LoadAtEnd.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + StartOffsetRatio.ToString(ggBasic.niDOT) + EmbeddedStringTable.LookupString(11169) + EndOffsetRatio.ToString(ggBasic.niDOT) + (mProjected ? EmbeddedStringTable.LookupString(11118) : "");
     }
-    internal override void AddToIfcModel(IfcStructuralAnalysisModel iad, IfcStructuralLoadCase lc)
+    internal override void AddToIfcModel(IfcStructuralAnalysisModel model, IfcStructuralLoadCase lc)
     {
 
-        Vector3d vStart = Vector3d.Zero, vSecond = Vector3d.Zero, vEnd = Vector3d.Zero, local2 = Vector3d.Zero;
+        Vector3d vStart = Vector3d.Zero, vSecond = Vector3d.Zero, vEnd = Vector3d.Zero, vLast = Vector3d.Zero;
         bool local = true;
         // The ordinates are set along the direction in either frame; the action is then flagged
         // local only for a LOCAL load.
@@ -131,26 +131,26 @@ internal class StructLoadDistributed : StructLoadDist
                 vSecond = new Vector3d(LoadAtStart, 0, 0);
                 vStart = new Vector3d(LoadAtSecondPoint, 0, 0);
                 vEnd = new Vector3d(LoadAtThirdPoint, 0, 0);
-                local2 = new Vector3d(LoadAtEnd, 0, 0);
+                vLast = new Vector3d(LoadAtEnd, 0, 0);
             }
             else if (LoadDirection == DIRECTION.Y)
             {
                 vSecond = new Vector3d(0, LoadAtStart, 0);
                 vStart = new Vector3d(0, LoadAtSecondPoint, 0);
                 vEnd = new Vector3d(0, LoadAtThirdPoint, 0);
-                local2 = new Vector3d(0, LoadAtEnd, 0);
+                vLast = new Vector3d(0, LoadAtEnd, 0);
             }
             else if (LoadDirection == DIRECTION.Z)
             {
                 vSecond = new Vector3d(0, 0, LoadAtStart);
                 vStart = new Vector3d(0, 0, LoadAtSecondPoint);
                 vEnd = new Vector3d(0, 0, LoadAtThirdPoint);
-                local2 = new Vector3d(0, 0, LoadAtEnd);
+                vLast = new Vector3d(0, 0, LoadAtEnd);
             }
         }
         local = mAxisRef == AxisReference.LOCAL;
 
-        IfcStructuralLoadLinearForce force = new IfcStructuralLoadLinearForce(iad.mDatabase) { Name = mName };
+        IfcStructuralLoadLinearForce force = new IfcStructuralLoadLinearForce(model.mDatabase) { Name = mName };
         force.LinearForce = vSecond;
         IfcStructuralCurveMember crvMember = NameResolver.Data.Beams[mAppliedTo].IfcStructMember as IfcStructuralCurveMember;
         int type = ConfigurationType;
@@ -160,30 +160,30 @@ internal class StructLoadDistributed : StructLoadDist
         if (type == 2 && Math.Abs(LoadAtStart - LoadAtSecondPoint) < tol) type = 1;
         // A uniform load with no start or end offset becomes one linear action over the whole
         // member.
-        if (type == 1 && UniformIntensity < tol && EndOffsetRatio < tol)
+        if (type == 1 && StartOffsetRatio < tol && EndOffsetRatio < tol)
         {
             IfcStructuralLinearAction load = new IfcStructuralLinearAction(lc, crvMember, force, local, mProjected) { Name = mName };
             return;
         }
         Line l = NameResolver.Data.Beams[mAppliedTo].GetAxisLine();
-        // UniformIntensity and EndOffsetRatio act as fractions of the axis length. With len 10,
+        // StartOffsetRatio and EndOffsetRatio act as fractions of the axis length. With len 10,
         // 0.2 and 0.1 give positions 2 and 9.
-        double len = l.Length, dLengthA = UniformIntensity * len;
+        double len = l.Length, dLengthA = StartOffsetRatio * len;
         IfcStructuralLoadConfiguration iLoad = null;
         List<IfcStructuralLoadOrResult> loads = new List<IfcStructuralLoadOrResult>();
         List<List<double>> locations = new List<List<double>>();
         IfcStructuralCurveActivityTypeEnum linearType = IfcStructuralCurveActivityTypeEnum.LINEAR;
-        double dLength2 = len - EndOffsetRatio * len;
+        double dLengthB = len - EndOffsetRatio * len;
         IfcStructuralLoadLinearForce force2 = null;
         if (type != 3)
         {
-            force2 = new IfcStructuralLoadLinearForce(iad.mDatabase) { Name = mName };
+            force2 = new IfcStructuralLoadLinearForce(model.mDatabase) { Name = mName };
             force2.LinearForce = vStart;
         }
         // Types 1 and 2 become a two-point linear configuration. Types 3 to 6 become discrete
         // point lists.
         if (type <= 2)
-            iLoad = new IfcStructuralLoadConfiguration(force, dLengthA, force2, dLength2) { };
+            iLoad = new IfcStructuralLoadConfiguration(force, dLengthA, force2, dLengthB) { };
         else
         {
             linearType = IfcStructuralCurveActivityTypeEnum.DISCRETE;
@@ -191,12 +191,12 @@ internal class StructLoadDistributed : StructLoadDist
             locations.Add(new List<double>() { dLengthA });
             if (type == 2 || type > 3)
             {
-                locations.Add(new List<double>() { dLength2 });
+                locations.Add(new List<double>() { dLengthB });
                 loads.Add(force2);
             }
             if (type == 3 || type == 4 || type == 6)
             {
-                IfcStructuralLoadLinearForce ssForce = new IfcStructuralLoadLinearForce(iad.mDatabase) { Name = mName };
+                IfcStructuralLoadLinearForce ssForce = new IfcStructuralLoadLinearForce(model.mDatabase) { Name = mName };
                 ssForce.LinearForce = vEnd;
                 // The vEnd ordinate is put first, at position 0, ahead of the offset points.
                 loads.Insert(0, ssForce);
@@ -208,8 +208,8 @@ internal class StructLoadDistributed : StructLoadDist
                 case 5:
                 case 6:
                     // Types 3, 5 and 6 also add the last ordinate at the full length.
-                    IfcStructuralLoadLinearForce eForce = new IfcStructuralLoadLinearForce(iad.mDatabase) { Name = mName };
-                    eForce.LinearForce = local2;
+                    IfcStructuralLoadLinearForce eForce = new IfcStructuralLoadLinearForce(model.mDatabase) { Name = mName };
+                    eForce.LinearForce = vLast;
                     loads.Add(eForce);
                     locations.Add(new List<double>() { len });
                     break;

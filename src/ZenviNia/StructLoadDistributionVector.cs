@@ -9,7 +9,7 @@ using ZenviNia.Structure.StructLoads;
 internal class StructLoadDistributionVector : StructLoadDist
 {
     double mOffsetFrac = 0, mEccentricity = 0;
-    internal StructLoadDistributionVector(int appliedTo, int c, Vector3d d, double offRatio, double offEcc) : base(c, appliedTo, false, false, d)
+    internal StructLoadDistributionVector(int caseId, int appliedTo, Vector3d load, double offRatio, double offEcc) : base(appliedTo, caseId, false, false, load)
     {
         mOffsetFrac = offRatio;
         mEccentricity = offEcc;

@@ -245,7 +245,7 @@ END-ISO-10303-21;
          // The linear load between two locations becomes a trapezoid...
          Assert.Equal(DIRECTION.Z, trapezoid.LoadDirection);
          Assert.Equal(2, trapezoid.ConfigurationType);
-         Assert.Equal(0.25, trapezoid.UniformIntensity, 9);
+         Assert.Equal(0.25, trapezoid.StartOffsetRatio, 9);
          Assert.Equal(0.25, trapezoid.EndOffsetRatio, 9);
          Assert.Equal(AxisReference.LOCAL, trapezoid.mAxisRef);
 

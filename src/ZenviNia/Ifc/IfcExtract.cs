@@ -120,7 +120,7 @@ namespace ZenviNia.Ifc
       {
          StructLoadDistributed load = new StructLoadDistributed(beam, caseId, local, projected, direction, double.NaN, double.NaN, v1, v2, double.NaN, double.NaN);
          load.ConfigurationType = 2;
-         load.UniformIntensity = Math.Max(0, a);
+         load.StartOffsetRatio = Math.Max(0, a);
          load.EndOffsetRatio = Math.Max(0, b);
          return load;
       }
