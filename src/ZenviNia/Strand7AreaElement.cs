@@ -42,7 +42,7 @@ internal class Strand7AreaElement : StructElem, IStructFiniteElement, IStructEle
     /// Gets or sets the face support.
     /// </summary>
     /// <value>The face support.</value>
-    public Strand7FaceSupport FaceSupport2
+    public Strand7FaceSupport FaceSupport
     {
         get { return mStr7Support; }
         set { mStr7Support = value; }
@@ -100,8 +100,8 @@ internal class Strand7AreaElement : StructElem, IStructFiniteElement, IStructEle
         {
             int iID = int.Parse(fields[1]);
             int iNumFields = 3;
-            Strand7AreaElement PE = new Strand7AreaElement(iID);
-            Strand7AreaElement tmp = PE;
+            Strand7AreaElement plate = new Strand7AreaElement(iID);
+            Strand7AreaElement tmp = plate;
             string thirdField = fields[2];
             // Field 2 is stored as the label and also parsed as the id further down, so it must be
             // an integer.
@@ -110,48 +110,48 @@ internal class Strand7AreaElement : StructElem, IStructFiniteElement, IStructEle
             // which is 3 for that shape.
             if (string.Compare(fields[0], EmbeddedStringTable.LookupString(11466), true) == 0)
             {
-                PE.shapeName = EmbeddedStringTable.LookupString(11466);
-                PE.NodeCount = 3;
-                PE.NodeIds = new int[3];
+                plate.shapeName = EmbeddedStringTable.LookupString(11466);
+                plate.NodeCount = 3;
+                plate.NodeIds = new int[3];
             }
             else
             {
                 if (string.Compare(fields[0], EmbeddedStringTable.LookupString(11471), true) == 0)
                 {
-                    PE.shapeName = EmbeddedStringTable.LookupString(11471);
-                    PE.NodeCount = 3;
+                    plate.shapeName = EmbeddedStringTable.LookupString(11471);
+                    plate.NodeCount = 3;
                     // The field count differs from NodeCount, so the extra ids are read too.
                     iNumFields = 6;
                 }
                 else if (string.Compare(fields[0], EmbeddedStringTable.LookupString(11456), true) == 0)
                 {
-                    PE.shapeName = EmbeddedStringTable.LookupString(11456);
-                    PE.NodeCount = 4;
+                    plate.shapeName = EmbeddedStringTable.LookupString(11456);
+                    plate.NodeCount = 4;
                     iNumFields = 4;
                 }
                 else if (string.Compare(fields[0], EmbeddedStringTable.LookupString(11482), true) == 0)
                 {
-                    PE.shapeName = EmbeddedStringTable.LookupString(11482);
-                    PE.NodeCount = 4;
+                    plate.shapeName = EmbeddedStringTable.LookupString(11482);
+                    plate.NodeCount = 4;
                     iNumFields = 8;
                 }
                 else if (string.Compare(fields[0], EmbeddedStringTable.LookupString(11484), true) == 0)
                 {
-                    PE.shapeName = EmbeddedStringTable.LookupString(11484);
-                    PE.NodeCount = 4;
+                    plate.shapeName = EmbeddedStringTable.LookupString(11484);
+                    plate.NodeCount = 4;
                     iNumFields = 9;
                 }
             }
             // Fields 2 to 4 are id, group and property; node ids start at field 5, so the line
             // needs 5 + iNumFields fields.
-            PE.mStr7ID = int.Parse(fields[2]);
-            PE.mGroupID = int.Parse(fields[3]);
-            PE.PropertyNumber = int.Parse(fields[4]);
+            plate.mStr7ID = int.Parse(fields[2]);
+            plate.mGroupID = int.Parse(fields[3]);
+            plate.PropertyNumber = int.Parse(fields[4]);
             // An unknown shape keeps iNumFields at 3.
-            PE.NodeIds = new int[iNumFields];
-            for (int iN = 0; iN < PE.NodeIds.Length; iN++)
-                PE.NodeIds[iN] = int.Parse(fields[iN + 5]);
-            return PE;
+            plate.NodeIds = new int[iNumFields];
+            for (int iN = 0; iN < plate.NodeIds.Length; iN++)
+                plate.NodeIds[iN] = int.Parse(fields[iN + 5]);
+            return plate;
         }
         return null;
     }
@@ -169,8 +169,8 @@ internal class Strand7AreaElement : StructElem, IStructFiniteElement, IStructEle
         }
         ret += mGroupID.ToString() + " " + PropertyNumber.ToString() + " " + string.Join(" ", NodeIds);
         // A face support is written on the next line under this element's id.
-        if (FaceSupport2 != null)
-            ret += "\r\n" + FaceSupport2.ToString(version, mID);
+        if (FaceSupport != null)
+            ret += "\r\n" + FaceSupport.ToString(version, mID);
         return ret;
     }
 }

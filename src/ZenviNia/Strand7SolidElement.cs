@@ -18,7 +18,7 @@ internal class Strand7SolidElement : StructElem
     /// The solid shape keyword
     /// </summary>
     internal string solidShape = StructConstants.STRAND7_TOPOLOGY_BEAM3;
-    internal Strand7SolidElement(int iID, int iParentID, int[] nodes) : base(iID, iParentID, nodes)
+    internal Strand7SolidElement(int iID, int propID, int[] nodes) : base(iID, propID, nodes)
     {
         // The node count picks the solid shape. Any other count keeps the default keyword set
         // above.

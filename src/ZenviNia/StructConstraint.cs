@@ -13,15 +13,15 @@ internal class Strand7LinkConstraint : StructConstraint
     { }
     internal int secondNode;
     internal int firstNode;
-    internal Strand7LinkConstraint(int linkID, int headID, STRAND7LinkPlane linkPlane, int supp)
+    internal Strand7LinkConstraint(int nodeA, int nodeB, STRAND7LinkPlane linkPlane, int group)
     {
         // Any plane other than PIN makes this a rigid link; otherwise it stays a pinned link.
         if (linkPlane != STRAND7LinkPlane.PIN)
             linkType = STRAND7LinkType.RigidLink;
         this.linkPlane = linkPlane;
-        firstNode = linkID;
-        secondNode = headID;
-        mGroupID = supp;
+        firstNode = nodeA;
+        secondNode = nodeB;
+        mGroupID = group;
     }
     public override string ToString(double version)
     {
@@ -56,12 +56,12 @@ internal class Strand7MasterSlaveLink : Strand7LinkBase
 {
     public Strand7MasterSlaveLink() : base()
     { }
-    internal Strand7MasterSlaveLink(int linkID, int headID, STRAND7FixType fx, STRAND7FixType fy, STRAND7FixType fz, STRAND7FixType rx, STRAND7FixType ry, STRAND7FixType rz, int supp)
+    internal Strand7MasterSlaveLink(int master, int slave, STRAND7FixType fx, STRAND7FixType fy, STRAND7FixType fz, STRAND7FixType rx, STRAND7FixType ry, STRAND7FixType rz, int group)
     {
         linkType = STRAND7LinkType.MasterSlaveLink;
-        firstNode = linkID;
-        secondNode = headID;
-        mGroupID = supp;
+        firstNode = master;
+        secondNode = slave;
+        mGroupID = group;
         fixDX = fx;
         fixDY = fy;
         fixDZ = fz;

@@ -1177,7 +1177,7 @@ namespace ZenviNia
                             elem.InternalRotationAngle = orientAngle;
                         elem.mGroupID = group;
                         elem.m_dummy = dummy;
-                        elem.FaceSupport2 = atts.FaceSupport;
+                        elem.FaceSupport = atts.FaceSupport;
                         return elem;
                     }
                 }
@@ -1196,7 +1196,7 @@ namespace ZenviNia
                         elem.InternalRotationAngle = orientAngle;
                     elem.mGroupID = group;
                     elem.m_dummy = dummy;
-                    elem.FaceSupport2 = atts.FaceSupport;
+                    elem.FaceSupport = atts.FaceSupport;
                     return elem;
                 }
                 else
@@ -1219,7 +1219,7 @@ namespace ZenviNia
                             elem.InternalRotationAngle = orientAngle;
                         elem.mGroupID = group;
                         elem.m_dummy = dummy;
-                        elem.FaceSupport2 = atts.FaceSupport;
+                        elem.FaceSupport = atts.FaceSupport;
                         return elem;
                     }
                     Strand7AreaElement quad = new Strand7AreaElement(count, propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
@@ -1235,7 +1235,7 @@ namespace ZenviNia
                         quad.InternalRotationAngle = orientAngle;
                     quad.mGroupID = group;
                     quad.m_dummy = dummy;
-                    quad.FaceSupport2 = atts.FaceSupport;
+                    quad.FaceSupport = atts.FaceSupport;
                     return quad;
                 }
             }
