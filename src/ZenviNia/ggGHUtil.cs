@@ -544,7 +544,7 @@ namespace ZenviNia
             StructElem elem = new StructElem(CurrentModel.Data.Beams.reserveID(Math.Max(1, atts.mLowID)), -1, -2, -3);
             elem.Guid = atts.mGlobalID;
             int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, orientID = nodeIDOrient;
-            Point3d ptdummy = Point3d.Unset;
+            Point3d endPoint = Point3d.Unset;
             int lowNodeID = Math.Max(1, atts.mLowNodeID);
             double coincTol = atts.CoincTol;
             // A non-negative tolerance below 1e-6 is treated as unset and replaced by 0.0005 model
@@ -599,25 +599,25 @@ namespace ZenviNia
             // point. Its start and end are snapped to nodes and any gap is kept as an axis offset.
             if (cl != null)
             {
-                ptdummy = cl.PointAtStart;
-                node = (StrandNode)allocateNode(ptdummy, null, lowNodeID, coincTol, true);
+                endPoint = cl.PointAtStart;
+                node = (StrandNode)allocateNode(endPoint, null, lowNodeID, coincTol, true);
                 nodeOne = node.ID;
 
                 Point3d test2 = node.Point;
                 // The curve point is in CAD units while node positions are in model units, so it
                 // is scaled before the distance test and before the offset is taken.
-                ptdummy *= GGRhino.GGRhino.mScaleFromCAD;
-                if (test2.DistanceTo(ptdummy) > coincTol)
-                    vn1 = ptdummy - test2;
+                endPoint *= GGRhino.GGRhino.mScaleFromCAD;
+                if (test2.DistanceTo(endPoint) > coincTol)
+                    vn1 = endPoint - test2;
 
-                ptdummy = cl.PointAtEnd;
-                node2 = (StrandNode)allocateNode(ptdummy, null, lowNodeID, coincTol, true);
+                endPoint = cl.PointAtEnd;
+                node2 = (StrandNode)allocateNode(endPoint, null, lowNodeID, coincTol, true);
                 nodeTwo = node2.ID;
 
                 test2 = node2.Point;
-                ptdummy *= GGRhino.GGRhino.mScaleFromCAD;
-                if (test2.DistanceTo(ptdummy) > coincTol)
-                    vn2 = ptdummy - test2;
+                endPoint *= GGRhino.GGRhino.mScaleFromCAD;
+                if (test2.DistanceTo(endPoint) > coincTol)
+                    vn2 = endPoint - test2;
             }
 
             // If both ends resolve to the same node, the use counts added above are undone before
@@ -948,7 +948,7 @@ namespace ZenviNia
             int numVerts = mesh.Vertices.Count;
             int propID = propIDs[0];
             int[] ids = new int[numVerts];
-            IStructFiniteElement dummy;
+            IStructFiniteElement extra;
             List<IStructFiniteElement> ret = new List<IStructFiniteElement>(mesh.Faces.Count);
 
             bool bNew = false;
@@ -990,27 +990,27 @@ namespace ZenviNia
                 int vTwo = topo.B;
                 int vThree = topo.C;
                 int vFour = topo.D;
-                dummy = null;
+                extra = null;
                 ret.Add(allocateFE(propID, ids[vOne], ids[vTwo], ids[vThree], ids[vFour], Point3d.Unset, Point3d.Unset, 
-                    Point3d.Unset, Point3d.Unset, orientNode, vOrientation, 0, ref dummy, atts, triangulate));
+                    Point3d.Unset, Point3d.Unset, orientNode, vOrientation, 0, ref extra, atts, triangulate));
                 // A non-null extra element marks a face that was split. That face is added to the
                 // result and copied, in red, into the separate highlight mesh returned to the
                 // caller.
-                if (dummy != null)
+                if (extra != null)
                 {
-                    ret.Add(dummy);
+                    ret.Add(extra);
                     Point3f p1 = mesh.Vertices[vOne], p2 = mesh.Vertices[vTwo], p3 = mesh.Vertices[vThree], p4 = mesh.Vertices[vFour];
 
                     // Shrinks the four corners by 0.9 toward their average, so each highlighted
                     // face sits a little inside its neighbours and stays visible. For example, the
                     // corners (0,0), (10,0), (10,10), (0,10) have centre (5,5), and (10,10) moves
                     // to (9.5,9.5).
-                    Transform i1 = Transform.Scale(new Point3f((p1.X + p2.X + p3.X + p4.X)/4.0f, (p1.Y + p2.Y + p3.Y + p4.Y)/4.0f, (p1.Z + p2.Z + p3.Z + p4.Z)/4.0f), 0.9);
+                    Transform shrink = Transform.Scale(new Point3f((p1.X + p2.X + p3.X + p4.X)/4.0f, (p1.Y + p2.Y + p3.Y + p4.Y)/4.0f, (p1.Z + p2.Z + p3.Z + p4.Z)/4.0f), 0.9);
                     Point3d point1 = new Point3d(p1.X, p1.Y, p1.Z), point2 = new Point3d(p2.X, p2.Y, p2.Z), point3 = new Point3d(p3.X, p3.Y, p3.Z), point4 = new Point3d(p4.X, p4.Y, p4.Z);
-                    point1.Transform(i1);
-                    point2.Transform(i1);
-                    point3.Transform(i1);
-                    point4.Transform(i1);
+                    point1.Transform(shrink);
+                    point2.Transform(shrink);
+                    point3.Transform(shrink);
+                    point4.Transform(shrink);
                     System.Drawing.Color c = System.Drawing.Color.Red;
                     int count = reshapedFaces.Vertices.Count;
                     reshapedFaces.Vertices.Add(point1);
@@ -1062,13 +1062,13 @@ namespace ZenviNia
             validateLicense();
             try
             {
-                int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, nodeTre = nodeIDThree, nodeFour = nodeIDFour;
+                int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, nodeThree = nodeIDThree, nodeFour = nodeIDFour;
                 double scale = GGRhino.GGRhino.mScaleFromCAD;
                 int lowNodeID = atts.mLowNodeID;
                 int lowElemID = atts.mLowID;
                 int group = atts.mGroup;
                 bool dummy = atts.mDummy;
-                bool ans = true;
+                bool cornersFound = true;
                 bool bFound = false;
                 if (nodeIDOne <= 0)
                 {
@@ -1087,7 +1087,7 @@ namespace ZenviNia
                     if (node != null)
                         pt1 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
                 if (nodeIDTwo <= 0)
@@ -1107,7 +1107,7 @@ namespace ZenviNia
                     if (node != null)
                         pt2 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
                 if (nodeIDThree <= 0)
@@ -1116,24 +1116,24 @@ namespace ZenviNia
                     {
                         Point3d pt = new Point3d(pt3.X * scale, pt3.Y * scale, pt3.Z * scale);
                         StrandNode node = CurrentModel.Data.NodeLookup(pt, ref lowNodeID, out bFound);
-                        nodeTre = node.ID;
+                        nodeThree = node.ID;
                         node.m_count++;
                         pt3 = node.Point;
                     }
                 }
                 else
                 {
-                    StrandNode node = CurrentModel.Data.Nodes[nodeTre];
+                    StrandNode node = CurrentModel.Data.Nodes[nodeThree];
                     if (node != null)
                         pt3 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
                 // The fourth corner is looked up by point only when its ID is zero or less and
                 // differs from corners one and three. Otherwise it is read by ID, and a missing
-                // node clears ans.
-                if (nodeFour <= 0 && nodeFour != nodeOne && nodeFour != nodeTre)
+                // node clears cornersFound.
+                if (nodeFour <= 0 && nodeFour != nodeOne && nodeFour != nodeThree)
                 {
                     if (pt4 != Point3d.Unset)
                     {
@@ -1150,7 +1150,7 @@ namespace ZenviNia
                     if (node != null)
                         pt4 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
 
@@ -1158,13 +1158,13 @@ namespace ZenviNia
                 // A fourth ID that is zero or less, or that repeats the first or third corner,
                 // makes a triangle. Any two equal corners among the remaining three make the
                 // triangle degenerate, and null is returned.
-                if (nodeFour <= 0 || nodeTre == nodeFour || nodeOne == nodeFour)
+                if (nodeFour <= 0 || nodeThree == nodeFour || nodeOne == nodeFour)
                 {//tri
-                    if (nodeOne == nodeTwo || nodeOne == nodeTre || nodeTwo == nodeTre)
+                    if (nodeOne == nodeTwo || nodeOne == nodeThree || nodeTwo == nodeThree)
                         return null;
                     else
                     {
-                        Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(1), propID, new int[] { nodeOne, nodeTwo, nodeTre });
+                        Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(1), propID, new int[] { nodeOne, nodeTwo, nodeThree });
                         CurrentModel.Data.AddArea(elem);
                         if (orientNode != null)
                         {
@@ -1183,7 +1183,7 @@ namespace ZenviNia
                 }
                 else if (!triangulate)
                 {
-                    Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(lowElemID), propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
+                    Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(lowElemID), propID, new int[] { nodeOne, nodeTwo, nodeThree, nodeFour });
                     CurrentModel.Data.AddArea(elem);
                     if (orientNode != null)
                     {
@@ -1201,12 +1201,12 @@ namespace ZenviNia
                 }
                 else
                 {
-                    int count = CurrentModel.Data.Plates.reserveID(lowElemID);
-                    // ans is false when a corner given by ID was not found in the model. The quad
+                    int plateId = CurrentModel.Data.Plates.reserveID(lowElemID);
+                    // cornersFound is false when a corner given by ID was not found in the model. The quad
                     // is still stored with those IDs.
-                    if (!ans)
+                    if (!cornersFound)
                     {
-                        Strand7AreaElement elem = new Strand7AreaElement(count, propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
+                        Strand7AreaElement elem = new Strand7AreaElement(plateId, propID, new int[] { nodeOne, nodeTwo, nodeThree, nodeFour });
                         CurrentModel.Data.AddArea(elem);
                         if (orientNode != null)
                         {
@@ -1222,7 +1222,7 @@ namespace ZenviNia
                         elem.FaceSupport = atts.FaceSupport;
                         return elem;
                     }
-                    Strand7AreaElement quad = new Strand7AreaElement(count, propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
+                    Strand7AreaElement quad = new Strand7AreaElement(plateId, propID, new int[] { nodeOne, nodeTwo, nodeThree, nodeFour });
                     CurrentModel.Data.AddArea(quad);
                     if (orientNode != null)
                     {
@@ -1663,10 +1663,10 @@ namespace ZenviNia
         public static int allocate2dProp(STRAND7Prop2d p, int loID)
         {
             validateLicense();
-            int lcUse = CurrentModel.Data.Props2d.reserveID(loID);
-            p.ID = lcUse;
+            int id = CurrentModel.Data.Props2d.reserveID(loID);
+            p.ID = id;
             CurrentModel.Data.Props2d.Add(p);
-            return lcUse;
+            return id;
         }
         public static void allocate2dProp(STRAND7Prop2d p)
         {
@@ -1727,10 +1727,10 @@ namespace ZenviNia
             List<StructLoadNode> ret = new List<StructLoadNode>();
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
-            StructLoadNode eTest = new StructLoadNode(node.ID, lc.ID, 0, dir, moment);
-            eTest.ID = counter;
-            ret.Add(eTest);
-            CurrentModel.Data.Loads.Add(eTest);
+            StructLoadNode load = new StructLoadNode(node.ID, lc.ID, 0, dir, moment);
+            load.ID = counter;
+            ret.Add(load);
+            CurrentModel.Data.Loads.Add(load);
             return ret;
         }
         public static List<StructLoadNode> allocateLoadNode(StructList nodes, StructLoadCase lc, Vector3d dir, Vector3d moment, string name = "")
@@ -1742,10 +1742,10 @@ namespace ZenviNia
             List<int> ids = actual.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                StructLoadNode eTest = new StructLoadNode(i, lc.ID, 0, dir, moment);
-                eTest.ID = counter;
-                ret.Add(eTest);
-                CurrentModel.Data.Loads.Add(eTest);
+                StructLoadNode load = new StructLoadNode(i, lc.ID, 0, dir, moment);
+                load.ID = counter;
+                ret.Add(load);
+                CurrentModel.Data.Loads.Add(load);
                 // The next ID is reserved starting from the one just used, so each node load gets
                 // a distinct, rising ID.
                 counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -1936,14 +1936,14 @@ namespace ZenviNia
         /// </summary>
         public static bool query(string path, List<ResultsExtract> extractResults, List<List<object>> results, ref string log)
         {
-            foreach (ResultsExtract ll in extractResults)
+            foreach (ResultsExtract extract in extractResults)
             {
-                if (ll is ResultsExtract1dForces)
-                    results.Add(new List<object>() { ll.GetResultObject(path, log) });
-                else if (ll is ResultsExtractNodeReactionF)
-                    results.Add(new List<object>() { ((ResultsExtractNodeReactionF)ll).GetResultObject(path, log) });
+                if (extract is ResultsExtract1dForces)
+                    results.Add(new List<object>() { extract.GetResultObject(path, log) });
+                else if (extract is ResultsExtractNodeReactionF)
+                    results.Add(new List<object>() { ((ResultsExtractNodeReactionF)extract).GetResultObject(path, log) });
                 else
-                    results.Add(ll.GetResultObjects(path, log));
+                    results.Add(extract.GetResultObjects(path, log));
             }
             // Geometry in the results is moved from model to CAD coordinates in place, which
             // changes the objects themselves.
@@ -2263,9 +2263,9 @@ namespace ZenviNia
 
             StructList list = new StructList(0, "", StructListType.NODE, nodes.Def, CurrentModel);
 
-            List<int> test = list.expandList(CurrentModel.Data.Lists);
+            List<int> ids = list.expandList(CurrentModel.Data.Lists);
             List<StructLoad> ret = new List<StructLoad>();
-            foreach (int i in test)
+            foreach (int i in ids)
             {
                 int counter = CurrentModel.Data.Loads.reserveID(1);
                 STRAND7NodeNonStrMass load = new STRAND7NodeNonStrMass(i, lc.ID, mass, dynFactor, offset);
@@ -2291,10 +2291,10 @@ namespace ZenviNia
             validateLicense();
 
             StructList list = new StructList(0, "", StructListType.ELEMENT, elems.Def, CurrentModel);
-            List<int> test = list.expandList(CurrentModel.Data.Lists);
+            List<int> ids = list.expandList(CurrentModel.Data.Lists);
 
             List<StructLoad> ret = new List<StructLoad>();
-            foreach (int i in test)
+            foreach (int i in ids)
             {
                 int counter = CurrentModel.Data.Loads.reserveID(1);
 

@@ -22,7 +22,7 @@ namespace ZenviNia.Ifc
       /// </summary>
       private  IfcAxis2Placement3D mConditionCoordinateSystem = null;
       /// <summary>
-      /// Set only by the constructor that takes extrusionID. Other construction paths leave it
+      /// Set only by the constructor that takes id. Other construction paths leave it
       /// null.
       /// </summary>
       private TreeNode<int, ZenviNia.Geometry.PointLocation> mDataPoint = null;
@@ -125,7 +125,7 @@ namespace ZenviNia.Ifc
       /// <summary>
       /// Step ids of the new representation objects are added to content for the caller.
       /// </summary>
-      internal IfcStructuralPointConnection(IfcStructuralAnalysisModel m, IfcVertexPoint point, int extrusionID, List<int> content) : base(m, extrusionID)
+      internal IfcStructuralPointConnection(IfcStructuralAnalysisModel m, IfcVertexPoint point, int id, List<int> content) : base(m, id)
       {
          IfcTopologyRepresentation tr = IfcTopologyRepresentation.construct(mDatabase.Factory.SubContext(IfcGeometricRepresentationSubContext.SubContextIdentifier.Axis), point);
          content.Add(tr.StepId);
