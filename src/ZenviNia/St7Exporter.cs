@@ -245,7 +245,7 @@ internal class St7Exporter
                                 0,
                                 0
                             };
-                    int val2 = St7API.St7.St7SetPlateIsotropicMaterial(fileId, stprop.ID, value);
+                    St7API.St7.St7SetPlateIsotropicMaterial(fileId, stprop.ID, value);
                 }
 
             }
@@ -380,8 +380,7 @@ internal class St7Exporter
         {
             StringBuilder stringBuilder = new StringBuilder();
             St7API.St7.St7GetLoadCaseName(fileId, 1, stringBuilder, 255);
-            string tmp = stringBuilder.ToString();
-            if (string.Compare(EmbeddedStringTable.LookupString(18510), tmp, true) == 0)
+            if (string.Compare(EmbeddedStringTable.LookupString(18510), stringBuilder.ToString(), true) == 0)
                 lastIndex = 1;
         }
         foreach (StructLoads.StructLoadCase structLoadCase in model.Data.LoadCases)

@@ -101,11 +101,9 @@ internal class Strand7AreaElement : StructElem, IStructFiniteElement, IStructEle
             int iID = int.Parse(fields[1]);
             int iNumFields = 3;
             Strand7AreaElement plate = new Strand7AreaElement(iID);
-            Strand7AreaElement tmp = plate;
-            string thirdField = fields[2];
             // Field 2 is stored as the label and also parsed as the id further down, so it must be
             // an integer.
-            tmp.elementLabel = thirdField;
+            plate.elementLabel = fields[2];
             // The first shape sets a three-slot array, but this is replaced below by iNumFields,
             // which is 3 for that shape.
             if (string.Compare(fields[0], EmbeddedStringTable.LookupString(11466), true) == 0)

@@ -162,7 +162,7 @@ internal class StructLoadDistributed : StructLoadDist
         // member.
         if (type == 1 && StartOffsetRatio < tol && EndOffsetRatio < tol)
         {
-            IfcStructuralLinearAction load = new IfcStructuralLinearAction(lc, crvMember, force, local, mProjected) { Name = mName };
+            new IfcStructuralLinearAction(lc, crvMember, force, local, mProjected) { Name = mName };
             return;
         }
         Line l = NameResolver.Data.Beams[mAppliedTo].GetAxisLine();
@@ -216,6 +216,6 @@ internal class StructLoadDistributed : StructLoadDist
             }
             iLoad = new IfcStructuralLoadConfiguration(loads, locations);
         }
-        IfcStructuralCurveAction cload = new IfcStructuralCurveAction(lc, crvMember, iLoad, local, mProjected, linearType) { Name = mName };
+        new IfcStructuralCurveAction(lc, crvMember, iLoad, local, mProjected, linearType) { Name = mName };
     }
 }

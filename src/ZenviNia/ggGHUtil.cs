@@ -1037,7 +1037,7 @@ namespace ZenviNia
             double tol = 0.00001;
             // The default angle tolerance is one degree in radians. Both defaults are used only
             // when no document is active.
-            double angle = 0.017453292519943295;
+            double angle = ggBasic.DEGREES_TO_RADIANS;
             string err = "";
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
@@ -1386,18 +1386,15 @@ namespace ZenviNia
         {
             validateLicense();
 
-            StructLoadCase lcUse = lc;
-            // The ID is assigned to the caller's object, because lcUse refers to the same
-            // instance.
-            lcUse.ID = CurrentModel.Data.LoadCases.reserveID(Math.Max(lc.ID, 1));
+            // The ID is assigned to the caller's object.
+            lc.ID = CurrentModel.Data.LoadCases.reserveID(Math.Max(lc.ID, 1));
             CurrentModel.Data.LoadCases.Add(lc);
             return lc.ID;
         }
         public static int allocateAnalysisCase(StructAnalysisCase ac)
         {
             validateLicense();
-            StructAnalysisCase lcUse = ac;
-            lcUse.ID = CurrentModel.Data.Analyses.reserveID(Math.Max(1, ac.ID));
+            ac.ID = CurrentModel.Data.Analyses.reserveID(Math.Max(1, ac.ID));
             // The analysis case is also attached to its task when that task exists.
             StructTask task = CurrentModel.Data.Tasks[ac.TaskId];
             if (task != null)
@@ -1470,9 +1467,8 @@ namespace ZenviNia
                     name = bp.Title;
             }
             STRAND7Sect prop = new STRAND7Sect(CurrentModel.Data.Sections.reserveProID(prms.UserProID), name, material, prms);
-            StructBaseProperties sectionProfile = profile;
-            if (sectionProfile != null)
-                prop.StructProperty = sectionProfile;
+            if (profile != null)
+                prop.StructProperty = profile;
             else if (!prop.setSectionProperties(profile, name, 1))
                 return null;
             CurrentModel.Data.Sections.Add(prop);
@@ -1524,7 +1520,7 @@ namespace ZenviNia
             // A tolerance below 1e-9 falls back to 0.0001.
             if (tol < 0.000000001)
                 tol = 0.0001;
-            double angleTol = 0.017453292519943295;
+            double angleTol = ggBasic.DEGREES_TO_RADIANS;
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
                 angleTol = doc.ModelAngleToleranceRadians;
@@ -1621,8 +1617,7 @@ namespace ZenviNia
         public static StructObj allocateSpringProp(StructPropSpring spring)
         {
             validateLicense();
-            StructPropSpring sUse = spring;
-            sUse.ID = CurrentModel.Data.Springs.reserveID(Math.Max(1, spring.ID));
+            spring.ID = CurrentModel.Data.Springs.reserveID(Math.Max(1, spring.ID));
             CurrentModel.Data.Springs.Add(spring);
             return spring;
         }
@@ -1642,8 +1637,7 @@ namespace ZenviNia
             // other ID is kept as given.
             if (sm.ID == 0)
             {
-                StructMaterial smUse = sm;
-                smUse.ID = CurrentModel.Data.Materials.reserveID(1);
+                sm.ID = CurrentModel.Data.Materials.reserveID(1);
             }
             CurrentModel.Data.Materials.Add(sm);
             // Reference materials are marked EXTERNAL after they are added.
@@ -1680,8 +1674,7 @@ namespace ZenviNia
         {
             validateLicense();
             STRAND7Prop2d ret = new STRAND7Prop2d(CurrentModel.Data.Props2d.reserveID(1), name);
-            STRAND7Prop2d p = ret;
-            p.Status = StructObj.STATUS.EXTERNAL;
+            ret.Status = StructObj.STATUS.EXTERNAL;
             CurrentModel.Data.Props2d.Add(ret);
             return ret;
         }
@@ -1867,8 +1860,7 @@ namespace ZenviNia
             validateLicense();
 
             StructLoad p = new StructLoadBeamPrestress(beam.ID, lc.ID, load);
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            p.ID = counter;
+            p.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(p);
             return p;
         }
@@ -1893,8 +1885,7 @@ namespace ZenviNia
             validateLicense();
 
             StructLoadBeamStrain p = new StructLoadBeamStrain(beam.ID, lc.ID, load);
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            p.ID = counter;
+            p.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(p);
             return p;
         }
@@ -1941,7 +1932,7 @@ namespace ZenviNia
                 if (extract is ResultsExtract1dForces)
                     results.Add(new List<object>() { extract.GetResultObject(path, log) });
                 else if (extract is ResultsExtractNodeReactionF)
-                    results.Add(new List<object>() { ((ResultsExtractNodeReactionF)extract).GetResultObject(path, log) });
+                    results.Add(new List<object>() { extract.GetResultObject(path, log) });
                 else
                     results.Add(extract.GetResultObjects(path, log));
             }
@@ -2021,8 +2012,7 @@ namespace ZenviNia
             try
             {
                 Strand7LinkConstraint rigid = new Strand7LinkConstraint(nodeA, nodeB, plane, group);
-                Strand7LinkConstraint rUse = rigid;
-                rUse.ID = CurrentModel.Data.Constraints.reserveID(1);
+                rigid.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(rigid);
                 return rigid;
             }
@@ -2036,8 +2026,7 @@ namespace ZenviNia
             try
             {
                 Strand7MasterSlaveLink shell = new Strand7MasterSlaveLink(master, slave, DXtype, DYtype, DZtype, RXtype, RYtype, RZtype, group);
-                Strand7MasterSlaveLink sUse = shell;
-                sUse.ID = CurrentModel.Data.Constraints.reserveID(1);
+                shell.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(shell);
                 return shell;
             }
@@ -2050,8 +2039,7 @@ namespace ZenviNia
             try
             {
                 MasterSlaveLink2 multi = new MasterSlaveLink2(master, slaves, DXtype, DYtype, DZtype, RXtype, RYtype, RZtype, group);
-                MasterSlaveLink2 sUse = multi;
-                sUse.ID = CurrentModel.Data.Constraints.reserveID(1);
+                multi.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(multi);
                 return multi;
             }
@@ -2117,9 +2105,7 @@ namespace ZenviNia
             validateLicense();
 
             STRAND7SpectralDirectionVector load = new STRAND7SpectralDirectionVector(name, vector, table);
-            STRAND7SpectralDirectionVector answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2128,9 +2114,7 @@ namespace ZenviNia
         {
             validateLicense();
             STRAND7SpectralLoadFactor load = new STRAND7SpectralLoadFactor(name, loadCases, tables);
-            STRAND7SpectralLoadFactor answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2140,9 +2124,7 @@ namespace ZenviNia
             validateLicense();
 
             STRAND7PlateNonStrMass load = new STRAND7PlateNonStrMass(area.ID, lc.ID, mass, dynFactor, offset);
-            STRAND7PlateNonStrMass answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2167,9 +2149,7 @@ namespace ZenviNia
         public static StructLoad allocateLoad2dFace(IStructFiniteElement area, StructLoadCase lc, Vector3d pressure, bool projected)
         {
             StructLoad2DFace load = new StructLoad2DFace(lc.ID, area.ID, projected, pressure);
-            StructLoad2DFace answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2269,8 +2249,7 @@ namespace ZenviNia
             {
                 int counter = CurrentModel.Data.Loads.reserveID(1);
                 STRAND7NodeNonStrMass load = new STRAND7NodeNonStrMass(i, lc.ID, mass, dynFactor, offset);
-                STRAND7NodeNonStrMass answer = load;
-                answer.ID = counter;
+                load.ID = counter;
                 CurrentModel.Data.Loads.Add(load);
                 ret.Add(load);
             }
@@ -2299,8 +2278,7 @@ namespace ZenviNia
                 int counter = CurrentModel.Data.Loads.reserveID(1);
 
                 STRAND7BeamNonStrMass load = new STRAND7BeamNonStrMass(i, lc.ID, massType, massP1, massPA, massPB, massP2, a, b, dynFactor, offset);
-                STRAND7BeamNonStrMass answer = load;
-                answer.ID = counter;
+                load.ID = counter;
                 CurrentModel.Data.Loads.Add(load);
                 ret.Add(load);
             }
@@ -2352,8 +2330,7 @@ namespace ZenviNia
         public static int allocateSolverData(SolverData solverData)
         {
             validateLicense();
-            SolverData sd = solverData;
-            sd.ID = CurrentModel.Data.SolverDataSets.reserveID(1);
+            solverData.ID = CurrentModel.Data.SolverDataSets.reserveID(1);
             CurrentModel.Data.SolverDataSets.Add(solverData);
             return solverData.ID;
         }
@@ -2383,10 +2360,9 @@ namespace ZenviNia
             {
                 mPropType = STRAND7Sect.PropType.CableProp
             };
-            STRAND7Sect s = prop;
             // The diameter is stored as the cable length and is also used for the circular
             // section.
-            s.CableLength = diameter;
+            prop.CableLength = diameter;
             prop.CableFlag = prestrainChangesMass;
             prop.StructProperty = new StructCircProperties(name, diameter);
             CurrentModel.Data.Sections.Add(prop);

@@ -200,7 +200,7 @@ namespace ZenviNia.Ifc
          if (mp != null && mp.Profile != null)
          {
             IfcProfileDef profile = mp.Profile;
-            int cp = cardinalPoint == IfcCardinalPointReference.DEFAULT ? 5 : (int)cardinalPoint;
+            int cp = cardinalPoint == IfcCardinalPointReference.DEFAULT ? (int)IfcCardinalPointReference.MID : (int)cardinalPoint;
             double px = ((cp - 1) % 3 - 1) * profile.Width / 2, py = ((cp - 1) / 3 - 1) * profile.Depth / 2;
             IfcAxis2Placement3D position = Math.Abs(px) + Math.Abs(py) > 0 ? new IfcAxis2Placement3D(new IfcCartesianPoint(db, -px, -py, 0)) : null;
             IfcExtrudedAreaSolid solid = new IfcExtrudedAreaSolid(profile, position, new IfcDirection(db, Vector3d.ZAxis), length);
