@@ -681,7 +681,7 @@ namespace ZenviNia
         {
             StructElem ret = CurrentModel.Data.Beams[elem.ID];
             if (ret == null)
-                return new StructElem((IStructElement)elem);
+                return new StructElem(elem);
             return new StructElem(ret);
         }
         public static StructNode TransformNode(IStructNode node, int loNode, Transform xform, double tol)
@@ -1247,7 +1247,7 @@ namespace ZenviNia
             Strand7AreaElement ret = CurrentModel.Data.Plates[elem.ID];
             if (ret == null)
                 return new Strand7AreaElement(elem);
-            return new Strand7AreaElement((IStructFiniteElement)ret);
+            return new Strand7AreaElement(ret);
         }
         public static void releaseFE(int id)
         {

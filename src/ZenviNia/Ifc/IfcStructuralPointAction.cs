@@ -13,9 +13,9 @@ namespace ZenviNia.Ifc
       internal IfcStructuralPointAction() : base() { }
       internal IfcStructuralPointAction(DatabaseIfc m, IfcStructuralPointAction p, DuplicateOptions options) : base(m, p, options) { }
       /// <summary>Constructor for force load.</summary>
-      public IfcStructuralPointAction(IfcStructuralLoadCase lc, IfcStructuralPointConnection point, IfcStructuralLoadSingleForce l, bool global) : base(lc, point, l, (IfcTopologyRepresentation) null, global) { }
+      public IfcStructuralPointAction(IfcStructuralLoadCase lc, IfcStructuralPointConnection point, IfcStructuralLoadSingleForce l, bool global) : base(lc, point, l, null, global) { }
       /// <summary>Constructor for displacement load.</summary>
-      public IfcStructuralPointAction(IfcStructuralLoadCase lc, IfcStructuralPointConnection point, IfcStructuralLoadSingleDisplacement l, bool global) : base(lc, point, l, (IfcTopologyRepresentation) null, global) { }
+      public IfcStructuralPointAction(IfcStructuralLoadCase lc, IfcStructuralPointConnection point, IfcStructuralLoadSingleDisplacement l, bool global) : base(lc, point, l, null, global) { }
 
       /// <summary>
       /// A force on a point connection becomes a node load. A force on a curve member becomes a
