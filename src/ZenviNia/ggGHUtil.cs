@@ -544,7 +544,7 @@ namespace ZenviNia
             StructElem elem = new StructElem(CurrentModel.Data.Beams.reserveID(Math.Max(1, atts.mLowID)), -1, -2, -3);
             elem.Guid = atts.mGlobalID;
             int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, orientID = nodeIDOrient;
-            Point3d ptdummy = Point3d.Unset;
+            Point3d endPoint = Point3d.Unset;
             int lowNodeID = Math.Max(1, atts.mLowNodeID);
             double coincTol = atts.CoincTol;
             // A non-negative tolerance below 1e-6 is treated as unset and replaced by 0.0005 model
@@ -599,25 +599,25 @@ namespace ZenviNia
             // point. Its start and end are snapped to nodes and any gap is kept as an axis offset.
             if (cl != null)
             {
-                ptdummy = cl.PointAtStart;
-                node = (StrandNode)allocateNode(ptdummy, null, lowNodeID, coincTol, true);
+                endPoint = cl.PointAtStart;
+                node = (StrandNode)allocateNode(endPoint, null, lowNodeID, coincTol, true);
                 nodeOne = node.ID;
 
                 Point3d test2 = node.Point;
                 // The curve point is in CAD units while node positions are in model units, so it
                 // is scaled before the distance test and before the offset is taken.
-                ptdummy *= GGRhino.GGRhino.mScaleFromCAD;
-                if (test2.DistanceTo(ptdummy) > coincTol)
-                    vn1 = ptdummy - test2;
+                endPoint *= GGRhino.GGRhino.mScaleFromCAD;
+                if (test2.DistanceTo(endPoint) > coincTol)
+                    vn1 = endPoint - test2;
 
-                ptdummy = cl.PointAtEnd;
-                node2 = (StrandNode)allocateNode(ptdummy, null, lowNodeID, coincTol, true);
+                endPoint = cl.PointAtEnd;
+                node2 = (StrandNode)allocateNode(endPoint, null, lowNodeID, coincTol, true);
                 nodeTwo = node2.ID;
 
                 test2 = node2.Point;
-                ptdummy *= GGRhino.GGRhino.mScaleFromCAD;
-                if (test2.DistanceTo(ptdummy) > coincTol)
-                    vn2 = ptdummy - test2;
+                endPoint *= GGRhino.GGRhino.mScaleFromCAD;
+                if (test2.DistanceTo(endPoint) > coincTol)
+                    vn2 = endPoint - test2;
             }
 
             // If both ends resolve to the same node, the use counts added above are undone before
@@ -681,7 +681,7 @@ namespace ZenviNia
         {
             StructElem ret = CurrentModel.Data.Beams[elem.ID];
             if (ret == null)
-                return new StructElem((IStructElement)elem);
+                return new StructElem(elem);
             return new StructElem(ret);
         }
         public static StructNode TransformNode(IStructNode node, int loNode, Transform xform, double tol)
@@ -948,7 +948,7 @@ namespace ZenviNia
             int numVerts = mesh.Vertices.Count;
             int propID = propIDs[0];
             int[] ids = new int[numVerts];
-            IStructFiniteElement dummy;
+            IStructFiniteElement extra;
             List<IStructFiniteElement> ret = new List<IStructFiniteElement>(mesh.Faces.Count);
 
             bool bNew = false;
@@ -990,27 +990,27 @@ namespace ZenviNia
                 int vTwo = topo.B;
                 int vThree = topo.C;
                 int vFour = topo.D;
-                dummy = null;
+                extra = null;
                 ret.Add(allocateFE(propID, ids[vOne], ids[vTwo], ids[vThree], ids[vFour], Point3d.Unset, Point3d.Unset, 
-                    Point3d.Unset, Point3d.Unset, orientNode, vOrientation, 0, ref dummy, atts, triangulate));
+                    Point3d.Unset, Point3d.Unset, orientNode, vOrientation, 0, ref extra, atts, triangulate));
                 // A non-null extra element marks a face that was split. That face is added to the
                 // result and copied, in red, into the separate highlight mesh returned to the
                 // caller.
-                if (dummy != null)
+                if (extra != null)
                 {
-                    ret.Add(dummy);
+                    ret.Add(extra);
                     Point3f p1 = mesh.Vertices[vOne], p2 = mesh.Vertices[vTwo], p3 = mesh.Vertices[vThree], p4 = mesh.Vertices[vFour];
 
                     // Shrinks the four corners by 0.9 toward their average, so each highlighted
                     // face sits a little inside its neighbours and stays visible. For example, the
                     // corners (0,0), (10,0), (10,10), (0,10) have centre (5,5), and (10,10) moves
                     // to (9.5,9.5).
-                    Transform i1 = Transform.Scale(new Point3f((p1.X + p2.X + p3.X + p4.X)/4.0f, (p1.Y + p2.Y + p3.Y + p4.Y)/4.0f, (p1.Z + p2.Z + p3.Z + p4.Z)/4.0f), 0.9);
+                    Transform shrink = Transform.Scale(new Point3f((p1.X + p2.X + p3.X + p4.X)/4.0f, (p1.Y + p2.Y + p3.Y + p4.Y)/4.0f, (p1.Z + p2.Z + p3.Z + p4.Z)/4.0f), 0.9);
                     Point3d point1 = new Point3d(p1.X, p1.Y, p1.Z), point2 = new Point3d(p2.X, p2.Y, p2.Z), point3 = new Point3d(p3.X, p3.Y, p3.Z), point4 = new Point3d(p4.X, p4.Y, p4.Z);
-                    point1.Transform(i1);
-                    point2.Transform(i1);
-                    point3.Transform(i1);
-                    point4.Transform(i1);
+                    point1.Transform(shrink);
+                    point2.Transform(shrink);
+                    point3.Transform(shrink);
+                    point4.Transform(shrink);
                     System.Drawing.Color c = System.Drawing.Color.Red;
                     int count = reshapedFaces.Vertices.Count;
                     reshapedFaces.Vertices.Add(point1);
@@ -1037,7 +1037,7 @@ namespace ZenviNia
             double tol = 0.00001;
             // The default angle tolerance is one degree in radians. Both defaults are used only
             // when no document is active.
-            double angle = 0.017453292519943295;
+            double angle = ggBasic.DEGREES_TO_RADIANS;
             string err = "";
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
@@ -1062,13 +1062,13 @@ namespace ZenviNia
             validateLicense();
             try
             {
-                int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, nodeTre = nodeIDThree, nodeFour = nodeIDFour;
+                int nodeOne = nodeIDOne, nodeTwo = nodeIDTwo, nodeThree = nodeIDThree, nodeFour = nodeIDFour;
                 double scale = GGRhino.GGRhino.mScaleFromCAD;
                 int lowNodeID = atts.mLowNodeID;
                 int lowElemID = atts.mLowID;
                 int group = atts.mGroup;
                 bool dummy = atts.mDummy;
-                bool ans = true;
+                bool cornersFound = true;
                 bool bFound = false;
                 if (nodeIDOne <= 0)
                 {
@@ -1087,7 +1087,7 @@ namespace ZenviNia
                     if (node != null)
                         pt1 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
                 if (nodeIDTwo <= 0)
@@ -1107,7 +1107,7 @@ namespace ZenviNia
                     if (node != null)
                         pt2 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
                 if (nodeIDThree <= 0)
@@ -1116,24 +1116,24 @@ namespace ZenviNia
                     {
                         Point3d pt = new Point3d(pt3.X * scale, pt3.Y * scale, pt3.Z * scale);
                         StrandNode node = CurrentModel.Data.NodeLookup(pt, ref lowNodeID, out bFound);
-                        nodeTre = node.ID;
+                        nodeThree = node.ID;
                         node.m_count++;
                         pt3 = node.Point;
                     }
                 }
                 else
                 {
-                    StrandNode node = CurrentModel.Data.Nodes[nodeTre];
+                    StrandNode node = CurrentModel.Data.Nodes[nodeThree];
                     if (node != null)
                         pt3 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
                 // The fourth corner is looked up by point only when its ID is zero or less and
                 // differs from corners one and three. Otherwise it is read by ID, and a missing
-                // node clears ans.
-                if (nodeFour <= 0 && nodeFour != nodeOne && nodeFour != nodeTre)
+                // node clears cornersFound.
+                if (nodeFour <= 0 && nodeFour != nodeOne && nodeFour != nodeThree)
                 {
                     if (pt4 != Point3d.Unset)
                     {
@@ -1150,7 +1150,7 @@ namespace ZenviNia
                     if (node != null)
                         pt4 = node.Point;
                     else
-                        ans = false;
+                        cornersFound = false;
                 }
 
 
@@ -1158,13 +1158,13 @@ namespace ZenviNia
                 // A fourth ID that is zero or less, or that repeats the first or third corner,
                 // makes a triangle. Any two equal corners among the remaining three make the
                 // triangle degenerate, and null is returned.
-                if (nodeFour <= 0 || nodeTre == nodeFour || nodeOne == nodeFour)
+                if (nodeFour <= 0 || nodeThree == nodeFour || nodeOne == nodeFour)
                 {//tri
-                    if (nodeOne == nodeTwo || nodeOne == nodeTre || nodeTwo == nodeTre)
+                    if (nodeOne == nodeTwo || nodeOne == nodeThree || nodeTwo == nodeThree)
                         return null;
                     else
                     {
-                        Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(1), propID, new int[] { nodeOne, nodeTwo, nodeTre });
+                        Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(1), propID, new int[] { nodeOne, nodeTwo, nodeThree });
                         CurrentModel.Data.AddArea(elem);
                         if (orientNode != null)
                         {
@@ -1177,13 +1177,13 @@ namespace ZenviNia
                             elem.InternalRotationAngle = orientAngle;
                         elem.mGroupID = group;
                         elem.m_dummy = dummy;
-                        elem.FaceSupport2 = atts.FaceSupport;
+                        elem.FaceSupport = atts.FaceSupport;
                         return elem;
                     }
                 }
                 else if (!triangulate)
                 {
-                    Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(lowElemID), propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
+                    Strand7AreaElement elem = new Strand7AreaElement(CurrentModel.Data.Plates.reserveID(lowElemID), propID, new int[] { nodeOne, nodeTwo, nodeThree, nodeFour });
                     CurrentModel.Data.AddArea(elem);
                     if (orientNode != null)
                     {
@@ -1196,17 +1196,17 @@ namespace ZenviNia
                         elem.InternalRotationAngle = orientAngle;
                     elem.mGroupID = group;
                     elem.m_dummy = dummy;
-                    elem.FaceSupport2 = atts.FaceSupport;
+                    elem.FaceSupport = atts.FaceSupport;
                     return elem;
                 }
                 else
                 {
-                    int count = CurrentModel.Data.Plates.reserveID(lowElemID);
-                    // ans is false when a corner given by ID was not found in the model. The quad
+                    int plateId = CurrentModel.Data.Plates.reserveID(lowElemID);
+                    // cornersFound is false when a corner given by ID was not found in the model. The quad
                     // is still stored with those IDs.
-                    if (!ans)
+                    if (!cornersFound)
                     {
-                        Strand7AreaElement elem = new Strand7AreaElement(count, propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
+                        Strand7AreaElement elem = new Strand7AreaElement(plateId, propID, new int[] { nodeOne, nodeTwo, nodeThree, nodeFour });
                         CurrentModel.Data.AddArea(elem);
                         if (orientNode != null)
                         {
@@ -1219,10 +1219,10 @@ namespace ZenviNia
                             elem.InternalRotationAngle = orientAngle;
                         elem.mGroupID = group;
                         elem.m_dummy = dummy;
-                        elem.FaceSupport2 = atts.FaceSupport;
+                        elem.FaceSupport = atts.FaceSupport;
                         return elem;
                     }
-                    Strand7AreaElement quad = new Strand7AreaElement(count, propID, new int[] { nodeOne, nodeTwo, nodeTre, nodeFour });
+                    Strand7AreaElement quad = new Strand7AreaElement(plateId, propID, new int[] { nodeOne, nodeTwo, nodeThree, nodeFour });
                     CurrentModel.Data.AddArea(quad);
                     if (orientNode != null)
                     {
@@ -1235,7 +1235,7 @@ namespace ZenviNia
                         quad.InternalRotationAngle = orientAngle;
                     quad.mGroupID = group;
                     quad.m_dummy = dummy;
-                    quad.FaceSupport2 = atts.FaceSupport;
+                    quad.FaceSupport = atts.FaceSupport;
                     return quad;
                 }
             }
@@ -1247,7 +1247,7 @@ namespace ZenviNia
             Strand7AreaElement ret = CurrentModel.Data.Plates[elem.ID];
             if (ret == null)
                 return new Strand7AreaElement(elem);
-            return new Strand7AreaElement((IStructFiniteElement)ret);
+            return new Strand7AreaElement(ret);
         }
         public static void releaseFE(int id)
         {
@@ -1386,18 +1386,15 @@ namespace ZenviNia
         {
             validateLicense();
 
-            StructLoadCase lcUse = lc;
-            // The ID is assigned to the caller's object, because lcUse refers to the same
-            // instance.
-            lcUse.ID = CurrentModel.Data.LoadCases.reserveID(Math.Max(lc.ID, 1));
+            // The ID is assigned to the caller's object.
+            lc.ID = CurrentModel.Data.LoadCases.reserveID(Math.Max(lc.ID, 1));
             CurrentModel.Data.LoadCases.Add(lc);
             return lc.ID;
         }
         public static int allocateAnalysisCase(StructAnalysisCase ac)
         {
             validateLicense();
-            StructAnalysisCase lcUse = ac;
-            lcUse.ID = CurrentModel.Data.Analyses.reserveID(Math.Max(1, ac.ID));
+            ac.ID = CurrentModel.Data.Analyses.reserveID(Math.Max(1, ac.ID));
             // The analysis case is also attached to its task when that task exists.
             StructTask task = CurrentModel.Data.Tasks[ac.TaskId];
             if (task != null)
@@ -1470,9 +1467,8 @@ namespace ZenviNia
                     name = bp.Title;
             }
             STRAND7Sect prop = new STRAND7Sect(CurrentModel.Data.Sections.reserveProID(prms.UserProID), name, material, prms);
-            StructBaseProperties sectionProfile = profile;
-            if (sectionProfile != null)
-                prop.StructProperty = sectionProfile;
+            if (profile != null)
+                prop.StructProperty = profile;
             else if (!prop.setSectionProperties(profile, name, 1))
                 return null;
             CurrentModel.Data.Sections.Add(prop);
@@ -1524,7 +1520,7 @@ namespace ZenviNia
             // A tolerance below 1e-9 falls back to 0.0001.
             if (tol < 0.000000001)
                 tol = 0.0001;
-            double angleTol = 0.017453292519943295;
+            double angleTol = ggBasic.DEGREES_TO_RADIANS;
             RhinoDoc doc = RhinoDoc.ActiveDoc;
             if (doc != null)
                 angleTol = doc.ModelAngleToleranceRadians;
@@ -1621,8 +1617,7 @@ namespace ZenviNia
         public static StructObj allocateSpringProp(StructPropSpring spring)
         {
             validateLicense();
-            StructPropSpring sUse = spring;
-            sUse.ID = CurrentModel.Data.Springs.reserveID(Math.Max(1, spring.ID));
+            spring.ID = CurrentModel.Data.Springs.reserveID(Math.Max(1, spring.ID));
             CurrentModel.Data.Springs.Add(spring);
             return spring;
         }
@@ -1642,8 +1637,7 @@ namespace ZenviNia
             // other ID is kept as given.
             if (sm.ID == 0)
             {
-                StructMaterial smUse = sm;
-                smUse.ID = CurrentModel.Data.Materials.reserveID(1);
+                sm.ID = CurrentModel.Data.Materials.reserveID(1);
             }
             CurrentModel.Data.Materials.Add(sm);
             // Reference materials are marked EXTERNAL after they are added.
@@ -1663,10 +1657,10 @@ namespace ZenviNia
         public static int allocate2dProp(STRAND7Prop2d p, int loID)
         {
             validateLicense();
-            int lcUse = CurrentModel.Data.Props2d.reserveID(loID);
-            p.ID = lcUse;
+            int id = CurrentModel.Data.Props2d.reserveID(loID);
+            p.ID = id;
             CurrentModel.Data.Props2d.Add(p);
-            return lcUse;
+            return id;
         }
         public static void allocate2dProp(STRAND7Prop2d p)
         {
@@ -1680,8 +1674,7 @@ namespace ZenviNia
         {
             validateLicense();
             STRAND7Prop2d ret = new STRAND7Prop2d(CurrentModel.Data.Props2d.reserveID(1), name);
-            STRAND7Prop2d p = ret;
-            p.Status = StructObj.STATUS.EXTERNAL;
+            ret.Status = StructObj.STATUS.EXTERNAL;
             CurrentModel.Data.Props2d.Add(ret);
             return ret;
         }
@@ -1727,10 +1720,10 @@ namespace ZenviNia
             List<StructLoadNode> ret = new List<StructLoadNode>();
             int counter = CurrentModel.Data.Loads.reserveID(1);
 
-            StructLoadNode eTest = new StructLoadNode(node.ID, lc.ID, 0, dir, moment);
-            eTest.ID = counter;
-            ret.Add(eTest);
-            CurrentModel.Data.Loads.Add(eTest);
+            StructLoadNode load = new StructLoadNode(node.ID, lc.ID, 0, dir, moment);
+            load.ID = counter;
+            ret.Add(load);
+            CurrentModel.Data.Loads.Add(load);
             return ret;
         }
         public static List<StructLoadNode> allocateLoadNode(StructList nodes, StructLoadCase lc, Vector3d dir, Vector3d moment, string name = "")
@@ -1742,10 +1735,10 @@ namespace ZenviNia
             List<int> ids = actual.expandList(CurrentModel.Data.Lists);
             foreach (int i in ids)
             {
-                StructLoadNode eTest = new StructLoadNode(i, lc.ID, 0, dir, moment);
-                eTest.ID = counter;
-                ret.Add(eTest);
-                CurrentModel.Data.Loads.Add(eTest);
+                StructLoadNode load = new StructLoadNode(i, lc.ID, 0, dir, moment);
+                load.ID = counter;
+                ret.Add(load);
+                CurrentModel.Data.Loads.Add(load);
                 // The next ID is reserved starting from the one just used, so each node load gets
                 // a distinct, rising ID.
                 counter = CurrentModel.Data.Loads.reserveID(counter);
@@ -1867,8 +1860,7 @@ namespace ZenviNia
             validateLicense();
 
             StructLoad p = new StructLoadBeamPrestress(beam.ID, lc.ID, load);
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            p.ID = counter;
+            p.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(p);
             return p;
         }
@@ -1893,8 +1885,7 @@ namespace ZenviNia
             validateLicense();
 
             StructLoadBeamStrain p = new StructLoadBeamStrain(beam.ID, lc.ID, load);
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            p.ID = counter;
+            p.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(p);
             return p;
         }
@@ -1936,14 +1927,14 @@ namespace ZenviNia
         /// </summary>
         public static bool query(string path, List<ResultsExtract> extractResults, List<List<object>> results, ref string log)
         {
-            foreach (ResultsExtract ll in extractResults)
+            foreach (ResultsExtract extract in extractResults)
             {
-                if (ll is ResultsExtract1dForces)
-                    results.Add(new List<object>() { ll.GetResultObject(path, log) });
-                else if (ll is ResultsExtractNodeReactionF)
-                    results.Add(new List<object>() { ((ResultsExtractNodeReactionF)ll).GetResultObject(path, log) });
+                if (extract is ResultsExtract1dForces)
+                    results.Add(new List<object>() { extract.GetResultObject(path, log) });
+                else if (extract is ResultsExtractNodeReactionF)
+                    results.Add(new List<object>() { extract.GetResultObject(path, log) });
                 else
-                    results.Add(ll.GetResultObjects(path, log));
+                    results.Add(extract.GetResultObjects(path, log));
             }
             // Geometry in the results is moved from model to CAD coordinates in place, which
             // changes the objects themselves.
@@ -2021,8 +2012,7 @@ namespace ZenviNia
             try
             {
                 Strand7LinkConstraint rigid = new Strand7LinkConstraint(nodeA, nodeB, plane, group);
-                Strand7LinkConstraint rUse = rigid;
-                rUse.ID = CurrentModel.Data.Constraints.reserveID(1);
+                rigid.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(rigid);
                 return rigid;
             }
@@ -2036,8 +2026,7 @@ namespace ZenviNia
             try
             {
                 Strand7MasterSlaveLink shell = new Strand7MasterSlaveLink(master, slave, DXtype, DYtype, DZtype, RXtype, RYtype, RZtype, group);
-                Strand7MasterSlaveLink sUse = shell;
-                sUse.ID = CurrentModel.Data.Constraints.reserveID(1);
+                shell.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(shell);
                 return shell;
             }
@@ -2050,8 +2039,7 @@ namespace ZenviNia
             try
             {
                 MasterSlaveLink2 multi = new MasterSlaveLink2(master, slaves, DXtype, DYtype, DZtype, RXtype, RYtype, RZtype, group);
-                MasterSlaveLink2 sUse = multi;
-                sUse.ID = CurrentModel.Data.Constraints.reserveID(1);
+                multi.ID = CurrentModel.Data.Constraints.reserveID(1);
                 CurrentModel.Data.Constraints.Add(multi);
                 return multi;
             }
@@ -2117,9 +2105,7 @@ namespace ZenviNia
             validateLicense();
 
             STRAND7SpectralDirectionVector load = new STRAND7SpectralDirectionVector(name, vector, table);
-            STRAND7SpectralDirectionVector answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2128,9 +2114,7 @@ namespace ZenviNia
         {
             validateLicense();
             STRAND7SpectralLoadFactor load = new STRAND7SpectralLoadFactor(name, loadCases, tables);
-            STRAND7SpectralLoadFactor answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2140,9 +2124,7 @@ namespace ZenviNia
             validateLicense();
 
             STRAND7PlateNonStrMass load = new STRAND7PlateNonStrMass(area.ID, lc.ID, mass, dynFactor, offset);
-            STRAND7PlateNonStrMass answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2167,9 +2149,7 @@ namespace ZenviNia
         public static StructLoad allocateLoad2dFace(IStructFiniteElement area, StructLoadCase lc, Vector3d pressure, bool projected)
         {
             StructLoad2DFace load = new StructLoad2DFace(lc.ID, area.ID, projected, pressure);
-            StructLoad2DFace answer = load;
-            int counter = CurrentModel.Data.Loads.reserveID(1);
-            answer.ID = counter;
+            load.ID = CurrentModel.Data.Loads.reserveID(1);
             CurrentModel.Data.Loads.Add(load);
             return load;
         }
@@ -2263,14 +2243,13 @@ namespace ZenviNia
 
             StructList list = new StructList(0, "", StructListType.NODE, nodes.Def, CurrentModel);
 
-            List<int> test = list.expandList(CurrentModel.Data.Lists);
+            List<int> ids = list.expandList(CurrentModel.Data.Lists);
             List<StructLoad> ret = new List<StructLoad>();
-            foreach (int i in test)
+            foreach (int i in ids)
             {
                 int counter = CurrentModel.Data.Loads.reserveID(1);
                 STRAND7NodeNonStrMass load = new STRAND7NodeNonStrMass(i, lc.ID, mass, dynFactor, offset);
-                STRAND7NodeNonStrMass answer = load;
-                answer.ID = counter;
+                load.ID = counter;
                 CurrentModel.Data.Loads.Add(load);
                 ret.Add(load);
             }
@@ -2291,16 +2270,15 @@ namespace ZenviNia
             validateLicense();
 
             StructList list = new StructList(0, "", StructListType.ELEMENT, elems.Def, CurrentModel);
-            List<int> test = list.expandList(CurrentModel.Data.Lists);
+            List<int> ids = list.expandList(CurrentModel.Data.Lists);
 
             List<StructLoad> ret = new List<StructLoad>();
-            foreach (int i in test)
+            foreach (int i in ids)
             {
                 int counter = CurrentModel.Data.Loads.reserveID(1);
 
                 STRAND7BeamNonStrMass load = new STRAND7BeamNonStrMass(i, lc.ID, massType, massP1, massPA, massPB, massP2, a, b, dynFactor, offset);
-                STRAND7BeamNonStrMass answer = load;
-                answer.ID = counter;
+                load.ID = counter;
                 CurrentModel.Data.Loads.Add(load);
                 ret.Add(load);
             }
@@ -2352,8 +2330,7 @@ namespace ZenviNia
         public static int allocateSolverData(SolverData solverData)
         {
             validateLicense();
-            SolverData sd = solverData;
-            sd.ID = CurrentModel.Data.SolverDataSets.reserveID(1);
+            solverData.ID = CurrentModel.Data.SolverDataSets.reserveID(1);
             CurrentModel.Data.SolverDataSets.Add(solverData);
             return solverData.ID;
         }
@@ -2383,10 +2360,9 @@ namespace ZenviNia
             {
                 mPropType = STRAND7Sect.PropType.CableProp
             };
-            STRAND7Sect s = prop;
             // The diameter is stored as the cable length and is also used for the circular
             // section.
-            s.CableLength = diameter;
+            prop.CableLength = diameter;
             prop.CableFlag = prestrainChangesMass;
             prop.StructProperty = new StructCircProperties(name, diameter);
             CurrentModel.Data.Sections.Add(prop);

@@ -196,11 +196,11 @@ namespace ZenviNia.Ifc
          IfcShapeRepresentation axisRep = new IfcShapeRepresentation(db.Factory.SubContext(IfcGeometricRepresentationSubContext.SubContextIdentifier.Axis), "Curve3D", new IfcPolyline(db, Point3d.Origin, new Point3d(0, 0, length)));
          Representation = new IfcProductDefinitionShape(axisRep);
          IfcMaterialProfileSet set = type == null ? null : type.ProfileSet;
-         IfcMaterialProfile mp = set == null ? null : set.goh();
+         IfcMaterialProfile mp = set == null ? null : set.PrimaryProfile();
          if (mp != null && mp.Profile != null)
          {
             IfcProfileDef profile = mp.Profile;
-            int cp = cardinalPoint == IfcCardinalPointReference.DEFAULT ? 5 : (int)cardinalPoint;
+            int cp = cardinalPoint == IfcCardinalPointReference.DEFAULT ? (int)IfcCardinalPointReference.MID : (int)cardinalPoint;
             double px = ((cp - 1) % 3 - 1) * profile.Width / 2, py = ((cp - 1) / 3 - 1) * profile.Depth / 2;
             IfcAxis2Placement3D position = Math.Abs(px) + Math.Abs(py) > 0 ? new IfcAxis2Placement3D(new IfcCartesianPoint(db, -px, -py, 0)) : null;
             IfcExtrudedAreaSolid solid = new IfcExtrudedAreaSolid(profile, position, new IfcDirection(db, Vector3d.ZAxis), length);

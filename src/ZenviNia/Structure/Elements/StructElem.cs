@@ -2148,7 +2148,7 @@ namespace ZenviNia.Structure.Elements
                 section.Transform(lastElem.mSectTransform);
             section.Transform(toSection);
             sections.Add(section);
-            Brep brep = GGRhino.GGRhino.alu(sections, tol);
+            Brep brep = GGRhino.GGRhino.LoftCapped(sections, tol);
             if (brep != null)
             {
                 // Start and end mitre cuts split the loft with planes sized to the padded box. The
@@ -2218,7 +2218,7 @@ namespace ZenviNia.Structure.Elements
             profiles[0].Transform(toFrame);
             Transform shift = Transform.Translation(new Vector3d(ComputedCurve.GetLength(), 0, 0));
             profiles[1].Transform(toFrame * shift);
-            Brep brep = GGRhino.GGRhino.alu(profiles, tol);
+            Brep brep = GGRhino.GGRhino.LoftCapped(profiles, tol);
             if (brep != null)
                 brep.Transform(GGRhino.GGRhino.mXformToCAD);
             return brep;
@@ -2640,7 +2640,7 @@ namespace ZenviNia.Structure.Elements
         /// Builds the physical building element once and caches it in IfcBuiltElem. Merged members
         /// share one element. Members become beams or columns; plates become slabs or walls.
         /// </summary>
-        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> storeys)
+        internal IfcBuiltElement ConvertToIfc(IfcProduct host, StructureAnalysisModel.ConvertToIfcOptions options, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.StoreyFaces> storeys)
         {
             if (IfcBuiltElem != null)
                 return IfcBuiltElem;
@@ -2698,8 +2698,8 @@ namespace ZenviNia.Structure.Elements
                     if (mat != null)
                         material = mat.ToIfcMaterial(db,convertHelper);
                 }
-                IfcMaterialProfileSet profileSet = sSect.dfx(db,Model, material,convertHelper);
-                if (!profileSet.goh().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
+                IfcMaterialProfileSet profileSet = sSect.ToIfcMaterialProfileSet(db,Model, material,convertHelper);
+                if (!profileSet.PrimaryProfile().Profile.GetType().IsSubclassOf(typeof(IfcProfileDef)))
                     return null;
                 Vector3d v = l.To - l.From;
                 IfcBuiltElement builtElement = null;
@@ -2707,7 +2707,7 @@ namespace ZenviNia.Structure.Elements
                 // Members within 10 degrees of vertical become columns. All others become beams.
                 if (v.IsParallelTo(Vector3d.ZAxis, tol) == 0)
                 {
-                    if (options.HasPendingChanges && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
+                    if (options.HorizontalBeamsOnTop && v.IsPerpendicularTo(Vector3d.ZAxis, tol) && Math.Abs(InternalRotationAngle) < 0.000001 && OrientNodeIndex == 0)
                         cardinalPoint = IfcCardinalPointReference.TOPMID;
                     IfcBeamType type = null;
                     if (!convertHelper.BeamTypes.TryGetValue(sSect.ID, out type))
@@ -2890,8 +2890,8 @@ namespace ZenviNia.Structure.Elements
                 IfcBoundaryNodeCondition end = null;
                 if (Releases != null)
                 {//Convert to IfcBoundaryNodeConditions
-                    beg = db.Factory.elg(Releases[0],mod.Database);
-                    end = db.Factory.elg(Releases[1],mod.Database);
+                    beg = db.Factory.EndCondition(Releases[0],mod.Database);
+                    end = db.Factory.EndCondition(Releases[1],mod.Database);
                 }
                 IfcStructuralCurveMember.ExtremityAttributes ea1 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = beg };
                 IfcStructuralCurveMember.ExtremityAttributes ea2 = new IfcStructuralCurveMember.ExtremityAttributes() { BoundaryCondition = end };
@@ -2913,12 +2913,12 @@ namespace ZenviNia.Structure.Elements
                 }
                 IfcMaterialProfileSet profileSet = null;
                 if (sSect != null)
-                    profileSet = sSect.dfx(db, Model, material, convertHelper);
+                    profileSet = sSect.ToIfcMaterialProfileSet(db, Model, material, convertHelper);
                 IfcMaterialProfile mp = null;
                 if (profileSet != null)
                     mp = profileSet.mMaterialProfiles[0];
                 else if (sSect != null)
-                    mp = sSect.dfy(db, Model, material, convertHelper);                
+                    mp = sSect.ToIfcMaterialProfile(db, Model, material, convertHelper);                
                 Vector3d xAxis = p.IsValid ? p.ZAxis : Vector3d.ZAxis;
                 IfcStructuralCurveMember cm = new IfcStructuralCurveMember(mod, s1.mIFCStructuralPointConnection, ea1, s2.mIFCStructuralPointConnection, ea2, mp, xAxis,ID);
                 IfcStructMember = cm;
@@ -3013,7 +3013,7 @@ namespace ZenviNia.Structure.Elements
         /// Z are added to a group in storeys and give null. Faces within 5 degrees of vertical that
         /// are four-sided become walls, with the base and height found from the lowest edge.
         /// </summary>
-        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember surfaceMember, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.acz> storeys)
+        internal IfcBuiltElement ConvertSurfaceToIfc(IfcProduct host, IfcStructuralSurfaceMember surfaceMember, StructureModel.IfcObjectCache convertHelper, List<IfcStructuralSurfaceMember.StoreyFaces> storeys)
         {
             int pID = PropertyNumber;
             if (pID < 1)
@@ -3029,7 +3029,7 @@ namespace ZenviNia.Structure.Elements
             List<IfcFace> faces = surfaceMember.Representation.Extract<IfcFace>();
             if (faces.Count == 0)
                 return null;
-            Curve outline = faces[0].qzp.Bound.__nab4a78e7d170a1d5a43d304d(tol);
+            Curve outline = faces[0].OuterBound.Bound.ToCurve(tol);
             Plane p = Plane.Unset;
             if (!outline.TryGetPlane(out p, 0.001 * host.Database.ScaleSI))
                 return null;
@@ -3040,22 +3040,22 @@ namespace ZenviNia.Structure.Elements
             {
                 foreach (IfcFace face in faces)
                 {
-                    IfcStructuralSurfaceMember.acz storey = storeys[0];
+                    IfcStructuralSurfaceMember.StoreyFaces storey = storeys[0];
                     // The first entry is taken whose successor lies more than 1 above the face
                     // elevation. This assumes storeys is non-empty and sorted by ascending elevation.
                     for (int i = 1; i < storeys.Count; i++ )
                     {
-                        if (storeys[i].ixn.Elevation > elevation + 1.0)
+                        if (storeys[i].mStorey.Elevation > elevation + 1.0)
                             break;
                         storey = storeys[i];
                     }                                       
-                    if (!storey.ixp.ContainsKey(pID))
+                    if (!storey.mFacesByProperty.ContainsKey(pID))
                     {
-                        storey.ixp.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { face }));
+                        storey.mFacesByProperty.Add(pID, new IfcConnectedFaceSet(new List<IfcFace>() { face }));
                     }
                     else
                     {
-                        storey.ixp[pID].CfsFaces.Add(face);
+                        storey.mFacesByProperty[pID].CfsFaces.Add(face);
                     }
                 }
                 return null;
@@ -3101,7 +3101,7 @@ namespace ZenviNia.Structure.Elements
                 IfcWallType type = null;
                 if(!convertHelper.WallTypes.TryGetValue(prop.ID,out type))
                 {
-                    IfcMaterialLayer layer = prop.dhw(host.Database,convertHelper);
+                    IfcMaterialLayer layer = prop.ToIfcMaterialLayer(host.Database,convertHelper);
                     if (layer == null)
                         return null;
                     type = new IfcWallType(prop.Name, new IfcMaterialLayerSet(layer, ""), IfcWallTypeEnum.STANDARD);
