@@ -7,9 +7,9 @@ using Rhino.Geometry;
 namespace ZenviNia.Structure
 {
     /// <summary>
-    /// Area bounded by a polygon of nodes (NodeIds), with plate property PropertyNumber and its node loops (NodeLoops: the
-    /// boundary first, then openings). It is meshed into plates by the analysis program, which
-    /// builds it from the beam polygon.
+    /// Area bounded by a polygon of nodes (NodeIds), with plate property PropertyNumber and its
+    /// node loops (NodeLoops: the boundary first, then openings). It is meshed into plates by the
+    /// analysis program, which builds it from the beam polygon.
     /// </summary>
     [Serializable]
     public class StructArea : StructObj
